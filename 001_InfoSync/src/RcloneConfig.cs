@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+
+namespace InfoSync
+{
+    /// <summary>
+    /// Base for driving rclone's interactive setup; Dispose kills the child process if it is still
+    /// running.
+    /// </summary>
+    public class RcloneConfig : IDisposable
+    {
+        public event Action<string> Message;
+        protected Process Process { get; set; }
+
+        /// <summary>
+        /// The base does nothing and reports success.
+        /// </summary>
+        public virtual bool Config()
+        {
+            return true;
+        }
+
+        public void Dispose()
+        {
+            if (Process != null)
+            {
+                if (!Process.HasExited)
+                {
+                    Process.Kill();
+                }
+                Process = null;
+            }
+        }
+
+        protected void OnMessage(string message)
+        {
+            Message?.Invoke(message);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using ArcGIS.Desktop.Framework;
+using ArcGIS.Desktop.Framework.Contracts;
+using System.Windows.Interop;
+using ZentaRio.Common;
+
+namespace NorvaTix.HaGUI {
+    /// <summary>
+    /// Runs the network trace. The click does nothing until the service object exists.
+    /// </summary>
+    class ButtonsView_TraceNetwork : Button {
+        protected override void OnClick() {
+			if (mdlHaGUI.g_oSrv != null) {
+				mdlHaGUI.g_oSrv.TraceNetwork();
+			}
+		}
+	}
+}

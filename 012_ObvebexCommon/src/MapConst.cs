@@ -1,0 +1,21 @@
+#nullable disable warnings
+
+
+using Microsoft.VisualBasic;
+
+namespace Obvebex.Common
+{
+    public class MapConst
+    {
+        /// <summary>
+        /// Values start at 1, so 0, the default, names no operation.
+        /// </summary>
+        public enum GeoOperationType
+        {
+            GeoOperationTypeDifference = 1,
+            GeoOperationTypeIntersect = 2,
+            GeoOperationTypeUnion = 3
+        }
+    }
+}
+#nullable restore warnings

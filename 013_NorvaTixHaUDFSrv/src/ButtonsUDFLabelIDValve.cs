@@ -1,0 +1,17 @@
+using ArcGIS.Desktop.Core;
+using ArcGIS.Desktop.Framework.Contracts;
+using ArcGIS.Desktop.Framework.Threading.Tasks;
+
+using NorvaTix.Duck.Data;
+
+namespace NorvaTix.HaUDFSrv
+{
+    internal class ButtonsUDFLabelIDValve : Button
+    {
+        protected override async void OnClick()
+        {
+            // false selects valve labels. The hydrant button passes true to IDLabeling.
+            await mdlHaUDFSrv.IDLabeling(false);
+        }
+    }
+}

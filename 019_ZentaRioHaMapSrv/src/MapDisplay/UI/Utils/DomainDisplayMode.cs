@@ -1,0 +1,12 @@
+namespace ZentaRio.HaMapSrv.MapDisplay.UI.Utils
+{
+    /// <summary>
+    /// Numbered explicitly from 0; keep them stable if stored.
+    /// </summary>
+    public enum DomainDisplayMode
+    {
+        Entire = 0,
+        SymbologyWithDomain = 1,
+        DomainOnly = 2,
+    }
+}

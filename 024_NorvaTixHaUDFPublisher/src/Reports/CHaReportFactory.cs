@@ -1,0 +1,8 @@
+namespace NorvaTix.HaUDFPublisher.Reports;
+
+/// <summary>
+/// No members, so an instance of this factory produces nothing.
+/// </summary>
+public class CHaReportFactory
+{
+}

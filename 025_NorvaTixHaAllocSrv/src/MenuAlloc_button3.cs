@@ -1,0 +1,19 @@
+using ArcGIS.Desktop.Framework.Contracts;
+using NorvaTix.HaAllocSrv.Properties;
+using ZentaRio.HaMapSrv;
+namespace NorvaTix.HaAllocSrv
+{
+    /// <summary>
+    /// Button whose click does nothing, so pressing it has no effect.
+    /// </summary>
+    internal class MenuAlloc_button3 : Button
+    {
+        protected override void OnClick()
+        {
+        }
+
+        public MenuAlloc_button3()
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace Obvebex.MindFusion.Diagramming
+{
+    internal class ConcaveArrowMarker : ArrowMarker
+	{
+        public override OrientedMarkerPath GetMarker(int size) 
+		{
+            OrientedMarkerPath marker = new OrientedMarkerPath(0.8f);
+            GraphicsPath path = new GraphicsPath();
+            // The tip is at the origin and the wings sit at (-size, ±size). The back point at
+            // -1.5*size (for example -9 for size 6) is the notch. The first point is repeated to
+            // close the outline.
+            path.AddPolygon(new PointF[] 
+			{
+				new PointF(0f, 0f),
+				new PointF(-size, -size), 
+				new PointF(-size - size / 2f, 0f),
+				new PointF(-size, size),
+				new PointF(0f, 0f)
+			});
+            marker.Path = path;
+
+            return marker;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Obvebex.MindFusion.Diagramming.Layout
+{
+	/// <summary>
+	/// Selects how links are drawn once layers are placed.
+	/// </summary>
+	public enum LayeredLayoutLinkType
+	{
+		Straight,
+
+		Cascading
+	}
+}

@@ -1,0 +1,7 @@
+namespace Obvebex.MindFusion.Layout
+{
+	/// <summary>
+	/// Runs on each link visited.
+	/// </summary>
+	internal delegate void ProcessLink( ILink link );
+}
