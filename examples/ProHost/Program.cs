@@ -23,6 +23,8 @@ static class ProHost
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
         var context = new HostContext();
+        // A WinForms form that an add-in opens must not replace the host's context (Mono's WinForms installs its own).
+        System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
         SynchronizationContext.SetSynchronizationContext(context);
         var run = Run(args);
         context.RunUntilIdle(run);

@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
                     var cell = t?.CreateViewCell() ?? new DataGridViewTextBoxCell();
                     if (col.CellTemplate == null || col.CellTemplate.GetType() != cell.GetType() || t is ComboBoxCellType) col.CellTemplate = cell;
                     col.HeaderText = s.ColumnHeader.Columns[c].Label;
-                    col.Width = Math.Max(2, (int)s.Columns[c].Width);
+                    col.Width = Math.Max(col.MinimumWidth, (int)s.Columns[c].Width);
                     col.Visible = s.ColList[c].Visible;
                     col.Frozen = c < s.FrozenColumnCount && col.Visible;
                 }
