@@ -643,7 +643,7 @@ namespace NorvaTix.HaProtectSrv
 			{
 				// The notification dialog opens only after the previous message check has passed
 				// or the user has chosen to continue.
-				frmAddOnProtectorNotification frmopts = new frmAddOnProtectorNotification();
+				using frmAddOnProtectorNotification frmopts = new frmAddOnProtectorNotification();
 				if (!frmopts.Init(fpSpd, m_oProtectInfo))
 				{
 					return;

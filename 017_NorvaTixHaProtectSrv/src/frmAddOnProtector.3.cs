@@ -54,7 +54,7 @@ namespace NorvaTix.HaProtectSrv
 					// the existence check.
 					sDBPath = m_sModuleDBPath + "\\" + m_sSelTableName + ssTab.SelectedIndex.ToString();
 				}
-				if (File.Exists(sDBPath + ".dbf") == false)
+				if (new CHaWinAPI().FileExists(sDBPath + ".dbf") == false)
 				{
 					return;
 				}
@@ -364,7 +364,7 @@ namespace NorvaTix.HaProtectSrv
 					sInputPipePath = m_sModuleDBPath + "\\" + m_sSelTableName + ssTab.SelectedIndex.ToString();
 					break;
 			}
-			if (File.Exists(sInputPipePath + ".dbf") == false)
+			if (new CHaWinAPI().FileExists(sInputPipePath + ".dbf") == false)
 			{
 				return;
 			}

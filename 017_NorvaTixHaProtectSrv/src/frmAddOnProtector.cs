@@ -533,7 +533,7 @@ namespace NorvaTix.HaProtectSrv
             // The run is skipped with no message when the table file is missing. This includes the
             // case where the fire nodes setting is not 0, 1 or 2, because sLoadDB then stays empty
             // and becomes just ".dbf".
-            if (File.Exists(sLoadDB + ".dbf") == false) return;
+            if (new CHaWinAPI().FileExists(sLoadDB + ".dbf") == false) return;
             bFlag = HxDll.IsHxfBool(HxDll.Hx_ProtectFireRun(m_oProtectInfo.m_nFireTimeStep, m_oProtectInfo.m_nFireSearchingRange, m_oProtectInfo.m_nFireIteration, m_oProtectInfo.m_rFireFlowDemand, m_oProtectInfo.m_rFirePressure, m_oProtectInfo.m_rFireAccuracy, sLoadDB));
             // The report button stays enabled only after a successful run, and is disabled again
             // after a failed one.

@@ -112,7 +112,7 @@ internal class ToolsAllocIntersect : MapTool
                             MapView.Active.FlashFeature(pFeatLyr, pFeature.GetObjectID());
                             await CHaMapSelection.SelectionFeaturesToMap(pFeatLyr, geometry);
                             m_pExtent1 = geometry;
-                            CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SELECT_ANOTHER_POLYGON_TO);
+                            CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SELECT_ANOTHER_POLYGON_TO_BE);
                         }
                     }
                 }

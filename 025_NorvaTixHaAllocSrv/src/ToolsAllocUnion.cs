@@ -95,7 +95,7 @@ namespace NorvaTix.HaAllocSrv
                                 ActiveMapView.FlashFeature(pFeatLyr, pFeat.GetObjectID());
                                 await CHaMapSelection.SelectionFeaturesToMap(pFeatLyr, geometry);
                                 m_pExtent1 = geometry;
-                                CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_ANOTHER_POLYGON_TO_BE, MsgType.Delimeter);
+                                CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_ANOTHER_POLYGON_TO, MsgType.Delimeter);
                             }
 
                         }

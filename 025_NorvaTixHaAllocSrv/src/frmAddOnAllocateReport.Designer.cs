@@ -193,7 +193,7 @@ namespace NorvaTix.HaAllocSrv
 
                 nWidth = (int)(this.spd.Width
                      - ((FarPoint.Win.Spread.FpScrollBar)this.spd.VerticalScrollBar).Width * 1.2 - this.spd.ActiveSheet.RowHeader.Columns[0].Width)
-                     * 3 * 120 / this.DeviceDpi;
+                     * 3 * 120 / this.Dpi();
                 this.spd.ActiveSheet.SetColumnWidth(0, nWidth / 6);
                 this.spd.ActiveSheet.SetColumnWidth(1, nWidth / 3);
                 this.spd.ActiveSheet.SetColumnWidth(2, nWidth / 6);
@@ -354,6 +354,9 @@ namespace NorvaTix.HaAllocSrv
             rs = null;
             return functionReturnValue;
         }
+
+        // Control.DeviceDpi (.NET 4.7) is missing from Mono's WinForms.
+        private int Dpi() { using (var g = CreateGraphics()) return (int)g.DpiX; }
 
         public bool Init(CHaAllocInfo oAllocInfo)
         {

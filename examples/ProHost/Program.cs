@@ -26,6 +26,9 @@ static class ProHost
         // A WinForms form that an add-in opens must not replace the host's context (Mono's WinForms installs its own).
         System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
         SynchronizationContext.SetSynchronizationContext(context);
+        // While an add-in's modal dialog runs its own message loop, the add-ins' posted work goes on, as under the host's dispatcher.
+        var pump = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+        pump.Tick += (s, e) => context.Drain();
         var run = Run(args);
         context.RunUntilIdle(run);
         if (run.IsFaulted) { Console.WriteLine("[host] failed: " + run.Exception.GetBaseException().Message); return 1; }
@@ -66,7 +69,8 @@ static class ProHost
         }
         else if (typeof(MapTool).IsAssignableFrom(type))
         {
-            await FrameworkApplication.SetCurrentToolAsync(name);
+            // A tool that is already current keeps its state and takes the next sketch, as when the user draws again.
+            if (FrameworkApplication.CurrentTool != name) await FrameworkApplication.SetCurrentToolAsync(name);
             var tool = (MapTool)FrameworkApplication.ActiveTool;
             var view = MapView.Active;
             var points = coords.Select(a => a.Split(',')).Select(p => MapPointBuilderEx.CreateMapPoint(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture), view.Map.SpatialReference)).ToList();
@@ -148,6 +152,7 @@ static class ProHost
         public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
         public override void Send(SendOrPostCallback d, object state) => d(state);
         public bool Pending => Volatile.Read(ref _pending) > 0;
+        public void Drain() { while (_queue.TryTake(out var item)) Invoke(item); }
         public override void OperationStarted() => Interlocked.Increment(ref _pending);
         public override void OperationCompleted() { if (Interlocked.Decrement(ref _pending) == 0) _queue.Add((_ => { }, null)); }
         /// <summary>A failed add-in call is reported and ends the wait for it; the host stops at once when its own work fails.</summary>
@@ -156,10 +161,13 @@ static class ProHost
             main.ContinueWith(_ => _queue.Add((s => { }, null)), TaskScheduler.Default);
             while (!main.IsFaulted && !(main.IsCompleted && Volatile.Read(ref _pending) == 0 && _queue.Count == 0))
             {
-                if (!_queue.TryTake(out var item, 100)) continue;
-                try { item.Item1(item.Item2); }
-                catch (Exception e) { Console.WriteLine("[host] add-in failed: " + e.GetBaseException().Message); }
+                if (_queue.TryTake(out var item, 100)) Invoke(item);
             }
+        }
+        static void Invoke((SendOrPostCallback, object) item)
+        {
+            try { item.Item1(item.Item2); }
+            catch (Exception e) { Console.WriteLine("[host] add-in failed: " + e.GetBaseException().Message); }
         }
     }
 }

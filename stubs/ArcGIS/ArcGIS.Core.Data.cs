@@ -92,7 +92,7 @@ namespace ArcGIS.Core.Data
         internal override string Folder => Path.LocalPath;
     }
 
-    /// <summary>A folder of tables; this host keeps them as it keeps a geodatabase's, one JSON file each (it reads no shapefiles).</summary>
+    /// <summary>A folder of tables; this host keeps them as it keeps a geodatabase's, one JSON file each (it reads no shapefiles, but reads a dBASE table).</summary>
     public class FileSystemDatastore : Geodatabase
     {
         public FileSystemDatastore(FileSystemConnectionPath path) : base(path) { }
@@ -442,9 +442,11 @@ namespace ArcGIS.Core.Data
             name = name.Split('\\', '/').Last();
             if (_tables.TryGetValue(name, out var t)) return t;
             var file = FileOf(name);
-            if (!System.IO.File.Exists(file)) return null;
+            if (!System.IO.File.Exists(file)) return DbfOf(name) is string dbf ? _tables[name] = TableData.LoadDbf(this, dbf) : null;
             return _tables[name] = TableData.Load(this, file);
         }
+        /// <summary>A dBASE table of the folder (name.dbf, in any case), which this host reads as a table too.</summary>
+        string DbfOf(string name) => System.IO.Directory.Exists(Folder) ? System.IO.Directory.GetFiles(Folder).FirstOrDefault(f => string.Equals(System.IO.Path.GetFileName(f), name + ".dbf", StringComparison.OrdinalIgnoreCase)) : null;
         internal IEnumerable<TableData> All() => System.IO.Directory.GetFiles(Folder, "*.json").Select(f => Get(System.IO.Path.GetFileNameWithoutExtension(f))).Where(t => t != null).ToList();
         internal TableData Create(string name, IEnumerable<Field> fields, GeometryType? shapeType, SpatialReference sr, bool hasZ)
         {
@@ -623,6 +625,36 @@ namespace ArcGIS.Core.Data
                 t.Rows[oid] = v;
                 t.NextOid = Math.Max(t.NextOid, oid + 1);
             }
+            return t;
+        }
+
+        /// <summary>A dBASE table read as it stands (character, numeric, date and logical fields); it is written back only as this host's JSON.</summary>
+        internal static TableData LoadDbf(GdbStore store, string file)
+        {
+            var b = System.IO.File.ReadAllBytes(file);
+            var cols = new List<(char type, int len)>();
+            var fields = new List<Field> { new Field { Name = "OBJECTID", AliasName = "OBJECTID", FieldType = FieldType.OID, IsNullable = false } };
+            for (int p = 32; p + 32 <= b.Length && b[p] != 0x0D; p += 32)
+            {
+                var name = System.Text.Encoding.ASCII.GetString(b, p, 11).TrimEnd('\0', ' ');
+                char type = (char)b[p + 11];
+                cols.Add((type, b[p + 16]));
+                fields.Add(new Field { Name = name, AliasName = name, Length = b[p + 16], FieldType = type == 'D' ? FieldType.Date : type == 'F' || type == 'N' && (b[p + 17] > 0 || b[p + 16] > 9) ? FieldType.Double : type == 'N' ? FieldType.Integer : FieldType.String });
+            }
+            var t = new TableData(store, System.IO.Path.GetFileNameWithoutExtension(file), fields, null, null, false);
+            int count = BitConverter.ToInt32(b, 4), header = BitConverter.ToInt16(b, 8), size = BitConverter.ToInt16(b, 10);
+            for (int r = 0, p = header; r < count && p + size <= b.Length; r++, p += size)
+            {
+                if (b[p] == (byte)'*') continue;
+                var v = new object[fields.Count];
+                for (int c = 0, o = p + 1; c < cols.Count; o += cols[c].len, c++)
+                {
+                    var s = System.Text.Encoding.Default.GetString(b, o, cols[c].len).Trim();
+                    if (s.Length > 0) v[c + 1] = cols[c].type == 'D' ? DateTime.ParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture) : t.Coerce(c + 1, s);
+                }
+                t.Insert(v);
+            }
+            t.Dirty = false;
             return t;
         }
 

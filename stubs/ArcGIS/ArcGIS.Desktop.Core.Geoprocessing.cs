@@ -62,6 +62,9 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             if (i < 0)
             {
                 var ws = env?.FirstOrDefault(e => e.Key == "workspace").Value;
+                // A shapefile "folder/name[.shp]" (kept by this host as folder/name.json).
+                if (ws == null && System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".json")))
+                    return (new FileSystemDatastore(new FileSystemConnectionPath(new Uri(System.IO.Path.GetDirectoryName(path)), FileSystemDatastoreType.Shapefile)), System.IO.Path.GetFileNameWithoutExtension(path));
                 if (ws == null) throw new ArgumentException("Not a geodatabase table: " + path);
                 return (new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(ws))), path);
             }

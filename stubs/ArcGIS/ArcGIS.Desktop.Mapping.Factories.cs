@@ -250,7 +250,7 @@ namespace ArcGIS.Desktop.Mapping
         public CIMSymbolReference SymbolTemplate { get; set; }
     }
 
-    /// <summary>Creates layers on geodatabase tables (a URI ending in "x.gdb/Table") or ASCII grid rasters (*.asc) and adds them to a map or group layer.</summary>
+    /// <summary>Creates layers on geodatabase tables (a URI ending in "x.gdb/Table"), shapefiles or ASCII grid rasters (*.asc) and adds them to a map or group layer.</summary>
     public class LayerFactory
     {
         public static LayerFactory Instance { get; } = new LayerFactory();
@@ -259,6 +259,8 @@ namespace ArcGIS.Desktop.Mapping
         {
             var path = Uri.UnescapeDataString(uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString).Replace('\\', '/');
             var i = path.IndexOf(".gdb/", StringComparison.OrdinalIgnoreCase);
+            if (i < 0 && path.EndsWith(".shp", StringComparison.OrdinalIgnoreCase))
+                return new FileSystemDatastore(new FileSystemConnectionPath(new Uri(System.IO.Path.GetDirectoryName(path)), FileSystemDatastoreType.Shapefile)).OpenDataset<FeatureClass>(System.IO.Path.GetFileName(path));
             if (i < 0) throw new ArgumentException("Not a geodatabase table: " + uri);
             var gdb = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(path.Substring(0, i + 4))));
             var name = path.Substring(i + 5).Split('/').Last();

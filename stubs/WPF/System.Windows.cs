@@ -132,6 +132,8 @@ namespace System.Windows.Controls
 
     public class ListView : Primitives.Selector { }
 
+    public class ContextMenu : Primitives.MenuBase { }
+
     public class TabControl : Primitives.Selector { }
 }
 
@@ -142,6 +144,8 @@ namespace System.Windows.Controls.Primitives
         public bool IsReadOnly { get; set; }
         public void ScrollToEnd() { }
     }
+
+    public abstract class MenuBase : ItemsControl { }
 
     public class Selector : ItemsControl
     {

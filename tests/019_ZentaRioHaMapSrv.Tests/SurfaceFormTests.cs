@@ -65,6 +65,24 @@ public class SurfaceFormTests
     }
 
     [Fact]
+    public async Task PointsChosenAsTheElevationSourceAreKeptForTheNetworkBuilderOnly()
+    {
+        await MakeProject();
+        using var frm = new frmElevationInterpolation();
+        var info = new CHaNetworkBuilderInfo();
+        Assert.True(frm.Init(info));
+        frm.Show();
+        frm.optMethodPoint.Checked = true;
+        Assert.True(frm.cmbPointLayer.Visible);
+        Assert.False(frm.cmbRasterLayer.Visible || frm.chkPipeLength.Enabled);
+
+        // Only the raster method extracts here: the point choice is recorded, the junctions keep their elevations.
+        Host.Click(frm.cmdCalculate);
+        Assert.Equal((int)en_ElevationExtractMethod.Point, info.m_nElevationExtractMethod);
+        Assert.Equal((1.0, 1.0), Elevations());
+    }
+
+    [Fact]
     public async Task ContourDialogBuildsTheLevelsOfARangeAndSavesThem()
     {
         await MakeProject();

@@ -1026,6 +1026,7 @@ namespace ZentaRio.HaMapSrv.Forms
             resources.ApplyResources(optMethodPoint, "optMethodPoint");
             optMethodPoint.Name = "optMethodPoint";
             optMethodPoint.TabStop = true;
+            optMethodPoint.Tag = "2";
             optMethodPoint.UseVisualStyleBackColor = false;
             optMethodPoint.CheckedChanged += new EventHandler(optMethod_CheckedChanged);
 
