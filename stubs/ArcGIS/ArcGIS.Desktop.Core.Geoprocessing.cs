@@ -65,6 +65,9 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                 // A shapefile "folder/name[.shp]" (kept by this host as folder/name.json).
                 if (ws == null && System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".json")))
                     return (new FileSystemDatastore(new FileSystemConnectionPath(new Uri(System.IO.Path.GetDirectoryName(path)), FileSystemDatastoreType.Shapefile)), System.IO.Path.GetFileNameWithoutExtension(path));
+                // A layer of the active map, by its name.
+                if (ws == null && ArcGIS.Desktop.Mapping.MapView.Active?.Map.FindLayers(path).OfType<ArcGIS.Desktop.Mapping.FeatureLayer>().FirstOrDefault()?.GetFeatureClass() is FeatureClass fc)
+                    return ((Geodatabase)fc.GetDatastore(), fc.GetName());
                 if (ws == null) throw new ArgumentException("Not a geodatabase table: " + path);
                 return (new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(ws))), path);
             }
@@ -127,6 +130,41 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                             sb.Create(new FeatureClassDescription(name, fields, new ShapeDescription(type, sr) { HasZ = V(5) == "ENABLED" }));
                             if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
                             return new GPResult { ReturnValue = path + "/" + name };
+                        }
+                    case "analysis.near":
+                        {
+                            // in_features, near_features, search_radius, location, angle, method, field_names ("NEAR_FID name;NEAR_DIST name"):
+                            // each input row gets the id of and distance to the nearest near feature within the radius, -1 when there is none.
+                            var (g, t) = Split(V(0), env);
+                            var names = V(6).Split(';').Select(p => p.Trim().Split(' ')).Where(p => p[0] != "").ToDictionary(p => p[0].ToUpperInvariant(), p => p[p.Length - 1]);
+                            string fid = names.TryGetValue("NEAR_FID", out var f1) ? f1 : "NEAR_FID", dist = names.TryGetValue("NEAR_DIST", out var f2) ? f2 : "NEAR_DIST";
+                            var def = g.GetDefinition<TableDefinition>(t);
+                            var fields = def.GetFields().Select(f => new FieldDescription(f)).ToList();
+                            if (def.FindField(fid) < 0) fields.Add(new FieldDescription(fid, FieldType.Integer));
+                            if (def.FindField(dist) < 0) fields.Add(new FieldDescription(dist, FieldType.Double));
+                            var sb = new SchemaBuilder(g);
+                            sb.Modify(new TableDescription(t, fields));
+                            if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
+                            double radius = double.TryParse(V(2).Split(' ')[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var r) && r > 0 ? r : double.MaxValue;
+                            var near = new List<(long id, ArcGIS.Core.Geometry.Geometry shape)>();
+                            foreach (var p in V(1).Split(';'))
+                            {
+                                var (ng, nt) = Split(p, env);
+                                using (var c = ng.OpenDataset<Table>(nt).Search(null, false))
+                                    while (c.MoveNext()) near.Add((c.Current.GetObjectID(), ((Feature)c.Current).GetShape()));
+                            }
+                            using (var c = g.OpenDataset<Table>(t).Search(null, false))
+                                while (c.MoveNext())
+                                {
+                                    var row = (Feature)c.Current;
+                                    var best = near.Select(n => (n.id, d: ArcGIS.Core.Geometry.GeometryEngine.Instance.Distance(row.GetShape(), n.shape))).Where(n => n.d <= radius)
+                                        .OrderBy(n => n.d).DefaultIfEmpty((id: -1L, d: -1.0)).First();
+                                    row[fid] = best.id;
+                                    row[dist] = best.d;
+                                    row.Store();
+                                }
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(0) };
                         }
                     case "deleterows":
                         {
