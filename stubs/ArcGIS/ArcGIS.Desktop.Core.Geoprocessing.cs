@@ -1,6 +1,8 @@
-// A stand-in of the GIS host's geoprocessing tools (ArcGIS.Desktop.Core.Geoprocessing) for building and running Program: the schema tools run on the JSON tables, other tools report that this host lacks them.
+// A stand-in of the GIS host's geoprocessing tools (ArcGIS.Desktop.Core.Geoprocessing) for building and running Program: the schema, copy, join, near and field-calculation tools run on the JSON tables (Python expressions through python3), other tools report that this host lacks them.
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Data.DDL;
+using ArcGIS.Core.Geometry;
+using Newtonsoft.Json.Linq;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
 
 namespace ArcGIS.Desktop.Core.Geoprocessing
@@ -62,8 +64,8 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             if (i < 0)
             {
                 var ws = env?.FirstOrDefault(e => e.Key == "workspace").Value;
-                // A shapefile "folder/name[.shp]" (kept by this host as folder/name.json).
-                if (ws == null && System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".json")))
+                // A shapefile "folder/name[.shp]" (kept by this host as folder/name.json), or a dBASE table "folder/name.dbf".
+                if (ws == null && (System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".json")) || path.EndsWith(".dbf", StringComparison.OrdinalIgnoreCase)))
                     return (new FileSystemDatastore(new FileSystemConnectionPath(new Uri(System.IO.Path.GetDirectoryName(path)), FileSystemDatastoreType.Shapefile)), System.IO.Path.GetFileNameWithoutExtension(path));
                 // A layer of the active map, by its name.
                 if (ws == null && ArcGIS.Desktop.Mapping.MapView.Active?.Map.FindLayers(path).OfType<ArcGIS.Desktop.Mapping.FeatureLayer>().FirstOrDefault()?.GetFeatureClass() is FeatureClass fc)
@@ -78,6 +80,95 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             ["TEXT"] = FieldType.String, ["FLOAT"] = FieldType.Single, ["DOUBLE"] = FieldType.Double, ["SHORT"] = FieldType.SmallInteger,
             ["LONG"] = FieldType.Integer, ["DATE"] = FieldType.Date, ["GUID"] = FieldType.GUID, ["BLOB"] = FieldType.Blob,
         };
+
+        /// <summary>A datastore folder: a *.gdb, or a folder that keeps shapefiles.</summary>
+        static Geodatabase Folder(string path) => path.TrimEnd('/', '\\').EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) ? new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(path)))
+            : new FileSystemDatastore(new FileSystemConnectionPath(new Uri(path), FileSystemDatastoreType.Shapefile));
+
+        /// <summary>Field maps "NAME "alias" editable nullable required length type precision scale,rule,delimiter,source,FIELD,start,end;...": each output field and its source field.</summary>
+        static List<(FieldDescription field, string source)> FieldMap(string map) => map.Split(';').Where(m => m.Trim() != "").Select(m =>
+        {
+            var parts = m.Split(',');
+            var head = parts[0].Trim().Split(' ');
+            var field = new FieldDescription(head[0], Types.TryGetValue(head[head.Length - 3], out var ft) ? ft : FieldType.String) { Length = int.TryParse(head[head.Length - 4], out var len) ? len : 0 };
+            return (field, parts[parts.Length - 3].Split('.').Last());
+        }).ToList();
+
+        /// <summary>The fields of a table other than its object ID and shape, each copied from itself.</summary>
+        static List<(FieldDescription field, string source)> Own(TableDefinition def) =>
+            def.GetFields().Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry).Select(f => (field: new FieldDescription(f), source: f.Name)).ToList();
+
+        /// <summary>A new feature class (replacing one of the same name, as the host overwrites outputs) with the shape of like and the fields.</summary>
+        static FeatureClass Create(Geodatabase g, string name, FeatureClassDefinition like, IEnumerable<FieldDescription> fields)
+        {
+            var sb = new SchemaBuilder(g);
+            if (g.Store.Get(name) != null) sb.Delete(new TableDescription(g.GetDefinition<TableDefinition>(name)));
+            sb.Create(new FeatureClassDescription(name, fields, new ShapeDescription(like.GetShapeType(), like.GetSpatialReference()) { HasZ = like.HasZ() }));
+            if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
+            return g.OpenDataset<FeatureClass>(name);
+        }
+
+        /// <summary>The table's fields with the new ones added (fields it has already are kept as they are).</summary>
+        static void AddFields(Geodatabase g, string t, IEnumerable<FieldDescription> add)
+        {
+            var def = g.GetDefinition<TableDefinition>(t);
+            var fields = def.GetFields().Select(f => new FieldDescription(f)).ToList();
+            fields.AddRange(add.Where(f => def.FindField(f.Name) < 0).GroupBy(f => f.Name.ToUpperInvariant()).Select(x => x.First()));
+            var sb = new SchemaBuilder(g);
+            sb.Modify(new TableDescription(t, fields));
+            if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
+        }
+
+        /// <summary>
+        /// The input's features that the where clause passes, written to a new feature class with the mapped fields (all the input's
+        /// without a field mapping); split writes each segment of a line as a feature of its own, numbered ORIG_SEQ from 1, with ORIG_FID.
+        /// </summary>
+        static void Export(string input, Geodatabase og, string name, string where, string fieldMapping, IEnumerable<KeyValuePair<string, string>> env, bool split = false)
+        {
+            var (g, t) = Split(input, env);
+            var src = g.OpenDataset<FeatureClass>(t);
+            var map = fieldMapping.Trim() == "" ? Own(src.GetDefinition()) : FieldMap(fieldMapping);
+            var fields = map.Select(m => m.field).ToList();
+            if (split) fields.AddRange(new[] { new FieldDescription("ORIG_FID", FieldType.Integer), new FieldDescription("ORIG_SEQ", FieldType.Integer) });
+            var dst = Create(og, name, src.GetDefinition(), fields);
+            using (var c = src.Search(new QueryFilter { WhereClause = where }, false))
+                while (c.MoveNext())
+                {
+                    var row = (Feature)c.Current;
+                    var shape = row.GetShape();
+                    var pieces = split && shape is Polyline line ? line.Parts.SelectMany(p => p).Select(s => (ArcGIS.Core.Geometry.Geometry)PolylineBuilderEx.CreatePolyline(s, line.SpatialReference)).ToList() : new List<ArcGIS.Core.Geometry.Geometry> { shape };
+                    for (int seq = 1; seq <= pieces.Count; seq++)
+                        using (var buf = dst.CreateRowBuffer())
+                        {
+                            buf[dst.GetDefinition().GetShapeField()] = pieces[seq - 1];
+                            foreach (var (field, source) in map) buf[field.Name] = row[source];
+                            if (split) { buf["ORIG_FID"] = row.GetObjectID(); buf["ORIG_SEQ"] = seq; }
+                            dst.CreateRow(buf);
+                        }
+                }
+            og.Store.Flush();
+        }
+
+        static string Key(object v) => v == null ? null : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture).Trim();
+
+        /// <summary>Values of a Python 3 expression (fields as !NAME!) for each row, with the code block defined first: one python3 process for all rows.</summary>
+        static List<object> Python(string expression, string codeBlock, JArray rows)
+        {
+            const string script = "import json,re,sys\nd=json.load(sys.stdin)\nexec(d['code'],globals())\n" +
+                "e=re.sub(r'!([^!]+)!',lambda m:'_r[%r]'%m.group(1),d['expr'])\nprint(json.dumps([eval(e,globals(),{'_r':r}) for r in d['rows']]))";
+            var psi = new System.Diagnostics.ProcessStartInfo("python3") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.Arguments = "-c \"" + script + "\"";
+            using (var p = System.Diagnostics.Process.Start(psi))
+            {
+                p.StandardInput.Write(new JObject { ["code"] = codeBlock ?? "", ["expr"] = expression, ["rows"] = rows }.ToString());
+                p.StandardInput.Close();
+                var output = p.StandardOutput.ReadToEnd();
+                var error = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0) throw new Exception("The expression failed: " + error.Trim().Split('\n').Last());
+                return JArray.Parse(output).Select(v => (v as JValue)?.Value).ToList();
+            }
+        }
 
         static IGPResult Run(string tool, IReadOnlyList<string> v, IEnumerable<KeyValuePair<string, string>> env)
         {
@@ -170,6 +261,118 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                         {
                             var (g, t) = Split(V(0), env);
                             g.OpenDataset<Table>(t).DeleteRows(null);
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(0) };
+                        }
+                    case "merge":
+                        {
+                            // inputs "a;b", output, field mapping (none: fields matched by name), ADD_SOURCE_INFO (MERGE_SRC), field match mode
+                            var ins = V(0).Split(';').Select(p => (path: p, fc: Split(p, env))).Select(i => (i.path, fc: i.fc.gdb.OpenDataset<FeatureClass>(i.fc.table))).ToList();
+                            var fields = ins.SelectMany(i => Own(i.fc.GetDefinition())).Select(m => m.field).GroupBy(f => f.Name.ToUpperInvariant()).Select(x => x.First()).ToList();
+                            if (V(3) == "ADD_SOURCE_INFO") fields.Add(new FieldDescription("MERGE_SRC", FieldType.String));
+                            var (og, name) = Split(V(1), env);
+                            var dst = Create(og, name, ins[0].fc.GetDefinition(), fields);
+                            foreach (var (path, fc) in ins)
+                                using (var c = fc.Search(null, false))
+                                    while (c.MoveNext())
+                                        using (var buf = dst.CreateRowBuffer())
+                                        {
+                                            buf[dst.GetDefinition().GetShapeField()] = ((Feature)c.Current).GetShape();
+                                            foreach (var (field, source) in Own(fc.GetDefinition())) buf[field.Name] = c.Current[source];
+                                            if (V(3) == "ADD_SOURCE_INFO") buf["MERGE_SRC"] = path;
+                                            dst.CreateRow(buf);
+                                        }
+                            og.Store.Flush();
+                            return new GPResult { ReturnValue = V(1) };
+                        }
+                    case "joinfield":
+                        {
+                            // in_data, in_field, join_table, join_field, fields ("" = all), USE_FM with a field mapping (else the fields):
+                            // each input row gets the fields' values of the first join row whose join field equals its in_field.
+                            var (g, t) = Split(V(0), env);
+                            var (jg, jt) = Split(V(2), env);
+                            var join = jg.OpenDataset<Table>(jt);
+                            var jdef = join.GetDefinition();
+                            var map = V(5) == "USE_FM" ? FieldMap(V(6)) : V(4).Trim() == "" ? Own(jdef)
+                                : V(4).Split(';').Select(n => jdef.GetFields()[jdef.FindField(n)]).Select(f => (field: new FieldDescription(f), source: f.Name)).ToList();
+                            var rows = new Dictionary<string, Row>();
+                            using (var c = join.Search(null, false))
+                                while (c.MoveNext()) if (Key(c.Current[V(3)]) is string k && !rows.ContainsKey(k)) rows[k] = c.Current;
+                            AddFields(g, t, map.Select(m => m.field));
+                            using (var c = g.OpenDataset<Table>(t).Search(null, false))
+                                while (c.MoveNext())
+                                {
+                                    if (!(Key(c.Current[V(1)]) is string k) || !rows.TryGetValue(k, out var j)) continue;
+                                    foreach (var (field, source) in map) c.Current[field.Name] = j[source];
+                                    c.Current.Store();
+                                }
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(0) };
+                        }
+                    case "conversion.exportfeatures":
+                        {
+                            // in_features, out_features, where_clause, use_field_alias_as_name, field_mapping, sort_field
+                            var (og, name) = Split(V(1), env);
+                            Export(V(0), og, name, V(2), V(4), env);
+                            return new GPResult { ReturnValue = V(1) };
+                        }
+                    case "conversion.featureclasstofeatureclass":
+                        {
+                            // in_features, out_path, out_name, where_clause, field_mapping, config_keyword
+                            Export(V(0), Folder(V(1).Replace('\\', '/')), System.IO.Path.GetFileNameWithoutExtension(V(2)), V(3), V(4), env);
+                            return new GPResult { ReturnValue = V(1) + "/" + V(2) };
+                        }
+                    case "splitline":
+                        {
+                            // in_features, out_feature_class: one line feature per segment
+                            var (og, name) = Split(V(1), env);
+                            Export(V(0), og, name, "", "", env, split: true);
+                            return new GPResult { ReturnValue = V(1) };
+                        }
+                    case "calculategeometryattributes":
+                        {
+                            // in_features, "FIELD PROPERTY;..." (a missing field is added as a double), length unit, area unit, coordinate system, format
+                            var (g, t) = Split(V(0), env);
+                            var props = V(1).Split(';').Select(p => p.Trim().Split(' ')).Where(p => p.Length == 2).ToList();
+                            AddFields(g, t, props.Select(p => new FieldDescription(p[0], FieldType.Double)));
+                            using (var c = g.OpenDataset<Table>(t).Search(null, false))
+                                while (c.MoveNext())
+                                {
+                                    var pts = ((Multipart)((Feature)c.Current).GetShape()).Points;
+                                    foreach (var p in props)
+                                        switch (p[1].ToUpperInvariant())
+                                        {
+                                            case "LINE_START_X": c.Current[p[0]] = pts[0].X; break;
+                                            case "LINE_START_Y": c.Current[p[0]] = pts[0].Y; break;
+                                            case "LINE_END_X": c.Current[p[0]] = pts[pts.Count - 1].X; break;
+                                            case "LINE_END_Y": c.Current[p[0]] = pts[pts.Count - 1].Y; break;
+                                            default: throw new NotSupportedException("The geometry property " + p[1] + " is not available in this host.");
+                                        }
+                                    c.Current.Store();
+                                }
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(0) };
+                        }
+                    case "calculatefield":
+                        {
+                            // in_table, field (added with field_type when missing), expression, expression_type, code_block, field_type
+                            if (!V(3).Equals("PYTHON3", StringComparison.OrdinalIgnoreCase)) throw new NotSupportedException("The expression type " + V(3) + " is not available in this host.");
+                            var (g, t) = Split(V(0), env);
+                            AddFields(g, t, new[] { new FieldDescription(V(1), Types.TryGetValue(V(5), out var ft) ? ft : FieldType.String) });
+                            var names = System.Text.RegularExpressions.Regex.Matches(V(2), "!([^!]+)!").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).Distinct().ToList();
+                            var rows = new List<Row>();
+                            var values = new JArray();
+                            using (var c = g.OpenDataset<Table>(t).Search(null, false))
+                                while (c.MoveNext())
+                                {
+                                    rows.Add(c.Current);
+                                    values.Add(new JObject(names.Select(n => new JProperty(n, c.Current[n] == null ? JValue.CreateNull() : JToken.FromObject(c.Current[n])))));
+                                }
+                            if (rows.Count > 0)
+                            {
+                                var results = Python(V(2), V(4), values);
+                                for (int i = 0; i < rows.Count; i++) { rows[i][V(1)] = results[i]; rows[i].Store(); }
+                            }
                             g.Store.Flush();
                             return new GPResult { ReturnValue = V(0) };
                         }

@@ -122,6 +122,25 @@ public class ModuleTests
     }
 
     [Fact]
+    public void RefreshMapTurnsAValveToTheBearingOfThePipeItFeeds()
+    {
+        AddJunction(2000, 2000);
+        AddJunction(2100, 2100);
+        Host.Sketch("ToolsEdit_AddPipe", PolylineBuilderEx.CreatePolyline(new[] { Pt(2000, 2000), Pt(2100, 2100) }, Host.Sr));
+        var valves = Ids("Valve");
+        Host.Sketch("ToolsEdit_AddValve", Pt(2050, 2050));
+        var valve = Ids("Valve").Except(valves).Single();
+
+        Host.Shown.Clear();
+        Host.Click("ButtonsView_RefreshMap");
+        Assert.DoesNotContain(Host.Shown, t => t.Contains("GP"));
+        // The angle of the first segment of the pipe leaving the valve, counter-clockwise from the X axis, lands in LDMTYPE.
+        using var c = Layer("Valve").Search(new QueryFilter { WhereClause = "MOID = '" + valve + "'" });
+        Assert.True(c.MoveNext());
+        Assert.Equal("45", c.Current["LDMTYPE"]);
+    }
+
+    [Fact]
     public void ActivateDomainActivatesTheDomainFacilities()
     {
         Host.Shown.Clear();
