@@ -28,7 +28,25 @@ static class ProHost
         SynchronizationContext.SetSynchronizationContext(context);
         // While an add-in's modal dialog runs its own message loop, the add-ins' posted work goes on, as under the host's dispatcher.
         var pump = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
-        pump.Tick += (s, e) => context.Drain();
+        pump.Tick += (s, e) =>
+        {
+            context.Drain();
+            // A message box is printed and answered with its default button, as the host's own are.
+            bool answered = false;
+            foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                answered = true;
+                Console.WriteLine("[message box] " + box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box));
+                if (box.AcceptButton != null) box.AcceptButton.PerformClick(); else box.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+            // Clicks given after a button go to the map, with the current tool, once the button waits for a pick there.
+            if (!answered && _picks != null && FrameworkApplication.ActiveTool is MapTool tool && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal))
+            {
+                var picks = _picks;
+                _picks = null;
+                _ = Draw(tool, picks);
+            }
+        };
         var run = Run(args);
         context.RunUntilIdle(run);
         if (run.IsFaulted) { Console.WriteLine("[host] failed: " + run.Exception.GetBaseException().Message); return 1; }
@@ -49,7 +67,8 @@ static class ProHost
         Console.WriteLine("[host] modules created: " + FrameworkApplication.Modules.Count);
 
         await Project.OpenAsync(args[0]);
-        // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks.
+        // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks,
+        // after a button's name the clicks on the map that it waits for.
         for (int i = 1; i < args.Length; i++)
         {
             var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',')).ToList();
@@ -63,50 +82,59 @@ static class ProHost
         var type = FrameworkApplication.FindType(name, typeof(PlugIn)) ?? throw new ArgumentException("No button or tool " + name + " in the add-ins.");
         if (typeof(Button).IsAssignableFrom(type))
         {
+            _picks = coords.Count > 0 ? coords : null;
             ((System.Windows.Input.ICommand)FrameworkApplication.GetPlugInWrapper(name, true)).Execute(null);
             // The click's async work ends before the next name runs.
             while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
+            _picks = null;
         }
         else if (typeof(MapTool).IsAssignableFrom(type))
         {
             // A tool that is already current keeps its state and takes the next sketch, as when the user draws again.
             if (FrameworkApplication.CurrentTool != name) await FrameworkApplication.SetCurrentToolAsync(name);
-            var tool = (MapTool)FrameworkApplication.ActiveTool;
-            var view = MapView.Active;
-            var points = coords.Select(a => a.Split(',')).Select(p => MapPointBuilderEx.CreateMapPoint(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture), view.Map.SpatialReference)).ToList();
-            if (points.Count == 0) return;
-            // The tool starts without a sketch; each click adds its point to a sketch tool's sketch before the tool
-            // hears it (a rectangle or circle is one drag: down at the first point, up at the last).
-            await view.ClearSketchAsync();
-            bool drag = tool.IsSketchTool && (tool.SketchType == SketchGeometryType.Rectangle || tool.SketchType == SketchGeometryType.Circle);
-            var drawn = new List<MapPoint>();
-            Geometry last = null;
-            for (int i = 0; i < points.Count; i++)
-            {
-                var p = points[i];
-                if (tool.IsSketchTool)
-                {
-                    // A sketch the tool cleared starts again; one it set itself is drawn on.
-                    var current = await view.GetCurrentSketchAsync();
-                    if (current == null || tool.SketchType == SketchGeometryType.Point) drawn.Clear();
-                    else if (current != last) drawn = current is Multipart m ? m.Points.Select(q => MapPointBuilderEx.CreateMapPoint(q.X, q.Y, view.Map.SpatialReference)).ToList() : new List<MapPoint> { (MapPoint)current };
-                    drawn.Add(p);
-                    await view.SetCurrentSketchAsync(last = Sketch(tool.SketchType, drawn));
-                }
-                var e = new MapViewMouseButtonEventArgs(view, view.MapToClient(p));
-                if (!drag || i == 0) { tool.OnToolMouseDown(e); if (e.Handled) await tool.HandleMouseDownAsync(e); }
-                if (!drag || i == points.Count - 1) tool.OnToolMouseUp(new MapViewMouseButtonEventArgs(view, view.MapToClient(p)));
-            }
-            // A line or polygon is ended with a double-click on its last point.
-            if (tool.IsSketchTool && !drag && points.Count > 1) tool.OnToolDoubleClick(new MapViewMouseButtonEventArgs(view, view.MapToClient(points[points.Count - 1])));
-            // The sketch is finished unless the tool already finished or cleared it.
-            if (tool.IsSketchTool && await view.GetCurrentSketchAsync() is Geometry sketch)
-            {
-                await view.ClearSketchAsync();
-                Console.WriteLine("[host] sketch " + sketch.ToJson() + " completed: " + await tool.OnSketchCompleteAsync(sketch));
-            }
+            await Draw((MapTool)FrameworkApplication.ActiveTool, coords);
         }
         else throw new ArgumentException(name + " is neither a button nor a map tool.");
+    }
+
+    static List<string> _picks;
+
+    /// <summary>The user's clicks on the map at the given points with the tool, and the sketch they draw.</summary>
+    static async Task Draw(MapTool tool, List<string> coords)
+    {
+        var view = MapView.Active;
+        var points = coords.Select(a => a.Split(',')).Select(p => MapPointBuilderEx.CreateMapPoint(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture), view.Map.SpatialReference)).ToList();
+        if (points.Count == 0) return;
+        // The tool starts without a sketch; each click adds its point to a sketch tool's sketch before the tool
+        // hears it (a rectangle or circle is one drag: down at the first point, up at the last).
+        await view.ClearSketchAsync();
+        bool drag = tool.IsSketchTool && (tool.SketchType == SketchGeometryType.Rectangle || tool.SketchType == SketchGeometryType.Circle);
+        var drawn = new List<MapPoint>();
+        Geometry last = null;
+        for (int i = 0; i < points.Count; i++)
+        {
+            var p = points[i];
+            if (tool.IsSketchTool)
+            {
+                // A sketch the tool cleared starts again; one it set itself is drawn on.
+                var current = await view.GetCurrentSketchAsync();
+                if (current == null || tool.SketchType == SketchGeometryType.Point) drawn.Clear();
+                else if (current != last) drawn = current is Multipart m ? m.Points.Select(q => MapPointBuilderEx.CreateMapPoint(q.X, q.Y, view.Map.SpatialReference)).ToList() : new List<MapPoint> { (MapPoint)current };
+                drawn.Add(p);
+                await view.SetCurrentSketchAsync(last = Sketch(tool.SketchType, drawn));
+            }
+            var e = new MapViewMouseButtonEventArgs(view, view.MapToClient(p));
+            if (!drag || i == 0) { tool.OnToolMouseDown(e); if (e.Handled) await tool.HandleMouseDownAsync(e); }
+            if (!drag || i == points.Count - 1) tool.OnToolMouseUp(new MapViewMouseButtonEventArgs(view, view.MapToClient(p)));
+        }
+        // A line or polygon is ended with a double-click on its last point.
+        if (tool.IsSketchTool && !drag && points.Count > 1) tool.OnToolDoubleClick(new MapViewMouseButtonEventArgs(view, view.MapToClient(points[points.Count - 1])));
+        // The sketch is finished unless the tool already finished or cleared it.
+        if (tool.IsSketchTool && await view.GetCurrentSketchAsync() is Geometry sketch)
+        {
+            await view.ClearSketchAsync();
+            Console.WriteLine("[host] sketch " + sketch.ToJson() + " completed: " + await tool.OnSketchCompleteAsync(sketch));
+        }
     }
 
     /// <summary>The geometry the user would have drawn with the tool's sketch type through the given points.</summary>
