@@ -131,6 +131,7 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             var fields = map.Select(m => m.field).ToList();
             if (split) fields.AddRange(new[] { new FieldDescription("ORIG_FID", FieldType.Integer), new FieldDescription("ORIG_SEQ", FieldType.Integer) });
             var dst = Create(og, name, src.GetDefinition(), fields);
+            var shapeField = dst.GetDefinition().GetShapeField();
             using (var c = src.Search(new QueryFilter { WhereClause = where }, false))
                 while (c.MoveNext())
                 {
@@ -140,7 +141,7 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                     for (int seq = 1; seq <= pieces.Count; seq++)
                         using (var buf = dst.CreateRowBuffer())
                         {
-                            buf[dst.GetDefinition().GetShapeField()] = pieces[seq - 1];
+                            buf[shapeField] = pieces[seq - 1];
                             foreach (var (field, source) in map) buf[field.Name] = row[source];
                             if (split) { buf["ORIG_FID"] = row.GetObjectID(); buf["ORIG_SEQ"] = seq; }
                             dst.CreateRow(buf);
@@ -209,8 +210,7 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                         {
                             // out_path (a *.gdb, or a folder that keeps shapefiles), out_name, geometry_type, template, has_m, has_z, spatial_reference
                             var path = V(0).Replace('\\', '/').TrimEnd('/');
-                            var g = path.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) ? new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(path)))
-                                : new FileSystemDatastore(new FileSystemConnectionPath(new Uri(path), FileSystemDatastoreType.Shapefile));
+                            var g = Folder(path);
                             var name = System.IO.Path.GetFileNameWithoutExtension(V(1));
                             var type = V(2).ToUpperInvariant() == "POINT" ? ArcGIS.Core.Geometry.GeometryType.Point : V(2).ToUpperInvariant() == "MULTIPOINT" ? ArcGIS.Core.Geometry.GeometryType.Multipoint
                                 : V(2).ToUpperInvariant() == "POLYLINE" ? ArcGIS.Core.Geometry.GeometryType.Polyline : ArcGIS.Core.Geometry.GeometryType.Polygon;
@@ -229,13 +229,7 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                             var (g, t) = Split(V(0), env);
                             var names = V(6).Split(';').Select(p => p.Trim().Split(' ')).Where(p => p[0] != "").ToDictionary(p => p[0].ToUpperInvariant(), p => p[p.Length - 1]);
                             string fid = names.TryGetValue("NEAR_FID", out var f1) ? f1 : "NEAR_FID", dist = names.TryGetValue("NEAR_DIST", out var f2) ? f2 : "NEAR_DIST";
-                            var def = g.GetDefinition<TableDefinition>(t);
-                            var fields = def.GetFields().Select(f => new FieldDescription(f)).ToList();
-                            if (def.FindField(fid) < 0) fields.Add(new FieldDescription(fid, FieldType.Integer));
-                            if (def.FindField(dist) < 0) fields.Add(new FieldDescription(dist, FieldType.Double));
-                            var sb = new SchemaBuilder(g);
-                            sb.Modify(new TableDescription(t, fields));
-                            if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
+                            AddFields(g, t, new[] { new FieldDescription(fid, FieldType.Integer), new FieldDescription(dist, FieldType.Double) });
                             double radius = double.TryParse(V(2).Split(' ')[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var r) && r > 0 ? r : double.MaxValue;
                             var near = new List<(long id, ArcGIS.Core.Geometry.Geometry shape)>();
                             foreach (var p in V(1).Split(';'))
@@ -272,16 +266,20 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                             if (V(3) == "ADD_SOURCE_INFO") fields.Add(new FieldDescription("MERGE_SRC", FieldType.String));
                             var (og, name) = Split(V(1), env);
                             var dst = Create(og, name, ins[0].fc.GetDefinition(), fields);
+                            var shapeField = dst.GetDefinition().GetShapeField();
                             foreach (var (path, fc) in ins)
+                            {
+                                var own = Own(fc.GetDefinition());
                                 using (var c = fc.Search(null, false))
                                     while (c.MoveNext())
                                         using (var buf = dst.CreateRowBuffer())
                                         {
-                                            buf[dst.GetDefinition().GetShapeField()] = ((Feature)c.Current).GetShape();
-                                            foreach (var (field, source) in Own(fc.GetDefinition())) buf[field.Name] = c.Current[source];
+                                            buf[shapeField] = ((Feature)c.Current).GetShape();
+                                            foreach (var (field, source) in own) buf[field.Name] = c.Current[source];
                                             if (V(3) == "ADD_SOURCE_INFO") buf["MERGE_SRC"] = path;
                                             dst.CreateRow(buf);
                                         }
+                            }
                             og.Store.Flush();
                             return new GPResult { ReturnValue = V(1) };
                         }
