@@ -72,6 +72,7 @@ namespace DuckDB.NET.Data
                 duckdb_close(ref _database);
                 throw new DuckDBException("Could not connect to " + builder.DataSource);
             }
+            spatial_register(_connection);
             _state = ConnectionState.Open;
         }
 

@@ -55,6 +55,8 @@ namespace DuckDB.NET.Native
         [DllImport(Lib)] internal static extern int duckdb_bind_double(IntPtr statement, long index, double value);
         [DllImport(Lib)] internal static extern int duckdb_bind_varchar(IntPtr statement, long index, byte[] value);
         [DllImport(Lib)] internal static extern int duckdb_execute_prepared(IntPtr statement, out DuckDBResult result);
+        // DuckDB's spatial extension cannot be loaded here: its stand-in (stubs/native/duckdb_spatial.c) adds ST_Read.
+        [DllImport("duckdb_spatial")] internal static extern int spatial_register(IntPtr connection);
 
         internal static byte[] ToUtf8(string s) => s == null ? null : Encoding.UTF8.GetBytes(s + "\0");
 
