@@ -25,19 +25,29 @@ public class InfoSyncTests
     }
 
     [Fact]
-    public void FormMainUploadsTheModelFolderToItsRemote()
+    public void FormMainUploadsTheNamedModelFolderAndPrintsItsProject()
     {
-        string local = NewFolder(), remote = NewFolder();
-        File.WriteAllText(Path.Combine(local, "project.ini"), "[General]");
+        // The sync button passes the product's name: the model folder of that name in the Local setting.
+        string root = NewFolder(), remote = NewFolder(), local = Path.Combine(root, "GarsaLor Pro");
+        Directory.CreateDirectory(local);
+        File.WriteAllText(Path.Combine(local, "Net.aprx"), "{}");
+        File.WriteAllText(Path.Combine(local, "map.ldb"), "lock");
         File.WriteAllText(Path.Combine(remote, "stale.txt"), "old");
+        InfoSync.Properties.Settings.Default.Local = root;
         InfoSync.Properties.Settings.Default.Remote = remote;
         InfoSync.Properties.Settings.Default.Command = 0;
-
-        string log = RunForm(new FormMain(local));
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        string log;
+        try { log = RunForm(new FormMain("GarsaLor Pro")); }
+        finally { Console.SetOut(console); }
 
         Assert.Contains("Synced.", log);
-        Assert.True(File.Exists(Path.Combine(remote, "project.ini")));
+        Assert.True(File.Exists(Path.Combine(remote, "Net.aprx")));
+        Assert.False(File.Exists(Path.Combine(remote, "map.ldb")));
         Assert.False(File.Exists(Path.Combine(remote, "stale.txt")));
+        Assert.Equal(Path.Combine(local, "Net.aprx"), output.ToString().Trim().Split('\n').Last());
     }
 
     [Fact]
