@@ -172,8 +172,10 @@ int WritePrivateProfileStringW(const wchar *app, const wchar *key, const wchar *
 /* The DLL search folder: libraries are found beside the program here, so the call only succeeds. */
 int SetDllDirectoryW(const wchar *path) { return 1; }
 
-/* Libraries named by a Windows path: a "loaded" library is the file itself, so its handle is a copy
-   of its path, given only while the file exists. */
+/* Libraries named by a Windows path: a "loaded" library is the file itself, given only while the file
+   exists. Its handle is a small number (its place in the table of loaded files, from 1), so that a
+   caller may keep it in 32 bits; each load counts, and the last FreeLibrary of a handle lets its place go.
+   A handle not in the table frees nothing. */
 static char *existing(const wchar *file) {
     char *f = path_of(file);
     if (!f) return NULL;
@@ -182,8 +184,27 @@ static char *existing(const wchar *file) {
     fclose(t);
     return f;
 }
-void *LoadLibraryW(const wchar *file) { return existing(file); }
-int FreeLibrary(void *module) { free(module); return module != NULL; }
+#define MAX_LIBRARIES 256
+static struct { char *path; int loads; } libraries[MAX_LIBRARIES];
+void *LoadLibraryW(const wchar *file) {
+    char *f = existing(file);
+    int i, empty = -1;
+    if (!f) return NULL;
+    for (i = 0; i < MAX_LIBRARIES; i++) {
+        if (libraries[i].path && !strcmp(libraries[i].path, f)) { libraries[i].loads++; free(f); return (void *)(intptr_t)(i + 1); }
+        if (!libraries[i].path && empty < 0) empty = i;
+    }
+    if (empty < 0) { free(f); return NULL; }
+    libraries[empty].path = f;
+    libraries[empty].loads = 1;
+    return (void *)(intptr_t)(empty + 1);
+}
+int FreeLibrary(void *module) {
+    intptr_t i = (intptr_t)module - 1;
+    if (i < 0 || i >= MAX_LIBRARIES || !libraries[i].path) return 0;
+    if (--libraries[i].loads == 0) { free(libraries[i].path); libraries[i].path = NULL; }
+    return 1;
+}
 void *GetModuleHandleW(const wchar *file) { char *f = existing(file); int loaded = f != NULL; free(f); return loaded ? (void *)1 : NULL; }
 
 /* The section names of an ini file (ANSI call), each ending in a 0, with one more 0 after the last;
