@@ -89,16 +89,18 @@ static void put(char **o, const char *key, int key_len, const char *value, int v
 }
 
 /* A filter's lists under the names rclone gives them (options/get's "filter" block); a plain flag
-   such as "includeRule": true is no filter of rclone's and is left out. */
+   such as "includeRule": true is no filter of rclone's and is left out. The product names the
+   same excluded names "exclude" (001) or "filesFrom" (010): both are exclude rules. */
 static void filter_member(const char *key, int len, const char *value, int value_len, char **o) {
-    static const char *names[][2] = { { "exclude", "ExcludeRule" }, { "include", "IncludeRule" }, { "filter", "FilterRule" } };
+    static const char *names[][2] = { { "exclude", "ExcludeRule" }, { "filesFrom", "ExcludeRule" }, { "include", "IncludeRule" }, { "filter", "FilterRule" } };
     if (*value != '[') return;
-    for (int i = 0; i < 3; i++)
+    for (int i = 0; i < 4; i++)
         if ((int)strlen(names[i][0]) == len && !strncasecmp(key, names[i][0], len)) { key = names[i][1]; len = (int)strlen(key); }
     put(o, key, len, value, value_len);
 }
 
 static void input_member(const char *key, int len, const char *value, int value_len, char **o) {
+    if (len == 6 && !strncmp(key, "_async", 6)) return; /* the sync runs to its end at once */
     if (len == 3 && !strncmp(key, "opt", 3)) { put(o, "_config", 7, value, value_len); return; }
     if (len == 6 && !strncmp(key, "filter", 6) && *value == '{') {
         put(o, "_filter", 7, "{", 1);
@@ -109,7 +111,8 @@ static void input_member(const char *key, int len, const char *value, int value_
     put(o, key, len, value, value_len);
 }
 
-/* The call's input as rclone reads it: "opt" becomes "_config" and "filter" becomes "_filter". */
+/* The call's input as rclone reads it: "opt" becomes "_config" and "filter" becomes "_filter";
+   "_async" is dropped, since the rclone process ends with the call. */
 static char *rc_input(const char *input) {
     char *out = malloc(strlen(input) * 2 + 16), *o = out;
     const char *s = input;
