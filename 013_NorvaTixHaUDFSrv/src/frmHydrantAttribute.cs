@@ -182,7 +182,7 @@ namespace NorvaTix.HaUDFSrv
               }
               else
               {
-                pFp.CellType = FpSpreadWrap.CellTypeInteger;
+                pFp.CellType = FpSpreadWrap.CellTypeEdit;
               }
             }
             else if (pField.m_nType == DBConst.XDBFieldType.XDB_NUMERIC)

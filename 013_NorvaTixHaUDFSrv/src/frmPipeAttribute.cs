@@ -150,7 +150,7 @@ namespace NorvaTix.HaUDFSrv
                                     }
                                     else
                                     {
-                                        spd2.CellType = FpSpreadWrap.CellTypeInteger;
+                                        spd2.CellType = FpSpreadWrap.CellTypeEdit;
                                     }
                                 }
                             }

@@ -204,6 +204,49 @@ public class UDFTests
         Assert.Contains(Host.Shown, t => t.Contains(NorvaTix.HaUDFSrv.Properties.Resources.STR_COULD_NOT_ACCESS_UDF_OUTPUT_FILES));
     }
 
+    /// <summary>In an attribute editor's first sheet the user types the text into the element's cell under the column so titled.</summary>
+    static void Type(System.Windows.Forms.Form editor, string id, string title, string text)
+    {
+        var sheet = ((FarPoint.Win.Spread.FpSpread)editor.GetType().GetField("fpSpread1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)).ActiveSheet;
+        int row = Enumerable.Range(0, sheet.RowCount).Single(r => sheet.Cells[r, 1].Text == id);
+        int col = Enumerable.Range(0, sheet.ColumnCount).Single(c => sheet.Columns[c].Label == title);
+        sheet.Cells[row, col].Text = text;
+    }
+
+    [Fact]
+    public void J6_TheHydrantEditorSavesTheStreetTypedIn()
+    {
+        Host.Answer = f =>
+        {
+            if (!(f is frmHydrantAttribute d)) return false;
+            Type(d, "H2", NorvaTix.HaUDFSrv.Properties.Resources.STR_STREET, "Cedar St");
+            d.tBar_ButtonClick(d._tBar_Button1, EventArgs.Empty);
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsUDFEditHydrantAttribute"); }
+        finally { Host.Answer = f => false; }
+        Assert.Equal("Cedar St", Convert.ToString(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, "H2"), "STREET")).Trim());
+    }
+
+    [Fact]
+    public void J6b_ThePipeEditorSavesTheMaterialTypedIn()
+    {
+        // The user inserts the pipes' default records, then types a material.
+        Host.Answer = f =>
+        {
+            if (!(f is frmPipeAttribute d)) return false;
+            d.tBar_ButtonClick(d._tBar_Button6, EventArgs.Empty);
+            Type(d, "P2", NorvaTix.HaUDFSrv.Properties.Resources.STR_MATERIAL, "CI");
+            d.tBar_ButtonClick(d._tBar_Button1, EventArgs.Empty);
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsUDFEditPipeAttribute"); }
+        finally { Host.Answer = f => false; }
+        Assert.Equal("CI", Convert.ToString(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe, "P2"), "MATERIAL")).Trim());
+    }
+
     [Fact]
     public void J1b_ReimportingAHydrantIdAddsNoSecondHydrant()
     {
