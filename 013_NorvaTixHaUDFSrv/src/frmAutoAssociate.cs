@@ -397,6 +397,13 @@ namespace NorvaTix.HaUDFSrv
                         return true;
                     });
 
+                 // The table is closed before the review writes the same table, so the record last
+                 // linked here is not written back over the review's values later.
+                 if (oTable != null)
+                 {
+                     oTable.Reset();
+                 }
+                 oTable = null;
                  // The connectivity review runs only after a complete linking pass. Any early exit
                  // or exception skips it.
                  if(returnValue == true)

@@ -124,6 +124,7 @@ public class UDFTests
         Assert.Equal("P2", Pipe(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, "V1"));
         // The connectivity review that follows keeps each point's distance to its pipe.
         Assert.Equal(5.0, Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, "H1"), "HX_DIST2PI")));
+        Assert.Equal(5.0, Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, "H2"), "HX_DIST2PI")));
         Assert.Equal(3.0, Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, "V1"), "HX_DIST2PI")));
     }
 
