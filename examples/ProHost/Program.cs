@@ -1,6 +1,6 @@
-// The GIS host's part for the add-ins: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...]]...
+// The GIS host's part for the add-ins: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
 // creates the add-ins' modules (assemblies beside it that use the host API), opens the project folder,
-// clicks the button or activates the tool and hands it the sketch, and prints what the host was asked to show.
+// clicks the button or activates the tool and hands it the sketch, picks the combo box's item, and prints what the host was asked to show.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
@@ -18,7 +18,7 @@ static class ProHost
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...]]...");
+            Console.WriteLine("usage: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
             return 2;
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
@@ -79,6 +79,9 @@ static class ProHost
 
     static async Task RunPlugIn(string name, List<string> coords)
     {
+        // A combo box is named with the item the user picks: ComboBoxClass=Item.
+        string item = name.Contains('=') ? name.Substring(name.IndexOf('=') + 1) : null;
+        if (item != null) name = name.Substring(0, name.IndexOf('='));
         var type = FrameworkApplication.FindType(name, typeof(PlugIn)) ?? throw new ArgumentException("No button or tool " + name + " in the add-ins.");
         if (typeof(Button).IsAssignableFrom(type))
         {
@@ -94,7 +97,17 @@ static class ProHost
             if (FrameworkApplication.CurrentTool != name) await FrameworkApplication.SetCurrentToolAsync(name);
             await Draw((MapTool)FrameworkApplication.ActiveTool, coords);
         }
-        else throw new ArgumentException(name + " is neither a button nor a map tool.");
+        else if (typeof(ComboBox).IsAssignableFrom(type) && item != null)
+        {
+            // The user opens the list, which the add-in fills, and picks the item.
+            var combo = (ComboBox)FrameworkApplication.Get(type, true);
+            combo.OnDropDownOpened();
+            Console.WriteLine("[host] combo box " + type.FullName + " lists " + string.Join(", ", combo.ItemCollection.Select(i => i.Text))
+                + " (" + ((combo.SelectedItem as ComboBoxItem)?.Text ?? "none") + " selected)");
+            combo.SelectedItem = combo.ItemCollection.FirstOrDefault(i => i.Text == item) ?? throw new ArgumentException("No item " + item + " in " + name + ".");
+            while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
+        }
+        else throw new ArgumentException(name + " is neither a button, a map tool nor a combo box with its item.");
     }
 
     static List<string> _picks;

@@ -12,6 +12,7 @@ using ArcGIS.Desktop.Framework.Contracts;
 [assembly: InternalsVisibleTo("010_NorvaTixHaGUI.Tests")]
 [assembly: InternalsVisibleTo("005_NorvaTixHaPZMSrv.Tests")]
 [assembly: InternalsVisibleTo("025_NorvaTixHaAllocSrv.Tests")]
+[assembly: InternalsVisibleTo("013_NorvaTixHaUDFSrv.Tests")]
 
 namespace ArcGIS.Desktop.Framework
 {

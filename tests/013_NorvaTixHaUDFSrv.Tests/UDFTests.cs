@@ -249,6 +249,21 @@ public class UDFTests
     }
 
     [Fact]
+    public void J7_TheRibbonZoneListMakesTheChosenZoneActive()
+    {
+        // A second zone beside the one the zone manager made, as the zone manager writes it.
+        string first = NorvaTix.HaUDFSrv.Controls.conDocWin.Default.GetActiveFlush();
+        Host.Add(Path.Combine("UDF", "UDFRUN"), "ID", "Z2", "ZONE_SEQ", 2);
+        var combo = (ArcGIS.Desktop.Framework.Contracts.ComboBox)ArcGIS.Desktop.Framework.FrameworkApplication.Get(typeof(ComboBoxFlushZone), true);
+        combo.OnDropDownOpened();
+        Assert.Equal(new[] { first, "Z2" }, combo.ItemCollection.Select(i => i.Text));
+        Assert.Equal(first, (combo.SelectedItem as ArcGIS.Desktop.Framework.Contracts.ComboBoxItem)?.Text);
+        Host.Run(() => { combo.SelectedItem = combo.ItemCollection[1]; return Task.CompletedTask; });
+        Assert.Equal("Z2", NorvaTix.HaUDFSrv.Controls.conDocWin.Default.GetActiveFlush());
+        Assert.Equal("Z2", mdlHaUDFSrv.GetUDFInfo().m_sActiveZone);
+    }
+
+    [Fact]
     public void J1b_ReimportingAHydrantIdAddsNoSecondHydrant()
     {
         var table = Host.Table(Path.Combine(Host.Root, "Source.gdb"), "Hydrants");
