@@ -179,11 +179,11 @@ public abstract class AddInTestHost : IDisposable
         foreach (var row in rows) AddRecord(CHaXDBSrv.Instance.OpenTableEx(nTableInfo), row);
     }
 
-    /// <summary>A table of the given definition with more fields, as NAME:C:width or NAME:N:width:decimals.</summary>
+    /// <summary>A table of the given definition with more fields, as NAME:C:width, NAME:L:1 or NAME:N:width:decimals.</summary>
     public static void CreateTable(HnTableInfo info, string folder, string file, string fields)
     {
         foreach (var f in fields.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(':')))
-            info.Add(f[0], f[0], f[1] == "C" ? DBConst.XDBFieldType.ftString : f.Length > 3 && f[3] != "0" ? DBConst.XDBFieldType.ftDouble : DBConst.XDBFieldType.ftInteger, int.Parse(f[2]), f.Length > 3 ? int.Parse(f[3]) : 0);
+            info.Add(f[0], f[0], f[1] == "C" ? DBConst.XDBFieldType.ftString : f[1] == "L" ? DBConst.XDBFieldType.ftBoolean : f.Length > 3 && f[3] != "0" ? DBConst.XDBFieldType.ftDouble : DBConst.XDBFieldType.ftInteger, int.Parse(f[2]), f.Length > 3 ? int.Parse(f[3]) : 0);
         info.m_nTotalFields = info.Count();
         Assert.True(CHaXDBSrv.Instance.CreateDBFTable(info, folder, file));
     }
@@ -312,7 +312,8 @@ public abstract class AddInTestHost : IDisposable
 
     /// <summary>
     /// The engine's tables of the project database as its template has them (every table the table-info service
-    /// describes, empty, and the field map), with the BASE scenario; switchContext makes the add-in's services current.
+    /// describes, empty, and the field map), with the BASE scenario and the review rules; switchContext makes the
+    /// add-in's services current.
     /// </summary>
     public static void MakeTables(Action switchContext)
     {
@@ -333,6 +334,20 @@ public abstract class AddInTestHost : IDisposable
         // The field map (field titles by element table) as the template has it (its info lacks SEQ), empty.
         CreateTable(new HnTableInfo(), Dir, "FLDMAP.DBF", "ID:C:32,SEQ:N:11:0,FIELD:C:32,TITLE:C:60,HELP:C:254");
         AddRecord(CHaXDBSrv.Instance.OpenTableEx(91), "ID", "BASE", "DESCRIPT", "Base scenario");
+        // The review rules (table info 120 names the table only) in the field order the review manager reads: ID,
+        // description, turn-off, execution type, warning level, nine fields it leaves alone, the lower/upper range
+        // flags and values, the rule's code; one rule, turned on, for each check the review code runs itself. The
+        // distance rules flag what lies within their lower bound ("10 < Value" is valid).
+        CreateTable(new HnTableInfo(), Dir, "MRRULE.DBF", "ID:C:20,DESCRIPT:C:200,TURNOFF:L:1,EXECTYPE:N:4:0,WARNLEVEL:N:4:0,"
+            + string.Concat(Enumerable.Range(6, 9).Select(i => "RESERVED" + i + ":C:20,"))
+            + "EXLOWER:L:1,EXLOWERVAL:N:20:9,EXUPPER:L:1,EXUPPERVAL:N:20:9,EMITTEMPER:L:1,EMITTERVAL:N:20:9,PIPETEMPER:L:1,PIPEVAL:N:20:9,LANGCODE:N:4:0");
+        void Rule(string id, string text, double distance = 0) => AddRecord(CHaXDBSrv.Instance.OpenTableEx(120), "ID", id, "DESCRIPT", text,
+            "TURNOFF", false, "EXECTYPE", 1, "WARNLEVEL", 1, "EXLOWER", distance > 0, "EXLOWERVAL", distance > 0 ? (object)distance : null, "EXUPPER", false,
+            "EMITTEMPER", false, "PIPETEMPER", false, "LANGCODE", 0);
+        Rule("ER-2001", "Pipe identical to another pipe");
+        Rule("ER-1105", "Junction close to another junction", 10);
+        Rule("ER-1106", "Junction close to a pipe not joined to it", 50);
+        Rule("ER-2112", "Pipe crossing another pipe");
     }
 
     /// <summary>The texts of the message boxes shown; a test may answer a dialog itself (true when it did).</summary>
