@@ -122,7 +122,11 @@ namespace System.Windows.Controls
         public void Clear() => Text = "";
     }
 
-    public class ItemCollection : ObservableCollection<object> { }
+    public class ItemCollection : ObservableCollection<object>
+    {
+        /// <summary>Adds the item and returns its index, as WPF's does.</summary>
+        public new int Add(object newItem) { base.Add(newItem); return Count - 1; }
+    }
 
     public class ItemsControl : Control
     {

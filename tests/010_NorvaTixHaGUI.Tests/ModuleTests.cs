@@ -141,6 +141,42 @@ public class ModuleTests
     }
 
     [Fact]
+    public void ReviewManagerValidateListsEachFaultAndPutsItsElementsInTheDomain()
+    {
+        // Two identical pipes, two junctions 4 apart, a junction 30 from a pipe and two crossing pipes, drawn with the tools.
+        string Pipe(double x1, double y1, double x2, double y2)
+        {
+            var before = Ids("Pipe");
+            Host.Sketch("ToolsEdit_AddPipe", PolylineBuilderEx.CreatePolyline(new[] { Pt(x1, y1), Pt(x2, y2) }, Host.Sr));
+            return Ids("Pipe").Except(before).Single();
+        }
+        AddJunction(5000, 5000);
+        AddJunction(5200, 5000);
+        var same = new[] { Pipe(5000, 5000, 5200, 5000), Pipe(5000, 5000, 5200, 5000) };
+        var close = new[] { AddJunction(5000, 5300), AddJunction(5004, 5300) };
+        var split = AddJunction(5100, 5030);
+        foreach (var (x, y) in new[] { (5500.0, 4900.0), (5500.0, 5100.0), (5400.0, 5000.0), (5600.0, 5000.0) }) AddJunction(x, y);
+        var crossing = new[] { Pipe(5500, 4900, 5500, 5100), Pipe(5400, 5000, 5600, 5000) };
+
+        Host.Answer = f =>
+        {
+            if (!(f is frmReviewManager m)) return false;
+            Host.Find<System.Windows.Forms.CheckBox>(m, "chkAddDomain").Checked = true;
+            Host.Find<System.Windows.Forms.Button>(m, "cmdValidate").PerformClick();
+            Host.Find<System.Windows.Forms.Button>(m, "cmdClose").PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsView_ReviewManager"); }
+        finally { Host.Answer = f => false; }
+
+        var found = ((System.Windows.Controls.ListView)CMsgSrv.Instance.MsgListView).Items.Cast<Obvebex.Common.ProUI.CHnMsgItemInfo>().Select(i => i.RuleID + " " + i.ElementID).ToList();
+        foreach (var fault in same.Select(id => "ER-2001 " + id).Concat(close.Select(id => "ER-1105 " + id)).Append("ER-1106 " + split).Concat(crossing.Select(id => "ER-2112 " + id)))
+            Assert.Contains(fault, found);
+        foreach (var id in close.Append(split)) Assert.True(CHaXDBSrv.Instance.RecSeek(id, 19), id + " in DMNODE");
+        foreach (var id in same.Concat(crossing)) Assert.True(CHaXDBSrv.Instance.RecSeek(id, 18), id + " in DMLINK");
+    }
+
+    [Fact]
     public void ActivateDomainActivatesTheDomainFacilities()
     {
         Host.Shown.Clear();
