@@ -454,12 +454,12 @@ namespace Obvebex.Common.Core
 
                 string sCBTablePath = "";
                 string sGeoTablePath = "";
-                // A domain delete passes the domain and domain-multi table paths to Hx_DeleteSS; a
+                // A domain delete passes the domain's link and node table paths to Hx_DeleteSS; a
                 // selection delete passes the link and node table paths instead.
                 if (bIsDomain)
                 {
-                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoANode);
-                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoALink);
+                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMLink);
+                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMNode);
                 }
                 else
                 {

@@ -350,6 +350,8 @@ namespace Obvebex.Common.Core
                 {
                     m_oReturnObj = pGeometry;
                     m_bSucceeded = true;
+                    // A pick of elements selects those in the circle and lists them in the CB tables.
+                    await CHaMapSelection.ExcuteHotSelection(m_nTargetElm, pGeometry);
                     if (m_bSucceeded || !m_bEnforced)
                     {
                         m_bSelectElement = false;

@@ -79,7 +79,7 @@ namespace NorvaTix.HaGUI
                     if (pPolyline.PointCount < 1)
                         return false;
                     pNodeFeat = await CHaMapSelection.SelectElement(Obvebex.Common.Core.EN_GISClasses.la_node,
-                        pPolyline.Points[pPolyline.PointCount - 1], bActivateElm: true);
+                        pPolyline.Points[pPolyline.PointCount - 1], bActivateElm: false);
                     if (pNodeFeat == null || pNodeFeat.GetShape().GeometryType is not GeometryType.Point)
                     {
                         var sketchPolyline = new PolylineBuilderEx(pPolyline);
@@ -153,7 +153,7 @@ namespace NorvaTix.HaGUI
                     var pt = MapView.Active.ClientToMap(e.ClientPoint);
                     Geometry pBuffGeom = mdlHaGUI.GetBufferedGeometry(pt);
                     Feature? pFeat = null;
-                    Feature? lineFeature = await CHaMapSelection.SelectElement( Obvebex.Common.Core.EN_GISClasses.la_network_link, pBuffGeom, bActivateElm: true);
+                    Feature? lineFeature = await CHaMapSelection.SelectElement( Obvebex.Common.Core.EN_GISClasses.la_network_link, pBuffGeom, bActivateElm: false);
                     // The first click only picks the pipe to redraw; sketching is armed only when
                     // a link was found under the cursor.
                     if (!m_bStartSketch)
@@ -193,7 +193,7 @@ namespace NorvaTix.HaGUI
                                 await MapView.Active.ClearSketchAsync();
                                 return;
                             }
-                            pClickFeat = await CHaMapSelection.SelectElement( Obvebex.Common.Core.EN_GISClasses.la_node, pBuffGeom, bActivateElm: true);
+                            pClickFeat = await CHaMapSelection.SelectElement( Obvebex.Common.Core.EN_GISClasses.la_node, pBuffGeom, bActivateElm: false);
 
                             if (pClickFeat == null)
                             {
@@ -207,7 +207,7 @@ namespace NorvaTix.HaGUI
                         if (string.IsNullOrEmpty(m_sStartID))
                         {
                             pClickFeat = await CHaMapSelection.SelectElement( Obvebex.Common.Core.EN_GISClasses.la_node,
-                                pPolyline.Points[0], bActivateElm: true);
+                                pPolyline.Points[0], bActivateElm: false);
                             if (pClickFeat == null || pClickFeat.GetShape().GeometryType is not GeometryType.Point)
                             {
                                 try

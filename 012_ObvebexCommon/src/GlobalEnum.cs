@@ -92,7 +92,7 @@ namespace Obvebex.Common
             WasteWater = InfoSewer, INFOWORKS = InfoSewer, ArcGIS = 5, MapCalc = 6, Delivery = 7,
             // Names the map service uses
             g_enumGarsaLor = GarsaLor, Legacy = GarsaLor, MappingMode = GarsaLor, VIEW_OutputDisplay = GarsaLor, HYDRA = GarsaLor,
-            et_InfoWorks = INFOWORKS, InfoWorksCS = INFOWORKS, WaterGEMS = 10, ModelSrv = 11, DesignSrv = 12, SOLVER = 13,
+            et_InfoWorks = INFOWORKS, InfoWorksCS = INFOWORKS, WaterGEMS = 10, ModelSrv = GarsaLor, DesignSrv = 12, SOLVER = 13,
             // Names the main add-in uses
             HYDROXYPRO_TYPE = GarsaLor, HYDROMODSWMM_TYPE = InfoSWMM, HYDROENGINE_TYPE = InfoSewer, GARSALOR = GarsaLor
         }

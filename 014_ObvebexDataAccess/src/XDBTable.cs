@@ -88,7 +88,7 @@ namespace Obvebex.DataAccess
 		{
 			// Other members pass m_DBF to the server without checking it, so use them only after a
 			// successful Init.
-			return (this.m_DBF != null);	
+			return (this.m_DBF != null && this.m_DBF.isValid() != 0);	
 		}
 
 

@@ -7,6 +7,7 @@
 #include <string.h>
 #include <strings.h>
 #include <unistd.h>
+#include <dirent.h>
 
 static int app_open = 0;
 static char project[4096];
@@ -152,26 +153,81 @@ const char *Hx_AppGetPrjIDFolder(int id) {
 }
 int Hx_PrjSave(const char *name) { return project[0] != 0; }
 
-/* ID suggestions per ID type: header + next number, moving on by the increment once consumed. */
-static struct { char hdr[64]; int next, inc; } sugg[256];
+/* Whether the project's table (a dBASE file of its database folder, system string 8005, found by name
+   whatever its case) holds the ID in its ID field (else its first field); deleted records do not count. */
+static int held(const char *table, const char *sid) {
+    char dir[1024], path[2048] = "";
+    unsigned char h[32], fd[32];
+    int found = 0, off = 1, len = 0, o = 1, k = (int)strlen(sid);
+    strncpy(dir, Hx_GetSysStr(8005), sizeof dir - 1);
+    dir[sizeof dir - 1] = 0;
+    for (char *p = dir; *p; p++) if (*p == '\\') *p = '/';
+    DIR *d = opendir(dir);
+    if (!d) return 0;
+    for (struct dirent *e; (e = readdir(d)); ) if (!strcasecmp(e->d_name, table)) { snprintf(path, sizeof path, "%s/%s", dir, e->d_name); break; }
+    closedir(d);
+    FILE *f = path[0] ? fopen(path, "rb") : NULL;
+    if (!f) return 0;
+    if (fread(h, 1, 32, f) == 32) {
+        long n = h[4] | h[5] << 8 | h[6] << 16 | (long)h[7] << 24;
+        int hl = h[8] | h[9] << 8, rl = h[10] | h[11] << 8;
+        for (int first = 1; fread(fd, 1, 1, f) == 1 && fd[0] != 0x0d && fread(fd + 1, 1, 31, f) == 31; o += fd[16], first = 0)
+            if (first || !strncasecmp((char *)fd, "ID", 11)) { off = o; len = fd[16]; }
+        char *r = malloc(rl > 0 ? rl : 1);
+        fseek(f, hl, SEEK_SET);
+        for (long i = 0; i < n && !found && rl > 0 && fread(r, 1, rl, f) == (size_t)rl; i++) {
+            if (r[0] == '*' || k > len || off + len > rl || strncasecmp(r + off, sid, k)) continue;
+            found = 1;
+            for (int j = k; j < len; j++) if (r[off + j] != ' ') found = 0;
+        }
+        free(r);
+    }
+    fclose(f);
+    return found;
+}
+
+/* ID suggestions per ID type: the header and next number that the product sets, moving on by the
+   increment once consumed. A type not set yet has its usual header (the network elements, types 0-5:
+   J, T, R, PU, V, P; other types none) from 1 by 1. With ID suggestion off (system flag 5004) a type
+   with a header suggests the header alone, which the product numbers itself. An element's number
+   skips the IDs that the project's node and link tables already hold. */
+static struct { char hdr[64]; int next, inc, set; } sugg[256];
+static const char *usual[] = { "J", "T", "R", "PU", "V", "P" };
+static void suggset(int type) {
+    if (sugg[type].set) return;
+    sugg[type].set = 1;
+    strcpy(sugg[type].hdr, type < 6 ? usual[type] : "");
+    sugg[type].next = sugg[type].inc = 1;
+}
 void Hx_IDSetSuggestion(int type, const char *hdr, int next, int inc) {
     if (type < 0 || type >= 256) return;
     strncpy(sugg[type].hdr, hdr ? hdr : "", sizeof sugg[0].hdr - 1);
     sugg[type].next = next;
     sugg[type].inc = inc;
+    sugg[type].set = 1;
 }
 int Hx_IDGetSuggestion(int type, char *hdr, int *next, int *inc) {
     if (type < 0 || type >= 256) return 0;
+    suggset(type);
     strcpy(hdr, sugg[type].hdr);
     *next = sugg[type].next;
     *inc = sugg[type].inc;
     return 1;
 }
-const char *Hx_IDSuggest(int type) {
+/* The type's header and next number, moved on past the IDs that the project's tables hold. */
+static const char *numbered(int type, const char *table) {
     static char id[96];
+    suggset(type);
+    for (;;) {
+        snprintf(id, sizeof id, "%s%d", sugg[type].hdr, sugg[type].next);
+        if (type >= 6 || !(held("NODE.DBF", id) || held("LINK.DBF", id) || (table && held(table, id)))) return id;
+        sugg[type].next += sugg[type].inc > 0 ? sugg[type].inc : 1;
+    }
+}
+const char *Hx_IDSuggest(int type) {
     if (type < 0 || type >= 256) return "";
-    snprintf(id, sizeof id, "%s%d", sugg[type].hdr, sugg[type].next);
-    return id;
+    suggset(type);
+    return sugg[type].hdr[0] && !Hx_GetSysBoolEx(5004) ? sugg[type].hdr : numbered(type, NULL);
 }
 void Hx_IDConsumed(int type, const char *sid) {
     if (type >= 0 && type < 256 && !strcasecmp(sid ? sid : "", Hx_IDSuggest(type))) sugg[type].next += sugg[type].inc ? sugg[type].inc : 1;
@@ -325,17 +381,24 @@ const char *Hx_OutputElementIDs(void *h, int type) { return ""; }
 int Hx_OutputElementData(void *h, int type, int field, int time, int dec, float *v, int *dir, int n) { return 0; }
 unsigned char Hx_DBFix(const char *t) { return app_open; }
 int Hx_DataEngineMakeInput(const char *db, const char *model, int opt, int prg) { return 0; }
-/* A new element ID for a table, as the engine's ID dialog suggests it (no dialog here): the prefix, or
-   the table file's first letter, and the next number counted per table, e.g. J1, J2 for JUNCTION.DBF. */
+/* A new element ID for a table, as the engine's ID dialog suggests it (no dialog here): for an element's
+   table (JUNCTION, TANK, RES, PUMP, VALVE, PIPE) its type's header and next number; for another table
+   the prefix, or the table file's first letter, and the next number counted per table, e.g. X1, X2 for
+   XLOAD.DBF. Never an ID that the project's node and link tables, or the table itself, hold. */
 int Hx_GetNewID(const char *table, char *id, char *descript, const char *prefix, void *h) {
+    static const char *elms[] = { "JUNCTION.DBF", "TANK.DBF", "RES.DBF", "PUMP.DBF", "VALVE.DBF", "PIPE.DBF" };
     static struct { char table[256]; int next; } ids[64];
     static int nids = 0;
     const char *name = table ? table : "";
     for (const char *p = name; *p; p++) if (*p == '\\' || *p == '/') name = p + 1;
     int i = 0;
+    while (i < 6 && strcasecmp(elms[i], name)) i++;
+    if (i < 6 && !(prefix && *prefix)) { strcpy(id, numbered(i, name)); return 1; }
+    i = 0;
     while (i < nids && strcasecmp(ids[i].table, name)) i++;
     if (i == nids) { if (nids == 64) return 0; strncpy(ids[nids].table, name, 255); ids[nids++].next = 1; }
-    sprintf(id, "%s%d", prefix && *prefix ? prefix : (char[]){ name[0] ? name[0] : 'E', 0 }, ids[i].next++);
+    do sprintf(id, "%s%d", prefix && *prefix ? prefix : (char[]){ name[0] ? name[0] : 'E', 0 }, ids[i].next++);
+    while (held("NODE.DBF", id) || held("LINK.DBF", id) || held(name, id));
     return 1;
 }
 int Hx_GetPanelDataFieldCount(int type) { return 0; }

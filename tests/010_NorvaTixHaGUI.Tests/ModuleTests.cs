@@ -81,6 +81,70 @@ public class ModuleTests
         pipeTable.Reset();
     }
 
+    /// <summary>Two junctions and the pipe between them, digitized with the tools; the pipe's ID.</summary>
+    static string AddPipe(double x1, double y1, double x2, double y2)
+    {
+        AddJunction(x1, y1);
+        AddJunction(x2, y2);
+        var pipes = Ids("Pipe");
+        Host.Sketch("ToolsEdit_AddPipe", PolylineBuilderEx.CreatePolyline(new[] { Pt(x1, y1), Pt(x2, y2) }, Host.Sr));
+        return Ids("Pipe").Except(pipes).Single();
+    }
+
+    [Fact]
+    public void RedrawPipeReshapesThePipePickedFirst()
+    {
+        var pipe = AddPipe(5000, 5000, 5100, 5000);
+        Host.Draw("ToolsEdit_RedrawPipe", Pt(5050, 5000));
+        Host.Draw("ToolsEdit_RedrawPipe", Pt(5000, 5000), Pt(5050, 5050), Pt(5100, 5000));
+        using var c = Layer("Pipe").Search(new QueryFilter { WhereClause = "MOID = '" + pipe + "'" });
+        Assert.True(c.MoveNext());
+        Assert.Equal(new[] { (5000.0, 5000.0), (5050.0, 5050.0), (5100.0, 5000.0) }, ((Polyline)((Feature)c.Current).GetShape()).Points.Select(p => (p.X, p.Y)));
+    }
+
+    [Fact]
+    public void DeleteSelectionHandsThePickedElementsToTheEngine()
+    {
+        var pipe = AddPipe(6000, 6000, 6100, 6000);
+        Host.Click("ButtonsEdit_DeleteSelection", GeometryEngine.Instance.Buffer(Pt(6050, 6000), 20));
+        Assert.DoesNotContain(pipe, Ids("Pipe"));
+        // The engine deletes the elements that the CB link table (7) lists.
+        var cb = CHaXDBSrv.Instance.OpenTableEx(7);
+        Assert.True(cb.SeekRecord(pipe, new Obvebex.DataAccess.HnRecord()));
+        cb.Reset();
+    }
+
+    [Fact]
+    public void DeleteDomainDeletesTheDomainsElementsOnly()
+    {
+        var pipe = AddPipe(7000, 7000, 7100, 7000);
+        var outside = AddJunction(7300, 7000);
+        Host.Sketch("ToolsEdit_SelectElement", PolygonBuilderEx.CreatePolygon(EnvelopeBuilderEx.CreateEnvelope(6950, 6950, 7150, 7050, Host.Sr)));
+        Host.Click("ButtonsDomainFacility_SelectionToDomain");
+        Host.Click("ButtonsEdit_DeleteDomain");
+        Host.Click("ButtonsDomainFacility_ClearDoman");
+        Assert.DoesNotContain(pipe, Ids("Pipe"));
+        Assert.Contains(outside, Ids("Junction"));
+    }
+
+    [Fact]
+    public void NewElementsTakeTheirTypesHeaderAndNoIdTheTablesHold()
+    {
+        // The node table (51) holds IDs from before this run, as a project digitized earlier does.
+        var held = Enumerable.Range(1, 40).Select(i => "J" + i).ToList();
+        foreach (var id in held) Host.AddRecord(CHaXDBSrv.Instance.OpenTableEx(51), "ID", id);
+        var junctions = Ids("Junction");
+        var pipes = Ids("Pipe");
+        AddJunction(8000, 8000);
+        Host.Draw("ToolsEdit_DigitizeNetwork", Pt(8100, 8000), Pt(8200, 8100));
+
+        var added = Ids("Junction").Except(junctions).ToList();
+        Assert.Equal(3, added.Count);
+        Assert.All(added, id => Assert.Matches("^J[0-9]+$", id));
+        Assert.Empty(added.Intersect(held));
+        Assert.Matches("^P[0-9]+$", Ids("Pipe").Except(pipes).Single());
+    }
+
     [Fact]
     public void LocateNodeActivatesTheNodeWithTheGivenId()
     {

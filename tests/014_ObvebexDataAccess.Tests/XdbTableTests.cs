@@ -125,4 +125,17 @@ public class XdbTableTests : IDisposable
 		Assert.Equal(4, t.RecCount(XDBRecAccept.XDBRecAcceptAll));
 		t.Reset();
 	}
+
+	[Fact]
+	public void ATableThatCannotBeOpenedIsNotValid()
+	{
+		Directory.CreateDirectory(dir);
+		var t = new XDBTable { CBPointer = Srv };
+		// The failed open is not reported in a message box here, and its engine error is cleared after.
+		var msg = Srv.m_bErrorMsgOpenFile;
+		Srv.m_bErrorMsgOpenFile = false;
+		try { Assert.False(t.Init(Path.Combine(dir, "MISSING"))); }
+		finally { Srv.m_bErrorMsgOpenFile = msg; Srv.ResetError(); }
+		Assert.False(t.IsValid());
+	}
 }

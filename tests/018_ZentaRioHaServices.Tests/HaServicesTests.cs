@@ -148,6 +148,8 @@ public class HaServicesTests
 		Assert.Equal(id, sys.Hx_AppFindPrjID(prj));
 		Assert.Equal(Path.GetDirectoryName(prj), Marshal.PtrToStringAnsi(sys.Hx_AppGetPrjIDFolder(id)));
 
+		// With ID suggestion on, a suggestion is the header and the next number.
+		Assert.True(sys.Hx_SetSysVar(GlobalEnum.EMSystemVarType.kSVSuggestID, "", 1, 0, true));
 		sys.Hx_IDSetSuggestion(5, "P-", 10, 2);
 		Assert.Equal("P-10", Marshal.PtrToStringAnsi(sys.Hx_IDSuggest(5)));
 		sys.Hx_IDConsumed(5, "P-10");
