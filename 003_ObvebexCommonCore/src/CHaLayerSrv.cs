@@ -347,7 +347,8 @@ namespace Obvebex.Common.Core
                                 }
                             }
 
-                            if (sName.ToUpper() == sFullFilename.ToUpper())
+                            // The separators of either path may lean either way (a path the project keeps, one the host gives).
+                            if (sName.Replace('/', '\\').ToUpper() == sFullFilename.Replace('/', '\\').ToUpper())
                             {
                                 returnValue = I;
                                 break;

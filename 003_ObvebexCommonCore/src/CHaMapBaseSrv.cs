@@ -1164,9 +1164,9 @@ namespace Obvebex.Common.Core
                             if (pFeatureLayer != null)
                             {
                                 // A same-named layer counts only if its source path equals
-                                // sMapPath\layer, ignoring case. A match has its definition query
-                                // cleared, so all features show.
-                                if ((await CHaModelBaseSrv.Instance.GetFeatureLayerFileName((FeatureLayer)layer)).ToUpper() == sDataSource.ToUpper())
+                                // sMapPath\layer, ignoring case and the way its separators lean. A
+                                // match has its definition query cleared, so all features show.
+                                if ((await CHaModelBaseSrv.Instance.GetFeatureLayerFileName((FeatureLayer)layer)).Replace('/', '\\').ToUpper() == sDataSource.Replace('/', '\\').ToUpper())
                                 {
                                     bLayerFound = true;
                                     await CHaLayerSrv.SetDefinitionExpression(pFeatureLayer,string.Empty);

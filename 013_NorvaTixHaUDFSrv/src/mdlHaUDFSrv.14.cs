@@ -566,7 +566,8 @@ namespace NorvaTix.HaUDFSrv
                             // sFullFilename cannot be empty at this point.
                             if (((BasicFeatureLayer)(FeatureLayer)pLayer).ShapeType != esriGeometryType.esriGeometryPoint) sLayerFullFilename = "";
                             if (Strings.UCase(pLayer.Name).IndexOf("UDF OPERATION VALVE") + 1 > 0) sLayerFullFilename = "";
-                            if (sLayerFullFilename.ToUpper() == sFullFilename.ToUpper())
+                            // The separators of either path may lean either way (a path the project keeps, one the host gives).
+                            if (sLayerFullFilename.Replace('/', '\\').ToUpper() == sFullFilename.Replace('/', '\\').ToUpper())
                             {
                                 returnValue = nLayerCount;
                                 break;

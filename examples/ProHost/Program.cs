@@ -1,6 +1,7 @@
 // The GIS host's part for the add-ins: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...]]...
 // creates the add-ins' modules (assemblies beside it that use the host API), opens the project folder,
 // clicks the button or activates the tool and hands it the sketch, and prints what the host was asked to show.
+// Its file dialogs take the files named as file=<path> before, and at the end it closes as the host does.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
@@ -18,7 +19,7 @@ static class ProHost
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: ProHost <projectFolder> [ButtonOrToolClass [x,y x,y ...]]...");
+            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [ButtonOrToolClass [x,y x,y ...]]...");
             return 2;
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
@@ -30,7 +31,7 @@ static class ProHost
         var pump = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
         pump.Tick += (s, e) =>
         {
-            context.Drain();
+            bool busy = context.Drain();
             // A message box is printed and answered with its default button, as the host's own are.
             bool answered = false;
             foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
@@ -39,18 +40,32 @@ static class ProHost
                 Console.WriteLine("[message box] " + box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box));
                 if (box.AcceptButton != null) box.AcceptButton.PerformClick(); else box.DialogResult = System.Windows.Forms.DialogResult.OK;
             }
-            // Clicks given after a button go to the map, with the current tool, once the button waits for a pick there.
-            if (!answered && _picks != null && FrameworkApplication.ActiveTool is MapTool tool && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal))
+            // Each pick given after a button goes to the map, with the current tool, once the button waits for a pick there:
+            // the pick before is drawn, no dialog is open and the add-ins have had nothing to do for two ticks.
+            bool ready = !busy && !answered && _picks.Count > 0 && (_pick == null || _pick.IsCompleted) && FrameworkApplication.ActiveTool is MapTool
+                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal);
+            if (ready && _ready)
             {
-                var picks = _picks;
-                _picks = null;
-                _ = Draw(tool, picks);
+                _pick = Draw((MapTool)FrameworkApplication.ActiveTool, _picks[0].Split(';').ToList());
+                _picks.RemoveAt(0);
+                ready = false;
             }
+            _ready = ready;
         };
         var run = Run(args);
         context.RunUntilIdle(run);
+        // Work that the add-ins' shutdown left running on the thread pool (the assistant's server stopping) ends before the
+        // process does, as Mono fails when the process ends under it.
+        for (var end = DateTime.Now.AddSeconds(5); DateTime.Now < end && PoolBusy(); ) Thread.Sleep(10);
         if (run.IsFaulted) { Console.WriteLine("[host] failed: " + run.Exception.GetBaseException().Message); return 1; }
         return 0;
+    }
+
+    static bool PoolBusy()
+    {
+        ThreadPool.GetMaxThreads(out var workers, out var io);
+        ThreadPool.GetAvailableThreads(out var freeWorkers, out var freeIo);
+        return workers - freeWorkers + io - freeIo > 0;
     }
 
     static async Task Run(string[] args)
@@ -68,13 +83,40 @@ static class ProHost
 
         await Project.OpenAsync(args[0]);
         // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks,
-        // after a button's name the clicks on the map that it waits for.
+        // after a button's name the picks on the map that it waits for; file= names a file for the next file dialogs.
         for (int i = 1; i < args.Length; i++)
         {
-            var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',')).ToList();
+            if (args[i].StartsWith("file="))
+            {
+                // The dialogs of the host (and of the engine) take their user's choices from this list, the first first.
+                var files = Environment.GetEnvironmentVariable("HOST_DIALOG_FILES");
+                var file = Path.GetFullPath(args[i].Substring(5));
+                Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", string.IsNullOrEmpty(files) ? file : files + Path.PathSeparator + file);
+                continue;
+            }
+            var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=")).ToList();
             await RunPlugIn(args[i], coords);
             i += coords.Count;
         }
+        await Shutdown();
+    }
+
+    /// <summary>
+    /// The host's shutdown: when every module can unload, the project is saved if it has changes (the host's question
+    /// answered with its default, Yes) and its maps are kept in its file, the modules are uninitialized and the application exits.
+    /// </summary>
+    static async Task Shutdown()
+    {
+        var keeping = FrameworkApplication.Modules.FirstOrDefault(m => !m.CanUnload());
+        if (keeping != null) { Console.WriteLine("[host] " + keeping.GetType().FullName + " cannot unload: the host stays open"); return; }
+        if (Project.Current is Project project)
+        {
+            if (project.IsDirty) { Console.WriteLine("[message box] Save changes to " + project.Name + "? Yes"); await project.SaveAsync(); }
+            else project.SaveMaps();
+        }
+        foreach (var m in FrameworkApplication.Modules) m.Uninitialize();
+        try { ExitApplication(); } catch (Exception) { }
+        Console.WriteLine("[host] closed");
     }
 
     static async Task RunPlugIn(string name, List<string> coords)
@@ -82,22 +124,30 @@ static class ProHost
         var type = FrameworkApplication.FindType(name, typeof(PlugIn)) ?? throw new ArgumentException("No button or tool " + name + " in the add-ins.");
         if (typeof(Button).IsAssignableFrom(type))
         {
-            _picks = coords.Count > 0 ? coords : null;
+            _picks = coords.ToList();
+            _ready = false;
             ((System.Windows.Input.ICommand)FrameworkApplication.GetPlugInWrapper(name, true)).Execute(null);
             // The click's async work ends before the next name runs.
             while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
-            _picks = null;
+            _picks = new List<string>();
         }
         else if (typeof(MapTool).IsAssignableFrom(type))
         {
             // A tool that is already current keeps its state and takes the next sketch, as when the user draws again.
             if (FrameworkApplication.CurrentTool != name) await FrameworkApplication.SetCurrentToolAsync(name);
-            await Draw((MapTool)FrameworkApplication.ActiveTool, coords);
+            var tool = (MapTool)FrameworkApplication.ActiveTool;
+            await Draw(tool, coords);
+            // The tool's async work on the sketch (and on a sketch it finished itself) ends before the next name runs.
+            await tool.Completing;
+            while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
         }
         else throw new ArgumentException(name + " is neither a button nor a map tool.");
     }
 
-    static List<string> _picks;
+    /// <summary>The picks a button still waits for (the points of one, x,y;x,y, drawn as one sketch), and the one being drawn.</summary>
+    static List<string> _picks = new List<string>();
+    static Task _pick;
+    static bool _ready;
 
     /// <summary>The user's clicks on the map at the given points with the tool, and the sketch they draw.</summary>
     static async Task Draw(MapTool tool, List<string> coords)
@@ -171,6 +221,8 @@ static class ProHost
     {
         if (System.Windows.Application.Current == null) new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
     }
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    static void ExitApplication() => System.Windows.Application.Current?.Shutdown();
 
     /// <summary>Runs posted continuations on the calling thread until the main task and every async void call have finished.</summary>
     sealed class HostContext : SynchronizationContext
@@ -180,7 +232,8 @@ static class ProHost
         public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
         public override void Send(SendOrPostCallback d, object state) => d(state);
         public bool Pending => Volatile.Read(ref _pending) > 0;
-        public void Drain() { while (_queue.TryTake(out var item)) Invoke(item); }
+        /// <summary>Runs the posted work; whether there was any.</summary>
+        public bool Drain() { bool ran = false; while (_queue.TryTake(out var item)) { Invoke(item); ran = true; } return ran; }
         public override void OperationStarted() => Interlocked.Increment(ref _pending);
         public override void OperationCompleted() { if (Interlocked.Decrement(ref _pending) == 0) _queue.Add((_ => { }, null)); }
         /// <summary>A failed add-in call is reported and ends the wait for it; the host stops at once when its own work fails.</summary>

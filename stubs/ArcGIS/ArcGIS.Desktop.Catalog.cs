@@ -1,4 +1,5 @@
-// A stand-in of the GIS host's catalog dialogs (ArcGIS.Desktop.Catalog) for building and running Program: no one answers a dialog here, so it returns no choice.
+// A stand-in of the GIS host's catalog dialogs (ArcGIS.Desktop.Catalog) for building and running Program: the user's choice is the next file the host
+// was given (HOST_DIALOG_FILES, which ProHost's file= arguments fill); with none the dialog returns no choice.
 using ArcGIS.Desktop.Core;
 
 namespace ArcGIS.Desktop.Catalog
@@ -10,7 +11,22 @@ namespace ArcGIS.Desktop.Catalog
         public string InitialLocation { get; set; }
         public bool MultiSelect { get; set; }
         public IList<Item> Items { get; private set; } = new List<Item>();
-        public bool? ShowDialog() { Console.WriteLine("[dialog] " + (Title ?? "Open") + ": no item chosen"); return false; }
+        public bool? ShowDialog()
+        {
+            var file = NextFile();
+            Console.WriteLine("[dialog] " + (Title ?? "Open") + ": " + (file ?? "no item chosen"));
+            if (file == null) return false;
+            Items = new List<Item> { ItemFactory.Instance.Create(file) };
+            return true;
+        }
+
+        /// <summary>The first of the files the host was given for its dialogs (separated by the path separator), taken off the list.</summary>
+        static string NextFile()
+        {
+            var files = (Environment.GetEnvironmentVariable("HOST_DIALOG_FILES") ?? "").Split(new[] { System.IO.Path.PathSeparator }, 2);
+            Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", files.Length > 1 ? files[1] : null);
+            return files[0].Length > 0 ? files[0] : null;
+        }
     }
 }
 

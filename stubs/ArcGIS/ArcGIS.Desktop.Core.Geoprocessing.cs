@@ -99,11 +99,11 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             def.GetFields().Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry).Select(f => (field: new FieldDescription(f), source: f.Name)).ToList();
 
         /// <summary>A new feature class (replacing one of the same name, as the host overwrites outputs) with the shape of like and the fields.</summary>
-        static FeatureClass Create(Geodatabase g, string name, FeatureClassDefinition like, IEnumerable<FieldDescription> fields)
+        static FeatureClass Create(Geodatabase g, string name, FeatureClassDefinition like, IEnumerable<FieldDescription> fields, ArcGIS.Core.Geometry.SpatialReference sr = null)
         {
             var sb = new SchemaBuilder(g);
             if (g.Store.Get(name) != null) sb.Delete(new TableDescription(g.GetDefinition<TableDefinition>(name)));
-            sb.Create(new FeatureClassDescription(name, fields, new ShapeDescription(like.GetShapeType(), like.GetSpatialReference()) { HasZ = like.HasZ() }));
+            sb.Create(new FeatureClassDescription(name, fields, new ShapeDescription(like.GetShapeType(), sr ?? like.GetSpatialReference()) { HasZ = like.HasZ() }));
             if (!sb.Build()) throw new Exception(string.Join("; ", sb.ErrorMessages));
             return g.OpenDataset<FeatureClass>(name);
         }
@@ -123,14 +123,14 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
         /// The input's features that the where clause passes, written to a new feature class with the mapped fields (all the input's
         /// without a field mapping); split writes each segment of a line as a feature of its own, numbered ORIG_SEQ from 1, with ORIG_FID.
         /// </summary>
-        static void Export(string input, Geodatabase og, string name, string where, string fieldMapping, IEnumerable<KeyValuePair<string, string>> env, bool split = false)
+        static void Export(string input, Geodatabase og, string name, string where, string fieldMapping, IEnumerable<KeyValuePair<string, string>> env, bool split = false, ArcGIS.Core.Geometry.SpatialReference sr = null)
         {
             var (g, t) = Split(input, env);
             var src = g.OpenDataset<FeatureClass>(t);
             var map = fieldMapping.Trim() == "" ? Own(src.GetDefinition()) : FieldMap(fieldMapping);
             var fields = map.Select(m => m.field).ToList();
             if (split) fields.AddRange(new[] { new FieldDescription("ORIG_FID", FieldType.Integer), new FieldDescription("ORIG_SEQ", FieldType.Integer) });
-            var dst = Create(og, name, src.GetDefinition(), fields);
+            var dst = Create(og, name, src.GetDefinition(), fields, sr);
             var shapeField = dst.GetDefinition().GetShapeField();
             using (var c = src.Search(new QueryFilter { WhereClause = where }, false))
                 while (c.MoveNext())
@@ -141,7 +141,7 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                     for (int seq = 1; seq <= pieces.Count; seq++)
                         using (var buf = dst.CreateRowBuffer())
                         {
-                            buf[shapeField] = pieces[seq - 1];
+                            buf[shapeField] = sr == null ? pieces[seq - 1] : GeometryEngine.Instance.Project(pieces[seq - 1], sr);
                             foreach (var (field, source) in map) buf[field.Name] = row[source];
                             if (split) { buf["ORIG_FID"] = row.GetObjectID(); buf["ORIG_SEQ"] = seq; }
                             dst.CreateRow(buf);
@@ -319,6 +319,13 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                             // in_features, out_path, out_name, where_clause, field_mapping, config_keyword
                             Export(V(0), Folder(V(1).Replace('\\', '/')), System.IO.Path.GetFileNameWithoutExtension(V(2)), V(3), V(4), env);
                             return new GPResult { ReturnValue = V(1) + "/" + V(2) };
+                        }
+                    case "project":
+                        {
+                            // in_dataset, out_dataset, out_coor_system: the features in a new feature class of that spatial reference
+                            var (og, name) = Split(V(1), env);
+                            Export(V(0), og, name, "", "", env, sr: ArcGIS.Core.Geometry.SpatialReferenceBuilder.FromJson(V(2)));
+                            return new GPResult { ReturnValue = V(1) };
                         }
                     case "splitline":
                         {

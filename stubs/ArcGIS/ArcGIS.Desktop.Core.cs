@@ -1,10 +1,14 @@
-// A stand-in of the GIS host's project API (ArcGIS.Desktop.Core) for building and running Program: a project is a folder (or an .aprx file in it) with its geodatabases and one map.
+// A stand-in of the GIS host's project API (ArcGIS.Desktop.Core) for building and running Program: a project is a folder (or an .aprx file in it) with its
+// geodatabases and maps, which its .aprx keeps.
+using ArcGIS.Core.CIM;
+using ArcGIS.Core.Data;
 using ArcGIS.Desktop.Framework;
 using ArcGIS.Desktop.Mapping;
+using Newtonsoft.Json.Linq;
 
 namespace ArcGIS.Desktop.Core
 {
-    /// <summary>The open project; opening it creates its map, shows it in a map pane and raises the opened event.</summary>
+    /// <summary>The open project; opening it opens its maps (or creates one), shows the first in a map pane and raises the opened event.</summary>
     public class Project
     {
         public static Project Current { get; private set; }
@@ -24,7 +28,7 @@ namespace ArcGIS.Desktop.Core
             if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)))) throw new System.IO.FileNotFoundException("The project was not found.", path);
             if (Current != null) await Events.ProjectClosedEvent.PublishAsync(new Events.ProjectEventArgs(Current));
             Current = new Project { URI = System.IO.Path.GetFullPath(path) };
-            Current.Map = MapFactory.Instance.CreateMap("Map");
+            Current.Map = Current.OpenMaps() ?? MapFactory.Instance.CreateMap("Map");
             foreach (var p in FrameworkApplication.Panes.ToList()) p.Close();
             Console.WriteLine("[host] project " + Current.URI + " opened");
             await FrameworkApplication.Panes.CreateMapPaneAsync(Current.Map);
@@ -38,11 +42,71 @@ namespace ArcGIS.Desktop.Core
         {
             await Events.ProjectSavingEvent.PublishAsync(new Events.ProjectEventArgs(this));
             ArcGIS.Core.Data.GdbStore.FlushAll();
+            SaveMaps();
             IsDirty = false;
             await Events.ProjectSavedEvent.PublishAsync(new Events.ProjectEventArgs(this));
             return true;
         }
         public void SetDirty(bool dirty = true) => IsDirty = dirty;
+
+        /// <summary>
+        /// The project file keeps the maps and their feature and group layers as JSON: each map's name, spatial reference and layers,
+        /// each layer's definition, visibility and its table's folder (relative to the project's folder where it lies in it).
+        /// </summary>
+        internal void SaveMaps()
+        {
+            string Rel(string f) => f.StartsWith(HomeFolderPath + System.IO.Path.DirectorySeparatorChar) ? f.Substring(HomeFolderPath.Length + 1) : f;
+            bool Kept(Layer l) => l is FeatureLayer f && f.FeatureClass != null || l is GroupLayer;
+            JObject Of(Layer l) => new JObject
+            {
+                ["visible"] = l.IsVisible,
+                ["definition"] = JObject.Parse(new CIMLayerDocument { LayerDefinitions = new[] { l.NewDefinition() } }.ToJson()),
+                ["folder"] = l is FeatureLayer f ? Rel(System.IO.Path.GetFullPath(f.FeatureClass.Data.Store.Folder)) : null,
+                ["layers"] = l is GroupLayer g ? new JArray(g.Children.Where(Kept).Select(Of)) : null,
+            };
+            System.IO.File.WriteAllText(URI, new JObject { ["maps"] = new JArray(Maps.Select(m => new JObject
+            {
+                ["name"] = m.Name, ["spatialReference"] = m.SpatialReference == null ? null : JObject.Parse(m.SpatialReference.ToJson()), ["layers"] = new JArray(m.Children.Where(Kept).Select(Of)),
+            })) }.ToString());
+        }
+
+        /// <summary>The maps the project file keeps (see SaveMaps), with their layers; the first of them, or null when it keeps none.</summary>
+        Map OpenMaps()
+        {
+            JObject doc;
+            try { doc = JObject.Parse(System.IO.File.ReadAllText(URI)); } catch (Exception) { return null; }
+            foreach (JObject m in doc["maps"] ?? new JArray())
+            {
+                var map = MapFactory.Instance.CreateMap((string)m["name"]);
+                if (m["spatialReference"] is JObject sr) map.SetSpatialReference(ArcGIS.Core.Geometry.SpatialReferenceBuilder.FromJson(sr.ToString()));
+                OpenLayers(map, m["layers"]);
+            }
+            return Maps.FirstOrDefault();
+        }
+
+        /// <summary>The layers kept for the map or group layer, added in order; a layer whose table is gone is left out.</summary>
+        void OpenLayers(ILayerContainerEdit container, JToken layers)
+        {
+            foreach (JObject l in layers ?? new JArray())
+            {
+                var doc = CIMObject.Read<CIMLayerDocument>(l["definition"].ToString());
+                var def = doc.LayerDefinitions[0];
+                Layer layer;
+                try
+                {
+                    if (def is CIMGroupLayer) layer = LayerFactory.Instance.CreateGroupLayer(container, container is Map m ? m.Children.Count : ((CompositeLayer)container).Children.Count, def.Name);
+                    else
+                    {
+                        var folder = System.IO.Path.Combine(HomeFolderPath, (string)l["folder"]);
+                        var table = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(folder))).OpenDataset<FeatureClass>(((CIMStandardDataConnection)((CIMBasicFeatureLayer)def).FeatureTable.DataConnection).Dataset);
+                        layer = LayerFactory.Instance.CreateLayer<FeatureLayer>(new LayerCreationParams(doc) { Dataset = table, MapMemberPosition = MapMemberPosition.AddToBottom }, container);
+                    }
+                }
+                catch (Exception e) { Console.WriteLine("[host] layer " + def.Name + " not opened: " + e.Message); continue; }
+                layer.SetVisibility((bool?)l["visible"] ?? true);
+                if (layer is GroupLayer g) OpenLayers(g, l["layers"]);
+            }
+        }
 
         internal readonly List<Map> Maps = new List<Map>();
         readonly List<Item> _styles = new List<Item>();
@@ -69,7 +133,12 @@ namespace ArcGIS.Desktop.Core
         public string Name { get; }
         public string Path { get; }
         public string TypeID => GetType().Name;
-        public string Type => System.IO.Directory.Exists(Path) ? (Path.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) ? "File Geodatabase" : "Folder") : System.IO.Path.GetExtension(Path ?? "").TrimStart('.').ToUpperInvariant() + " File";
+        /// <summary>The catalog's type name: a table in a *.gdb folder is a "File Geodatabase Feature Class" or "File Geodatabase Table", a .dbf file a "dBASE Table".</summary>
+        public string Type => System.IO.Directory.Exists(Path) ? (Path.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) ? "File Geodatabase" : "Folder")
+            : (System.IO.Path.GetDirectoryName(Path ?? "") ?? "").EndsWith(".gdb", StringComparison.OrdinalIgnoreCase)
+                ? (ArcGIS.Core.Data.GdbStore.Open(System.IO.Path.GetDirectoryName(Path), false).Get(System.IO.Path.GetFileName(Path))?.ShapeType != null ? "File Geodatabase Feature Class" : "File Geodatabase Table")
+            : string.Equals(System.IO.Path.GetExtension(Path ?? ""), ".dbf", StringComparison.OrdinalIgnoreCase) ? "dBASE Table"
+            : System.IO.Path.GetExtension(Path ?? "").TrimStart('.').ToUpperInvariant() + " File";
     }
     public interface IProjectMultiItem { }
 

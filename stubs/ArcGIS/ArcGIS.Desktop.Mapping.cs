@@ -447,8 +447,9 @@ namespace ArcGIS.Desktop.Mapping
         protected Task<bool> ClearSketchAsync() => MapView.Active?.ClearSketchAsync() ?? Task.FromResult(false);
         protected Task<bool> SetCurrentSketchAsync(Geometry g) => MapView.Active?.SetCurrentSketchAsync(g) ?? Task.FromResult(false);
         protected Task<Geometry> GetCurrentSketchAsync() => MapView.Active?.GetCurrentSketchAsync() ?? Task.FromResult<Geometry>(null);
-        /// <summary>Completes the current sketch, which then ends.</summary>
-        protected Task<bool> FinishSketchAsync() { var g = MapView.Active?.Sketch; MapView.Active?.ClearSketchAsync(); return OnSketchCompleteAsync(g); }
+        /// <summary>Completes the current sketch, which then ends; the host waits for the completion (Completing).</summary>
+        protected Task<bool> FinishSketchAsync() { var g = MapView.Active?.Sketch; MapView.Active?.ClearSketchAsync(); return Completing = OnSketchCompleteAsync(g); }
+        internal Task<bool> Completing = Task.FromResult(true);
         protected Task StartSketchAsync() => ClearSketchAsync();
         protected bool UpdateOverlay(IDisposable overlay, Geometry g, CIMSymbolReference symbol, double referenceScale = -1, double opacity = 100) => true;
         protected Task<bool> UpdateOverlayAsync(IDisposable overlay, Geometry g, CIMSymbolReference symbol, double referenceScale = -1, double opacity = 100) => Task.FromResult(true);

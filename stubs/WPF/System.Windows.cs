@@ -1,6 +1,6 @@
 // Run-time stand-in of WPF's PresentationFramework for Mono: the message box and its enums, the application
 // and its dispatcher, and the text, list and tab controls that the message service writes into, which
-// keep their content in memory, and the open-file dialog, which nobody answers. No window is ever shown.
+// keep their content in memory, and the open-file dialog, answered with the next file the host was given. No window is ever shown.
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
@@ -167,10 +167,21 @@ namespace System.Windows.Interop
 
 namespace Microsoft.Win32
 {
-    /// <summary>The open-file dialog: nobody answers it here, so it ends as cancelled.</summary>
+    /// <summary>
+    /// The open-file dialog: the user's choice is the next file the host was given (HOST_DIALOG_FILES, separated by the path
+    /// separator, which ProHost's file= arguments fill), taken off the list; with none it ends as cancelled.
+    /// </summary>
     public abstract class CommonDialog
     {
-        public bool? ShowDialog() { System.Console.WriteLine("[dialog] " + GetType().Name + ": no file chosen"); return false; }
+        public bool? ShowDialog()
+        {
+            var files = (System.Environment.GetEnvironmentVariable("HOST_DIALOG_FILES") ?? "").Split(new[] { System.IO.Path.PathSeparator }, 2);
+            System.Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", files.Length > 1 ? files[1] : null);
+            System.Console.WriteLine("[dialog] " + GetType().Name + ": " + (files[0].Length > 0 ? files[0] : "no file chosen"));
+            if (files[0].Length == 0) return false;
+            if (this is FileDialog d) d.FileName = files[0];
+            return true;
+        }
     }
 
     public abstract class FileDialog : CommonDialog

@@ -273,7 +273,21 @@ int Hx_TransUndoable(void) { return 0; }
 int Hx_UnitCatFindUnitIndex(int cat, const char *t, int l) { return -1; }
 double Hx_UnitCatGetUnitScale(int cat, int u, int r) { return 1; }
 const char *Hx_UnitCatGetUnitTag(int cat, int u, int l) { return ""; }
-int Hx_UtilAskFilename(int a, char **f, const char *t, const char *e, const char *flt, int i, void *h) { return 0; }
+/* The engine's open (1) and save (2) file dialog: the user's choice is the next file the host was given
+   (HOST_DIALOG_FILES, separated by ':', which ProHost's file= arguments fill), taken off the list and handed
+   back in place of the caller's string; with none the dialog is cancelled. */
+int Hx_UtilAskFilename(int a, char **f, const char *t, const char *e, const char *flt, int i, void *h) {
+    const char *files = getenv("HOST_DIALOG_FILES");
+    if (!f || !files || !*files) return 0;
+    char *chosen = strdup(files), *rest = strchr(chosen, ':');
+    if (rest) { *rest++ = 0; setenv("HOST_DIALOG_FILES", rest, 1); } else unsetenv("HOST_DIALOG_FILES");
+    if (!*chosen) { free(chosen); return 0; }
+    printf("[dialog] %s: %s\n", t && *t ? t : "File", chosen);
+    fflush(stdout);
+    free(*f);
+    *f = chosen;
+    return 1;
+}
 int Hx_UtilCopyDir(const char *s, const char *d, int p, const char *t, int o) { return 0; }
 int Hx_UtilDeleteDir(const char *d, int p, const char *t, int o) { return 0; }
 const char *Hx_UtilGetNetTypeTag(int t) { return ""; }

@@ -157,4 +157,34 @@ public class ModuleTests
         Assert.True(FrameworkApplication.State.Contains("GarsaLor_OneClickRun_Ready"));
         Assert.False(FrameworkApplication.State.Contains("GarsaLor_OneClickResults_Ready"));
     }
+
+    [Fact]
+    public void ChangeSpatialReferenceProjectsTheChosenProjectsJunctionsFromItsBackup()
+    {
+        // Another project's map, whose project file the user chooses in the open-file dialog.
+        var gdb = Path.Combine(Host.Root, "Other", "Old.IWDB", "Map", "Map.gdb");
+        Directory.CreateDirectory(gdb);
+        File.Copy(Path.Combine(Host.Gdb, "Junction.json"), Path.Combine(gdb, "Junction.json"));
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(Host.Root, "Other", "Old.aprx"));
+        // The user asks for a new coordinate system, gives its WKID, then confirms.
+        bool asked = false;
+        Host.Answer = f =>
+        {
+            if (f is Obvebex.Common.ProUI.CoordSysDialog c)
+            {
+                c.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "2229";
+                c.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick();
+                return true;
+            }
+            if (!(f is Obvebex.Common.Core.Forms.frmChangeSpatialRef d)) return false;
+            if (!asked) d.BeginInvoke(new Action(() => { d.cmdNewSpatRef.PerformClick(); d.cmdOK.PerformClick(); }));
+            asked = true;
+            return true;
+        };
+        try { Host.Click("ButtonChangeSpatialReference"); }
+        finally { Host.Answer = f => false; }
+        Assert.True(Directory.Exists(Path.Combine(Host.Root, "Other", "Old.IWDB_Bak")));
+        var junction = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(gdb))).OpenDataset<FeatureClass>("Junction");
+        Assert.Equal(2229, junction.GetDefinition().GetSpatialReference().Wkid);
+    }
 }

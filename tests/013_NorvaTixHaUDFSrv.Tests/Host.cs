@@ -47,13 +47,6 @@ class Host : AddInTestHost
     /// <summary>A record in a project table, by file name.</summary>
     public static void Add(string table, params object[] values) => AddRecord(CHaXDBSrv.Instance.OpenTable(Path.Combine(Dir, table), -999, -999), values);
 
-    public static ArcGIS.Core.Data.FeatureClass Table(string gdb, string name)
-    {
-        ArcGIS.Core.Data.FeatureClass fc = null;
-        Run(async () => fc = await Features(gdb, name));
-        return fc;
-    }
-
     /// <summary>
     /// The model: junctions J1 (0,0), J2 (100,0), J3 (200,0), J4 (300,0) joined by pipes P1, P2, P3 of
     /// 100 ft, 8 in, in the map and the model tables.

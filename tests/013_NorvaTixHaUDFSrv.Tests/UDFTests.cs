@@ -82,12 +82,12 @@ public class UDFTests
         string src = Path.Combine(Host.Root, "Source.gdb");
         Host.Run(() => Host.FeatureClass(src, "Hydrants", GeometryType.Point, new[] { "HYD_ID:string", "MAKE:string", "FLOW_COEFF:double" },
             new object[] { Host.Pt(50, 5), "H1", "Mueller", 150.0 }, new object[] { Host.Pt(250, 5), "H2", "Clow", 120.0 }));
+        // The user chooses the source feature class in the host's file dialog.
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(src, "Hydrants"));
         Host.Answer = f =>
         {
             if (!(f is frmImportUDFData d)) return false;
-            var table = Host.Table(src, "Hydrants");
-            typeof(frmImportUDFData).GetField("m_pTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, table);
-            typeof(frmImportUDFData).GetMethod("ResetGISFields", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null);
+            d.cmdChooseFile.PerformClick();
             d.cmbGISIDField.SelectedItem = "HYD_ID";
             d.cmdAutoMap.PerformClick();
             d.cmdImport.PerformClick();
@@ -207,12 +207,11 @@ public class UDFTests
     [Fact]
     public void J1b_ReimportingAHydrantIdAddsNoSecondHydrant()
     {
-        var table = Host.Table(Path.Combine(Host.Root, "Source.gdb"), "Hydrants");
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(Host.Root, "Source.gdb", "Hydrants"));
         Host.Answer = f =>
         {
             if (!(f is frmImportUDFData d)) return false;
-            typeof(frmImportUDFData).GetField("m_pTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, table);
-            typeof(frmImportUDFData).GetMethod("ResetGISFields", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null);
+            d.cmdChooseFile.PerformClick();
             d.cmbGISIDField.SelectedItem = "HYD_ID";
             d.cmdImport.PerformClick();
             d.cmdClose.PerformClick();

@@ -70,6 +70,31 @@ public class AllocatorTests : AddInTestHost
         foreach (var t in tables) t.Reset();
     }
 
+    [Fact]
+    public async Task MetersAreImportedFromTheDataFileTheUserChooses()
+    {
+        await MakeProject();
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user picks the meter file in the engine's file dialog, then takes the X and Y columns the form offers.
+        var file = Path.Combine(Root, "Meters.csv");
+        File.WriteAllText(file, "X,Y,METER,DMD\n10,5,M1,2.5\n55,90,M2,1.5\n");
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", file);
+        Answer = f =>
+        {
+            if (f.GetType().Name != "frmCreateMeters") return false;
+            f.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocImportMeterData", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        var meters = MapView.Active.Map.GetLayersAsFlattenedList().OfType<FeatureLayer>().Single(l => l.Name == "Meters");
+        var rows = new List<(string id, double dmd, MapPoint at)>();
+        using (var c = meters.Search()) while (c.MoveNext()) rows.Add(((string)c.Current["METER"], (double)c.Current["DMD"], (MapPoint)((Feature)c.Current).GetShape()));
+        Assert.Equal(new[] { ("M1", 2.5, 10.0, 5.0), ("M2", 1.5, 55.0, 90.0) }, rows.Select(r => (r.id, r.dmd, r.at.X, r.at.Y)));
+    }
+
     /// <summary>Hands the active tool the sketch the user would have drawn.</summary>
     static async Task Sketch(Geometry g) => Assert.True(await ((MapTool)FrameworkApplication.ActiveTool).OnSketchCompleteAsync(g));
 
