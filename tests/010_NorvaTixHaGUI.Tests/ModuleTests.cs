@@ -94,12 +94,12 @@ public class ModuleTests
     [Fact]
     public void RedrawPipeReshapesThePipePickedFirst()
     {
-        var pipe = AddPipe(5000, 5000, 5100, 5000);
-        Host.Draw("ToolsEdit_RedrawPipe", Pt(5050, 5000));
-        Host.Draw("ToolsEdit_RedrawPipe", Pt(5000, 5000), Pt(5050, 5050), Pt(5100, 5000));
+        var pipe = AddPipe(9000, 9000, 9100, 9000);
+        Host.Draw("ToolsEdit_RedrawPipe", Pt(9050, 9000));
+        Host.Draw("ToolsEdit_RedrawPipe", Pt(9000, 9000), Pt(9050, 9050), Pt(9100, 9000));
         using var c = Layer("Pipe").Search(new QueryFilter { WhereClause = "MOID = '" + pipe + "'" });
         Assert.True(c.MoveNext());
-        Assert.Equal(new[] { (5000.0, 5000.0), (5050.0, 5050.0), (5100.0, 5000.0) }, ((Polyline)((Feature)c.Current).GetShape()).Points.Select(p => (p.X, p.Y)));
+        Assert.Equal(new[] { (9000.0, 9000.0), (9050.0, 9050.0), (9100.0, 9000.0) }, ((Polyline)((Feature)c.Current).GetShape()).Points.Select(p => (p.X, p.Y)));
     }
 
     [Fact]
