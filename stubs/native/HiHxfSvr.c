@@ -13,11 +13,36 @@ static char project[4096];
 static struct { int code; int lval; double rval; char sval[1024]; } vars[512];
 static int nvars = 0;
 
+/* A setting read before it is set has the engine's working default, as the product's code takes it: the length scale
+   (7006) 1, as lengths are multiplied by it; 2 decimal places (6002), as the product's own number cells show them; the
+   home (3005), in full, that the installation's settings file names ($ALLUSERSPROFILE/Lanbevel/INFOWRPR.ini, [General]
+   Home=), and the Template folder in it (3013, 3014), whose files new layers and databases are made from. Others are
+   0 or "". */
+static void defaults(int i) {
+    int code = vars[i].code;
+    char ini[1024], line[1024], home[4096];
+    int general = 0;
+    vars[i].rval = code == 7006;
+    vars[i].lval = code == 6002 ? 2 : 0;
+    if (code != 3005 && code != 3013 && code != 3014) return;
+    snprintf(ini, sizeof ini, "%s/Lanbevel/INFOWRPR.ini", getenv("ALLUSERSPROFILE") ? getenv("ALLUSERSPROFILE") : "");
+    FILE *f = fopen(ini, "r");
+    while (f && fgets(line, sizeof line, f)) {
+        line[strcspn(line, "\r\n")] = 0;
+        if (line[0] == '[') general = !strcasecmp(line, "[General]");
+        else if (general && !strncasecmp(line, "Home=", 5))
+            snprintf(vars[i].sval, sizeof vars[i].sval, "%s%s", realpath(line + 5, home) ? home : line + 5,
+                     code == 3005 ? "" : "\\Template");
+    }
+    if (f) fclose(f);
+}
+
 static int var(int code, int add) {
     for (int i = 0; i < nvars; i++) if (vars[i].code == code) return i;
     if (!add || nvars == 512) return -1;
     memset(&vars[nvars], 0, sizeof vars[0]);
     vars[nvars].code = code;
+    defaults(nvars);
     return nvars++;
 }
 
@@ -43,18 +68,18 @@ int Hx_PrjInit(const char *name, int is_new, const char *template_name) {
 
 void Hx_PrjReset(const char *name) { project[0] = 0; }
 
-int Hx_GetSysLong(int code) { int i = var(code, 0); return i < 0 ? 0 : vars[i].lval; }
+int Hx_GetSysLong(int code) { int i = var(code, 1); return i < 0 ? 0 : vars[i].lval; }
 
 unsigned char Hx_SetSysVar(int code, const char *sval, int lval, double rval, int save) {
     int i = var(code, 1);
     if (i < 0) return 0;
-    vars[i].lval = lval;
+    vars[i].lval = code / 1000 == 0 || code / 1000 == 5 ? save : lval; /* a flag (0-999, 5000-5999) is given last */
     vars[i].rval = rval;
     strncpy(vars[i].sval, sval ? sval : "", sizeof vars[i].sval - 1);
     return 1;
 }
 
-const char *Hx_GetSysStr(int code) { int i = var(code, 0); return i < 0 ? "" : vars[i].sval; }
+const char *Hx_GetSysStr(int code) { int i = var(code, 1); return i < 0 ? "" : vars[i].sval; }
 
 /* Data bags (0 application, 1 project): text values by group and key, kept in memory. */
 static struct { int bag; char group[128], key[128], sval[1024]; } bagv[1024];
@@ -98,8 +123,8 @@ int Hx_DataBagSaveLong(int bag, const char *group, const char *key, int l) {
 /* The model services' calls (CHaSysCallSrv). System variables, data bags, project IDs and ID
    suggestions are kept in memory; add-ons are never available; there is no engine output, no
    undo history and no dialog, so those calls answer nothing, zero or false. */
-double Hx_GetSysDouble(int code) { int i = var(code, 0); return i < 0 ? 0 : vars[i].rval; }
-int Hx_GetSysBoolEx(int code) { int i = var(code, 0); return i < 0 ? 0 : vars[i].lval != 0; }
+double Hx_GetSysDouble(int code) { int i = var(code, 1); return i < 0 ? 0 : vars[i].rval; }
+int Hx_GetSysBoolEx(int code) { int i = var(code, 1); return i < 0 ? 0 : vars[i].lval != 0; }
 
 int Hx_DataBagGetBool(int bag, const char *g, const char *k, int def) { return Hx_DataBagGetLong(bag, g, k, def) != 0; }
 int Hx_DataBagSaveBool(int bag, const char *g, const char *k, int b) { return Hx_DataBagSaveLong(bag, g, k, b != 0); }

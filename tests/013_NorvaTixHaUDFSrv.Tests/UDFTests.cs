@@ -1,4 +1,5 @@
 using System.IO;
+using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Desktop.Mapping;
 using NorvaTix.HaUDFSrv;
@@ -127,6 +128,14 @@ public class UDFTests
         Assert.Equal(3.0, Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, "V1"), "HX_DIST2PI")));
     }
 
+    [Fact]
+    public void J2b_LateralLengthsAreTheHydrantsDistancesToTheirPipes()
+    {
+        Host.Click("ButtonsUDFCalculateHydrantLength");
+        double Length(string id) => Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, id), "LAT_LEN"));
+        Assert.Equal((5.0, 5.0), (Length("H1"), Length("H2")));
+    }
+
     static object Call(object form, string method, params object[] args)
     {
         return form.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(form, args);
@@ -182,10 +191,14 @@ public class UDFTests
         var fire = Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoFireNode, mdlHaUDFSrv.DUMMY_JUNCTION1);
         Assert.Equal("P1", Convert.ToString(Field(fire, "PIPE_ID")).Trim());
         Assert.Equal(150.0, Convert.ToDouble(Field(fire, "FLOW_COEFF")));
-        // The engine stand-in runs and returns no output; the result layers are made from the engine's template
-        // shapefiles, which its system folder lacks, so the step ends without output data.
+        // The engine stand-in runs and computes nothing: the step's result layers are made from the engine's template
+        // shapefiles, with the flushing hydrant and no results.
         Assert.Contains("Running UDF sequence: 1", Host.Board);
-        Assert.Contains("Could not populate output data at1.", Host.Board);
+        var results = new FileSystemDatastore(new FileSystemConnectionPath(new Uri(Path.Combine(Host.Root, "Net", "Net.OUT", "UDF")), FileSystemDatastoreType.Shapefile));
+        Assert.Equal(0, results.OpenDataset<FeatureClass>("UDFLINK").GetCount());
+        using var node = results.OpenDataset<FeatureClass>("UDFNODE").Search(null, false);
+        Assert.True(node.MoveNext());
+        Assert.Equal(("H1", null), ((string)node.Current["ID"], node.Current["STA_PRESS"]));
     }
 
     [Fact]

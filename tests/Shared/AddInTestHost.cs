@@ -289,8 +289,9 @@ public abstract class AddInTestHost : IDisposable
     // ---- The add-ins as examples/ProHost runs them: the modules, the project, clicks, each run until the add-ins' async work is done.
 
     /// <summary>
-    /// A project folder (returned) with the engine's home and the settings files the add-ins read (the system settings
-    /// given after [General]); its map has one feature class per element layer, as the engine's project template has them.
+    /// A project folder (returned) with the engine's home (its template folder as the sample's) and the settings files the
+    /// add-ins read (the system settings given after [General]); its map has one feature class per element layer, as the
+    /// engine's project template has them.
     /// </summary>
     public static string MakeProject(string systemSettings = "")
     {
@@ -299,6 +300,13 @@ public abstract class AddInTestHost : IDisposable
         Dir = Path.Combine(Root, "Net", "Net.IWDB");
         Directory.CreateDirectory(Path.Combine(Dir, "Map"));
         foreach (var f in new[] { "Home/bin/HxLoader.dll", "Home/bin/HiHxfSvr.dll", "Net/Net.aprx" }) File.WriteAllText(Path.Combine(Root, f), "");
+        var template = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../examples/ProHost/Sample/Home/Template"));
+        foreach (var f in Directory.GetFiles(template, "*", SearchOption.AllDirectories))
+        {
+            var to = Path.Combine(Root, "Home", "Template", f.Substring(template.Length + 1));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(f, to);
+        }
         File.WriteAllText(Path.Combine(Root, "Lanbevel", "INFOWRPR.ini"), "[General]\nHome=" + Path.Combine(Root, "Home") + "\nLoader=" + Path.Combine(Root, "Home", "bin", "HxLoader.dll") + "\n");
         File.WriteAllText(Path.Combine(Root, "Lanbevel", "INFOWRPRSYS.ini"), "[General]\n" + systemSettings);
         Environment.SetEnvironmentVariable("ALLUSERSPROFILE", Root);
