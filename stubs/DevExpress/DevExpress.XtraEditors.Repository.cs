@@ -15,8 +15,9 @@ namespace DevExpress.XtraEditors.Repository
         public bool ReadOnly { get; set; }
         public bool AutoHeight { get; set; } = true;
         public string Name { get; set; }
-        public void BeginInit() { }
-        public void EndInit() => OnChanged();
+        protected bool Loading { get; private set; }
+        public void BeginInit() => Loading = true;
+        public void EndInit() { Loading = false; OnChanged(); }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
@@ -28,7 +29,13 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
-        public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); Buttons.Changed += OnChanged; }
+        readonly EditorButton defaultButton = new EditorButton();
+        public RepositoryItemButtonEdit()
+        {
+            Buttons.Add(defaultButton);
+            // The buttons a form's designer code adds while it initializes take the default button's place.
+            Buttons.Changed += () => { if (Loading && Buttons.Count > 1 && Buttons.Contains(defaultButton)) Buttons.Remove(defaultButton); OnChanged(); };
+        }
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;

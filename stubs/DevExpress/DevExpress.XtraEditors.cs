@@ -97,6 +97,17 @@ namespace DevExpress.XtraEditors
                 strip.Controls.Add(btn);
             }
             ReadOnly = Properties.ReadOnly || Properties.TextEditStyle != TextEditStyles.Standard;
+            strip.Dock = Properties.TextEditStyle == TextEditStyles.HideTextEditor ? DockStyle.Fill : DockStyle.Right;
+            FitButtons();
+        }
+
+        protected override void OnResize(EventArgs e) { base.OnResize(e); FitButtons(); }
+
+        // With the text editor hidden, the buttons share the whole editor.
+        void FitButtons()
+        {
+            if (strip == null || strip.Dock != DockStyle.Fill || strip.Controls.Count == 0) return;
+            foreach (Control b in strip.Controls) { b.AutoSize = false; b.Size = new Size(ClientSize.Width / strip.Controls.Count, ClientSize.Height); }
         }
 
         internal void PerformButtonClick(EditorButton button)
