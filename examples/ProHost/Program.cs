@@ -51,6 +51,16 @@ static class ProHost
                 ready = false;
             }
             _ready = ready;
+            // A button that still waits on the map once its picks are used up (a pick of several shapes) waits for the user's
+            // next button, as the host's ribbon stays usable during a pick: the next name, a button, is clicked then.
+            bool waiting = !busy && !answered && _clicking > 0 && _picks.Count == 0 && (_pick == null || _pick.IsCompleted) && FrameworkApplication.ActiveTool is MapTool
+                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal);
+            if (waiting && _waiting && _arg + 1 < _args.Length && FrameworkApplication.FindType(_args[_arg + 1], typeof(PlugIn)) is Type next && typeof(Button).IsAssignableFrom(next))
+            {
+                ((System.Windows.Input.ICommand)FrameworkApplication.GetPlugInWrapper(_args[++_arg], true)).Execute(null);
+                waiting = false;
+            }
+            _waiting = waiting;
         };
         var run = Run(args);
         context.RunUntilIdle(run);
@@ -84,19 +94,21 @@ static class ProHost
         await Project.OpenAsync(args[0]);
         // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks,
         // after a button's name the picks on the map that it waits for; file= names a file for the next file dialogs.
-        for (int i = 1; i < args.Length; i++)
+        _args = args;
+        for (_arg = 1; _arg < args.Length; _arg++)
         {
-            if (args[i].StartsWith("file="))
+            if (args[_arg].StartsWith("file="))
             {
                 // The dialogs of the host (and of the engine) take their user's choices from this list, the first first.
                 var files = Environment.GetEnvironmentVariable("HOST_DIALOG_FILES");
-                var file = Path.GetFullPath(args[i].Substring(5));
+                var file = Path.GetFullPath(args[_arg].Substring(5));
                 Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", string.IsNullOrEmpty(files) ? file : files + Path.PathSeparator + file);
                 continue;
             }
-            var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=")).ToList();
-            await RunPlugIn(args[i], coords);
-            i += coords.Count;
+            var name = args[_arg];
+            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=")).ToList();
+            _arg += coords.Count;
+            await RunPlugIn(name, coords);
         }
         await Shutdown();
     }
@@ -129,7 +141,9 @@ static class ProHost
         {
             _picks = coords.ToList();
             _ready = false;
+            _clicking++;
             ((System.Windows.Input.ICommand)FrameworkApplication.GetPlugInWrapper(name, true)).Execute(null);
+            _clicking--;
             // The click's async work ends before the next name runs.
             while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
             _picks = new List<string>();
@@ -161,6 +175,10 @@ static class ProHost
     static List<string> _picks = new List<string>();
     static Task _pick;
     static bool _ready;
+    /// <summary>The command line and the name it has come to; how many button clicks are still running (waiting in a pick).</summary>
+    static string[] _args;
+    static int _arg, _clicking;
+    static bool _waiting;
 
     /// <summary>The user's clicks on the map at the given points with the tool, and the sketch they draw.</summary>
     static async Task Draw(MapTool tool, List<string> coords)

@@ -1,13 +1,16 @@
 /* Stand-in of the native engine library HiHxfSvr for building and running Program: the engine itself
    is not rebuilt. Its libraries load, an application session opens, a project opens when its file
-   exists (or is new) with its database in the .IWDB folder beside it, and system variables are kept
-   in memory by code. */
+   exists (or is new) with its database in the .IWDB folder beside it, system variables are kept
+   in memory by code, deleted elements' rows are flagged in the project's dBASE tables, and folders and
+   work tables are copied and removed on disk. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 #include <unistd.h>
 #include <dirent.h>
+#include <errno.h>
+#include <sys/stat.h>
 
 static int app_open = 0;
 static char project[4096];
@@ -178,37 +181,69 @@ const char *Hx_AppGetPrjIDFolder(int id) {
 }
 int Hx_PrjSave(const char *name) { return project[0] != 0; }
 
-/* Whether the project's table (a dBASE file of its database folder, system string 8005, found by name
-   whatever its case) holds the ID in its ID field (else its first field); deleted records do not count. */
-static int held(const char *table, const char *sid) {
-    char dir[1024], path[2048] = "";
+/* The file or folder of a path as the product passes it (Windows separators), its last name found whatever its case. */
+static char *nocase(const char *name, char *path, size_t size) {
+    snprintf(path, size, "%s", name ? name : "");
+    for (char *p = path; *p; p++) if (*p == '\\') *p = '/';
+    char *slash = strrchr(path, '/');
+    if (access(path, F_OK) == 0 || !slash) return path;
+    *slash = 0;
+    DIR *d = opendir(*path ? path : "/");
+    *slash = '/';
+    for (struct dirent *e; d && (e = readdir(d)); )
+        if (!strcasecmp(e->d_name, slash + 1) && strlen(e->d_name) < size - (slash + 1 - path)) { strcpy(slash + 1, e->d_name); break; }
+    if (d) closedir(d);
+    return path;
+}
+
+/* A dBASE table named as the product names it: a path, or a table of the project's database folder (system string
+   8005), with or without its extension. */
+static char *table_path(const char *table, char *path, size_t size) {
+    char name[2048];
+    const char *base = strrchr(table, '\\') ? strrchr(table, '\\') + 1 : strrchr(table, '/') ? strrchr(table, '/') + 1 : table;
+    if (base == table) snprintf(name, sizeof name, "%s/%s", Hx_GetSysStr(8005), table);
+    else snprintf(name, sizeof name, "%s", table);
+    if (!strchr(base, '.')) strncat(name, ".DBF", sizeof name - strlen(name) - 1);
+    return nocase(name, path, size);
+}
+
+/* Hands the ID (its ID field, else its first, trimmed) of each record of a dBASE table that is not deleted to visit,
+   which answers 1 to flag the record deleted, -1 to stop, 0 to go on. */
+static void records(const char *table, int (*visit)(const char *id, void *arg), void *arg) {
+    char path[4096], id[256];
     unsigned char h[32], fd[32];
-    int found = 0, off = 1, len = 0, o = 1, k = (int)strlen(sid);
-    strncpy(dir, Hx_GetSysStr(8005), sizeof dir - 1);
-    dir[sizeof dir - 1] = 0;
-    for (char *p = dir; *p; p++) if (*p == '\\') *p = '/';
-    DIR *d = opendir(dir);
-    if (!d) return 0;
-    for (struct dirent *e; (e = readdir(d)); ) if (!strcasecmp(e->d_name, table)) { snprintf(path, sizeof path, "%s/%s", dir, e->d_name); break; }
-    closedir(d);
-    FILE *f = path[0] ? fopen(path, "rb") : NULL;
-    if (!f) return 0;
+    int off = 1, len = 0, o = 1;
+    FILE *f = fopen(table_path(table, path, sizeof path), "r+b");
+    if (!f) f = fopen(path, "rb");
+    if (!f) return;
     if (fread(h, 1, 32, f) == 32) {
         long n = h[4] | h[5] << 8 | h[6] << 16 | (long)h[7] << 24;
-        int hl = h[8] | h[9] << 8, rl = h[10] | h[11] << 8;
+        int hl = h[8] | h[9] << 8, rl = h[10] | h[11] << 8, go = 0;
         for (int first = 1; fread(fd, 1, 1, f) == 1 && fd[0] != 0x0d && fread(fd + 1, 1, 31, f) == 31; o += fd[16], first = 0)
             if (first || !strncasecmp((char *)fd, "ID", 11)) { off = o; len = fd[16]; }
         char *r = malloc(rl > 0 ? rl : 1);
-        fseek(f, hl, SEEK_SET);
-        for (long i = 0; i < n && !found && rl > 0 && fread(r, 1, rl, f) == (size_t)rl; i++) {
-            if (r[0] == '*' || k > len || off + len > rl || strncasecmp(r + off, sid, k)) continue;
-            found = 1;
-            for (int j = k; j < len; j++) if (r[off + j] != ' ') found = 0;
+        for (long i = 0; i < n && go >= 0 && rl > 0 && off + len <= rl && len < (int)sizeof id; i++) {
+            fseek(f, hl + i * rl, SEEK_SET);
+            if (fread(r, 1, rl, f) != (size_t)rl) break;
+            if (r[0] == '*') continue;
+            int k = len;
+            while (k > 0 && r[off + k - 1] == ' ') k--;
+            memcpy(id, r + off, k);
+            id[k] = 0;
+            if ((go = visit(id, arg)) == 1) { fseek(f, hl + i * rl, SEEK_SET); fputc('*', f); }
         }
         free(r);
     }
     fclose(f);
-    return found;
+}
+
+/* Whether the project's table (found by name whatever its case) holds the ID; deleted records do not count. */
+struct find { const char *sid; int found; };
+static int find_id(const char *id, void *arg) { struct find *w = arg; return (w->found = !strcasecmp(id, w->sid)) ? -1 : 0; }
+static int held(const char *table, const char *sid) {
+    struct find w = { sid, 0 };
+    records(table, find_id, &w);
+    return w.found;
 }
 
 /* ID suggestions per ID type: the header and next number that the product sets, moving on by the
@@ -286,7 +321,34 @@ int Hx_DBSyncActive(int t, const char *f, const char *ids, const char *as, const
 int Hx_DataImportDefaultModelData(const char *in, const char *db) { return 0; }
 int Hx_DeleteElm(int node, const char *id, int assoc) { return 0; }
 int Hx_RecallElm(int node, const char *id, int assoc) { return 0; }
-void Hx_DeleteSS(const char *nf, const char *lf, int dn, int dl, int assoc) {}
+/* Deletes the elements that the product's node and link lists name (a selection's CBNODE/CBLINK, a domain's
+   DMNODE/DMLINK): their records in the node (NODE, ANODE) or link (LINK, ALINK, VERTEX) tables and in the element
+   tables that the product's table info ties to them (JUNCTION, DEMAND, TANK, TANKHYD, RES, RESHYD, PUMP, PUMPHYD,
+   VALVE, VALVEHYD, PIPE, PIPEHYD) are flagged deleted. Links at a deleted node stay (no associated deletion here). */
+struct idlist { char (*ids)[256]; int n; };
+static int list_id(const char *id, void *arg) {
+    struct idlist *l = arg;
+    if (*id && (l->n & 63) == 0) l->ids = realloc(l->ids, (l->n + 64) * sizeof *l->ids);
+    if (*id) strcpy(l->ids[l->n++], id);
+    return 0;
+}
+static int listed(const char *id, void *arg) {
+    struct idlist *l = arg;
+    for (int i = 0; i < l->n; i++) if (!strcasecmp(l->ids[i], id)) return 1;
+    return 0;
+}
+void Hx_DeleteSS(const char *nf, const char *lf, int dn, int dl, int assoc) {
+    static const char *elms[] = { "JUNCTION", "DEMAND", "TANK", "TANKHYD", "RES", "RESHYD", "PUMP", "PUMPHYD", "VALVE", "VALVEHYD", "PIPE", "PIPEHYD" };
+    static const char *nodes[] = { "NODE", "ANODE" }, *links[] = { "LINK", "ALINK", "VERTEX" };
+    for (int link = 0; link < 2; link++) {
+        struct idlist l = { NULL, 0 };
+        if (!(link ? dl : dn) || !(link ? lf : nf)) continue;
+        records(link ? lf : nf, list_id, &l);
+        for (int i = 0; l.n && i < (link ? 3 : 2); i++) records(link ? links[i] : nodes[i], listed, &l);
+        for (int i = 0; l.n && i < 12; i++) records(elms[i], listed, &l);
+        free(l.ids);
+    }
+}
 int Hx_EditDataSet(int h, int type, const char *id) { return 0; }
 int Hx_FindElmID(int allow, int *def, char *id, int locate, int h) { return 0; }
 int Hx_SelectDataSet(int h, int type, char *id) { return 0; }
@@ -369,13 +431,48 @@ int Hx_UtilAskFilename(int a, char **f, const char *t, const char *e, const char
     *f = chosen;
     return 1;
 }
-int Hx_UtilCopyDir(const char *s, const char *d, int p, const char *t, int o) { return 0; }
+/* Copies a folder with its files and sub-folders (the flushing add-in copies the template's UDF folder into a project). */
+static int copy_dir(const char *src, const char *dst) {
+    char from[4096], to[4096], buf[65536];
+    int ok = 1;
+    DIR *d = opendir(src);
+    if (!d || (mkdir(dst, 0777) != 0 && errno != EEXIST)) { if (d) closedir(d); return 0; }
+    for (struct dirent *e; ok && (e = readdir(d)); ) {
+        if (!strcmp(e->d_name, ".") || !strcmp(e->d_name, "..")) continue;
+        snprintf(from, sizeof from, "%s/%s", src, e->d_name);
+        snprintf(to, sizeof to, "%s/%s", dst, e->d_name);
+        struct stat st;
+        if (stat(from, &st) != 0) ok = 0;
+        else if (S_ISDIR(st.st_mode)) ok = copy_dir(from, to);
+        else {
+            FILE *in = fopen(from, "rb"), *out = in ? fopen(to, "wb") : NULL;
+            for (size_t n; out && (n = fread(buf, 1, sizeof buf, in)) > 0; ) ok &= fwrite(buf, 1, n, out) == n;
+            ok &= out != NULL;
+            if (in) fclose(in);
+            if (out && fclose(out) != 0) ok = 0;
+        }
+    }
+    closedir(d);
+    return ok;
+}
+int Hx_UtilCopyDir(const char *s, const char *d, int p, const char *t, int o) {
+    char src[4096], dst[4096];
+    return copy_dir(nocase(s, src, sizeof src), nocase(d, dst, sizeof dst));
+}
 int Hx_UtilDeleteDir(const char *d, int p, const char *t, int o) { return 0; }
 const char *Hx_UtilGetNetTypeTag(int t) { return ""; }
 int Hx_UtilGetOEMColor(int c) { return 0; }
 const char *Hx_UtilGetSubDirs(const char *d, const char *p) { return ""; }
 int Hx_UtilInvertNode(const char *id) { return 0; }
-int Hx_UtilKillDBFTable(const char *t) { return 0; }
+/* Removes a dBASE table (the contour job's work tables, named by path without extension) and its index beside it. */
+int Hx_UtilKillDBFTable(const char *t) {
+    char path[4096], mdx[4096];
+    if (remove(table_path(t ? t : "", path, sizeof path)) != 0) return 0;
+    char *dot = strrchr(path, '.');
+    strcpy(dot, ".mdx");
+    remove(nocase(path, mdx, sizeof mdx));
+    return 1;
+}
 /* The engine's own services, asked by name. The Output Service's one-click run (5000) is engine work
    that is not rebuilt: it ends failed, says so on the message board and leaves the run ready for
    another try; there are no results to show (5001). The licence package refuses: it answers no

@@ -125,6 +125,14 @@ public class ModuleTests
         Host.Click("ButtonsDomainFacility_ClearDoman");
         Assert.DoesNotContain(pipe, Ids("Pipe"));
         Assert.Contains(outside, Ids("Junction"));
+        // The engine deletes the elements of the domain's tables from the project's tables: the pipe's link row (40)
+        // goes, the junction outside keeps its node row (51).
+        var links = CHaXDBSrv.Instance.OpenTableEx(40);
+        Assert.False(links.SeekRecord(pipe, new Obvebex.DataAccess.HnRecord()));
+        links.Reset();
+        var nodes = CHaXDBSrv.Instance.OpenTableEx(51);
+        Assert.True(nodes.SeekRecord(outside, new Obvebex.DataAccess.HnRecord()));
+        nodes.Reset();
     }
 
     [Fact]
