@@ -277,7 +277,8 @@ namespace Obvebex.Common.Core
                             }
                         }
 
-                        if (fileName.ToUpper() == Strings.UCase(sPath + @"\" + sLayerName))
+                        // The separators of either path may lean either way (a path the project keeps, one the host gives).
+                        if (fileName.Replace('/', '\\').ToUpper() == Strings.UCase((sPath + @"\" + sLayerName).Replace('/', '\\')))
                         {
                             returnValue = I;
                             break;

@@ -1,4 +1,5 @@
-// A stand-in of the GIS host's schema API (ArcGIS.Core.Data.DDL) for building and running Program: creates, changes and drops the JSON tables of a *.gdb folder.
+// A stand-in of the GIS host's schema API (ArcGIS.Core.Data.DDL) for building and running Program: creates, changes and drops the JSON tables of a *.gdb folder
+// and the shapefiles and dBASE tables of other folders.
 using ArcGIS.Core.Geometry;
 
 namespace ArcGIS.Core.Data.DDL
@@ -72,7 +73,7 @@ namespace ArcGIS.Core.Data.DDL
         {
             var t = _gdb.Store.Get(d.Name) ?? throw new Exceptions.GeodatabaseTableException("The table was not found. [" + d.Name + "]");
             var fields = t.Fields.Where(f => f.FieldType == FieldType.OID || f.FieldType == FieldType.Geometry).ToList();
-            fields.AddRange(d.FieldDescriptions.Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry).Select(f => f.ToField()));
+            fields.AddRange(d.FieldDescriptions.Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry).Select(f => _gdb.Store.Keep(f.ToField())));
             var map = fields.Select(f => t.FindField(f.Name)).ToArray();
             var old = t.Fields;
             foreach (var id in t.Rows.Keys.ToList())

@@ -1,8 +1,10 @@
-// A stand-in of the GIS host's data API (ArcGIS.Core.Data) for building and running Program: tables kept in memory, one Esri JSON file per table inside a *.gdb folder.
+// A stand-in of the GIS host's data API (ArcGIS.Core.Data) for building and running Program: tables kept in memory, one Esri JSON file per table inside a *.gdb folder,
+// shapefiles and dBASE tables in any other folder.
 using System.Globalization;
 using ArcGIS.Core;
 using ArcGIS.Core.Geometry;
 using Newtonsoft.Json.Linq;
+using Esri = NetTopologySuite.IO.Esri;
 
 namespace ArcGIS.Core.Data
 {
@@ -92,7 +94,7 @@ namespace ArcGIS.Core.Data
         internal override string Folder => Path.LocalPath;
     }
 
-    /// <summary>A folder of tables; this host keeps them as it keeps a geodatabase's, one JSON file each (it reads no shapefiles, but reads a dBASE table).</summary>
+    /// <summary>A folder of shapefiles (name.shp, .shx, .dbf and .prj) and dBASE tables (name.dbf).</summary>
     public class FileSystemDatastore : Geodatabase
     {
         public FileSystemDatastore(FileSystemConnectionPath path) : base(path) { }
@@ -413,8 +415,10 @@ namespace ArcGIS.Core.Data
         static readonly Dictionary<string, GdbStore> Opened = new Dictionary<string, GdbStore>(StringComparer.OrdinalIgnoreCase);
         static GdbStore() { AppDomain.CurrentDomain.ProcessExit += (s, e) => { lock (Opened) foreach (var g in Opened.Values) g.Flush(); }; }
         internal readonly string Folder;
+        /// <summary>A folder that is no geodatabase keeps its feature classes as shapefiles and its tables as dBASE tables.</summary>
+        internal readonly bool Shapefiles;
         readonly Dictionary<string, TableData> _tables = new Dictionary<string, TableData>(StringComparer.OrdinalIgnoreCase);
-        GdbStore(string folder) { Folder = folder; }
+        GdbStore(string folder, bool shapefiles = false) { Folder = folder; Shapefiles = shapefiles; }
 
         internal static GdbStore Open(string folder, bool create)
         {
@@ -427,7 +431,7 @@ namespace ArcGIS.Core.Data
                     if (!create) throw new Exceptions.GeodatabaseNotFoundOrOpenedException("The geodatabase could not be opened. [" + folder + "]");
                     System.IO.Directory.CreateDirectory(folder);
                 }
-                return Opened[folder] = new GdbStore(folder);
+                return Opened[folder] = new GdbStore(folder, !create && !folder.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) && !folder.EndsWith(".geodatabase", StringComparison.OrdinalIgnoreCase));
             }
         }
         /// <summary>A store that is not a folder: its tables live only in memory.</summary>
@@ -435,31 +439,37 @@ namespace ArcGIS.Core.Data
         internal static void FlushAll() { lock (Opened) foreach (var g in Opened.Values) g.Flush(); }
         internal static void Forget(string folder) { lock (Opened) Opened.Remove(System.IO.Path.GetFullPath(folder)); }
 
-        string FileOf(string name) => System.IO.Path.Combine(Folder, name + ".json");
         internal TableData Get(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
             name = name.Split('\\', '/').Last();
             if (_tables.TryGetValue(name, out var t)) return t;
-            var file = FileOf(name);
-            if (!System.IO.File.Exists(file)) return DbfOf(name) is string dbf ? _tables[name] = TableData.LoadDbf(this, dbf) : null;
-            return _tables[name] = TableData.Load(this, file);
+            var file = Find(name + (Shapefiles ? ".shp" : ".json"));
+            if (file == null) return Find(name + ".dbf") is string dbf ? _tables[name] = TableData.LoadDbf(this, dbf) : null;
+            return _tables[name] = Shapefiles ? TableData.LoadShp(this, file) : TableData.Load(this, file);
         }
-        /// <summary>A dBASE table of the folder (name.dbf, in any case), which this host reads as a table too.</summary>
-        string DbfOf(string name) => System.IO.Directory.Exists(Folder) ? System.IO.Directory.GetFiles(Folder).FirstOrDefault(f => string.Equals(System.IO.Path.GetFileName(f), name + ".dbf", StringComparison.OrdinalIgnoreCase)) : null;
-        internal IEnumerable<TableData> All() => System.IO.Directory.GetFiles(Folder, "*.json").Select(f => Get(System.IO.Path.GetFileNameWithoutExtension(f))).Where(t => t != null).ToList();
+        /// <summary>A file of the folder by its name in any case (a table's file, or a dBASE table name.dbf, which this host reads as a table too).</summary>
+        string Find(string file) => System.IO.Directory.Exists(Folder) ? System.IO.Directory.GetFiles(Folder).FirstOrDefault(f => string.Equals(System.IO.Path.GetFileName(f), file, StringComparison.OrdinalIgnoreCase)) : null;
+        internal IEnumerable<TableData> All() => System.IO.Directory.GetFiles(Folder).Where(f => (Shapefiles ? new[] { ".shp", ".dbf" } : new[] { ".json" }).Contains(System.IO.Path.GetExtension(f).ToLowerInvariant()))
+            .Select(System.IO.Path.GetFileNameWithoutExtension).Distinct(StringComparer.OrdinalIgnoreCase).Select(Get).Where(t => t != null).ToList();
+        /// <summary>A field as the store keeps it: a dBASE field's name has at most 10 characters.</summary>
+        internal Field Keep(Field f) { if (Shapefiles && f.Name.Length > 10) f.Name = f.Name.Substring(0, 10); return f; }
         internal TableData Create(string name, IEnumerable<Field> fields, GeometryType? shapeType, SpatialReference sr, bool hasZ)
         {
             if (Get(name) != null) throw new Exceptions.GeodatabaseException("The table already exists. [" + name + "]");
             var list = new List<Field> { new Field { Name = "OBJECTID", AliasName = "OBJECTID", FieldType = FieldType.OID, IsNullable = false } };
             if (shapeType != null) list.Add(new Field { Name = "SHAPE", AliasName = "SHAPE", FieldType = FieldType.Geometry });
-            list.AddRange(fields.Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry));
+            list.AddRange(fields.Where(f => f.FieldType != FieldType.OID && f.FieldType != FieldType.Geometry).Select(Keep));
             var t = new TableData(this, name, list, shapeType, sr, hasZ) { Dirty = true };
             _tables[name] = t;
             t.Save();
             return t;
         }
-        internal void Drop(string name) { _tables.Remove(name); System.IO.File.Delete(FileOf(name)); }
+        internal void Drop(string name)
+        {
+            _tables.Remove(name);
+            foreach (var ext in Shapefiles ? new[] { ".shp", ".shx", ".dbf", ".prj", ".cpg" } : new[] { ".json" }) if (Find(name + ext) is string f) System.IO.File.Delete(f);
+        }
         /// <summary>Saves the changed tables; a geodatabase whose folder was deleted meanwhile has nowhere to keep them.</summary>
         internal void Flush() { if (System.IO.Directory.Exists(Folder)) foreach (var t in _tables.Values.ToList()) if (t.Dirty) t.Save(); }
     }
@@ -628,7 +638,7 @@ namespace ArcGIS.Core.Data
             return t;
         }
 
-        /// <summary>A dBASE table read as it stands (character, numeric, date and logical fields); it is written back only as this host's JSON.</summary>
+        /// <summary>A dBASE table read as it stands (character, numeric, date and logical fields); it is written back as a dBASE table in a folder, as this host's JSON in a geodatabase.</summary>
         internal static TableData LoadDbf(GdbStore store, string file)
         {
             var b = System.IO.File.ReadAllBytes(file);
@@ -658,8 +668,86 @@ namespace ArcGIS.Core.Data
             return t;
         }
 
+        /// <summary>Reads a shapefile (name.shp with its .shx, .dbf and .prj): its shapes, and its attributes typed by their dBASE fields.</summary>
+        internal static TableData LoadShp(GdbStore store, string file)
+        {
+            using (var r = Esri.Shapefile.OpenRead(file))
+            {
+                var dbf = r.Fields.ToList();
+                var fields = new List<Field> { new Field { Name = "OBJECTID", AliasName = "OBJECTID", FieldType = FieldType.OID, IsNullable = false }, new Field { Name = "SHAPE", AliasName = "SHAPE", FieldType = FieldType.Geometry } };
+                fields.AddRange(dbf.Select(d => new Field
+                {
+                    Name = d.Name, AliasName = d.Name, Length = d.Length, Scale = d.NumericScale,
+                    FieldType = d is Esri.Dbf.Fields.DbfCharacterField || d is Esri.Dbf.Fields.DbfLogicalField ? FieldType.String : d is Esri.Dbf.Fields.DbfDateField ? FieldType.Date
+                        : d is Esri.Dbf.Fields.DbfNumericInt32Field ? FieldType.Integer : d is Esri.Dbf.Fields.DbfNumericInt64Field ? FieldType.BigInteger : FieldType.Double,
+                }));
+                var kind = r.ShapeType.ToString();
+                var shape = kind.StartsWith("Point") ? GeometryType.Point : kind.StartsWith("MultiPoint") ? GeometryType.Multipoint : kind.StartsWith("PolyLine") ? GeometryType.Polyline : GeometryType.Polygon;
+                var t = new TableData(store, System.IO.Path.GetFileNameWithoutExtension(file), fields, shape, Prj(r.Projection), kind.EndsWith("ZM"));
+                while (r.Read(out var deleted))
+                {
+                    if (deleted) continue;
+                    var v = new object[fields.Count];
+                    v[1] = r.Geometry == null || r.Geometry.IsEmpty ? null : Geometry.FromNts(r.Geometry, t.SpatialReference);
+                    for (int i = 0; i < dbf.Count; i++) v[i + 2] = t.Coerce(i + 2, dbf[i].Value);
+                    t.Insert(v);
+                }
+                t.Dirty = false;
+                return t;
+            }
+        }
+
+        /// <summary>The spatial reference that a .prj names: by the EPSG code it ends with (as this host writes a reference it knows only by its WKID), else by its text.</summary>
+        static SpatialReference Prj(string wkt)
+        {
+            if (string.IsNullOrWhiteSpace(wkt)) return null;
+            var m = System.Text.RegularExpressions.Regex.Match(wkt, @"AUTHORITY\[""EPSG"",\s*""?(\d+)""?\]\]\s*$");
+            return m.Success ? SpatialReferenceBuilder.CreateSpatialReference(int.Parse(m.Groups[1].Value)) : SpatialReferenceBuilder.CreateSpatialReference(wkt.Trim());
+        }
+        static string Prj(SpatialReference sr) => sr == null || sr.IsUnknown ? null : !string.IsNullOrEmpty(sr.Wkt) ? sr.Wkt
+            : (sr.IsGeographic ? "GEOGCS[" : "PROJCS[") + new JValue(sr.Name).ToString(Newtonsoft.Json.Formatting.None) + ",AUTHORITY[\"EPSG\"," + sr.Wkid + "]]";
+
+        /// <summary>The dBASE field that keeps a field in a shapefile or dBASE table, and the type of its values; none for blobs and rasters.</summary>
+        static (Esri.Dbf.Fields.DbfField field, Type type) Dbf(Field f)
+        {
+            switch (f.FieldType)
+            {
+                case FieldType.SmallInteger:
+                case FieldType.Integer: return (new Esri.Dbf.Fields.DbfNumericInt32Field(f.Name, f.Length > 0 && f.Length < 10 ? f.Length : 10), typeof(int));
+                case FieldType.BigInteger: return (new Esri.Dbf.Fields.DbfNumericInt64Field(f.Name), typeof(long));
+                case FieldType.Single: return (new Esri.Dbf.Fields.DbfFloatField(f.Name), typeof(double));
+                case FieldType.Double: return (f.Scale > 0 && f.Length > f.Scale ? new Esri.Dbf.Fields.DbfNumericDoubleField(f.Name, f.Length, f.Scale) : new Esri.Dbf.Fields.DbfNumericDoubleField(f.Name), typeof(double));
+                case FieldType.Date: return (new Esri.Dbf.Fields.DbfDateField(f.Name), typeof(DateTime));
+                case FieldType.OID:
+                case FieldType.Geometry:
+                case FieldType.Blob:
+                case FieldType.Raster: return (null, null);
+                default: return (new Esri.Dbf.Fields.DbfCharacterField(f.Name, f.Length > 0 && f.Length < 254 ? f.Length : 254), typeof(string));
+            }
+        }
+
+        /// <summary>Writes a shapefile folder's table: a feature class as name.shp, .shx, .dbf (and .prj), a table as name.dbf; shapes are kept without heights.</summary>
+        void SaveShp()
+        {
+            var cols = Fields.Select((f, i) => (i, dbf: Dbf(f))).Where(c => c.dbf.field != null).ToList();
+            void Set(object[] v) { foreach (var c in cols) c.dbf.field.Value = v[c.i] == null ? null : Convert.ChangeType(v[c.i], c.dbf.type, CultureInfo.InvariantCulture); }
+            var file = System.IO.Path.Combine(Store.Folder, Name + (ShapeType == null ? ".dbf" : ".shp"));
+            if (ShapeType == null)
+            {
+                using (var w = new Esri.Dbf.DbfWriter(file, cols.Select(c => c.dbf.field).ToList(), System.Text.Encoding.UTF8))
+                    foreach (var v in Rows.Values) { Set(v); w.Write(); }
+                return;
+            }
+            var kind = ShapeType == GeometryType.Point ? Esri.ShapeType.Point : ShapeType == GeometryType.Multipoint ? Esri.ShapeType.MultiPoint : ShapeType == GeometryType.Polyline ? Esri.ShapeType.PolyLine : Esri.ShapeType.Polygon;
+            var none = kind == Esri.ShapeType.Point ? Geometry.Nts.CreatePoint() : kind == Esri.ShapeType.MultiPoint ? Geometry.Nts.CreateMultiPoint()
+                : kind == Esri.ShapeType.PolyLine ? (NetTopologySuite.Geometries.Geometry)Geometry.Nts.CreateMultiLineString() : Geometry.Nts.CreateMultiPolygon();
+            using (var w = Esri.Shapefile.OpenWrite(file, new Esri.Shapefiles.Writers.ShapefileWriterOptions(kind, cols.Select(c => c.dbf.field).ToArray()) { Projection = Prj(SpatialReference) }))
+                foreach (var v in Rows.Values) { Set(v); w.Geometry = (v[ShapeIndex] as Geometry)?.ToNts() ?? none; w.Write(); }
+        }
+
         internal void Save()
         {
+            if (Store.Shapefiles) { SaveShp(); Dirty = false; return; }
             var j = new JObject { ["name"] = Name };
             if (AliasName != null) j["alias"] = AliasName;
             if (ShapeType != null) { j["geometryType"] = Shapes.First(s => s.Value == ShapeType).Key; j["hasZ"] = HasZ; }

@@ -64,8 +64,8 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
             if (i < 0)
             {
                 var ws = env?.FirstOrDefault(e => e.Key == "workspace").Value;
-                // A shapefile "folder/name[.shp]" (kept by this host as folder/name.json, or read by its attribute table folder/name.dbf), or a dBASE table "folder/name.dbf".
-                if (ws == null && (System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".json")) || System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".dbf")) || path.EndsWith(".dbf", StringComparison.OrdinalIgnoreCase)))
+                // A shapefile "folder/name[.shp]" (with its attribute table folder/name.dbf), or a dBASE table "folder/name.dbf".
+                if (ws == null && (System.IO.File.Exists(System.IO.Path.ChangeExtension(path, ".dbf")) || path.EndsWith(".dbf", StringComparison.OrdinalIgnoreCase)))
                     return (new FileSystemDatastore(new FileSystemConnectionPath(new Uri(System.IO.Path.GetDirectoryName(path)), FileSystemDatastoreType.Shapefile)), System.IO.Path.GetFileNameWithoutExtension(path));
                 // A layer of the active map, by its name.
                 if (ws == null && ArcGIS.Desktop.Mapping.MapView.Active?.Map.FindLayers(path).OfType<ArcGIS.Desktop.Mapping.FeatureLayer>().FirstOrDefault()?.GetFeatureClass() is FeatureClass fc)

@@ -137,6 +137,15 @@ public class UDFTests
         Assert.Equal((5.0, 5.0), (Length("H1"), Length("H2")));
     }
 
+    [Fact]
+    public void J2c_TheHydrantPipeLinkDrawnAgainRedrawsTheLateralsInTheirLayer()
+    {
+        // Auto-association drew the laterals; drawn again, they are drawn anew in the lateral shapefile and its one layer.
+        Host.Click("ButtonsUDFHydrantPipeLink");
+        Assert.DoesNotContain(NorvaTix.HaUDFSrv.Properties.Resources.STR_COULD_NOT_CREATE_LATERAL_SHAPEFILE, Host.Board);
+        Assert.Equal(new[] { "H1", "H2" }, Ids("Hydrant Lateral", "ID").OrderBy(x => x));
+    }
+
     static object Call(object form, string method, params object[] args)
     {
         return form.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(form, args);
@@ -205,6 +214,8 @@ public class UDFTests
     [Fact]
     public void J4_ZoneStatisticsReportThatTheZoneHasNoFlushingOutput()
     {
+        // The zone's flushing output is cleared: the result layers of its run are deleted.
+        foreach (var f in Directory.GetFiles(Path.Combine(Host.Root, "Net", "Net.OUT", "UDF"), "UDF*.*")) File.Delete(f);
         Host.Shown.Clear();
         Host.Run(mdlHaUDFSrv.ZoneStatistics);
         Assert.Contains(Host.Shown, t => t.Contains(NorvaTix.HaUDFSrv.Properties.Resources.STR_UDF_OUTPUT_IS_NOT_AVAILABLE));
