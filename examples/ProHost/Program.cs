@@ -28,8 +28,11 @@ static class ProHost
         System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
         SynchronizationContext.SetSynchronizationContext(context);
         // While an add-in's modal dialog runs its own message loop, the add-ins' posted work goes on, as under the host's dispatcher.
+        // It runs as a message of that loop, not inside the timer's tick: a WinForms timer does not tick again until its tick
+        // returns, so a message box or dialog that the work opens would never be answered.
+        var loop = new System.Windows.Forms.WindowsFormsSynchronizationContext();
         var pump = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
-        pump.Tick += (s, e) =>
+        pump.Tick += (s, e) => loop.Post(_ =>
         {
             bool busy = context.Drain();
             // A message box is printed and answered with its default button, as the host's own are.
@@ -51,7 +54,7 @@ static class ProHost
                 ready = false;
             }
             _ready = ready;
-        };
+        }, null);
         var run = Run(args);
         context.RunUntilIdle(run);
         // Work that the add-ins' shutdown left running on the thread pool (the assistant's server stopping) ends before the
@@ -245,8 +248,8 @@ static class ProHost
         public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
         public override void Send(SendOrPostCallback d, object state) => d(state);
         public bool Pending => Volatile.Read(ref _pending) > 0;
-        /// <summary>Runs the posted work; whether there was any.</summary>
-        public bool Drain() { bool ran = false; while (_queue.TryTake(out var item)) { Invoke(item); ran = true; } return ran; }
+        /// <summary>Runs the work posted before it starts (work that posts itself again runs the next time); whether there was any.</summary>
+        public bool Drain() { bool ran = false; for (int n = _queue.Count; n > 0 && _queue.TryTake(out var item); n--) { Invoke(item); ran = true; } return ran; }
         public override void OperationStarted() => Interlocked.Increment(ref _pending);
         public override void OperationCompleted() { if (Interlocked.Decrement(ref _pending) == 0) _queue.Add((_ => { }, null)); }
         /// <summary>A failed add-in call is reported and ends the wait for it; the host stops at once when its own work fails.</summary>
