@@ -451,8 +451,8 @@ namespace Obvebex.Common.Core
         }
 
         /// <summary>
-        /// Selects features of a background layer that match the geometry. An index of 0 or less
-        /// uses the application's selected layer. Returns false only when no map or layer is found;
+        /// Selects features of a background layer that match the geometry. A negative index uses
+        /// the application's selected layer. Returns false only when no map or layer is found;
         /// true does not mean anything was selected.
         /// </summary>
         private async Task<bool> SelectFeaturesFromBackLayer(Map pMap, int nBackLayerIndex, Geometry pGeometry, SpatialRelationship nSpatialRel, string sWhereClause, bool bJustOne, bool bShift, int nSearchTolence)
@@ -468,7 +468,7 @@ namespace Obvebex.Common.Core
                 }
             }
             FeatureLayer pFeatureLayer = null;
-            if (nBackLayerIndex <= 0)
+            if (nBackLayerIndex < 0)
             {
                 IHaApplication pAoApp = MapSrv.AoApp;
                 if (pAoApp == null)
@@ -541,9 +541,8 @@ namespace Obvebex.Common.Core
         }
 
         /// <summary>
-        /// Returns the first feature matching the geometry, or null. Note that this method treats
-        /// only a negative index as "use the selected layer", while index 0 reads layer 0 of the
-        /// map.
+        /// Returns the first feature matching the geometry, or null. A negative index uses the
+        /// application's selected layer.
         /// </summary>
         private async Task<Feature> SelectSingleFeatureFromBackLayer(Map pMap, int nBackLayerIndex, Geometry pGeometry, SpatialRelationship nSpatialRel, string sWhereClause, bool bFlash)
         {

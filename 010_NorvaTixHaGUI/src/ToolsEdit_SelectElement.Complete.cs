@@ -21,7 +21,9 @@ namespace NorvaTix.HaGUI
       }
       MapView pMapView = MapView.Active;
       bool bClick = geometry == null || geometry.IsEmpty || geometry.Extent.Width == 0 || geometry.Extent.Height == 0;
-      Geometry pGeometry = bClick ? mdlHaGUI.GetBufferedGeometry(m_pUpPoint as MapPoint) : geometry;
+      // A point sketch (a pick in point mode) is its own mouse-up point.
+      MapPoint pClick = geometry is MapPoint p && !p.IsEmpty ? (SketchOutputMode == SketchOutputMode.Screen ? pMapView.ScreenToMap(new System.Windows.Point(p.X, p.Y)) : p) : m_pUpPoint as MapPoint;
+      Geometry pGeometry = bClick ? mdlHaGUI.GetBufferedGeometry(pClick) : geometry;
       if (!bClick && SketchOutputMode == SketchOutputMode.Screen) {
         Envelope e = geometry.Extent;
         pGeometry = PolygonBuilderEx.CreatePolygon(EnvelopeBuilderEx.CreateEnvelope(pMapView.ScreenToMap(new System.Windows.Point(e.XMin, e.YMin)),

@@ -1726,7 +1726,7 @@ namespace Obvebex.Common
             Rectangle = HotSelModeRect, FIXED_ENV = HotSelModeRect, valtype_SelPoint = HotSelModePoint,
             // Names the add-ons use (allocator, protector, demand mapping)
             HSM_POINT = HotSelModePoint, HG_MAP_POINT = HotSelModePoint, RECTANGLE_SEL = HotSelModeRect, hsMode_Line = HotSelModeLine,
-            HotPolygon = HotSelModePolygon, eHotSelByPolygon = HotSelModePolygon, MODE_GET_POLYGON = HotSelModePolygon, HG_MAP_POLYZONE = HotSelModePolygon,
+            HotPolygon = HotSelModePolygon, eHotSelByPolygon = HotSelModeBackLayer, MODE_GET_POLYGON = HotSelModePolygon, HG_MAP_POLYZONE = HotSelModePolygon,
             HotFeature = HotSelModeBackSingle, R_FEATURE = HotSelModeBackSingle
         }
         public enum InfoSWMMHotSelMode

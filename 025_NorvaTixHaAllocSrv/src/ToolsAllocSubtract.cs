@@ -17,7 +17,7 @@ using static Obvebex.Common.CHaMsgInfo;
 namespace NorvaTix.HaAllocSrv
 {
     /// <summary>
-    /// Subtracts the second picked polygon from the first; ComputePoly mode 2. The pick order
+    /// Subtracts the first picked polygon from the second; ComputePoly mode 2. The pick order
     /// decides which polygon is cut.
     /// </summary>
     internal class ToolsAllocSubtract : MapTool
@@ -75,7 +75,7 @@ namespace NorvaTix.HaAllocSrv
                         return false;
                     }
                     var pOutFC = pFeatLyr.GetFeatureClass();
-                    // Both null means the first polygon, the one to be cut, is being picked.
+                    // Both null means the first polygon, the one to cut with, is being picked.
                     if (m_pExtent1 == null && m_pExtent2 == null)
                     {
                         //选择第一个面
@@ -97,7 +97,7 @@ namespace NorvaTix.HaAllocSrv
                     }
                     else
                     {
-                        //选择第二个面，为剪刀面
+                        //选择第二个面
                         if (m_pExtent2 == null)
                         {
                             using (RowCursor pFeatCur = await CHaMapSelection.SpatialSearchFeaturesEx(pOutFC, geometry,
@@ -112,7 +112,7 @@ namespace NorvaTix.HaAllocSrv
                                     // A short pause so the flash shows before the edit runs.
                                     await Task.Delay(100);
                                     m_pExtent2 = geometry;
-                                    // Mode 2 subtracts; the first pick keeps the shape, the second
+                                    // Mode 2 subtracts; the second pick keeps the shape, the first
                                     // is the cutter. On failure both picks remain stored and later
                                     // picks are ignored.
                                     if (await mdlPolygonEditing.ComputePoly(m_pExtent1, m_pExtent2, 2))

@@ -606,9 +606,9 @@ namespace NorvaTix.HaAllocSrv
             }
             this.txtFileName.Text = await mdlHaAllocSrv.MapLyrName2FileName(pMap, this.cmbPolyLayer.SelectedItem.ToString(), 27656);
             int iFindLayerPath = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, this.txtFileName.Text, 4, "");
-            // Only a positive index from the lookup is used to fetch the layer. Any other result
-            // leaves the field combos empty.
-            if (iFindLayerPath > 0)
+            // Only a layer found by the lookup is used. Any other result leaves the field combos
+            // empty.
+            if (iFindLayerPath >= 0)
                 pFeatureLayer = (FeatureLayer)pMap.Layers[iFindLayerPath];
 
             if (pFeatureLayer != null)
@@ -685,11 +685,11 @@ namespace NorvaTix.HaAllocSrv
             bool bUpdateable = false;
 
             // bUpdateable becomes true only when the read-only file name resolves to a layer in
-            // the focus map at a positive index.
+            // the focus map.
             if (System.Convert.ToInt16(txtFileName.Text.Trim().Length) > 0)
             {
                 int iFindLayerPath = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, txtFileName.Text, 4, "");
-                if (iFindLayerPath > 0)
+                if (iFindLayerPath >= 0)
                 {
                     FeatureLayer pFeatureLayer = (FeatureLayer)pMap.Layers[iFindLayerPath];
 

@@ -21,6 +21,9 @@ namespace NorvaTix.HaAllocSrv
         public frmAddOnAllocate()
         {
             InitializeComponent();
+            // Close saves, then closes the form itself: with a DialogResult (which the cancel button
+            // is given) Mono closes the form, releasing its tables, before the Click handler saves.
+            cmdClose.DialogResult = DialogResult.None;
         }
 
         [System.Diagnostics.DebuggerNonUserCode]

@@ -405,7 +405,7 @@ public partial class frmAddOnAllocate
                         if (sFile.Length > 0)
                         {
                             nMapIndex = await CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sFile, 4);
-                            if (nMapIndex > 0)
+                            if (nMapIndex >= 0)
                             {
                                 // Item 2 of each record routes the layer: 0 to primary, 1 to
                                 // secondary, 2 to intersected. Other codes are not listed.

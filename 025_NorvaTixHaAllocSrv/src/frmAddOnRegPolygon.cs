@@ -82,7 +82,7 @@ namespace NorvaTix.HaAllocSrv
 						if (m_oTable.FetchRecord(oRec))
 						{
 							sFile = CHaStrHandle.StrTrim(oRec.Item(1).Value);
-							if ((await CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sFile, 4)) > 0)
+							if ((await CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sFile, 4)) >= 0)
 							{
 								// A new item has only its main subitem, so the insert branches
 								// below are the ones normally taken.

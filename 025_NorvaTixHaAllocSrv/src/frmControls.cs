@@ -78,9 +78,9 @@ namespace NorvaTix.HaAllocSrv
                             sItem = Obvebex.HaTools.CHaStrHandle.StrTrim(oFld.Value);
                             if (bFindBackLayer)
                             {
-                                // A map index below 1 means the path is not in the focus map. The
+                                // A map index below 0 means the path is not in the focus map. The
                                 // item is blanked so its register row is deleted below.
-                                if ((await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sItem, 4)) < 1)
+                                if ((await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sItem, 4)) < 0)
                                 {
                                     sItem = "";
                                 }

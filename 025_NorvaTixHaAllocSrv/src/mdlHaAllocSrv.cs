@@ -243,10 +243,8 @@ namespace NorvaTix.HaAllocSrv
 				string sActivePolyFile = frmControls.Default.GetActivePolyLyr();
 				if (sActivePolyFile.Length >= 1)
 				{
-					// A map index of 0 or less is treated as not found here, so a layer at index 0
-					// is never selected.
 					int nMapIndex2 = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(MapView.Active.Map, sActivePolyFile, 4);
-					if (nMapIndex2 > 0)
+					if (nMapIndex2 >= 0)
 					{
 						Layer polyLayer = MapView.Active.Map.Layers[nMapIndex2];
 						List<Layer> layerList = new List<Layer>();
@@ -294,10 +292,8 @@ namespace NorvaTix.HaAllocSrv
 			{
 				return pPolyLyr;
 			}
-			// An index of 0 is also rejected, so the layer at map index 0 can never be the active
-			// polygon layer.
 			int nMapIndex2 = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sActivePolyFile, 4);
-			if (nMapIndex2 <= 0)
+			if (nMapIndex2 < 0)
 			{
 				return pPolyLyr;
 			}
@@ -330,7 +326,7 @@ namespace NorvaTix.HaAllocSrv
 				return;
 			}
 			int nMapIndex = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, frmControls.Default.GetActivePolyLyr(), 4);
-			if (nMapIndex <= 0)
+			if (nMapIndex < 0)
 			{
 				return;
 			}

@@ -132,7 +132,7 @@ namespace NorvaTix.HaAllocSrv
             }
         }
         /// <summary>
-        /// nOption picks the operation: 1 is union, 2 is feature one minus feature two, 3 is their
+        /// nOption picks the operation: 1 is union, 2 is feature two minus feature one, 3 is their
         /// intersection. The first feature hit by each extent is used. Feature one is deleted and
         /// feature two takes the computed shape.
         /// </summary>
@@ -185,7 +185,7 @@ namespace NorvaTix.HaAllocSrv
                     pComputedShape = GeometryEngine.Instance.Union(pFeat1.GetShape(), pFeat2.GetShape());
                     break;
                 case 2:     // Difference
-                    pComputedShape = GeometryEngine.Instance.Difference(pFeat1.GetShape(), pFeat2.GetShape());
+                    pComputedShape = GeometryEngine.Instance.Difference(pFeat2.GetShape(), pFeat1.GetShape());
                     break;
                 case 3:     // Intersection
                     pComputedShape = GeometryEngine.Instance.Intersection(pFeat1.GetShape(), pFeat2.GetShape());
@@ -203,12 +203,12 @@ namespace NorvaTix.HaAllocSrv
             Polygon? pPoly = pComputedShape as Polygon;
 
             // Results that change nothing are refused. A difference with the same area as feature
-            // one means the two did not overlap. An intersection with zero area means they only
+            // two means the two did not overlap. An intersection with zero area means they only
             // touch or are apart.
             switch (nOption)
             {
                 case 2:     // Difference
-                    if ((pFeat1.GetShape() as Polygon).Area == pPoly.Area)
+                    if ((pFeat2.GetShape() as Polygon).Area == pPoly.Area)
                         return bReturnValue;
                     break;
                 case 3:     // Intersection

@@ -1,4 +1,4 @@
-// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
+// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
 // creates the add-ins' modules (assemblies beside it that use the host API), opens the project folder,
 // clicks the button or activates the tool and hands it the sketch, picks the combo box's item, and prints what the host was asked to show.
 // Its file dialogs take the files named as file=<path> before, and at the end it closes as the host does.
@@ -19,7 +19,7 @@ static class ProHost
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
+            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
             return 2;
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
@@ -41,9 +41,9 @@ static class ProHost
                 if (box.AcceptButton != null) box.AcceptButton.PerformClick(); else box.DialogResult = System.Windows.Forms.DialogResult.OK;
             }
             // Each pick given after a button goes to the map, with the current tool, once the button waits for a pick there:
-            // the pick before is drawn, no dialog is open and the add-ins have had nothing to do for two ticks.
+            // the pick before is drawn, no dialog is shown (one hidden for the pick waits) and the add-ins have had nothing to do for two ticks.
             bool ready = !busy && !answered && _picks.Count > 0 && (_pick == null || _pick.IsCompleted) && FrameworkApplication.ActiveTool is MapTool
-                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal);
+                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal && f.Visible);
             if (ready && _ready)
             {
                 _pick = Draw((MapTool)FrameworkApplication.ActiveTool, _picks[0].Split(';').ToList());
@@ -94,7 +94,16 @@ static class ProHost
                 Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", string.IsNullOrEmpty(files) ? file : files + Path.PathSeparator + file);
                 continue;
             }
-            var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=")).ToList();
+            if (args[i].StartsWith("layer="))
+            {
+                // The user selects the named layer in the map's contents, where buttons that work on a layer take it from.
+                var name = args[i].Substring(6);
+                var layer = MapView.Active.Map.GetLayersAsFlattenedList().FirstOrDefault(l => l.Name == name) ?? throw new ArgumentException("No layer " + name + " in the map.");
+                MapView.Active.SelectLayers(new[] { layer });
+                Console.WriteLine("[host] layer " + name + " selected in the contents");
+                continue;
+            }
+            var coords = args.Skip(i + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=") && !a.StartsWith("layer=")).ToList();
             await RunPlugIn(args[i], coords);
             i += coords.Count;
         }

@@ -128,10 +128,67 @@ public class AllocatorTests : AddInTestHost
         await Sketch(Box(60, 40, 70, 50));
         Assert.Equal(new[] { 10000.0, 10000.0 }, Areas());
 
-        // Subtract: the second polygon is cut out of the first where they overlap (x 80 to 100).
+        // Subtract: the first polygon picked is cut out of the second, the one to subtract from, where they overlap (x 80 to 100).
         await FrameworkApplication.SetCurrentToolAsync("ToolsAllocSubtract");
         await Sketch(Box(10, 40, 20, 50));
         await Sketch(Box(150, 40, 160, 50));
-        Assert.Equal(new[] { 8000.0 }, Areas());
+        using (var c = polys.Search(null, false))
+        {
+            Assert.True(c.MoveNext());
+            Assert.Equal("J2", c.Current["JNT"]);
+            var left = ((Feature)c.Current).GetShape();
+            Assert.Equal((8000.0, 100.0, 180.0), (GeometryEngine.Instance.Area(left), left.Extent.XMin, left.Extent.XMax));
+            Assert.False(c.MoveNext());
+        }
+    }
+
+    [Fact]
+    public async Task APolygonLayerAtTheTopOfTheMapStaysRegisteredAndBecomesTheActiveLayer()
+    {
+        await MakeProject();
+        // A new layer goes to the top of the map.
+        await Layer("Polys", GeometryType.Polygon, new[] { "JNT", "USAGE" });
+        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", 0, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user activates the registered layer and closes the dialog.
+        Answer = f =>
+        {
+            if (!(f is frmAddOnRegPolygon d)) return false;
+            if (d.lstView.Items.Count > 0) d.lstView.Items[0].Selected = true;
+            d.cmdActivate.PerformClick();
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocRegPolyLayer", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        Assert.Equal("JNT", mdlHaAllocSrv.GetActiveRegPolyJntFld());
+        Assert.Equal("Polys", (await mdlHaAllocSrv.GetActivePolyLayer())?.Name);
+    }
+
+    [Fact]
+    public async Task UsageRowsTypedIntoTheManagersGridAreSavedWhenItCloses()
+    {
+        await MakeProject();
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user appends a usage to the demand grid and closes the manager.
+        Answer = f =>
+        {
+            if (!(f is frmAddOnAllocate d)) return false;
+            var sheet = d.spd[0].ActiveSheet;
+            int r = sheet.RowCount++;
+            sheet.Cells[r, 0].Text = "IND";
+            sheet.Cells[r, 1].Text = "0.5";
+            sheet.Cells[r, 3].Text = "Industrial";
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        var usage = Record(44, "IND");
+        Assert.Equal((0.5, "Industrial"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim()));
     }
 }

@@ -362,8 +362,8 @@ public abstract class AddInTestHost : IDisposable
     public static readonly List<string> Shown = new List<string>();
     public static Func<Form, bool> Answer = f => false;
 
-    /// <summary>A modal WinForms dialog is answered as its user would, with OK; its text is printed.</summary>
-    static System.Windows.Forms.Timer _dismiss;
+    /// <summary>A modal WinForms dialog is answered as its user would, with OK; its text is printed (by a timer of each thread that runs add-in work).</summary>
+    [ThreadStatic] static System.Windows.Forms.Timer _dismiss;
     static void DismissDialogs()
     {
         foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
