@@ -1,4 +1,4 @@
-// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
+// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
 // creates the add-ins' modules (assemblies beside it that use the host API), opens the project folder,
 // clicks the button or activates the tool and hands it the sketch, picks the combo box's item, and prints what the host was asked to show.
 // Its file dialogs take the files named as file=<path> before, and at the end it closes as the host does.
@@ -19,7 +19,7 @@ static class ProHost
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
+            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
             return 2;
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
@@ -44,9 +44,9 @@ static class ProHost
                 if (box.AcceptButton != null) box.AcceptButton.PerformClick(); else box.DialogResult = System.Windows.Forms.DialogResult.OK;
             }
             // Each pick given after a button goes to the map, with the current tool, once the button waits for a pick there:
-            // the pick before is drawn, no dialog is open and the add-ins have had nothing to do for two ticks.
+            // the pick before is drawn, no dialog is shown (one hidden for the pick waits) and the add-ins have had nothing to do for two ticks.
             bool ready = !busy && !answered && _picks.Count > 0 && (_pick == null || _pick.IsCompleted) && FrameworkApplication.ActiveTool is MapTool
-                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal);
+                && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal && f.Visible);
             if (ready && _ready)
             {
                 _pick = Draw((MapTool)FrameworkApplication.ActiveTool, _picks[0].Split(';').ToList());
@@ -96,7 +96,8 @@ static class ProHost
 
         await Project.OpenAsync(args[0]);
         // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks,
-        // after a button's name the picks on the map that it waits for; file= names a file for the next file dialogs.
+        // after a button's name the picks on the map that it waits for; file= names a file for the next file dialogs,
+        // layer= selects a layer in the map's contents.
         _args = args;
         for (_arg = 1; _arg < args.Length; _arg++)
         {
@@ -108,8 +109,17 @@ static class ProHost
                 Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", string.IsNullOrEmpty(files) ? file : files + Path.PathSeparator + file);
                 continue;
             }
+            if (args[_arg].StartsWith("layer="))
+            {
+                // The user selects the named layer in the map's contents, where buttons that work on a layer take it from.
+                var layerName = args[_arg].Substring(6);
+                var layer = MapView.Active.Map.GetLayersAsFlattenedList().FirstOrDefault(l => l.Name == layerName) ?? throw new ArgumentException("No layer " + layerName + " in the map.");
+                MapView.Active.SelectLayers(new[] { layer });
+                Console.WriteLine("[host] layer " + layerName + " selected in the contents");
+                continue;
+            }
             var name = args[_arg];
-            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=")).ToList();
+            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=") && !a.StartsWith("layer=")).ToList();
             _arg += coords.Count;
             await RunPlugIn(name, coords);
         }
