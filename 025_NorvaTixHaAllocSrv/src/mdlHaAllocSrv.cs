@@ -107,7 +107,8 @@ namespace NorvaTix.HaAllocSrv
 			return oApi.FileExists(sFolder + "\\" + oTableInfo.m_sName + ".dbf") && oApi.FileExists(sFolder + "\\" + oTableInfo2.m_sName + ".dbf");
 		}
 
-		public static string GetPolygonLayerTypeTag(int nType, int charcode, bool bEnumPrefix = false)
+		// Without bEnumPrefix given, a tag carries its type number ("1: Secondary"), as the registration list shows it and reads it back on save.
+		public static string GetPolygonLayerTypeTag(int nType, int charcode, bool bEnumPrefix = true)
 		{
 			string sTags = "";
 			string sTag = "";

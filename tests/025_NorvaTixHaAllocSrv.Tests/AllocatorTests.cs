@@ -168,6 +168,34 @@ public class AllocatorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task ALayersTypeIsKeptWhenTheRegistrationListIsSavedAgain()
+    {
+        await MakeProject();
+        await Layer("Polys", GeometryType.Polygon, new[] { "JNT", "USAGE" });
+        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", 1, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user opens Add and closes it without adding: the list is saved again.
+        bool added = false;
+        Answer = f =>
+        {
+            if (f is frmAddOnAddPolyLyr a) { a.Close(); return true; }
+            if (!(f is frmAddOnRegPolygon d)) return false;
+            if (added) d.cmdClose.PerformClick(); else d.BeginInvoke(new Action(() => d.cmdAdd.PerformClick()));
+            added = true;
+            return true;
+        };
+        try { Click("ButtonsAllocRegPolyLayer", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        var reg = CHaXDBSrv.Instance.OpenTableEx(71);
+        var rec = new Obvebex.DataAccess.HnRecord();
+        Assert.True(reg.RecTop(1) && reg.FetchRecord(rec));
+        reg.Reset();
+        Assert.Equal(1, rec.Item(2).ToInt32);
+    }
+
+    [Fact]
     public async Task UsageRowsTypedIntoTheManagersGridAreSavedWhenItCloses()
     {
         await MakeProject();
