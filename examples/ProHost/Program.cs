@@ -70,7 +70,13 @@ static class ProHost
         // Work that the add-ins' shutdown left running on the thread pool (the assistant's server stopping) ends before the
         // process does, as Mono fails when the process ends under it.
         for (var end = DateTime.Now.AddSeconds(5); DateTime.Now < end && PoolBusy(); ) Thread.Sleep(10);
-        if (run.IsFaulted) { Console.WriteLine("[host] failed: " + run.Exception.GetBaseException().Message); return 1; }
+        if (run.IsFaulted)
+        {
+            Console.WriteLine("[host] failed: " + run.Exception.GetBaseException().Message);
+            // The assistant's server, not stopped without the shutdown, sets the exit code to 0 as the process ends.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Environment.ExitCode = 1;
+            return 1;
+        }
         return 0;
     }
 
