@@ -76,7 +76,7 @@ namespace Obvebex.Common.Core
         {
             IEnumerable<FeatureLayer> cLayers;
             // esriGeometryNull means any shape type is accepted. The filename comparison below is
-            // exact and case-sensitive, unlike the index lookups.
+            // case-sensitive, unlike the index lookups; the separators of either path may lean either way.
             if (nGeoType != esriGeometryType.esriGeometryNull)
                 cLayers = pMap.GetLayersAsFlattenedList().OfType<FeatureLayer>()
                     .Where(fl => fl.ShapeType == nGeoType);
@@ -84,7 +84,7 @@ namespace Obvebex.Common.Core
                 cLayers = pMap.GetLayersAsFlattenedList().OfType<FeatureLayer>();
 
             foreach (var pLayer in cLayers)
-                if (await CHaModelBaseSrv.Instance.GetFeatureLayerFileName(pLayer, false) == sFullFilename)
+                if ((await CHaModelBaseSrv.Instance.GetFeatureLayerFileName(pLayer, false)).Replace('/', '\\') == sFullFilename.Replace('/', '\\'))
                     return pLayer;
 
             return null;

@@ -105,6 +105,10 @@ public class UDFTests
     public void J2_AutoAssociateLinksEachHydrantAndValveToTheNearestPipe()
     {
         Host.Run(() => Host.Features(Host.Gdb, "Valves", new object[] { Host.Pt(150, 3), "V1", "" }));
+        // The project closed and opened again: the flushing layers' paths are kept in its settings and read back.
+        File.AppendAllText(Path.Combine(Host.Dir, "Project.ini"), "");
+        Assert.True(mdlHaUDFSrv.GetUDFInfo().SaveData());
+        mdlHaUDFSrv.GetUDFInfo().LoadData();
         Host.Answer = f =>
         {
             if (!(f is frmAutoAssociate d)) return false;
