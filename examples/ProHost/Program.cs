@@ -253,7 +253,8 @@ static class ProHost
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     static void NewApplication()
     {
-        if (System.Windows.Application.Current == null) new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+        // The host's main window, whose size the add-ins read (it is never shown).
+        if (System.Windows.Application.Current == null) new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown, MainWindow = new System.Windows.Window { Title = "ProHost", Width = 1024, Height = 768 } };
     }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     static void ExitApplication() => System.Windows.Application.Current?.Shutdown();

@@ -365,7 +365,8 @@ namespace ArcGIS.Desktop.Mapping
             int w = Math.Max(1, (int)(format.Width > 0 ? format.Width : GetViewSize().Width)), h = Math.Max(1, (int)(format.Height > 0 ? format.Height : GetViewSize().Height));
             using var bmp = new System.Drawing.Bitmap(w, h);
             using (var gr = System.Drawing.Graphics.FromImage(bmp)) gr.Clear(System.Drawing.Color.White);
-            bmp.Save(format.OutputFileName, format.Format);
+            // Through a stream, so the file goes where the run's paths lead (the native image library takes the name as it is).
+            using (var file = System.IO.File.Create(format.OutputFileName)) bmp.Save(file, format.Format);
         }
         public Task<bool> ZoomToAsync(Layer layer, bool selectedOnly = false, TimeSpan? duration = null, bool maintainViewDirection = false) => Task.FromResult(layer is FeatureLayer f && f.FeatureClass != null && ZoomTo(f.FeatureClass.GetExtent(), duration));
         public bool PanTo(Geometry g, TimeSpan? duration = null)
@@ -381,7 +382,8 @@ namespace ArcGIS.Desktop.Mapping
         public void Invalidate(Layer layer = null, Envelope extent = null) { }
         public void Invalidate(SelectionSet set) { }
         public void Redraw(bool clearCache) { }
-        public Task RedrawAsync(bool clearCache) => Task.CompletedTask;
+        // The host draws after the call returns: the task completes later, from the caller's context.
+        public async Task RedrawAsync(bool clearCache) => await Task.Yield();
         public Task<bool> ClearSketchAsync() { Sketch = null; return Task.FromResult(true); }
         public Task<bool> SetCurrentSketchAsync(Geometry g) { Sketch = g; return Task.FromResult(true); }
         public Task<Geometry> GetCurrentSketchAsync() => Task.FromResult(Sketch);

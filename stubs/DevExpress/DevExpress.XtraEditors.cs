@@ -98,6 +98,8 @@ namespace DevExpress.XtraEditors
             }
             ReadOnly = Properties.ReadOnly || Properties.TextEditStyle != TextEditStyles.Standard;
             strip.Dock = Properties.TextEditStyle == TextEditStyles.HideTextEditor ? DockStyle.Fill : DockStyle.Right;
+            // With the text editor hidden, the buttons take the editor's whole given size (a one-line text box keeps its own height), with no border around them.
+            if (strip.Dock == DockStyle.Fill) { BorderStyle = BorderStyle.None; Multiline = true; }
             FitButtons();
         }
 
