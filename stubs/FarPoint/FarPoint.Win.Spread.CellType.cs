@@ -137,7 +137,8 @@ namespace FarPoint.Win.Spread.CellType
 
         public override string Format(object value)
         {
-            if (EditorValue == EditorValue.String) return base.Format(value);
+            // An integer value is an item's index, as a cell set by index shows that item; text is shown as it is.
+            if (EditorValue == EditorValue.String && !(value is int || value is short)) return base.Format(value);
             return int.TryParse(Convert.ToString(value), out var i) && i >= 0 && i < Items.Length ? Items[i] : "";
         }
 

@@ -202,7 +202,7 @@ public class AllocatorTests : AddInTestHost
         var srv = new CHaAllocSrv();
         Assert.True(srv.Init(Mgr));
         Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
-        // The user appends a usage to the demand grid and closes the manager.
+        // The user appends a usage to the demand grid and closes the manager, then opens it again and closes it.
         Answer = f =>
         {
             if (!(f is frmAddOnAllocate d)) return false;
@@ -210,13 +210,18 @@ public class AllocatorTests : AddInTestHost
             int r = sheet.RowCount++;
             sheet.Cells[r, 0].Text = "IND";
             sheet.Cells[r, 1].Text = "0.5";
+            sheet.Cells[r, 2].Text = "Demand2";
             sheet.Cells[r, 3].Text = "Industrial";
             d.cmdClose.PerformClick();
             return true;
         };
         try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
         finally { Answer = f => false; }
+        Answer = f => { if (!(f is frmAddOnAllocate d)) return false; d.cmdClose.PerformClick(); return true; };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        // The demand field read back into the grid is saved again as the field's name.
         var usage = Record(44, "IND");
-        Assert.Equal((0.5, "Industrial"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim()));
+        Assert.Equal((0.5, "Industrial", "Demand2"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim(), Convert.ToString(usage.Item(4).Value).Trim()));
     }
 }
