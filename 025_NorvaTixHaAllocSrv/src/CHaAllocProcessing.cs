@@ -18,7 +18,8 @@ namespace NorvaTix.HaAllocSrv
     /// Allocates demand to junctions by the method of the settings. Methods 0 and 1 take polygon
     /// areas: 0 the primary polygons (junction field) cut by the secondary polygons (usage field),
     /// 1 the intersected polygons (both fields); a piece's demand is its area times its usage's
-    /// water duty. Methods 2 to 6 take the meters' demands, each given to a junction: 2 the
+    /// water duty. Methods 2 to 6 take the meters' demands (3 to 6 times their usage's water duty, as
+    /// the usage report counts them), each given to a junction: 2 the
     /// junction of the primary polygon holding the meter, 3 the closest junction, 4 the nearer end
     /// of the closest pipe, 5 the meter's junction field, 6 the nearer end of the pipe its pipe
     /// field names. Every demand is scaled, then added to the junction's record in the demand set:
@@ -87,7 +88,7 @@ namespace NorvaTix.HaAllocSrv
                         if (nMethod == 4) Assign(pFeature, m_oAllocInfo.m_sMeterPipeFld, sPipe);
                         if (m_AssignOnly) continue;
                         double rDemand = Convert.ToDouble(pFeature[m_oAllocInfo.m_sMeterDemandFld] ?? 0.0);
-                        AddPiece(oPieces, oUsageTotals, sJnt, Text(pFeature, m_sUsageFld), rDemand, false);
+                        AddPiece(oPieces, oUsageTotals, sJnt, Text(pFeature, m_sUsageFld), rDemand, nMethod != 2);
                     }
                 }
             });
@@ -169,11 +170,11 @@ namespace NorvaTix.HaAllocSrv
             return oTable != null && sUsage.Length > 0 && oTable.SeekRecord(sUsage, oRec) ? oRec : null;
         }
 
-        private void AddPiece(List<(string, string, double)> oPieces, Dictionary<string, double> oTotals, string sJnt, string sUsage, double rAmount, bool bArea)
+        private void AddPiece(List<(string, string, double)> oPieces, Dictionary<string, double> oTotals, string sJnt, string sUsage, double rAmount, bool bDuty)
         {
             if (sJnt.Length < 1 || rAmount == 0) return;
             var oRec = Usage(sUsage);
-            double rDuty = bArea ? (oRec != null ? oRec.Item(3).ToDouble : m_oAllocInfo.m_rDefaultDuty) : 1.0;
+            double rDuty = bDuty ? (oRec != null ? oRec.Item(3).ToDouble : m_oAllocInfo.m_rDefaultDuty) : 1.0;
             oPieces.Add((sJnt, sUsage, rAmount * rDuty * m_oAllocInfo.m_rScaleFactor));
             oTotals[sUsage] = (oTotals.TryGetValue(sUsage, out var r) ? r : 0) + rAmount;
         }

@@ -55,12 +55,12 @@ public class AllocatorTests : AddInTestHost
         Assert.Equal(1, info.m_nLastMethod);
         Assert.Equal(10000.0, Record(44, "RES").Item(5).ToDouble, 6);
 
-        // Meters go to their closest junction, which they keep; their demand is added (demands are not overwritten now).
+        // Meters go to their closest junction, which they keep; their demand times their usage's water duty is added (demands are not overwritten now).
         var meters = await Layer("Meters", GeometryType.Point, new[] { "DMD:double", "USE", "HX_JNT" }, new object[] { Pt(55, 90), 2.5, "RES", "" }, new object[] { Pt(10, 5), 1.5, "RES", "" });
         info = new CHaAllocInfo { m_nAllocateMethod = 3, m_sMeterFile = Gdb + "\\Meters", m_sMeterDemandFld = "DMD", m_bOverwriteDmd = false };
         await new CHaAllocProcessing(info) { m_oTable = tables, m_sUsageFld = "USE" }.Allocate();
-        Assert.Equal(2.5, Record(16, "J3").Item(2).ToDouble, 6);
-        Assert.Equal(11.5, Record(16, "J1").Item(2).ToDouble, 6);
+        Assert.Equal(0.0025, Record(16, "J3").Item(2).ToDouble, 6);
+        Assert.Equal(10.0015, Record(16, "J1").Item(2).ToDouble, 6);
         using (var c = meters.Search(null, false))
         {
             var assigned = new List<string>();
