@@ -55,12 +55,12 @@ public class AllocatorTests : AddInTestHost
         Assert.Equal(1, info.m_nLastMethod);
         Assert.Equal(10000.0, Record(44, "RES").Item(5).ToDouble, 6);
 
-        // Meters go to their closest junction, which they keep; their demand is added (demands are not overwritten now).
+        // Meters go to their closest junction, which they keep; their demand times their usage's water duty is added (demands are not overwritten now).
         var meters = await Layer("Meters", GeometryType.Point, new[] { "DMD:double", "USE", "HX_JNT" }, new object[] { Pt(55, 90), 2.5, "RES", "" }, new object[] { Pt(10, 5), 1.5, "RES", "" });
         info = new CHaAllocInfo { m_nAllocateMethod = 3, m_sMeterFile = Gdb + "\\Meters", m_sMeterDemandFld = "DMD", m_bOverwriteDmd = false };
         await new CHaAllocProcessing(info) { m_oTable = tables, m_sUsageFld = "USE" }.Allocate();
-        Assert.Equal(2.5, Record(16, "J3").Item(2).ToDouble, 6);
-        Assert.Equal(11.5, Record(16, "J1").Item(2).ToDouble, 6);
+        Assert.Equal(0.0025, Record(16, "J3").Item(2).ToDouble, 6);
+        Assert.Equal(10.0015, Record(16, "J1").Item(2).ToDouble, 6);
         using (var c = meters.Search(null, false))
         {
             var assigned = new List<string>();
@@ -202,7 +202,7 @@ public class AllocatorTests : AddInTestHost
         var srv = new CHaAllocSrv();
         Assert.True(srv.Init(Mgr));
         Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
-        // The user appends a usage to the demand grid and closes the manager.
+        // The user appends a usage to the demand grid and closes the manager, then opens it again and closes it.
         Answer = f =>
         {
             if (!(f is frmAddOnAllocate d)) return false;
@@ -210,13 +210,18 @@ public class AllocatorTests : AddInTestHost
             int r = sheet.RowCount++;
             sheet.Cells[r, 0].Text = "IND";
             sheet.Cells[r, 1].Text = "0.5";
+            sheet.Cells[r, 2].Text = "Demand2";
             sheet.Cells[r, 3].Text = "Industrial";
             d.cmdClose.PerformClick();
             return true;
         };
         try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
         finally { Answer = f => false; }
+        Answer = f => { if (!(f is frmAddOnAllocate d)) return false; d.cmdClose.PerformClick(); return true; };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        // The demand field read back into the grid is saved again as the field's name.
         var usage = Record(44, "IND");
-        Assert.Equal((0.5, "Industrial"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim()));
+        Assert.Equal((0.5, "Industrial", "Demand2"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim(), Convert.ToString(usage.Item(4).Value).Trim()));
     }
 }
