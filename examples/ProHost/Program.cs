@@ -163,9 +163,6 @@ static class ProHost
             _clicking++;
             ((System.Windows.Input.ICommand)FrameworkApplication.GetPlugInWrapper(name, true)).Execute(null);
             _clicking--;
-            // The click's async work ends before the next name runs.
-            while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
-            _picks = new List<string>();
         }
         else if (typeof(MapTool).IsAssignableFrom(type))
         {
@@ -175,7 +172,6 @@ static class ProHost
             await Draw(tool, coords);
             // The tool's async work on the sketch (and on a sketch it finished itself) ends before the next name runs.
             await tool.Completing;
-            while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
         }
         else if (typeof(ComboBox).IsAssignableFrom(type) && item != null)
         {
@@ -185,9 +181,11 @@ static class ProHost
             Console.WriteLine("[host] combo box " + type.FullName + " lists " + string.Join(", ", combo.ItemCollection.Select(i => i.Text))
                 + " (" + ((combo.SelectedItem as ComboBoxItem)?.Text ?? "none") + " selected)");
             combo.SelectedItem = combo.ItemCollection.FirstOrDefault(i => i.Text == item) ?? throw new ArgumentException("No item " + item + " in " + name + ".");
-            while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
         }
         else throw new ArgumentException(name + " is neither a button, a map tool nor a combo box with its item.");
+        // The click's, sketch's or choice's async work ends before the next name runs; a button's unused picks go with it.
+        while (((HostContext)SynchronizationContext.Current).Pending) await Task.Yield();
+        _picks = new List<string>();
     }
 
     /// <summary>The picks a button still waits for (the points of one, x,y;x,y, drawn as one sketch), and the one being drawn.</summary>

@@ -142,16 +142,22 @@ public class AllocatorTests : AddInTestHost
         }
     }
 
-    [Fact]
-    public async Task APolygonLayerAtTheTopOfTheMapStaysRegisteredAndBecomesTheActiveLayer()
+    /// <summary>A project with the polygon layer Polys on the map, registered with the given type, and the allocator started on it.</summary>
+    static async Task RegisteredPolys(int type)
     {
         await MakeProject();
-        // A new layer goes to the top of the map.
         await Layer("Polys", GeometryType.Polygon, new[] { "JNT", "USAGE" });
-        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", 0, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
+        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", type, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
         var srv = new CHaAllocSrv();
         Assert.True(srv.Init(Mgr));
         Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+    }
+
+    [Fact]
+    public async Task APolygonLayerAtTheTopOfTheMapStaysRegisteredAndBecomesTheActiveLayer()
+    {
+        // A new layer goes to the top of the map.
+        await RegisteredPolys(0);
         // The user activates the registered layer and closes the dialog.
         Answer = f =>
         {
@@ -170,12 +176,7 @@ public class AllocatorTests : AddInTestHost
     [Fact]
     public async Task ALayersTypeIsKeptWhenTheRegistrationListIsSavedAgain()
     {
-        await MakeProject();
-        await Layer("Polys", GeometryType.Polygon, new[] { "JNT", "USAGE" });
-        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", 1, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
-        var srv = new CHaAllocSrv();
-        Assert.True(srv.Init(Mgr));
-        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        await RegisteredPolys(1);
         // The user opens Add and closes it without adding: the list is saved again.
         bool added = false;
         Answer = f =>
