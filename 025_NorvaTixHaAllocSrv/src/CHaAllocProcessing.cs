@@ -234,18 +234,19 @@ namespace NorvaTix.HaAllocSrv
             return 10;
         }
 
-        /// <summary>Keeps each usage's total area (or meter demand) of this run in the usage table, for the usage report.</summary>
+        /// <summary>Keeps each usage's total area (or meter demand) of this run in the usage table, and the total of the usages without a record there (which took the defaults) in m_rDefaultArea, for the usage report.</summary>
         private void WriteUsageTotals(Dictionary<string, double> oTotals)
         {
             var oTable = m_oTable?[m_oAllocInfo.m_nAllocateBasis];
             var oRec = new HnRecord();
-            if (oTable == null) return;
+            m_oAllocInfo.m_rDefaultArea = 0;
             foreach (var oTotal in oTotals)
-                if (oTotal.Key.Length > 0 && oTable.SeekRecord(oTotal.Key, oRec))
+                if (oTable != null && oTotal.Key.Length > 0 && oTable.SeekRecord(oTotal.Key, oRec))
                 {
                     oRec.Item(5).Value = oTotal.Value;
                     oTable.UpdateRecord(oRec);
                 }
+                else m_oAllocInfo.m_rDefaultArea += oTotal.Value;
         }
     }
 }

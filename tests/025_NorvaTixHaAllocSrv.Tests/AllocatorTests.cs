@@ -71,6 +71,25 @@ public class AllocatorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task TheUsageReportCountsThePolygonsThatTookTheDefaultWaterDuty()
+    {
+        await MakeProject();
+        // A blank usage and one the usage table lacks take the default water duty (1): 1000 + 1500 to J3.
+        await Layer("Parcels", GeometryType.Polygon, new[] { "JNT", "USAGE" }, new object[] { Box(-50, -50, 50, 50), "J1", "RES" }, new object[] { Box(50, -50, 100, 50), "J2", "COM" },
+            new object[] { Box(0, 50, 20, 100), "J3", "" }, new object[] { Box(20, 50, 50, 100), "J3", "IND" });
+        var info = new CHaAllocInfo { m_nAllocateMethod = 1, m_sIntersectedFile = Gdb + "\\Parcels" };
+        var tables = new[] { CHaXDBSrv.Instance.OpenTableEx(44), CHaXDBSrv.Instance.OpenTableEx(122) };
+        await new CHaAllocProcessing(info) { m_oTable = tables, m_sJntFld = "JNT", m_sUsageFld = "USAGE" }.Allocate();
+        Assert.Equal(2500.0, Record(16, "J3").Item(2).ToDouble, 6);
+        Assert.Equal(2500.0, info.m_rDefaultArea, 6);
+        // The report's total is what the demand set received: 10 + 10 + 2500.
+        using var report = new frmAddOnAllocateReport { m_oTable = tables[0] };
+        Assert.True(report.Init(info));
+        Assert.Equal(2520.0, double.Parse(report.txtTotal.Text), 6);
+        foreach (var t in tables) t.Reset();
+    }
+
+    [Fact]
     public async Task MetersAreImportedFromTheDataFileTheUserChooses()
     {
         await MakeProject();
