@@ -41,7 +41,7 @@ namespace InfoSync
             // 
             buttonClose.Location = new System.Drawing.Point(271, 151);
             buttonClose.Name = "buttonClose";
-            buttonClose.Size = new System.Drawing.Size(75, 23);
+            buttonClose.Size = new System.Drawing.Size(75, 25);
             buttonClose.TabIndex = 2;
             buttonClose.Text = "Cancel";
             buttonClose.UseVisualStyleBackColor = true;

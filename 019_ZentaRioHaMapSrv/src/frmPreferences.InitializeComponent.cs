@@ -190,19 +190,19 @@ namespace ZentaRio.HaMapSrv
 
             // Trace
             chkTraceOption = new CheckBox { Text = "Use extended options", AutoSize = true };
-            gbTraceInput = new GroupBox { Text = "Input", Size = new Size(430, 110) };
-            label6 = new Label { Text = "Source filter:", Width = 110 };
+            gbTraceInput = new GroupBox { Text = "Input", Size = new Size(560, 110) };
+            label6 = new Label { Text = "Source filter:", Width = 130 };
             cboTraceTargetSS = new ComboBox { Width = 220 };
             btnSelectionSet1 = new Button { Text = "...", Width = 30 };
-            label7 = new Label { Text = "Closeable facilities:", Width = 110 };
+            label7 = new Label { Text = "Closeable facilities:", Width = 130 };
             cboTraceCloseable = new ComboBox { Width = 220 };
             btnSelectionSet2 = new Button { Text = "...", Width = 30 };
-            gbTraceOutput = new GroupBox { Text = "Output", Size = new Size(430, 170) };
-            label9 = new Label { Text = "Closed facilities:", Width = 110 };
+            gbTraceOutput = new GroupBox { Text = "Output", Size = new Size(560, 170) };
+            label9 = new Label { Text = "Closed facilities:", Width = 130 };
             cboTraceClosed = new ComboBox { Width = 220 };
             btnSelectionSet3 = new Button { Text = "...", Width = 30 };
             chkTraceResetClosed = new CheckBox { Text = "Reset", AutoSize = true };
-            radTraceVisitedSS = new RadioButton { Text = "Visited facilities:", Width = 110 };
+            radTraceVisitedSS = new RadioButton { Text = "Visited facilities:", Width = 130 };
             cboTraceVisited = new ComboBox { Width = 220 };
             btnSelectionSet4 = new Button { Text = "...", Width = 30 };
             chkTraceResetVisited = new CheckBox { Text = "Reset", AutoSize = true };
@@ -238,13 +238,14 @@ namespace ZentaRio.HaMapSrv
                 chkBatchImport, chkBatchExport, chkSingleOutput, chkExportSimulation, chkOptimizeSpeed, chkDuplicateReport,
                 chkSuffixScenarioID, chkMultipleHelpWindows, chkWarnReset, chkYOrigin0, chkDisplayDescription, chkInMemoryData,
                 Row(Label25, txtTextEditor, cmdTextEditor), Row(Label34, txtLengthScale, vScrollLengthScale),
-                Row(label15, txtDecimalPlace, vScrollDecimalPlace), Row(Label36, txtMinSearchDist, vScrollMinSearchDist));
+                Row(Label36, txtMinSearchDist, vScrollMinSearchDist));
             Page(_sstab_TabPage1, Row(Label13, picDomainColor, btnHighlightDomain), Row(Label21, picSelectionColor),
                 Row(Label22, picFacilityColor), Row(chkShowStatus, picStatusColor), chkShowUnactive, chkColorInactive, chkHighlightDomain,
                 chkShowFlowDirection, chkApplyFlowArrowDomain, chkShowChkValveDir, chkAutoScale, chkDispSurgeScen,
                 Row(Label32, txtNodeZoomFactor, vScrollNodeZoomFactor), Row(Label33, txtLinkZoomFactor, vScrollLinkZoomFactor), cmdDistance,
-                Row(Label5, cmbUpdateContour), Row(Label8, cmbGoogleMapsLink));
-            Page(_sstab_TabPage2, Row(Label3, txtSelectTolerance), Label2, Frame6, Frame2);
+                Row(Label5, cmbUpdateContour), Row(Label8, cmbGoogleMapsLink),
+                Row(label15, txtDecimalPlace, vScrollDecimalPlace), Row(Label3, txtSelectTolerance));
+            Page(_sstab_TabPage2, Label2, Frame6, Frame2);
             Page(_sstab_TabPage3, chkIdSuggestion, spdIdSuggestion);
             Page(groupBox2, Row(chkShowJunction, lblSymSizeJunction, _txtSymSize_0, vScrollSymSize_0, cmdSymbolJunction, picDefaultSymJunction),
                 Row(chkShowTank, lblSymSizeTank, _txtSymSize_1, vScrollSymSize_1, cmdSymbolTank, picDefaultSymTank),
@@ -325,7 +326,7 @@ namespace ZentaRio.HaMapSrv
 
             AcceptButton = cmdOK;
             CancelButton = cmdCancel;
-            ClientSize = new Size(470, 520);
+            ClientSize = new Size(590, 580);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             KeyPreview = true;
             MaximizeBox = false;
