@@ -11,7 +11,7 @@ public class HostCollection : ICollectionFixture<Host> { }
 
 /// <summary>
 /// The host's part for the whole run (the fixture of the "Host" collection): the services started once (see
-/// AddInTestHost), the map service's document window and the project loaded by it. The run's folders are deleted at its end.
+/// AddInTestHost), the plug-in data source add-in (031) loaded, the map service's document window and the project loaded by it. The run's folders are deleted at its end.
 /// </summary>
 public sealed class Host : AddInTestHost
 {
@@ -21,6 +21,7 @@ public sealed class Host : AddInTestHost
     public Host()
     {
         StartServices();
+        System.Reflection.Assembly.Load("ZentaRio");
         CHaMapSrv.Instance.InitializeGainsightInfo();
     }
 

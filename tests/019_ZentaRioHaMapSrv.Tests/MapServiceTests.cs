@@ -1,8 +1,15 @@
+using System.Collections.ObjectModel;
+using ArcGIS.Core.CIM;
+using ArcGIS.Core.Geometry;
+using ArcGIS.Desktop.Mapping;
 using Autodesk.ADPDesktopSDK;
 using Newtonsoft.Json.Linq;
+using Obvebex.DataAccess;
 using Obvebex.HaSrvReg;
 using Xunit;
 using ZentaRio.HaMapSrv;
+using ZentaRio.HaMapSrv.MapDisplay.UI.Models;
+using ZentaRio.HaMapSrv.Services;
 
 /// <summary>The map service among the services, and the assistant's MCP server answering through it.</summary>
 [Collection("Host")]
@@ -43,5 +50,48 @@ public class MapServiceTests
         Assert.EndsWith("Junction Information ", lines[0]);
         Assert.Contains("_h, Description", lines[0]);
         Assert.EndsWith("Simulation Result ", lines[17]);
+    }
+
+    /// <summary>
+    /// A map theme made as the theme window's view model makes it (the junctions by their elevation, 100 to 180, in three
+    /// manual classes), listed and applied by the assistant's tools: through the plug-in data source (031) the junctions get
+    /// their display layer in the "Map Theme" group, drawn in those classes of their elevation.
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantAppliesAMapThemeByItsName()
+    {
+        var ids = new[] { "J1", "J2", "J3", "J4", "J5" };
+        await Host.Project(ids.Select((id, i) => ("Junction", id, (Geometry)Host.Pt(100 * i, 0))).ToArray());
+        Host.Table(35, ids.Select((id, i) => new object[] { "ID", id, "ELEVATION", 100.0 + 20 * i }).ToArray());
+        await Host.Load();
+        Assert.True(await CHaMapSrv.Instance.SrvRenderer.InitDefaultSymbol());
+        var breaks = new[] { (125.0, "less than 125", "#ffffff00"), (150.0, "125 ~ 150", "#ff80c000"), (1000.0, "greater than 150", "#ff008000") };
+        var sub = new StandardSubTheme
+        {
+            Name = "ELEV", ElementType = 0, Field = "JUNCTION.ELEVATION", DataFormat = DBConst.XDBFieldType.eTypeNumeric, BreaksCount = 3,
+            IsShowSymbol = true, IsColorEnabled = true, FromColor = "#ffffff00", ToColor = "#ff008000", FromSize = 4, ToSize = 4,
+            Breakers = new ObservableCollection<DisplayDataBreaker>(breaks.Select(b => new DisplayDataBreaker { Break = b.Item1, Label = b.Item2, Color = b.Item3, Size = 4 })),
+        };
+        Assert.True(CHaSrvMapDisplay.Instance.CreateStandardSubTheme(sub));
+        Assert.True(CHaSrvMapDisplay.Instance.CreateMapTheme(new MapTheme { Name = "ELEVTH", ActiveSubThemes = new List<SubTheme> { sub } }));
+
+        Assert.True(CHaADPDesktop.Initialize());
+        Assert.True(SpinWait.SpinUntil(() => CHaADPDesktop.McpServer.IsRunning, 10000));
+        Ask("initialize", "{\"protocolVersion\":\"2025-06-18\",\"capabilities\":{},\"clientInfo\":{\"name\":\"test\",\"version\":\"1\"}}");
+        string Call(string tool, string arguments) => (string)Ask("tools/call", "{\"name\":\"" + tool + "\",\"arguments\":" + arguments + "}")["result"]["content"][0]["text"];
+        Assert.Equal("All map themes in the project: \r\nELEVTH, \r\n", Call("list_all_map_themes", "{}"));
+        Assert.Equal("Map theme 'ELEVTH' is applied on map", Call("apply_map_theme_name", "{\"themeName\":\"ELEVTH\"}"));
+
+        FeatureLayer display = null;
+        Host.Until(() => (display = CHaMapSrv.Instance.SrvRenderer.GetDisplayLayer(0))?.GetRenderer() != null, Host.Messages.Text);
+        Assert.Equal(("Junction Display", 5L), (display.Name, display.GetFeatureCount()));
+        var renderer = Assert.IsType<CIMClassBreaksRenderer>(display.GetRenderer());
+        Assert.Equal("$feature['JUNCTION.ELEVATION']", renderer.ValueExpressionInfo.Expression);
+        Assert.Equal(new[] { 125.0, 150.0, double.MaxValue }, renderer.Breaks.Select(b => b.UpperBound));
+        Assert.Equal(breaks.Select(b => b.Item2), renderer.Breaks.Select(b => b.Label));
+        var last = renderer.Breaks[2].Symbol.Symbol.GetColor();
+        Assert.Equal((0.0, 128.0, 0.0), (last.Values[0], last.Values[1], last.Values[2]));
+        // The junction layer itself keeps its own renderer.
+        Assert.IsType<CIMUniqueValueRenderer>(MapView.Active.Map.GetLayersAsFlattenedList().OfType<FeatureLayer>().Single(l => l.Name == "Junction").GetRenderer());
     }
 }
