@@ -1,4 +1,4 @@
-// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
+// The GIS host's part for the add-ins: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [add=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...
 // creates the add-ins' modules (assemblies beside it that use the host API), opens the project folder,
 // clicks the button or activates the tool and hands it the sketch, picks the combo box's item, and prints what the host was asked to show.
 // Its file dialogs take the files named as file=<path> before, and at the end it closes as the host does.
@@ -19,7 +19,7 @@ static class ProHost
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
+            Console.WriteLine("usage: ProHost <projectFolder> [file=<path>]... [layer=<name>]... [add=<path>]... [ButtonOrToolClass [x,y x,y ...] | ComboBoxClass=Item]...");
             return 2;
         }
         // The add-ins' async void handlers run on this one thread; the host waits until they are all done.
@@ -103,7 +103,7 @@ static class ProHost
         await Project.OpenAsync(args[0]);
         // Each name clicks a button or runs a tool, in order; the x,y arguments after a tool's name are its clicks,
         // after a button's name the picks on the map that it waits for; file= names a file for the next file dialogs,
-        // layer= selects a layer in the map's contents.
+        // layer= selects a layer in the map's contents, add= adds a data file to the map.
         _args = args;
         for (_arg = 1; _arg < args.Length; _arg++)
         {
@@ -124,8 +124,15 @@ static class ProHost
                 Console.WriteLine("[host] layer " + layerName + " selected in the contents");
                 continue;
             }
+            if (args[_arg].StartsWith("add="))
+            {
+                // The host's Add Data: the data file (an ASCII grid, a shapefile, a geodatabase table) becomes a layer of the active map.
+                var layer = LayerFactory.Instance.CreateLayer(new Uri(Path.GetFullPath(args[_arg].Substring(4))), MapView.Active.Map);
+                Console.WriteLine("[host] layer " + layer.Name + " added to the map");
+                continue;
+            }
             var name = args[_arg];
-            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=") && !a.StartsWith("layer=")).ToList();
+            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=") && !a.StartsWith("layer=") && !a.StartsWith("add=")).ToList();
             _arg += coords.Count;
             await RunPlugIn(name, coords);
         }

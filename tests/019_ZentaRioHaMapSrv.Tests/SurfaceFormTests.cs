@@ -51,6 +51,24 @@ public class SurfaceFormTests
     }
 
     [Fact]
+    public async Task PipeLengthsFollowTheTerrainAndANodeOffTheGridKeepsItsElevation()
+    {
+        await MakeProject();
+        // J3 lies east of the grid.
+        await Host.Features(Host.Gdb, "Junction", new object[] { Host.Pt(300, 0), "J3", 0 });
+        Host.AddRecord(CHaXDBSrv.Instance.OpenTableEx(35), "ID", "J3", "ELEVATION", 1.0);
+        using var frm = new frmElevationInterpolation();
+        Assert.True(frm.Init(new CHaNetworkBuilderInfo { m_nElevationExtractMethod = (int)en_ElevationExtractMethod.Raster }));
+        frm.Show();
+        frm.chkPipeLength.Checked = true;
+
+        Assert.Contains("finished", Assert.Single(Host.Click(frm.cmdCalculate)), StringComparison.OrdinalIgnoreCase);
+        Assert.Equal((20.0, 30.0, 1.0), (Host.Value(35, "J1", "ELEVATION"), Host.Value(35, "J2", "ELEVATION"), Host.Value(35, "J3", "ELEVATION")));
+        // P1 climbs 10 over its 100.
+        Assert.Equal(Math.Sqrt(100 * 100 + 10 * 10), Host.Value(66, "P1", "LENGTH"), 6);
+    }
+
+    [Fact]
     public async Task SkippingTheNodesWithoutPipeLengthsWarnsAndWritesNothing()
     {
         await MakeProject();
