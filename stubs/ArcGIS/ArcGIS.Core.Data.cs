@@ -174,7 +174,7 @@ namespace ArcGIS.Core.Data
             return (t.ShapeType != null ? new FeatureClassDefinition(t) : (Definition)new TableDefinition(t)) as T;
         }
         public void ApplyEdits(Action action, bool lockDatastore = false) { action(); Store.Flush(); }
-        public GeodatabaseType GetGeodatabaseType() => Store.Folder.StartsWith(System.IO.Path.GetTempPath()) ? GeodatabaseType.Memory : GeodatabaseType.LocalFile;
+        public GeodatabaseType GetGeodatabaseType() => Store.Folder.StartsWith(new MemoryConnectionProperties("").Folder) ? GeodatabaseType.Memory : GeodatabaseType.LocalFile;
         public RowCursor Evaluate(QueryDef def, bool useRecyclingCursor = true)
         {
             var t = OpenDataset<Table>(def.Tables);

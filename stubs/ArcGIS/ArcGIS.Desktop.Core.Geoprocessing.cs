@@ -1,4 +1,4 @@
-// A stand-in of the GIS host's geoprocessing tools (ArcGIS.Desktop.Core.Geoprocessing) for building and running Program: the schema, copy, join, near and field-calculation tools run on the JSON tables (Python expressions through python3), other tools report that this host lacks them.
+// A stand-in of the GIS host's geoprocessing tools (ArcGIS.Desktop.Core.Geoprocessing) for building and running Program: the schema, copy, append, join, near and field-calculation tools run on the JSON tables (Python expressions through python3), other tools report that this host lacks them.
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Data.DDL;
 using ArcGIS.Core.Geometry;
@@ -282,6 +282,65 @@ namespace ArcGIS.Desktop.Core.Geoprocessing
                             }
                             og.Store.Flush();
                             return new GPResult { ReturnValue = V(1) };
+                        }
+                    case "append":
+                        {
+                            // inputs "a;b", target, schema type, field mapping (none: fields matched by name), subtype, expression, match fields
+                            // ("TARGET INPUT;..."), UPDATE_GEOMETRY: each input row that the expression passes updates the target rows whose match
+                            // fields equal its own (their shape too with UPDATE_GEOMETRY), and is appended when none does (or no match fields are given).
+                            var (g, t) = Split(V(1), env);
+                            var target = g.OpenDataset<Table>(t);
+                            var match = V(6).Split(';').Select(p => p.Trim().Split(' ')).Where(p => p.Length == 2).ToList();
+                            var rows = new Dictionary<string, List<Row>>();
+                            if (match.Count > 0)
+                                using (var c = target.Search(null, false))
+                                    while (c.MoveNext())
+                                    {
+                                        var k = string.Join("\n", match.Select(m => Key(c.Current[m[0]])));
+                                        if (!rows.TryGetValue(k, out var l)) rows[k] = l = new List<Row>();
+                                        l.Add(c.Current);
+                                    }
+                            foreach (var p in V(0).Split(';'))
+                            {
+                                var (ig, it) = Split(p, env);
+                                var input = ig.OpenDataset<Table>(it);
+                                var idef = input.GetDefinition();
+                                var map = (V(3).Trim() == "" ? Own(target.GetDefinition()) : FieldMap(V(3))).Where(m => idef.FindField(m.source) >= 0).ToList();
+                                using (var c = input.Search(new QueryFilter { WhereClause = V(5) }, false))
+                                    while (c.MoveNext())
+                                    {
+                                        var shape = (c.Current as Feature)?.GetShape();
+                                        if (match.Count > 0 && rows.TryGetValue(string.Join("\n", match.Select(m => Key(c.Current[m[1]]))), out var found))
+                                            foreach (var row in found)
+                                            {
+                                                foreach (var (field, source) in map) row[field.Name] = c.Current[source];
+                                                if (V(7) == "UPDATE_GEOMETRY" && row is Feature f && shape != null) f.SetShape(shape);
+                                                row.Store();
+                                            }
+                                        else
+                                            using (var buf = target.CreateRowBuffer())
+                                            {
+                                                if (target is FeatureClass fc && shape != null) buf[fc.GetDefinition().GetShapeField()] = shape;
+                                                foreach (var (field, source) in map) buf[field.Name] = c.Current[source];
+                                                target.CreateRow(buf);
+                                            }
+                                    }
+                            }
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(1) };
+                        }
+                    case "deleteidentical":
+                        {
+                            // in_dataset, fields ("A B"): each row whose fields equal those of a row before it is deleted
+                            var (g, t) = Split(V(0), env);
+                            var fields = V(1).Split(new[] { ' ', ';' }, StringSplitOptions.RemoveEmptyEntries);
+                            var seen = new HashSet<string>();
+                            var twins = new List<Row>();
+                            using (var c = g.OpenDataset<Table>(t).Search(null, false))
+                                while (c.MoveNext()) if (!seen.Add(string.Join("\n", fields.Select(f => Key(c.Current[f]))))) twins.Add(c.Current);
+                            twins.ForEach(r => r.Delete());
+                            g.Store.Flush();
+                            return new GPResult { ReturnValue = V(0) };
                         }
                     case "joinfield":
                         {

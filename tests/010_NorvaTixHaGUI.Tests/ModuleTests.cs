@@ -209,7 +209,7 @@ public class ModuleTests
         // The angle of the first segment of the pipe leaving the valve, counter-clockwise from the X axis, lands in LDMTYPE.
         using var c = Layer("Valve").Search(new QueryFilter { WhereClause = "MOID = '" + valve + "'" });
         Assert.True(c.MoveNext());
-        Assert.Equal("45", c.Current["LDMTYPE"]);
+        Assert.Equal(45, c.Current["LDMTYPE"]);
     }
 
     [Fact]

@@ -27,7 +27,8 @@ public class GisGatewayTests
 
     static (double, double, double) Elevations() => (Host.Value(35, "J1", "ELEVATION"), Host.Value(35, "J2", "ELEVATION"), Host.Value(35, "J3", "ELEVATION"));
 
-    static async Task MakeProject()
+    /// <summary>The project; batch: its exchange table has the fields of the project's upgrade and the exchange, an update, is marked for batch exchange.</summary>
+    static async Task MakeProject(bool batch = false)
     {
         // The network: three junctions on the map and in the model tables (geometry 51, junction 35, demand 16).
         var ids = new[] { "J1", "J2", "J3" };
@@ -56,8 +57,14 @@ public class GisGatewayTests
         }
 
         // The gateway's exchange (table 32) and its field mapping (33): junction elevation <-> ELEV, matched by NODEID.
-        Host.Table(32, new object[] { "ID", "SURVEY", "DESCRIPT", "Survey elevations", "SEQ", 1, "DATABASE", Gis, "DATASET", "Survey",
-            "CATEGORY", "Shapefile Feature Class", "DATATYPE", 0, "UPDATEDR", 0, "RELATE", 0, "IDFIELD", "NODEID", "NEWID", false, "GEOMETRY", false });
+        var exchange = new object[] { "ID", "SURVEY", "DESCRIPT", "Survey elevations", "SEQ", 1, "DATABASE", Gis, "DATASET", "Survey",
+            "CATEGORY", "Shapefile Feature Class", "DATATYPE", 0, "UPDATEDR", 0, "RELATE", 0, "IDFIELD", "NODEID", "NEWID", false, "GEOMETRY", false };
+        if (!batch) Host.Table(32, exchange);
+        else
+        {
+            Host.GisGateTable();
+            Host.AddRecord(Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(32), exchange.Concat(new object[] { "TYPE", 1, "BATCHEX", true }).ToArray());
+        }
         Host.Table(33, new object[] { "ID", "SURVEY", "SEQ", 1, "IWFLD", "JUNCTION->ELEVATION", "GISFLD", "ELEV" });
     }
 
@@ -122,5 +129,16 @@ public class GisGatewayTests
         Assert.Contains("Relate Type: Spatial Join", main.txtDetail.Text);
         Host.Dialog<frmGISExchange>(main.cmdLoad.PerformClick, frm => frm.cmdOK.PerformClick());
         Assert.Equal((30.0, 20.0, 10.5), Elevations());
+    }
+
+    [Fact]
+    public async Task GatewayBatchImportLoadsTheExchangesMarkedForIt()
+    {
+        await MakeProject(batch: true);
+        using var main = new frmGISGatewayMain();
+        Assert.True(main.Init(CHaMapSrv.Instance.SrvRenderer));
+        main.Show();
+        Assert.Contains("OK to proceed?", Host.Click(main.cmdBatchImport).Single());
+        Host.Until(() => Elevations() == (10.5, 20.0, 30.0), "the batch import");
     }
 }

@@ -188,6 +188,18 @@ public abstract class AddInTestHost : IDisposable
         Assert.True(CHaXDBSrv.Instance.CreateDBFTable(info, folder, file));
     }
 
+    /// <summary>
+    /// The GIS gateway's exchange table (32) of the project with the fields that the project's upgrade adds to it
+    /// (CHaProjectDB.UpgradeGISGateTable), which the gateway reads and writes; its table info keeps its own fields.
+    /// </summary>
+    public static void GisGateTable()
+    {
+        var info = CHaXDBSrv.Instance.TableInfo(32);
+        CreateTable(info, Dir, "GISGATE.DBF", "RELATEID:C:20,BATCHEX:L:1,DOMAIN:L:1,TYPE:N:4:0,ACTIVE:L:1,FMTGUID:L:1");
+        while (info.Count() > 15) info.Remove(info.Count());
+        info.m_nTotalFields = 15;
+    }
+
     /// <summary>A record (field, value, field, value...) appended to an open table, which is then reset.</summary>
     public static void AddRecord(XDBTable t, params object[] values)
     {
@@ -291,7 +303,7 @@ public abstract class AddInTestHost : IDisposable
     /// <summary>
     /// A project folder (returned) with the engine's home (its template folder as the sample's) and the settings files the
     /// add-ins read (the system settings given after [General]); its map has one feature class per element layer, as the
-    /// engine's project template has them.
+    /// engine's project template has them, with the fields the product writes into them (the GIS gateway's map field map).
     /// </summary>
     public static string MakeProject(string systemSettings = "")
     {
@@ -313,21 +325,22 @@ public abstract class AddInTestHost : IDisposable
         Run(async () =>
         {
             foreach (var layer in new[] { "Junction", "Tank", "Reservoir", "Pump", "Valve", "Pipe" })
-                await FeatureClass(Gdb, layer, layer == "Pipe" ? GeometryType.Polyline : GeometryType.Point, new[] { "MOID", "MOTYPE:integer" });
+                await FeatureClass(Gdb, layer, layer == "Pipe" ? GeometryType.Polyline : GeometryType.Point, new[] { "MOID", "MOTYPE:integer", "SELCODE:integer", "DSPCODE:integer", "UDFTYPE:integer", "LDMTYPE:integer" });
         });
         return Path.Combine(Root, "Net");
     }
 
     /// <summary>
     /// The engine's tables of the project database as its template has them (every table the table-info service
-    /// describes, empty, and the field map), with the BASE scenario and the review rules; switchContext makes the
-    /// add-in's services current.
+    /// describes, empty, the GIS gateway's with its upgrade's fields, and the field map), with the BASE scenario and
+    /// the review rules; switchContext makes the add-in's services current.
     /// </summary>
     public static void MakeTables(Action switchContext)
     {
         switchContext();
         CHaBase.AppType = GlobalEnum.ApplicationType.HYDROXYPRO_TYPE; // the template's product
         Run(async () => await CHaSrvMgr.Instance.SendCmdMsg(CmdMsg.CmdMsgOnPrjCreate, "DB Service", new CHaPrjSrv { DBPath = Dir }, 0, new Refer<object>()));
+        GisGateTable();
         for (int n = 0; ; n++)
         {
             HnTableInfo info;
