@@ -19,13 +19,15 @@ namespace Obvebex.Common.Core
 	{
 		/// <summary>Join-table categories of an element (GetJoinTableInfo): 0 GIS/network, 1 hydraulic, 2 run-time results.</summary>
 		public enum HYDTableInfo { GIS = 0, HYD = 1, HYARUNTIME = 2 }
-		public enum XDB_Table_Index { XDB_Information = 0, XDB_Modeling = 1, DIAMETERS_STD = 223, PUMP_SERIES_MAP = 224 }
+		// The attribute browser's editable pattern and curve cells list the IDs of the pattern and curve tables
+		public enum XDB_Table_Index { XDB_Information = 0, XDB_Modeling = 1, DIAMETERS_STD = GlobalEnum.TableInfo.TableInfoPattern, PUMP_SERIES_MAP = GlobalEnum.TableInfo.TableInfoCurve }
 		/// <summary>Element status codes of the GIS layers (the MOTYPE codes).</summary>
 		public enum XGeoElmStatus { Active = 0, Domain = 1, Inactive = 2 }
 		public enum TABLE_IDX { HAANNOTATION = 4 }
 		// Tables the Protector's source trace reads: the event's junctions (the active nodes, 6) and its scratch list of sources (the clipboard nodes, 8)
 		public enum MainTable { EVENT = 6, NODE = 8 }
-		public enum PUMP_SERIES_MAP_FIELDS { OBVEBEX_PUMP_SERIES = 1 }
+		// The character that separates the items of the curve list (a tab, where the combo splits it)
+		public enum PUMP_SERIES_MAP_FIELDS { OBVEBEX_PUMP_SERIES = 9 }
 		/// <summary>Attribute tables of nodes and links (table-info numbers).</summary>
 		public static class Element_XDB_Table { public const int JUNCTION_ATTR = 35; public const int PIPE_ATTR = 63; }
 		/// <summary>The selection (CB) tables: the hot selection and the editor's working table.</summary>

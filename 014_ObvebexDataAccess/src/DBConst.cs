@@ -144,7 +144,7 @@ namespace Obvebex.DataAccess {
 			Annotation = 4, GisGate = 32, HotLink = 50, TankTable = 101, ReservoirTable = 85, ProtectorMsgTableType = 119,
 			Allocator_LUCoeff_Table = 122, ExServiceCoverage = 127, MapDisplay = 216
 		};
-		// The valve criticality tables (Module\VCM) are the map service's own, past the table-info ceiling
+		// The valve criticality tables (Module\VCM), the map service's own: the table list holds them past the engine's tables (TableInfoCeiling)
 		public enum HnTableType { HnPipeTable = 63, HnPipeVCM = 230, HnValveVCM = 231 };
 		public enum HnAssocdEleTableType { HnPipe = 63 };
 		// Layer shape types (esriGeometryType): pipes are polylines, valves points

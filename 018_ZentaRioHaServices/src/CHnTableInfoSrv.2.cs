@@ -2043,6 +2043,10 @@ namespace ZentaRio.HaServices
                 lbLeakSetTbl.Add("ID", "ID", XDBFieldType.STRING, 32, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
                 lbLeakSetTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 255, 0, "New Leakage Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
+                // The valve criticality tables get only their path in the project database (Module\VCM), where the map service keeps them.
+                m_oTableInfo[(int)DBConst.HnTableType.HnPipeVCM].m_sName = @"Module\VCM\V_PIPE";
+                m_oTableInfo[(int)DBConst.HnTableType.HnValveVCM].m_sName = @"Module\VCM\V_LIST";
+
                 // Each edition-specific initializer runs last, so it can overwrite any slot set
                 // above for INFOSWMM or INFOWORKS.
                 if (CHaBase.AppType == Obvebex.Common.GlobalEnum.ApplicationType.INFOSWMM)

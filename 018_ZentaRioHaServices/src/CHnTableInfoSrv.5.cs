@@ -13,7 +13,7 @@ namespace ZentaRio.HaServices
 {
     public partial class CHnTableInfoSrv : CHaSrv, IHnTableInfoSrv
     {
-        HnTableInfo[] m_oTableInfo = new HnTableInfo[219];
+        HnTableInfo[] m_oTableInfo = new HnTableInfo[(int)DBConst.HnTableType.HnValveVCM + 1];
         CHaDataBag[] m_oDataBag = new CHaDataBag[6];
         string m_sDBPath = "";
 

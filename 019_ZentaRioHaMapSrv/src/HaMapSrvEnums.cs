@@ -250,11 +250,11 @@ namespace ZentaRio.HaMapSrv
     public enum DSIdx { IN_CURRENT_SCENARIO = 16 }
     public enum OutputType { jOModelInput = 16 }
 
-    /// <summary>The valve criticality customers: their table (the map service's own, past the table-info ceiling) and layer element type.</summary>
+    /// <summary>The valve criticality customers are notified along the pipes a closure cuts off: the VCM pipe table and the pipe layer.</summary>
     public static class ViewCurveEnum
     {
-        public enum TableType { valtype_VCMCustomer = 232 }
-        public enum ModelElmType { valtype_VCMCustomer = 6 }
+        public enum TableType { valtype_VCMCustomer = (int)Obvebex.DataAccess.DBConst.HnTableType.HnPipeVCM }
+        public enum ModelElmType { valtype_VCMCustomer = 5 }
     }
 
     /// <summary>Element tables by element type (junction .. pipe).</summary>

@@ -35,6 +35,8 @@ static class ProHost
         pump.Tick += (s, e) => loop.Post(_ =>
         {
             bool busy = context.Drain();
+            // The forms the add-ins show are kept for the host's end, which disposes them (Mono's finalizer would, on its own thread, where GDI+ fails).
+            _forms.AddRange(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Except(_forms).ToList());
             // A message box is printed and answered with its default button, as the host's own are.
             bool answered = false;
             foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
@@ -147,6 +149,8 @@ static class ProHost
         }
         foreach (var m in FrameworkApplication.Modules) m.Uninitialize();
         try { ExitApplication(); } catch (Exception) { }
+        // The windows go with the host: the forms the add-ins left undisposed are disposed here, the last shown first.
+        foreach (var f in Enumerable.Reverse(_forms)) f.Dispose();
         Console.WriteLine("[host] closed");
     }
 
@@ -196,6 +200,7 @@ static class ProHost
     static string[] _args;
     static int _arg, _clicking;
     static bool _waiting;
+    static readonly List<System.Windows.Forms.Form> _forms = new List<System.Windows.Forms.Form>();
 
     /// <summary>The user's clicks on the map at the given points with the tool, and the sketch they draw.</summary>
     static async Task Draw(MapTool tool, List<string> coords)

@@ -730,7 +730,8 @@ namespace ArcGIS.Core.Data
         void SaveShp()
         {
             var cols = Fields.Select((f, i) => (i, dbf: Dbf(f))).Where(c => c.dbf.field != null).ToList();
-            void Set(object[] v) { foreach (var c in cols) c.dbf.field.Value = v[c.i] == null ? null : Convert.ChangeType(v[c.i], c.dbf.type, CultureInfo.InvariantCulture); }
+            // A blank text field is padded with spaces, as dBASE keeps it (the writer fills a null one with NUL bytes).
+            void Set(object[] v) { foreach (var c in cols) c.dbf.field.Value = v[c.i] == null ? (c.dbf.type == typeof(string) ? "" : null) : Convert.ChangeType(v[c.i], c.dbf.type, CultureInfo.InvariantCulture); }
             var file = System.IO.Path.Combine(Store.Folder, Name + (ShapeType == null ? ".dbf" : ".shp"));
             if (ShapeType == null)
             {

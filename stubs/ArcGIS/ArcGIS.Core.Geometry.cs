@@ -40,7 +40,7 @@ namespace ArcGIS.Core.Geometry
         public double FalseY { get; internal set; }
         /// <summary>Degrees for geographic systems, metres for the others; none when unknown.</summary>
         public Unit Unit => IsUnknown ? null : IsGeographic ? new Unit("Degree", 9102, UnitType.Angular, Math.PI / 180) : new Unit("Meter", 9001, UnitType.Linear, 1);
-        public string ToJson() => Wkid != 0 ? "{\"wkid\":" + Wkid + "}" : "{\"wkt\":" + JToken.FromObject(Wkt ?? "") + "}";
+        public string ToJson() => Wkid != 0 ? "{\"wkid\":" + Wkid + "}" : "{\"wkt\":" + Newtonsoft.Json.JsonConvert.ToString(Wkt ?? "") + "}";
         internal static SpatialReference FromJObject(JToken j)
         {
             if (j == null || j.Type != JTokenType.Object) return null;

@@ -266,33 +266,49 @@ public class ModuleTests
         Assert.False(FrameworkApplication.State.Contains("GarsaLor_OneClickResults_Ready"));
     }
 
-    [Fact]
-    public void ChangeSpatialReferenceProjectsTheChosenProjectsJunctionsFromItsBackup()
+    /// <summary>
+    /// The button on another project's map (in the folder given), whose project file the user chooses in the open-file dialog:
+    /// the user opens the coordinate system box with the dialog's button, types the system into it, then confirms. The
+    /// reference of that project's junctions, projected from its backup.
+    /// </summary>
+    static SpatialReference ChangeSpatialReference(string folder, string typed, Func<Obvebex.Common.Core.Forms.frmChangeSpatialRef, System.Windows.Forms.Button> button)
     {
-        // Another project's map, whose project file the user chooses in the open-file dialog.
-        var gdb = Path.Combine(Host.Root, "Other", "Old.IWDB", "Map", "Map.gdb");
+        var gdb = Path.Combine(Host.Root, folder, "Old.IWDB", "Map", "Map.gdb");
         Directory.CreateDirectory(gdb);
         File.Copy(Path.Combine(Host.Gdb, "Junction.json"), Path.Combine(gdb, "Junction.json"));
-        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(Host.Root, "Other", "Old.aprx"));
-        // The user asks for a new coordinate system, gives its WKID, then confirms.
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(Host.Root, folder, "Old.aprx"));
         bool asked = false;
         Host.Answer = f =>
         {
             if (f is Obvebex.Common.ProUI.CoordSysDialog c)
             {
-                c.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "2229";
+                c.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = typed;
                 c.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick();
                 return true;
             }
             if (!(f is Obvebex.Common.Core.Forms.frmChangeSpatialRef d)) return false;
-            if (!asked) d.BeginInvoke(new Action(() => { d.cmdNewSpatRef.PerformClick(); d.cmdOK.PerformClick(); }));
+            if (!asked) d.BeginInvoke(new Action(() => { button(d).PerformClick(); d.cmdOK.PerformClick(); }));
             asked = true;
             return true;
         };
         try { Host.Click("ButtonChangeSpatialReference"); }
         finally { Host.Answer = f => false; }
-        Assert.True(Directory.Exists(Path.Combine(Host.Root, "Other", "Old.IWDB_Bak")));
-        var junction = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(gdb))).OpenDataset<FeatureClass>("Junction");
-        Assert.Equal(2229, junction.GetDefinition().GetSpatialReference().Wkid);
+        Assert.True(Directory.Exists(Path.Combine(Host.Root, folder, "Old.IWDB_Bak")));
+        return new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(gdb))).OpenDataset<FeatureClass>("Junction").GetDefinition().GetSpatialReference();
+    }
+
+    [Fact]
+    public void ChangeSpatialReferenceProjectsTheChosenProjectsJunctionsFromItsBackup()
+    {
+        // A new coordinate system given by its WKID.
+        Assert.Equal(2229, ChangeSpatialReference("Other", "2229", d => d.cmdNewSpatRef).Wkid);
+    }
+
+    [Fact]
+    public void ChangeSpatialReferenceTakesACoordinateSystemEditedAsText()
+    {
+        const string wkt = "PROJCS[\"NAD_1983_StatePlane_California_V_FIPS_0405_Feet\",GEOGCS[\"GCS_North_American_1983\",DATUM[\"D_North_American_1983\","
+            + "SPHEROID[\"GRS_1980\",6378137.0,298.257222101]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Lambert_Conformal_Conic\"],UNIT[\"Foot_US\",0.3048006096012192]]";
+        Assert.Equal(wkt, ChangeSpatialReference("Wkt", wkt, d => d.cmdEditSpatialReference).Wkt);
     }
 }

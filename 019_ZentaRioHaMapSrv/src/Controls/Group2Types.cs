@@ -3,8 +3,8 @@ namespace ZentaRio.HaMapSrv
 {
     public partial class CHaMapSrv
     {
-        /// <summary>Fields of the standard diameters table (field 1 is the diameter).</summary>
-        public enum OBVEBEX_STD_DIAMS_TABLE_FIELDS { OBVEBEX_Diam = 1 }
+        /// <summary>The character that separates the items of the diameters list (a tab, where the combo splits it).</summary>
+        public enum OBVEBEX_STD_DIAMS_TABLE_FIELDS { OBVEBEX_Diam = 9 }
     }
 }
 
