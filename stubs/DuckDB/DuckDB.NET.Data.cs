@@ -177,6 +177,9 @@ namespace DuckDB.NET.Data
 
         internal DuckDBDataReader(IntPtr connection, string sql, List<DuckDBParameter> parameters)
         {
+            // The Windows path of a database that ATTACH names leans the Linux way, as the spatial stand-in's ST_Read paths do:
+            // DuckDB on Linux takes a backslash as part of a file name (and of the alias it names the database by).
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"\bATTACH\s+(DATABASE\s+)?(IF\s+NOT\s+EXISTS\s+)?'(?:[^']|'')*'", m => m.Value.Replace('\\', '/'), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if ((parameters.Count == 0 ? duckdb_query(connection, ToUtf8(sql), out _result) : ExecutePrepared(connection, sql, parameters, out _result)) != 0)
             {
                 var message = FromUtf8(duckdb_result_error(ref _result));

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Collections.ObjectModel;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Geometry;
@@ -55,7 +56,8 @@ public class MapServiceTests
     /// <summary>
     /// A map theme made as the theme window's view model makes it (the junctions by their elevation, 100 to 180, in three
     /// manual classes), listed and applied by the assistant's tools: through the plug-in data source (031) the junctions get
-    /// their display layer in the "Map Theme" group, drawn in those classes of their elevation.
+    /// their display layer in the "Map Theme" group, drawn in those classes of their elevation. Opened again, the project keeps
+    /// the theme's data in its output folder (OUT\SCENARIO\temp_display.db).
     /// </summary>
     [Fact]
     public async Task TheAssistantAppliesAMapThemeByItsName()
@@ -93,5 +95,10 @@ public class MapServiceTests
         Assert.Equal((0.0, 128.0, 0.0), (last.Values[0], last.Values[1], last.Values[2]));
         // The junction layer itself keeps its own renderer.
         Assert.IsType<CIMUniqueValueRenderer>(MapView.Active.Map.GetLayersAsFlattenedList().OfType<FeatureLayer>().Single(l => l.Name == "Junction").GetRenderer());
+
+        // The project opened again keeps the theme's data in its output folder.
+        await Host.Load();
+        Assert.DoesNotContain("Failed to persist", Host.Messages.Text);
+        Assert.True(File.Exists(Path.Combine(Host.Prj.Key + ".OUT", "SCENARIO", "temp_display.db")), Host.Messages.Text);
     }
 }
