@@ -134,7 +134,8 @@ static class ProHost
                 continue;
             }
             var name = args[_arg];
-            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.StartsWith("file=") && !a.StartsWith("layer=") && !a.StartsWith("add=")).ToList();
+            // Picks are x,y; the name=value options (file=, layer=, add=) are none.
+            var coords = args.Skip(_arg + 1).TakeWhile(a => a.Contains(',') && !a.Contains('=')).ToList();
             _arg += coords.Count;
             await RunPlugIn(name, coords);
         }

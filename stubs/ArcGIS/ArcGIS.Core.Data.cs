@@ -149,7 +149,9 @@ namespace ArcGIS.Core.Data
     {
         public MemoryConnectionProperties(string name = "memory") { Name = name; }
         public string Name { get; }
-        internal override string Folder => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "memory-" + System.Diagnostics.Process.GetCurrentProcess().Id + "-" + Name);
+        /// <summary>Where this run's memory workspaces keep their tables: one folder per workspace name under this prefix.</summary>
+        internal static string Root => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "memory-" + System.Diagnostics.Process.GetCurrentProcess().Id + "-");
+        internal override string Folder => Root + Name;
     }
 
     /// <summary>A *.gdb folder: each table is one JSON file in it, shared by every Geodatabase opened on the same folder.</summary>
@@ -174,7 +176,7 @@ namespace ArcGIS.Core.Data
             return (t.ShapeType != null ? new FeatureClassDefinition(t) : (Definition)new TableDefinition(t)) as T;
         }
         public void ApplyEdits(Action action, bool lockDatastore = false) { action(); Store.Flush(); }
-        public GeodatabaseType GetGeodatabaseType() => Store.Folder.StartsWith(new MemoryConnectionProperties("").Folder) ? GeodatabaseType.Memory : GeodatabaseType.LocalFile;
+        public GeodatabaseType GetGeodatabaseType() => Store.Folder.StartsWith(MemoryConnectionProperties.Root) ? GeodatabaseType.Memory : GeodatabaseType.LocalFile;
         public RowCursor Evaluate(QueryDef def, bool useRecyclingCursor = true)
         {
             var t = OpenDataset<Table>(def.Tables);
