@@ -234,12 +234,20 @@ namespace NorvaTix.HaAllocSrv
             return 10;
         }
 
-        /// <summary>Keeps each usage's total area (or meter demand) of this run in the usage table, and the total of the usages without a record there (which took the defaults) in m_rDefaultArea, for the usage report.</summary>
+        /// <summary>Keeps each usage's total area (or meter demand) of this run in the usage table (0 for a usage without pieces in it), and the total of the usages without a record there (which took the defaults) in m_rDefaultArea, for the usage report.</summary>
         private void WriteUsageTotals(Dictionary<string, double> oTotals)
         {
             var oTable = m_oTable?[m_oAllocInfo.m_nAllocateBasis];
             var oRec = new HnRecord();
             m_oAllocInfo.m_rDefaultArea = 0;
+            if (oTable != null && oTable.RecTop(1))
+                do
+                    if (oTable.FetchRecord(oRec, true))
+                    {
+                        oRec.Item(5).Value = 0.0;
+                        oTable.UpdateRecord(oRec);
+                    }
+                while (oTable.RecSkip(1, 1));
             foreach (var oTotal in oTotals)
                 if (oTable != null && oTotal.Key.Length > 0 && oTable.SeekRecord(oTotal.Key, oRec))
                 {

@@ -699,10 +699,10 @@ namespace ArcGIS.Core.Data
             }
         }
 
-        /// <summary>The spatial reference that a .prj names: by the EPSG code it ends with (as this host writes a reference it knows only by its WKID), else by its text.</summary>
+        /// <summary>The spatial reference that a .prj names: by the EPSG code it ends with (as this host writes a reference it knows only by its WKID), else by its text; Unknown without one.</summary>
         static SpatialReference Prj(string wkt)
         {
-            if (string.IsNullOrWhiteSpace(wkt)) return null;
+            if (string.IsNullOrWhiteSpace(wkt)) return SpatialReferenceBuilder.CreateSpatialReference(0);
             var m = System.Text.RegularExpressions.Regex.Match(wkt, @"AUTHORITY\[""EPSG"",\s*""?(\d+)""?\]\]\s*$");
             return m.Success ? SpatialReferenceBuilder.CreateSpatialReference(int.Parse(m.Groups[1].Value)) : SpatialReferenceBuilder.CreateSpatialReference(wkt.Trim());
         }

@@ -57,6 +57,10 @@ public class SurfaceFormTests
         // J3 lies east of the grid.
         await Host.Features(Host.Gdb, "Junction", new object[] { Host.Pt(300, 0), "J3", 0 });
         Host.AddRecord(CHaXDBSrv.Instance.OpenTableEx(35), "ID", "J3", "ELEVATION", 1.0);
+        // P2 runs from J2 off the grid to J3: one vertex on the raster is no line to measure.
+        await Host.Features(Host.Gdb, "Pipe", new object[] { PolylineBuilderEx.CreatePolyline(new[] { Host.Pt(100, 0), Host.Pt(300, 0) }, Host.Sr), "P2", 0 });
+        Host.AddRecord(CHaXDBSrv.Instance.OpenTableEx(40), "ID", "P2", "FROM", "J2", "TO", "J3");
+        Host.AddRecord(CHaXDBSrv.Instance.OpenTableEx(66), "ID", "P2", "LENGTH", 200.0);
         using var frm = new frmElevationInterpolation();
         Assert.True(frm.Init(new CHaNetworkBuilderInfo { m_nElevationExtractMethod = (int)en_ElevationExtractMethod.Raster }));
         frm.Show();
@@ -66,6 +70,7 @@ public class SurfaceFormTests
         Assert.Equal((20.0, 30.0, 1.0), (Host.Value(35, "J1", "ELEVATION"), Host.Value(35, "J2", "ELEVATION"), Host.Value(35, "J3", "ELEVATION")));
         // P1 climbs 10 over its 100.
         Assert.Equal(Math.Sqrt(100 * 100 + 10 * 10), Host.Value(66, "P1", "LENGTH"), 6);
+        Assert.Equal(200.0, Host.Value(66, "P2", "LENGTH"));
     }
 
     [Fact]

@@ -86,6 +86,15 @@ public class AllocatorTests : AddInTestHost
         using var report = new frmAddOnAllocateReport { m_oTable = tables[0] };
         Assert.True(report.Init(info));
         Assert.Equal(2520.0, double.Parse(report.txtTotal.Text), 6);
+        // Again without the COM parcel: the COM row holds nothing from the run before, and the total is 10 + 2500 again.
+        await Layer("Parcels2", GeometryType.Polygon, new[] { "JNT", "USAGE" }, new object[] { Box(-50, -50, 50, 50), "J1", "RES" },
+            new object[] { Box(0, 50, 20, 100), "J3", "" }, new object[] { Box(20, 50, 50, 100), "J3", "IND" });
+        info.m_sIntersectedFile = Gdb + "\\Parcels2";
+        await new CHaAllocProcessing(info) { m_oTable = tables, m_sJntFld = "JNT", m_sUsageFld = "USAGE" }.Allocate();
+        Assert.Equal(0.0, Record(44, "COM").Item(5).ToDouble);
+        using var again = new frmAddOnAllocateReport { m_oTable = tables[0] };
+        Assert.True(again.Init(info));
+        Assert.Equal(2510.0, double.Parse(again.txtTotal.Text), 6);
         foreach (var t in tables) t.Reset();
     }
 

@@ -616,8 +616,8 @@ namespace ZentaRio.HaMapSrv.Forms
                             }
                         }
 
-                        // If no vertex hits the raster, the stored length is left as it was.
-                        if (oZPoints.Count > 0)
+                        // If fewer than two vertices hit the raster, there is no line to measure and the stored length is left as it was.
+                        if (oZPoints.Count > 1)
                         {
                             // The rebuilt line keeps each remaining vertex's X and Y with the
                             // raster value as Z, and GetZLineLen measures that line.
