@@ -90,10 +90,10 @@ namespace Obvebex.MindFusion.Graphs {
                 foreach (Edge edge in path) {
                     VSegment seg = new VSegment();
                     seg.x = X[pathToVertexMap[path].index];
-                    // The y-coordinates come from Representation. Origin goes to y2 and
-                    // destination to y1, so y1 and y2 only follow the numbering of the endpoints.
-                    seg.y2 = Y[Orig(edge).index];
-                    seg.y1 = Y[Dest(edge).index];
+                    // The y-coordinates come from Representation. Origin goes to y1 and
+                    // destination to y2, so y1 is the bottom and y2 the top of the segment.
+                    seg.y1 = Y[Orig(edge).index];
+                    seg.y2 = Y[Dest(edge).index];
                     vSegments[edge] = seg;
                 }
             }

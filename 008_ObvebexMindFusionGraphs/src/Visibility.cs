@@ -29,9 +29,9 @@ public class Visibility : Representation
         {
             VSegment seg = new VSegment();
             seg.x = X[planarGraph.faceToVertexMap[Left(e)].index];
-            // y2 comes from the origin and y1 from the destination.
-            seg.y2 = Y[Orig(e).index];
-            seg.y1 = Y[Dest(e).index];
+            // y1 comes from the origin and y2 from the destination.
+            seg.y1 = Y[Orig(e).index];
+            seg.y2 = Y[Dest(e).index];
             vSegments[e] = seg;
         }
     }
