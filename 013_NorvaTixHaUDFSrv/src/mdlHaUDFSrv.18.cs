@@ -142,7 +142,10 @@ namespace NorvaTix.HaUDFSrv
                         sVolumeUnits = "ft^3";
                     }
 
-                    dFlushingvolumeConvertFactor = 7.481;
+                    if (udfInfo.m_bUseGallon)
+                    {
+                        dFlushingvolumeConvertFactor = 7.481;
+                    }
                 }
                 else
                 {
