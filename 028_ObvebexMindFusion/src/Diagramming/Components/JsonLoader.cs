@@ -123,7 +123,8 @@ namespace Obvebex.MindFusion.Diagramming.Components
 				obj.Add("orientation", ((StackPanel)component).Orientation.ToString());
 			}
 
-			if (component is ContentComponent)
+			// A border with content has its padding written as the child's margin instead.
+			if (component is ContentComponent && !(component is BorderComponent && ((ContentComponent)component).Content != null))
 			{
 				obj.Add("padding", WritePadding(((ContentComponent)component).Padding));
 			}
