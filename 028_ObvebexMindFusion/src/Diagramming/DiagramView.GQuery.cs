@@ -200,9 +200,8 @@ internal static class GQuery
             throw new ArgumentException(err);
         }
 
-        // "current" keeps the current item only when there is exactly one. With more items it
-        // falls through, finds a null method in the table, and the call fails.
-        if (key == GQueryKeys.current && dItems.Count == 1)
+        // "current" keeps the current items as they are.
+        if (key == GQueryKeys.current)
         {
             collectItems = new DiagramItemCollection();
             foreach (DiagramItem item in dItems)
@@ -287,11 +286,11 @@ internal static class GQuery
 
             string[] keyPredicat = query[i].Split(new string[] {GQueryKeys.predicatStart, GQueryKeys.predicatEnd}, StringSplitOptions.RemoveEmptyEntries);
 
-            // A part made only of brackets leaves keyPredicat empty, so indexing [0] here throws
-            // instead of returning false.
-            if (!GQueriesHash.ContainsKey(keyPredicat[0]))
+            // A part made only of brackets leaves keyPredicat empty and is reported as incorrect
+            // syntax.
+            if (keyPredicat.Length == 0 || !GQueriesHash.ContainsKey(keyPredicat[0]))
             {
-                mssgText = "Incorrect query syntax: " + keyPredicat[0];
+                mssgText = "Incorrect query syntax: " + (keyPredicat.Length > 0 ? keyPredicat[0] : query[i]);
                 int place = present.Length;
                 mssgText += "\nproblem at position: " + place.ToString();
                 return false;
