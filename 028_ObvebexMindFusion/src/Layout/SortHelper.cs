@@ -92,7 +92,7 @@ namespace Obvebex.MindFusion.Layout
             float f2Y = (float)Math.Round(RectangleOperations.Center(r2).Y,2);
 
             // With Descending, r1 (from y) is compared to r2 (from x) on Y, which sorts centers by
-            // increasing Y; the X tie-break is also taken from y first.
+            // decreasing Y; the X tie-break is also taken from y first.
             if (_sortOrder == SortOrder.Descending)
             {
                 if (f1Y == f2Y)
@@ -101,10 +101,10 @@ namespace Obvebex.MindFusion.Layout
                 return Comparer.Default.Compare(f1Y, f2Y);
             }
 
-            // With Ascending the Y arguments are reversed again, so larger Y sorts first while the
-            // X tie-break keeps y before x.
+            // With Ascending the Y arguments are reversed again, so smaller Y sorts first and the
+            // X tie-break is also taken from x first.
             if (f1Y == f2Y)
-                return Comparer.Default.Compare(f1X, f2X);
+                return Comparer.Default.Compare(f2X, f1X);
 
             return Comparer.Default.Compare(f2Y, f1Y);
         }
