@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Obvebex.MindFusion.Diagramming;
+using Obvebex.MindFusion.Diagramming.Components;
 using Obvebex.MindFusion.Diagramming.Layout;
 using Obvebex.MindFusion.Diagramming.WinForms;
 using Obvebex.MindFusion.Svg;
@@ -254,6 +255,41 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             var loaded = new Diagram();
             loaded.LoadFromJson(json);
             AssertSameAsSample(loaded);
+        }
+
+        static float PaddingAround(ComponentBase component, string text)
+        {
+            if (component is TextComponent && ((TextComponent)component).Text == text)
+                return 0;
+            var children = component is ContainerComponent ? ((ContainerComponent)component).Components.ToList()
+                : component is ContentComponent && ((ContentComponent)component).Content != null ? new System.Collections.Generic.List<ComponentBase> { ((ContentComponent)component).Content }
+                : new System.Collections.Generic.List<ComponentBase>();
+            foreach (var child in children)
+            {
+                float inner = PaddingAround(child, text);
+                if (!float.IsNaN(inner))
+                    return inner + (component is ContentComponent ? ((ContentComponent)component).Padding.Left : 0);
+            }
+            return float.NaN;
+        }
+
+        [Fact]
+        public void CompositeNodeTemplateKeepsABordersPaddingOnce()
+        {
+            var diagram = new Diagram();
+            var node = new CompositeNode(diagram);
+            node.Components.Add(new BorderComponent { Padding = new Thickness(5), Content = new TextComponent { Text = "P1" } });
+            var loaded = new CompositeNode(diagram);
+            loaded.LoadJsonTemplate(node.GenerateJsonTemplate());
+            Assert.Equal(5, PaddingAround(loaded.Components.Single(), "P1"));
+        }
+
+        [Fact]
+        public void CurrentInAQueryKeepsEveryItemOfTheStepBefore()
+        {
+            Tree(out ShapeNode root, out ShapeNode[] children);
+            Assert.Equal(3, root.Query("outlinks/current").Count);
+            Assert.Equal(children, root.Query("outlinks/current/destination").Cast<DiagramNode>().OrderBy(n => n.Bounds.X));
         }
 
         [Fact]
