@@ -793,7 +793,6 @@ namespace Obvebex.MindFusion.Diagramming
 			}
 			else if (path.Count > 2)
 			{
-				// e.g. Example 52 test for issue 58
 				if (Math.Abs(start.length) < 5 * mm)
 				{
 					// An end piece shorter than 5 mm is stretched to 5 mm in the same direction.
