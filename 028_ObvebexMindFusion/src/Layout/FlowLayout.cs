@@ -4375,20 +4375,20 @@ namespace Obvebex.MindFusion.Layout
 
                 float maxC = 0;
                 float temp = 0;
-                INodeInfoArray iIa01 = new INodeInfoArray();
-                INodeInfoArray iIa02 = new INodeInfoArray();
+                INodeInfoArray nodeLine = new INodeInfoArray();
+                INodeInfoArray cntrlFlowLine = new INodeInfoArray();
                 int indMax = -1;
                 if ((_ornttn == SimpleOrientation.None || _ornttn == SimpleOrientation.RightToLeft) && _tensor.YNodeTensor.Count > 0)
                 {
                     MaxColumn = new float[_tensor.YNodeTensor.Count];
-                     if (_tensor.TakeCrrntYVctr(cntrolFlowNode, out iIa02))
-                            indMax = _tensor.YNodeTensor.IndexOf(iIa02);
+                     if (_tensor.TakeCrrntYVctr(cntrolFlowNode, out cntrlFlowLine))
+                            indMax = _tensor.YNodeTensor.IndexOf(cntrlFlowLine);
                 }
                 else if (_tensor.XNodeTensor.Count > 0)
                 {
                     MaxColumn = new float[_tensor.XNodeTensor.Count];
-                    if (_tensor.TakeCrrntXVctr(cntrolFlowNode, out iIa02))
-                            indMax = _tensor.XNodeTensor.IndexOf(iIa02);
+                    if (_tensor.TakeCrrntXVctr(cntrolFlowNode, out cntrlFlowLine))
+                            indMax = _tensor.XNodeTensor.IndexOf(cntrlFlowLine);
 
                 }
 
@@ -4405,26 +4405,26 @@ namespace Obvebex.MindFusion.Layout
                     cntr++;
                     for (int i = 0; i < normalOrnt.Count; i++)
                     {
-                        iIa01 = (INodeInfoArray)((normalOrnt[i]));
+                        nodeLine = (INodeInfoArray)((normalOrnt[i]));
                         temp = 0;
 
                         if (_ornttn == SimpleOrientation.LeftToRight)
-                            iIa01.NodeArray.Sort(new XBoundsCenterComparer());
+                            nodeLine.NodeArray.Sort(new XBoundsCenterComparer());
                         else if (_ornttn == SimpleOrientation.TopToBottom)
-                            iIa01.NodeArray.Sort(new YBoundsCenterComparer());
+                            nodeLine.NodeArray.Sort(new YBoundsCenterComparer());
                         else if (_ornttn == SimpleOrientation.RightToLeft)
-                            iIa01.NodeArray.Sort(new XBoundsCenterComparer(XBoundsCenterComparer.SortOrder.Descending));
+                            nodeLine.NodeArray.Sort(new XBoundsCenterComparer(XBoundsCenterComparer.SortOrder.Descending));
 
                         else if (_ornttn == SimpleOrientation.BottomToTop)
-                            iIa01.NodeArray.Sort(new YBoundsCenterComparer(YBoundsCenterComparer.SortOrder.Descending));
+                            nodeLine.NodeArray.Sort(new YBoundsCenterComparer(YBoundsCenterComparer.SortOrder.Descending));
 
                         // Overlap is summed as the widths of pairwise intersections between
                         // neighbours in sorted order. For example, two nodes overlapping by 15 and
                         // 5 give MaxColumn 20.
-                        for (int j = 1; j < iIa01.NodeArray.Count; j++)
+                        for (int j = 1; j < nodeLine.NodeArray.Count; j++)
                         {
-                            nd = (INode)iIa01.NodeArray[j - 1];
-                            next = (INode)iIa01.NodeArray[j];
+                            nd = (INode)nodeLine.NodeArray[j - 1];
+                            next = (INode)nodeLine.NodeArray[j];
                             ss = new RectangleF(nd.Bounds.X, nd.Bounds.Y, nd.Bounds.Width, nd.Bounds.Height);
                             if (nd != next)
                             {
@@ -4451,27 +4451,27 @@ namespace Obvebex.MindFusion.Layout
                     // from the in or out lists to match.
                     if (ind < indMax)
                     {
-                        iIa01 = (INodeInfoArray)((normalOrnt[ind + 1]));
+                        nodeLine = (INodeInfoArray)((normalOrnt[ind + 1]));
                         sign = 1;
                     }
                     else if (ind > indMax)
                     {
-                        iIa01 = (INodeInfoArray)((normalOrnt[ind - 1]));
+                        nodeLine = (INodeInfoArray)((normalOrnt[ind - 1]));
 
                         sign = -1;
                     }
                     else
-                        iIa01 = (INodeInfoArray)((normalOrnt[ind]));
+                        nodeLine = (INodeInfoArray)((normalOrnt[ind]));
 
-                    iIa01.NodeArray.Sort(new FlowLayout.NodeComparer(_ornttn));
+                    nodeLine.NodeArray.Sort(new FlowLayout.NodeComparer(_ornttn));
 
                     ArrayList chldNd01;
                     ArrayList chldNd02 = new ArrayList();
                     ArrayList omplt01 = new ArrayList();
 
-                    for (int l = 0; l < iIa01.NodeArray.Count; l++)
+                    for (int l = 0; l < nodeLine.NodeArray.Count; l++)
                     {
-                        nd = (INode)iIa01.NodeArray[l];
+                        nd = (INode)nodeLine.NodeArray[l];
                         chldNd01 = new ArrayList();
                         if (DataOperations.Get(nd,InternalKeys.LEVEL_NEXT, out obj))
                             chldNd01 = obj as ArrayList ;
