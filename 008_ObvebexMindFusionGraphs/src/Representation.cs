@@ -127,8 +127,8 @@ namespace Obvebex.MindFusion.Graphs
                 {
                     // The shapes form a cycle around the face, so the edge after the last one is
                     // the first.
-                    int currrent = (i + 1) % shapes.Count;
-                    return shapes[currrent];
+                    int next = (i + 1) % shapes.Count;
+                    return shapes[next];
                 }
             }
             return null;
