@@ -209,7 +209,7 @@ namespace ZentaRio.HaMapSrv
 
             // map to GIS
             nGISFld = -1;
-            int nCount = Convert.ToInt32(oMapList.Count);
+            int nCount = oMapList.Count;
             bool bDataChanged = false;
             string sTableName;
             if (bUpdateSpd)

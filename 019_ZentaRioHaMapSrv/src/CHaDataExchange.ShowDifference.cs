@@ -107,7 +107,7 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
             }
 
             //convert maplist to gis field index
-            int nListCount = Convert.ToInt32(oGISList.Count);
+            int nListCount = oGISList.Count;
             int[] nGISFieldIndex = null;
             if (nListCount > 0)
             {
@@ -436,7 +436,7 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
             
             // The first argument is true for every element type except PaUnit, matching the choice
             // between the PU and PA CB tables.
-            await CHaMapSelection.CBTable2Selection(Convert.ToBoolean(nElmType != (int)EPubNetElementType.PaUnit), Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(Convert.ToInt32(nElmType == (int)EPubNetElementType.PaUnit ? EDBInputFile.EI_ABC_CADPA_CB : EDBInputFile.EI_ABC_CADPU_CB)), true);
+            await CHaMapSelection.CBTable2Selection(nElmType != (int)EPubNetElementType.PaUnit, Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(Convert.ToInt32(nElmType == (int)EPubNetElementType.PaUnit ? EDBInputFile.EI_ABC_CADPA_CB : EDBInputFile.EI_ABC_CADPU_CB)), true);
             returnValue = true;
         }
         catch (Exception Ex)
@@ -658,7 +658,7 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
             oCBTable = null;
             //Open associated cb table
             
-            await CHaMapSelection.CBTable2Selection(Convert.ToBoolean(nElmType != (int)EPubNetElementType.PaUnit), Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(Convert.ToInt32(nElmType == (int)EPubNetElementType.PaUnit ? EDBInputFile.EI_ABC_CADPA_CB : EDBInputFile.EI_ABC_CADPU_CB)), true);
+            await CHaMapSelection.CBTable2Selection(nElmType != (int)EPubNetElementType.PaUnit, Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(Convert.ToInt32(nElmType == (int)EPubNetElementType.PaUnit ? EDBInputFile.EI_ABC_CADPA_CB : EDBInputFile.EI_ABC_CADPU_CB)), true);
             returnValue = true;
         }
         catch (Exception)

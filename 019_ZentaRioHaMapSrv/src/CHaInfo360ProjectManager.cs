@@ -193,7 +193,7 @@ namespace ZentaRio.HaMapSrv
                 return projList;
             }
             // Login is dereferenced without a null check, so a null Login throws here.
-            if (ConnInfo.Login.ToLower().Equals((string)"auth0"))
+            if (ConnInfo.Login.ToLower().Equals("auth0"))
             {
                 var tenantInfo = CHaLiveDataSrv.Instance.GetTenantInfo();
                 // The auth0 path builds one synthetic project from tenant info, with fixed region

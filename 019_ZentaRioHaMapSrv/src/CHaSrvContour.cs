@@ -758,7 +758,7 @@ namespace ZentaRio.HaMapSrv
 			return await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(async () => {
 			bool returnValue = false;
 			int nLyrType;
-			nLyrType = Convert.ToInt32(0);
+			nLyrType = 0;
 			ArcGIS.Core.Data.FeatureClass fCurFeatureClass = await CHaModelSrv.Instance.GetFeatureClassByElmType(m_pMap, nLyrType);
 			if (fCurFeatureClass == null)
 				return returnValue;
@@ -1128,11 +1128,11 @@ namespace ZentaRio.HaMapSrv
 			{
 				if (i == 1)
 				{
-					nTableInfo = Convert.ToInt32(195); // demand table '(emTablePathID)
+					nTableInfo = 195; // demand table '(emTablePathID)
 				}
 				else
 				{
-					nTableInfo = Convert.ToInt32(194); // junction table
+					nTableInfo = 194; // junction table
 				}
                 HnTableInfo oTableInfo = Obvebex.Common.Core.CHaXDBSrv.Instance.TableInfo(nTableInfo);
 				if (oTableInfo != null)

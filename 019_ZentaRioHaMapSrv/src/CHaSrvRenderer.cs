@@ -631,7 +631,7 @@ namespace ZentaRio.HaMapSrv
             // have a saved line.
             m_RenderSetting = new CHaRenderSetting[6];
             // Map color
-            m_nDomainColor = (int)255;
+            m_nDomainColor = 255;
             m_nHighlightColor = 65535;
             // RGB(187, 187, 187) = 187 + 187 × 256 + 187 × 65536 = 12303291.
             m_nInactiveColor = Information.RGB(187, 187, 187);
@@ -1116,7 +1116,7 @@ namespace ZentaRio.HaMapSrv
                     // create a character marker for the symbol
                     // construct the symbol composition now
                     //  Character index, font family name, font style, size, color, not specifying optional ColorLocked
-                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(94, "ESRI AMFM Water", "Regular", (int)18, pColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(94, "ESRI AMFM Water", "Regular", 18, pColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pCharMarker.RotateClockwise = false;
                     pCharMarker.ColorLocked = false;
 
@@ -1173,7 +1173,7 @@ namespace ZentaRio.HaMapSrv
                     // create a character marker for the symbol
                     // construct the symbol composition now
                     //  Character index, font family name, font style, size, color, not specifying optional ColorLocked
-                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(63, "ESRI Enviro Hazard Sites", "Regular", (int)12, pColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(63, "ESRI Enviro Hazard Sites", "Regular", 12, pColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pCharMarker.RotateClockwise = false;
                     pCharMarker.ColorLocked = false;
 
@@ -1249,7 +1249,7 @@ namespace ZentaRio.HaMapSrv
                     var pPumpCharSym = SymbolFactory.Instance.ConstructPointSymbol(pPumpChar);
 
                     //  Create the marker symbol
-                    var pPumpMarker = SymbolFactory.Instance.ConstructMarker(38, "ESRI AMFM Water", "Regular", (int)18, pPurple) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pPumpMarker = SymbolFactory.Instance.ConstructMarker(38, "ESRI AMFM Water", "Regular", 18, pPurple) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pPumpMarker.ColorLocked = false;
 
                     //Set the color of the symbol layer outline
@@ -1265,7 +1265,7 @@ namespace ZentaRio.HaMapSrv
 
                     // create the marker for "lookup" symbol for the background symbol
                     var pLookupMarker = SymbolFactory.Instance.ConstructPointSymbol(pPumpMarker);  // background marker symbol
-                    var pLookupCharacterMarker = SymbolFactory.Instance.ConstructMarker(97, "ESRI AMFM Water", "Regular", (int)12, pPurple) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pLookupCharacterMarker = SymbolFactory.Instance.ConstructMarker(97, "ESRI AMFM Water", "Regular", 12, pPurple) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pLookupCharacterMarker.ColorLocked = false;
                     pLookupCharacterMarker.RotateClockwise = false;
                     // The small marker is offset 6.75 points to the right, so it draws beside the
@@ -1313,7 +1313,7 @@ namespace ZentaRio.HaMapSrv
 
 
                     // create the valve character marker symbol
-                    var pValveSym = SymbolFactory.Instance.ConstructMarker((int)39, "ESRI AMFM Water", "Regular", (int)18, pValvesColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pValveSym = SymbolFactory.Instance.ConstructMarker(39, "ESRI AMFM Water", "Regular", 18, pValvesColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pValveSym.ColorLocked = false;
                     pValveSym.RotateClockwise = false;
 
@@ -1332,7 +1332,7 @@ namespace ZentaRio.HaMapSrv
                     var pValveCharSym = SymbolFactory.Instance.ConstructPointSymbol(pValveSym);
 
                     // create the lookup character marker symbol
-                    var pLookUpCharSym = SymbolFactory.Instance.ConstructMarker((int)38, "ESRI AMFM Water", "Regular", (int)18, pWhiteLookupColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pLookUpCharSym = SymbolFactory.Instance.ConstructMarker(38, "ESRI AMFM Water", "Regular", 18, pWhiteLookupColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     // The white backing glyph is colour-locked, so a colour change recolours only
                     // the valve glyph and the side marker.
                     pLookUpCharSym.ColorLocked = true;
@@ -1353,7 +1353,7 @@ namespace ZentaRio.HaMapSrv
                     // create a character marker for the symbol
                     // construct the symbol composition now
                     //  Character index, font family name, font style, size, color, not specifying optional ColorLocked
-                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(97, "ESRI AMFM Water", "Regular", (int)12, pWhiteLookupColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
+                    var pCharMarker = SymbolFactory.Instance.ConstructMarker(97, "ESRI AMFM Water", "Regular", 12, pWhiteLookupColor) as ArcGIS.Core.CIM.CIMCharacterMarker;
                     pCharMarker.ColorLocked = false;
                     pCharMarker.RotateClockwise = false;
                     pCharMarker.OffsetX = 6.75;

@@ -1938,8 +1938,8 @@ namespace ZentaRio.HaMapSrv
                     {
                         var withBlock = new FarPoint.Win.Spread.CellType.NumberCellType();
                         withBlock.DecimalPlaces = (short)HxDll.Hx_GetSysLong((int)SysParameter.LongDecimal);
-                        withBlock.MinimumValue = (double)-999999.0d;
-                        withBlock.MaximumValue = (double)9.9999999999e10;
+                        withBlock.MinimumValue = -999999.0d;
+                        withBlock.MaximumValue = 9.9999999999e10;
                         this.spd.Columns[C].CellType = withBlock;
                         this.spd.Columns[C].Locked = false;
                     }
@@ -1951,8 +1951,8 @@ namespace ZentaRio.HaMapSrv
                     {
                         var withBlock = new FarPoint.Win.Spread.CellType.NumberCellType();
                         withBlock.DecimalPlaces = 0;
-                        withBlock.MinimumValue = (double)-999999.0d;
-                        withBlock.MaximumValue = (double)9.9999999999e10;
+                        withBlock.MinimumValue = -999999.0d;
+                        withBlock.MaximumValue = 9.9999999999e10;
                         this.spd.Columns[C].CellType = withBlock;
                         this.spd.Columns[C].Locked = true;
                     }
@@ -2327,8 +2327,8 @@ namespace ZentaRio.HaMapSrv
                     {
                         var withBlock = new FarPoint.Win.Spread.CellType.NumberCellType();
                         withBlock.DecimalPlaces = (short)HxDll.Hx_GetSysLong((int)SysParameter.LongDecimal);
-                        withBlock.MinimumValue = (double)-999999.0d;
-                        withBlock.MaximumValue = (double)9.9999999999e10;
+                        withBlock.MinimumValue = -999999.0d;
+                        withBlock.MaximumValue = 9.9999999999e10;
                         this.spd.Columns[nBreakerColumn].CellType = withBlock;
                         this.spd.Columns[nBreakerColumn].Locked = false;
                     }
@@ -2340,8 +2340,8 @@ namespace ZentaRio.HaMapSrv
                     {
                         var withBlock = new FarPoint.Win.Spread.CellType.NumberCellType();
                         withBlock.DecimalPlaces = 0;
-                        withBlock.MinimumValue = (double)-999999.0d;
-                        withBlock.MaximumValue = (double)9.9999999999e10;
+                        withBlock.MinimumValue = -999999.0d;
+                        withBlock.MaximumValue = 9.9999999999e10;
                         this.spd.Columns[nBreakerColumn].CellType = withBlock;
                         this.spd.Columns[nBreakerColumn].Locked = true;
                     }

@@ -445,7 +445,7 @@ namespace ZentaRio.HaMapSrv
 
 			StringBuilder sSelectedIDs = new StringBuilder(100);
 			sSelectedIDs.Append(sID);
-			if (Convert.ToBoolean(HxDll.Hx_RunSelectID(Handle, Convert.ToInt32(106), false, sSelectedIDs)))
+			if (HxDll.Hx_RunSelectID(Handle, 106, false, sSelectedIDs))
 			{
 				sID = sSelectedIDs.ToString();
 			}
@@ -471,7 +471,7 @@ namespace ZentaRio.HaMapSrv
 				{
 					return returnValue;
 				}
-				returnValue = Convert.ToBoolean(pSelSet.GetCount() > 0);
+				returnValue = pSelSet.GetCount() > 0;
 			}
 			catch
 			{
@@ -2462,7 +2462,7 @@ namespace ZentaRio.HaMapSrv
 
 			StringBuilder sSelectedIDs = new StringBuilder(100);
 			sSelectedIDs.Append(sID);
-			if (Convert.ToBoolean(HxDll.Hx_RunSelectID(Handle, Convert.ToInt32(106), false, sSelectedIDs)))
+			if (HxDll.Hx_RunSelectID(Handle, 106, false, sSelectedIDs))
 			{
 				sID = sSelectedIDs.ToString();
 			}

@@ -39,7 +39,7 @@ namespace ZentaRio.HaMapSrv
 			oTableInfo.m_nTotalFields = 10;
 			oTableInfo.m_nReservedFields = 10;
 			oTableInfo.m_nAssocTable = (int)DBConst.HnAssocdEleTableType.HnPipe;
-			oTableInfo.m_bUniqueID = (bool)false;
+			oTableInfo.m_bUniqueID = false;
 			oTableInfo.m_sName = "V_PIPE";
 			oTableInfo.m_sTitle = "VCM Pipe";
 			oTableInfo.Add3("ID", "ID", DBConst.XDBFieldType.XDB_CHARACTER, 32, 0, "", -1, false, "", -1, 0, "Pipe's ID", -1);
@@ -58,7 +58,7 @@ namespace ZentaRio.HaMapSrv
 			oTableInfo.m_nTotalFields = 2;
 			oTableInfo.m_nReservedFields = 2;
 			oTableInfo.m_nAssocTable = (int)DBConst.HnAssocdEleTableType.HnPipe;
-			oTableInfo.m_bUniqueID = (bool)false;
+			oTableInfo.m_bUniqueID = false;
 			oTableInfo.m_sName = "CLOSE_V";
 			oTableInfo.m_sTitle = "Closable Vavle";
 			oTableInfo.Add3("ID", "ID", DBConst.XDBFieldType.XDB_CHARACTER, 32, 0, "", -1, false, "", -1, 0, "Valve's ID", -1);
@@ -69,7 +69,7 @@ namespace ZentaRio.HaMapSrv
 			oTableInfo.m_nTotalFields = 3;
 			oTableInfo.m_nReservedFields = 3;
 			oTableInfo.m_nAssocTable = (int)DBConst.HnAssocdEleTableType.HnPipe;
-			oTableInfo.m_bUniqueID = (bool)false;
+			oTableInfo.m_bUniqueID = false;
 			oTableInfo.m_sName = "ASSESS_V";
 			oTableInfo.m_sTitle = "Assessing Vavle";
 			oTableInfo.Add3("ID", "ID", DBConst.XDBFieldType.XDB_CHARACTER, 32, 0, "", -1, false, "", -1, 0, "Valve's ID", -1);
@@ -81,7 +81,7 @@ namespace ZentaRio.HaMapSrv
 			oTableInfo.m_nTotalFields = 2;
 			oTableInfo.m_nReservedFields = 2;
 			oTableInfo.m_nAssocTable = (int)DBConst.HnAssocdEleTableType.HnPipe;
-			oTableInfo.m_bUniqueID = (bool)false;
+			oTableInfo.m_bUniqueID = false;
 			oTableInfo.m_sName = "V_HYD";
 			oTableInfo.m_sTitle = "VCM Hydrant";
 			oTableInfo.Add3("ID", "ID", DBConst.XDBFieldType.XDB_CHARACTER, 32, 0, "", -1, false, "", -1, 0, "Hydrant's ID", -1);
@@ -92,7 +92,7 @@ namespace ZentaRio.HaMapSrv
 			oTableInfo.m_nTotalFields = 2;
 			oTableInfo.m_nReservedFields = 2;
 			oTableInfo.m_nAssocTable = (int)DBConst.HnAssocdEleTableType.HnPipe;
-			oTableInfo.m_bUniqueID = (bool)false;
+			oTableInfo.m_bUniqueID = false;
 			oTableInfo.m_sName = "V_LIST";
 			oTableInfo.m_sTitle = "VCM Pipe List";
 			oTableInfo.Add3("ID", "ID", DBConst.XDBFieldType.XDB_CHARACTER, 32, 0, "", -1, false, "", -1, 0, "Pipe's ID", -1);
@@ -375,7 +375,7 @@ namespace ZentaRio.HaMapSrv
 				}
 				// Passing false appends to the existing rows, so closable and assessing valves can
 				// share one table.
-				if (bResetValue == (bool)true)
+				if (bResetValue == true)
 				{
 					oTableValve.Zap(1, 0);
 				}
@@ -390,7 +390,7 @@ namespace ZentaRio.HaMapSrv
 					// Field 2 of the junction class holds the element ID used to look up the
 					// selection's ANODE table.
 					string sElemID = Convert.ToString(pFeature[2]);
-					if (oTable.RecSeek(sElemID, 1) == (bool)true)
+					if (oTable.RecSeek(sElemID, 1) == true)
 					{
 						oRec.Item(1).Value = sElemID;
 						oRec.Item(2).Value = nType;
@@ -462,7 +462,7 @@ namespace ZentaRio.HaMapSrv
 					// V_PIPE must be filled first.
 					string sElemID = (string)pFeature[nValveIDFld]; // The first field is element ID.
 					string sValveID = (string)pFeature[nPipeIDFldIndex]; // The second field is ID on which valves are located.
-					if (oTablePipe.RecSeek(sValveID, 1) == (bool)true)
+					if (oTablePipe.RecSeek(sValveID, 1) == true)
 					{
 						oRecord.Item(1).Value = sElemID;
 						oRecord.Item(2).Value = nType;
@@ -553,7 +553,7 @@ namespace ZentaRio.HaMapSrv
 					// at 1; for example three hydrants on one pipe end with Count 3.
 					if (oTable.RecSeek(sID, 1) == true)
 					{
-						if (oTable.FetchField(2, pFld) == (bool)true)
+						if (oTable.FetchField(2, pFld) == true)
 						{
 							pFld.Value = pFld.ToInt32 + 1;
 							oTable.UpdateField(2, pFld);

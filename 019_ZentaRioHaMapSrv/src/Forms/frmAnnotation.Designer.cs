@@ -539,7 +539,7 @@ namespace ZentaRio.HaMapSrv.Forms
 
                 oElmType.SelectedIndex = m_oAnnotation.m_nElmType;
 
-                ResetFields((short)(lstSrc_Type.SelectedIndex == 1 ? (short)1 : (short)0));
+                ResetFields(lstSrc_Type.SelectedIndex == 1 ? (short)1 : (short)0);
 
                 System.Windows.Forms.ListBox oFieldList;
                 if (lstSrc_Type.SelectedIndex == 0)
@@ -918,7 +918,7 @@ namespace ZentaRio.HaMapSrv.Forms
             }
 
 
-            ResetFields((short)(lstSrc_Type.SelectedIndex == 1 ? (short)1 : (short)0));
+            ResetFields(lstSrc_Type.SelectedIndex == 1 ? (short)1 : (short)0);
             lblTimeTag.Enabled = (lstSrc_Type.SelectedIndex == 1);
             scbTime.Enabled = (lstSrc_Type.SelectedIndex == 1);
             chkUnit.Enabled = (lstSrc_Type.SelectedIndex == 1);

@@ -103,12 +103,12 @@ namespace ZentaRio.HaMapSrv.Forms
 				cmdOK.Text = "Save";
 			}
 			m_oUpdateSelSetDataCombo = new CHaDataCombo();
-			if (!m_oUpdateSelSetDataCombo.Init(cmbUpdateSelSet, Convert.ToInt32(98), true, false, true))
+			if (!m_oUpdateSelSetDataCombo.Init(cmbUpdateSelSet, 98, true, false, true))
 			{
 				return result;
 			}
 			m_oNewSelSetDataCombo = new CHaDataCombo();
-			if (!m_oNewSelSetDataCombo.Init(cmbNewSelSet, Convert.ToInt32(98), true, false, true))
+			if (!m_oNewSelSetDataCombo.Init(cmbNewSelSet, 98, true, false, true))
 			{
 				return result;
 			}
@@ -228,8 +228,8 @@ namespace ZentaRio.HaMapSrv.Forms
 
 		public void chkHistory_CheckStateChanged(object eventSender, EventArgs eventArgs)
 		{
-			txtLogfile.Enabled = Convert.ToBoolean(chkHistory.CheckState == CheckState.Checked);
-			cmdLogfile.Enabled = Convert.ToBoolean(chkHistory.CheckState == CheckState.Checked);
+			txtLogfile.Enabled = chkHistory.CheckState == CheckState.Checked;
+			cmdLogfile.Enabled = chkHistory.CheckState == CheckState.Checked;
 		}
 
 		public void cmdClear_Click(object eventSender, EventArgs eventArgs)
@@ -278,7 +278,7 @@ namespace ZentaRio.HaMapSrv.Forms
 			}
 			// A nonzero result means a selection set was picked, and its ID is then read back from
 			// the buffer.
-			if (Convert.ToBoolean(ZentaRio.Common.HxDll.Hx_RunSelectID(Handle, Convert.ToInt32(106), false, stringBuilder)))
+			if (ZentaRio.Common.HxDll.Hx_RunSelectID(Handle, 106, false, stringBuilder))
 			{
 				sSelSet = stringBuilder.ToString();
 			}
@@ -288,7 +288,7 @@ namespace ZentaRio.HaMapSrv.Forms
 		private bool SaveData()
 		{
 			CHaStrHandle cHaStrHandle = new CHaStrHandle();
-			m_oGISGatewayInfo.m_bGISGateLogUpdate = Convert.ToBoolean(chkHistory.CheckState == CheckState.Checked);
+			m_oGISGatewayInfo.m_bGISGateLogUpdate = chkHistory.CheckState == CheckState.Checked;
 			m_oGISGatewayInfo.m_sGISGateLogfile = txtLogfile.Text;
 			// Only the part before the first comma of each combo's text is stored.
 			m_oGISGatewayInfo.m_sGISGateUpdateSelSet = cHaStrHandle.GetFirstToken(cmbUpdateSelSet.Text, ",");
@@ -414,7 +414,7 @@ namespace ZentaRio.HaMapSrv.Forms
 			{
 				sSelSet = "";
 			}
-			if (Convert.ToBoolean(ZentaRio.Common.HxDll.Hx_RunSelectID(Handle, Convert.ToInt32(106), false, stringBuilder)))
+			if (ZentaRio.Common.HxDll.Hx_RunSelectID(Handle, 106, false, stringBuilder))
 			{
 				sSelSet = stringBuilder.ToString();
 			}

@@ -299,7 +299,7 @@ public class frmGISGateDifference : Form
 				return 2;
 			}
 			Obvebex.HaTools.CHaStrHandle cHaStrHandle = new Obvebex.HaTools.CHaStrHandle();
-			bool bTable = Convert.ToBoolean(cHaStrHandle.LastToken(sCat, " ") == "Table");
+			bool bTable = cHaStrHandle.LastToken(sCat, " ") == "Table";
 			int nDataType = 0;
 			nField = Convert.ToInt16(oExgRec.FindField("DATATYPE", 1));
 			if (nField > 0)
