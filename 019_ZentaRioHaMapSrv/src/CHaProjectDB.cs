@@ -381,8 +381,7 @@ namespace ZentaRio.HaMapSrv
         public static bool CreateGarsaLorFGDRepository(string sLocation, string sName)
         {
             // In GarsaLor, we did not use geodatabase, but we save geodatabase for nothing like is mysterious
-            bool bRtn = false;
-            return bRtn;
+            return false;
         }
 
         public async static Task<bool> ConvertMapLayerToShapefile(string sLayer, string sExportFolder, string sFileName, int nHandle)

@@ -1061,14 +1061,12 @@ namespace ZentaRio.HaMapSrv.Controls
             bool bRet;
             int nType;
             var utilSrv = new CHaStrHandle();
-            FpSpread spdd;
-            spdd = spd;
-            if (spdd.ActiveSheet.Cells[nRow, nCol].Locked)
+            if (spd.ActiveSheet.Cells[nRow, nCol].Locked)
             {
                 return;
             }
 
-            sCd = utilSrv.GetFirstToken(spdd.ActiveSheet.Cells[nRow, nCol].Text, ",");
+            sCd = utilSrv.GetFirstToken(spd.ActiveSheet.Cells[nRow, nCol].Text, ",");
             var sBuf = new System.Text.StringBuilder(100);
             sBuf.Append(sCd);
             // Type 101 selects a pattern ID and 102 a curve ID; the buffer starts with the current

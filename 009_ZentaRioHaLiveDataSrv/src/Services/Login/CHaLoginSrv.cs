@@ -365,8 +365,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.Login
                 return null;
             }
 
-            IHaLogin loginObj = new CHaForgeLoginFactory().CreateLogin(connInfo);
-            return loginObj;
+            return new CHaForgeLoginFactory().CreateLogin(connInfo);
         }
     }
 }

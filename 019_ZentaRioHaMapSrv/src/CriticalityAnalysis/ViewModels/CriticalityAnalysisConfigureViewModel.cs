@@ -508,8 +508,7 @@ public class CriticalityAnalysisConfigureViewModel : ViewModelBase
                     // Convert throws on a break that isn't numeric, and async void has no caller
                     // to catch it, so a bad value typed into one break row can end the handler
                     // with an unhandled exception.
-                    var valueStr = Convert.ToDouble(b.Break);
-                    return valueStr;
+                    return Convert.ToDouble(b.Break);
                 }).ToArray();
 
                 string[] labels = new string[breakValues.Length];
@@ -530,8 +529,7 @@ public class CriticalityAnalysisConfigureViewModel : ViewModelBase
             {
                 var breakValues = CurrentTheme.Breakers.Select(b =>
                 {
-                    var valueStr = Convert.ToInt64(b.Break);
-                    return valueStr;
+                    return Convert.ToInt64(b.Break);
                 }).ToArray();
 
                 string[] labels = new string[breakValues.Length];
