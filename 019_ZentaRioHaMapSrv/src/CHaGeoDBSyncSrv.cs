@@ -189,7 +189,7 @@ namespace ZentaRio.HaMapSrv
                 }
 
                 // get the field data
-                int sysSetting = CHaBase.SysCallSrv.Hx_GetSysLong(6002);
+                int sysSetting = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 for (int i = 0; i < fieldNum; i++)
                 {
                     float[] outputDataArr2;

@@ -203,7 +203,7 @@ namespace ZentaRio.HaMapSrv
                 NumberCellType cReal = new NumberCellType();
                 // The decimal places for real columns come from a system setting and apply to
                 // every real column on all tabs.
-                cReal.DecimalPlaces = (short)HxDll.Hx_GetSysLong(6002);
+                cReal.DecimalPlaces = (short)HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 cReal.MinimumValue = -9.999999999E+09;
                 cReal.MaximumValue = 9.999999999E+09;
 

@@ -405,7 +405,7 @@ namespace ZentaRio.HaMapSrv
 
 			txtNodeZoomFactor.Text = Hx_GetSysDouble(7007).ToString();
 			txtLinkZoomFactor.Text = Hx_GetSysDouble(7008).ToString();
-			txtDecimalPlace.Text = Hx_GetSysLong(6002).ToString();
+			txtDecimalPlace.Text = Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace).ToString();
 			// A stored search distance of zero is shown as "1" rather than "0". Any other value is
 			// shown as read.
 			txtMinSearchDist.Text = Hx_GetSysDouble(7010) == 0 ? "1" : Hx_GetSysDouble(7010).ToString();

@@ -410,7 +410,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			string sSeriesCompact = "\t" + CHaEditingSrv.GetTableComboStr((int)CHaXDBSrv.XDB_Table_Index.PUMP_SERIES_MAP, (int)CHaXDBSrv.PUMP_SERIES_MAP_FIELDS.OBVEBEX_PUMP_SERIES, true);
 
 			// The system setting controls how many decimal places long integer fields show.
-			int nDisplayPrecision = ZentaRio.Common.HxDll.Hx_GetSysLong(6002);
+			int nDisplayPrecision = ZentaRio.Common.HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
 
 			FarPoint.Win.Spread.FpSpread spdEdit_Section = spdEdit[nIndex];
 			spdEdit_Section.Visible = false;

@@ -1281,7 +1281,7 @@ namespace ZentaRio.HaMapSrv.Services
                     Prefix = "",
                     Surfix = "",
                     Heading = "",
-                    DecimalPlacement = SysCallSrv.Hx_GetSysLong(6002),
+                    DecimalPlacement = SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace),
                     FlowArrowSize = CHaSrvRendererBase.Instance.m_rSymSizeArrow > 0 ? CHaSrvRendererBase.Instance.m_rSymSizeArrow : 10
                 };
             }
@@ -1465,7 +1465,7 @@ namespace ZentaRio.HaMapSrv.Services
                             PointPlaceOption = jsonObj.ContainsKey("labelSetting") && jsonObj["labelSetting"].HasValues && (jsonObj["labelSetting"] as JObject).ContainsKey("pointPlaceOption") ? jsonObj["labelSetting"]["pointPlaceOption"].ToObject<int>() : 0,
                             YOffset = jsonObj.ContainsKey("labelSetting") && jsonObj["labelSetting"].HasValues && (jsonObj["labelSetting"] as JObject).ContainsKey("yOffset") ? jsonObj["labelSetting"]["yOffset"].ToObject<double>() : 0
                         },
-                        DecimalPlacement = jsonObj.ContainsKey("decimalPlacement") ? jsonObj["decimalPlacement"].ToObject<int>() : SysCallSrv.Hx_GetSysLong(6002),
+                        DecimalPlacement = jsonObj.ContainsKey("decimalPlacement") ? jsonObj["decimalPlacement"].ToObject<int>() : SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace),
                         IsShowFlowDirection = jsonObj.ContainsKey("isShowFlowDirection") ? jsonObj["isShowFlowDirection"].ToObject<bool>() : false,
                         FlowArrowSize = jsonObj.ContainsKey("flowArrowSize") ? jsonObj["flowArrowSize"].ToObject<double>() > 0 ? jsonObj["flowArrowSize"].ToObject<double>() : 10 : CHaSrvRendererBase.Instance.m_rSymSizeArrow > 0 ? CHaSrvRendererBase.Instance.m_rSymSizeArrow : 10
                     };
@@ -2199,7 +2199,7 @@ namespace ZentaRio.HaMapSrv.Services
                     Size = 12,
                     Style = TextStyle.Regular
                 },
-                DecimalPlacement = SysCallSrv.Hx_GetSysLong(6002),
+                DecimalPlacement = SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace),
                 IsShowFlowDirection = false,
                 FlowArrowSize = CHaSrvRendererBase.Instance != null && CHaSrvRendererBase.Instance.m_rSymSizeArrow > 0 ? CHaSrvRendererBase.Instance.m_rSymSizeArrow : 10
             };

@@ -514,7 +514,7 @@ public class CriticalityAnalysisConfigureViewModel : ViewModelBase
                 string[] labels = new string[breakValues.Length];
                 // System setting 6002 is passed to ComputeBreakLabels for doubles, and the same
                 // value is used in SetBreaks. Integer breaks pass 0 instead.
-                int length = HxDll.Hx_GetSysLong(6002);
+                int length = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
 
                 MapDisplayUtil.ComputeBreakLabels(ref labels, breakValues.Cast<object>().ToArray(), CurrentTheme.DataFormat,length, CurrentTheme.Surfix);
 
@@ -634,7 +634,7 @@ public class CriticalityAnalysisConfigureViewModel : ViewModelBase
                     Obvebex.Common.Core.CHaRenderer.UtilRampColors(ref colors, MapDisplayUtil.HexToOleColor(CurrentTheme.FromColor),
                         MapDisplayUtil.HexToOleColor(CurrentTheme.ToColor));
                     
-                    int surfix = HxDll.Hx_GetSysLong(6002);
+                    int surfix = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                     
                     MapDisplayUtil.ComputeBreakLabels(ref labels, breaks.Cast<object>().ToArray(), CurrentTheme.DataFormat,surfix, CurrentTheme.Surfix);
 

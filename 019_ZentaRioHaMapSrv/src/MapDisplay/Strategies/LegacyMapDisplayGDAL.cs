@@ -498,7 +498,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                         lc.TextSymbol = pTxtSym.MakeSymbolReference();
 
                     // System setting 6002 supplies the number of decimals shown in float labels.
-                    var dataPrecision = CHaBase.SysCallSrv.Hx_GetSysLong(6002);
+                    var dataPrecision = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                     string surfix = oDataBreaker.Surfix;
                     string prefix2 = oDataBreaker.Prefix;
                     string sInSym = String.Empty;

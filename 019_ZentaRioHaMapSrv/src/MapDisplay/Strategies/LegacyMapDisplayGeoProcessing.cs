@@ -375,7 +375,7 @@ public class LegacyMapDisplayGeoProcessing : LegacyMapDisplay
                 }
 
                 // The number of decimal places for numeric labels comes from a system setting.
-                int dotNumber = SysCallSrv.Hx_GetSysLong(6002);
+                int dotNumber = SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
 
                 string surfix = "";
                 string prefix = "";

@@ -624,7 +624,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
             // A negative DecimalPlacement, or a null one, falls back to the system decimal
             // setting. If that is also null, 0 is used.
-            int nDecimals = (subTheme.DecimalPlacement >= 0 ? subTheme.DecimalPlacement : Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(6002)).GetValueOrDefault();
+            int nDecimals = (subTheme.DecimalPlacement >= 0 ? subTheme.DecimalPlacement : Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace)).GetValueOrDefault();
             string surfix = subTheme.Surfix;
             string prefix = subTheme.Prefix;
 
@@ -1116,7 +1116,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                             return breaks;
 
                         //calculate breaks
-                        int nDot = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(6002);
+                        int nDot = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                         breaks = new double[breakCount];
                         for(int n = 0; n < breakCount; n++)
                         {
@@ -1173,7 +1173,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                     while(table.RecSkip(1, 1));
                 }
 
-                int nDot = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(6002);
+                int nDot = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 breaks = new double[breakCount];
                 for(int n = 0; n < breakCount; n++)
                 {

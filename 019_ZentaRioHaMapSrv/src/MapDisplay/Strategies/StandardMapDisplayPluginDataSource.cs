@@ -501,7 +501,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                     return breakArr;
                 }
 
-                var baseline = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(6002);
+                var baseline = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 breakArr = new double[breakCount];
                 // When every value is equal, only the first slot is filled and the remaining
                 // breaks stay 0.

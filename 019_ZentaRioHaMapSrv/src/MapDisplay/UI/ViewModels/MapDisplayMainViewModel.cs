@@ -786,7 +786,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
                                      select Convert.ToDouble(b.Break)).ToArray();
 
                     var sArr = new string[resultArr.Length];
-                    int dp = HxDll.Hx_GetSysLong(6002); // decimal placement number
+                    int dp = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace); // decimal placement number
 
                     // Labels are computed for the whole breaks array so each label can use its
                     // neighbouring break. The decimal places come from system setting 6002.
@@ -970,7 +970,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
                             colorArr = Enumerable.Repeat(MapDisplayUtil.HexToOleColor(((MapDisplay_StandardSubTheme)(ActiveSubThemeUI.SubTheme)).FromColor), colorArr.Length).ToArray();
                         }
 
-                        dp = HxDll.Hx_GetSysLong(6002); // decimal placement number
+                        dp = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace); // decimal placement number
                         MapDisplayUtil.ComputeBreakLabels(ref labelArr, results.Cast<object>().ToArray(), ((MapDisplay_StandardSubTheme)ActiveSubThemeUI.SubTheme).DataFormat, dp, ((MapDisplay_StandardSubTheme)ActiveSubThemeUI.SubTheme).Surfix);
 
                         for (int n = 0; n < results.Length; n++)
@@ -1930,7 +1930,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
                             Prefix = "",
                             Surfix = "",
                             Heading = "",
-                            DecimalPlacement = CHaBase.SysCallSrv.Hx_GetSysLong(6002),
+                            DecimalPlacement = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace),
                             FlowArrowSize = CHaSrvRendererBase.Instance.m_rSymSizeArrow > 0 ? CHaSrvRendererBase.Instance.m_rSymSizeArrow : 10,
                         };
 
