@@ -798,7 +798,7 @@ namespace NorvaTix.HaUDFSrv
         /// </summary>
         private static async Task<string> GetUDFSplitPipeID(ArcGIS.Desktop.Mapping.Map pMap, string sHydrantID, string sValveID, string sPipeID, string sDummyPipeID)
         {
-            en e = new en();
+            SplitPipeState e = new SplitPipeState();
             string returnValue = "";
             if (pMap == null)
                 return returnValue;
@@ -823,7 +823,7 @@ namespace NorvaTix.HaUDFSrv
 
             // Runs the split on the ArcGIS worker thread; the delegate reports through bSplitOK
             // and the pPipe1/pPipe2 fields.
-            await QueuedTask.Run(e.ait);
+            await QueuedTask.Run(e.SplitPipe);
 
             if (!e.bSplitOK)
                 return returnValue;

@@ -71,9 +71,9 @@ namespace NorvaTix.HaUDFSrv
         }
 
         /// <summary>
-        /// State of GetUDFSplitPipeID's split, run on the worker thread by ait.
+        /// State of GetUDFSplitPipeID's split, run on the worker thread by SplitPipe.
         /// </summary>
-        private class en
+        private class SplitPipeState
         {
             public Geometry pHydrantGeo;
             public Geometry pPipeLine;
@@ -81,21 +81,21 @@ namespace NorvaTix.HaUDFSrv
             public Polyline pPipe2;
             public bool bSplitOK;
 
-            public void ait()
+            public void SplitPipe()
             {
                 SplitPipeWithHydrant(pPipeLine, pHydrantGeo, ref pPipe1, ref pPipe2, ref bSplitOK);
             }
         }
 
         /// <summary>
-        /// The hydrant feature cursor of OnCreateFlushingValveReport; IterateRows moves it onto its
+        /// The hydrant feature cursor of OnCreateFlushingValveReport; MoveNext moves it onto its
         /// first row on the worker thread.
         /// </summary>
-        private class Ds
+        private class HydrantCursorState
         {
             public RowCursor pFeatureCursor;
 
-            public void IterateRows()
+            public void MoveNext()
             {
                 pFeatureCursor.MoveNext();
             }
