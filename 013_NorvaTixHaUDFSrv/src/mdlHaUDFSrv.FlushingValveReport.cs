@@ -58,15 +58,15 @@ namespace NorvaTix.HaUDFSrv
             ArcGIS.Core.Data.Feature pHydFeature;
             Obvebex.DataAccess.XDBTable pZoneTable = null;
             Obvebex.DataAccess.XDBTable pFlushingValveTable = null;
-            int sPipe;
-            int sPipe2;
-            int sValve;
-            int sValve2;
-            int nColumePipeId;
-            int nColumeValveId;
+            int nPipesFld;
+            int nPipes2Fld;
+            int nHydrant1Fld;
+            int nHydrant2Fld;
+            int nValveIDFld;
+            int nStatusFld;
             string sValveId;
 
-            Ds ds = new();
+            HydrantCursorState ds = new();
             try
             {
                 // An empty zone name exits before the cursor is changed or any table or Excel
@@ -336,20 +336,16 @@ namespace NorvaTix.HaUDFSrv
                 // Row 1 holds the headers, so the first sequence block starts on row 2.
                 nRow = 2;
 
-                sPipe = pZoneTable.FindField("PIPES");
-                sPipe2 = pZoneTable.FindField("PIPES2");
-                // Despite their names, sValve and sValve2 hold the column indexes of the two
-                // hydrant fields in the sequence table.
-                sValve = pZoneTable.FindField("HYDRANT1");
-                sValve2 = pZoneTable.FindField("HYDRANT2");
+                nPipesFld = pZoneTable.FindField("PIPES");
+                nPipes2Fld = pZoneTable.FindField("PIPES2");
+                nHydrant1Fld = pZoneTable.FindField("HYDRANT1");
+                nHydrant2Fld = pZoneTable.FindField("HYDRANT2");
 
-                nColumePipeId = 0;
-                nColumeValveId = 0;
+                nValveIDFld = 0;
+                nStatusFld = 0;
                 sValveId = "";
-                // In the valve table, nColumePipeId holds the VALVE_ID column and nColumeValveId
-                // holds the STATUS column.
-                nColumePipeId = pFlushingValveTable.FindField("VALVE_ID");
-                nColumeValveId = pFlushingValveTable.FindField("STATUS");
+                nValveIDFld = pFlushingValveTable.FindField("VALVE_ID");
+                nStatusFld = pFlushingValveTable.FindField("STATUS");
                 pValves = new Obvebex.DataAccess.HnRecSet();
                 nNumberOfValves = 0;
                 pSourceHydTable = null;
@@ -376,8 +372,8 @@ namespace NorvaTix.HaUDFSrv
                     pExcelApp.get_Range("A" + nRow.ToString(), Type.Missing).Select();
                     pExcelApp.ActiveCell.FormulaR1C1 = k.ToString();
                     pExcelApp.get_Range("B" + nRow.ToString(), Type.Missing).Select();
-                    sHydrant1 = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(sValve).Value);
-                    sHydrant2 = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(sValve2).Value);
+                    sHydrant1 = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(nHydrant1Fld).Value);
+                    sHydrant2 = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(nHydrant2Fld).Value);
                     // A sequence with no first hydrant is labelled "Undefined.", but its valve
                     // rows, hydrant row and parameter labels are still written.
                     if (sHydrant1.Length < 1)
@@ -386,13 +382,13 @@ namespace NorvaTix.HaUDFSrv
                     }
                     else
                     {
-                        sPipeId = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(sPipe).Value);
+                        sPipeId = Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(nPipesFld).Value);
                         // FindField gives the column index, so PIPES2 is read only when that
                         // column is found at an index above 0. Its text is appended to PIPES with
                         // no separator between them.
-                        if (sPipe2 > 0)
+                        if (nPipes2Fld > 0)
                         {
-                            sPipeId = sPipeId + Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(sPipe2).Value);
+                            sPipeId = sPipeId + Obvebex.HaTools.CHaStrHandle.StrTrim(pHydrant.Item(nPipes2Fld).Value);
                         }
 
                         if (sPipeId.Length > 0)
@@ -426,7 +422,7 @@ namespace NorvaTix.HaUDFSrv
                     for (n = 1; n <= nNumberOfValves; n++)
                     {
                         pValve = pValves.Item(n);
-                        sValveId = Obvebex.HaTools.CHaStrHandle.StrTrim(pValve.Item(nColumePipeId).Value);
+                        sValveId = Obvebex.HaTools.CHaStrHandle.StrTrim(pValve.Item(nValveIDFld).Value);
                         // A blank valve ID adds no row, so rows are not skipped for it.
                         if (sValveId.Length > 0)
                         {
@@ -435,7 +431,7 @@ namespace NorvaTix.HaUDFSrv
                             // STATUS 0 means the valve is opened and its ID is shown green
                             // (ColorIndex 10). Any other value means it is closed and shown red
                             // (ColorIndex 3).
-                            if (pValve.Item(nColumeValveId).ToInt32 == 0)
+                            if (pValve.Item(nStatusFld).ToInt32 == 0)
                             {
                                 pExcelApp.ActiveCell.FormulaR1C1 = "Open Valve";
                                 pExcelApp.get_Range("C" + nRow.ToString(), Type.Missing).Select();
@@ -506,13 +502,13 @@ namespace NorvaTix.HaUDFSrv
                     if (pSourceHydTable != null)
                     {
                         // The feature is matched on zone and sequence number k. Its values are
-                        // read after ds.IterateRows runs on the MCT through QueuedTask, from the
+                        // read after ds.MoveNext runs on the MCT through QueuedTask, from the
                         // cursor's Current feature.
                         ds.pFeatureCursor = await Obvebex.Common.Core.CHaMapSelection.SearchFeatures(
                             pSourceHydTable, "ZONE='" + sZone.Replace("'", "''") + "' and SEQ=" + k.ToString(), "", true);
                         if (ds.pFeatureCursor != null)
                         {
-                            await QueuedTask.Run(ds.IterateRows, System.Threading.Tasks.TaskCreationOptions.None);
+                            await QueuedTask.Run(ds.MoveNext, System.Threading.Tasks.TaskCreationOptions.None);
                             pHydFeature = (ArcGIS.Core.Data.Feature)ds.pFeatureCursor.Current;
                             // If no feature matches, column E stays empty for this block, but the
                             // cursor is still disposed.
