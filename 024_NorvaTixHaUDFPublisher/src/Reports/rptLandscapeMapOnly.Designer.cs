@@ -116,16 +116,7 @@ namespace NorvaTix.HaUDFPublisher.Reports {
                 // footer
                 if (PrintInfo.m_bShowFooter) {
                     if (PrintInfo.m_fntFooter != null) {
-                        {
-                            DevExpress.XtraReports.UI.XRTableCell _1 = this.xrcOneHydLFooter;
-                            DevExpress.XtraReports.UI.XRTableCell _2 = this.xrcOneHydCFooter;
-                            DevExpress.XtraReports.UI.XRTableCell _3 = this.xrcOneHydRFooter;
-                            DevExpress.XtraReports.UI.XRTableCell _4 = this.xrcTwoHydLFooter;
-                            DevExpress.XtraReports.UI.XRTableCell _5 = this.xrcTwoHydCFooter;
-                            DevExpress.XtraReports.UI.XRTableCell _6 = this.xrcTwoHydRFooter;
-                            _6.Font = _5.Font = _4.Font = _3.Font = _2.Font = _1.Font = PrintInfo.m_fntFooter;
-
-                        }
+                        this.xrcTwoHydRFooter.Font = this.xrcTwoHydCFooter.Font = this.xrcTwoHydLFooter.Font = this.xrcOneHydRFooter.Font = this.xrcOneHydCFooter.Font = this.xrcOneHydLFooter.Font = PrintInfo.m_fntFooter;
                     }
 
                     string footer_left = PreviewForm.ExpandText(PrintInfo.m_sFooterLText);
@@ -155,40 +146,16 @@ namespace NorvaTix.HaUDFPublisher.Reports {
                         this.xrcTwoHydRFooter.Text = footer_right;
                     }
                 } else {
-                    {
-                        DevExpress.XtraReports.UI.XRTableCell _1 = this.xrcOneHydLFooter;
-                        DevExpress.XtraReports.UI.XRTableCell _2 = this.xrcOneHydCFooter;
-                        DevExpress.XtraReports.UI.XRTableCell _3 = this.xrcOneHydRFooter;
-                        DevExpress.XtraReports.UI.XRTableCell _4 = this.xrcTwoHydLFooter;
-                        string _5 = this.xrcTwoHydCFooter.Text = this.xrcTwoHydRFooter.Text = "";
-                        _4.Text = _5;
-                        _3.Text = _5;
-                        _2.Text = _5;
-                        _1.Text = _5;
-                    }
+                    this.xrcOneHydLFooter.Text = this.xrcOneHydCFooter.Text = this.xrcOneHydRFooter.Text = this.xrcTwoHydLFooter.Text = this.xrcTwoHydCFooter.Text = this.xrcTwoHydRFooter.Text = "";
                 }
 
                 // header
                 if (PrintInfo.m_bShowHeader) {
                     if (PrintInfo.m_fntHeader != null) {
-                        {
-                            DevExpress.XtraReports.UI.XRTableCell _1 = this.xrcOneHydLHeader;
-                            DevExpress.XtraReports.UI.XRTableCell _2 = this.xrcOneHydCHeader;
-                            DevExpress.XtraReports.UI.XRTableCell _3 = this.xrcOneHydRHeader;
-                            DevExpress.XtraReports.UI.XRTableCell _4 = this.xrcTwoHydLHeader;
-                            DevExpress.XtraReports.UI.XRTableCell _5 = this.xrcTwoHydCHeader;
-                            DevExpress.XtraReports.UI.XRTableCell _6 = this.xrcTwoHydRHeader;
-                            _6.Font = _5.Font = _4.Font = _3.Font = _2.Font = _1.Font = PrintInfo.m_fntHeader;
-
-                        }
+                        this.xrcTwoHydRHeader.Font = this.xrcTwoHydCHeader.Font = this.xrcTwoHydLHeader.Font = this.xrcOneHydRHeader.Font = this.xrcOneHydCHeader.Font = this.xrcOneHydLHeader.Font = PrintInfo.m_fntHeader;
                     }
 
-                    {
-                        DevExpress.XtraReports.UI.XRTable _1 = this.xrtblOneHydHeader;
-                        DevExpress.XtraReports.UI.XRTable _2 = this.xrtblTwoHydHeader;
-                        _2.Font = _1.Font = PrintInfo.m_fntHeader;
-
-                    }
+                    this.xrtblTwoHydHeader.Font = this.xrtblOneHydHeader.Font = PrintInfo.m_fntHeader;
 
                     string header_left = PreviewForm.ExpandText(PrintInfo.m_sHeaderLText);
                     if (bSinglePage && currentRow.OneHydrantInfo.Count > 0) {
@@ -217,17 +184,7 @@ namespace NorvaTix.HaUDFPublisher.Reports {
                         this.xrcTwoHydRHeader.Text = header_right;
                     }
                 } else {
-                    {
-                        DevExpress.XtraReports.UI.XRTableCell _1 = this.xrcOneHydLHeader;
-                        DevExpress.XtraReports.UI.XRTableCell _2 = this.xrcOneHydCHeader;
-                        DevExpress.XtraReports.UI.XRTableCell _3 = this.xrcOneHydRHeader;
-                        DevExpress.XtraReports.UI.XRTableCell _4 = this.xrcTwoHydLHeader;
-                        string _5 = this.xrcTwoHydCHeader.Text = this.xrcTwoHydRHeader.Text = "";
-                        _4.Text = _5;
-                        _3.Text = _5;
-                        _2.Text = _5;
-                        _1.Text = _5;
-                    }
+                    this.xrcOneHydLHeader.Text = this.xrcOneHydCHeader.Text = this.xrcOneHydRHeader.Text = this.xrcTwoHydLHeader.Text = this.xrcTwoHydCHeader.Text = this.xrcTwoHydRHeader.Text = "";
                 }
             }
         }
