@@ -87,7 +87,6 @@ namespace NorvaTix.HaUDFSrv
 
 			HnStrList oStrList = new HnStrList();
 
-			CHaControl oNn = new CHaControl();
 			FeatureLayer pFeatureLayer = null;
 			if (cmbPolyLayer.Items.Count < 1)
 			{

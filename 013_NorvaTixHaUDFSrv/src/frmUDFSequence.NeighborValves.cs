@@ -24,7 +24,6 @@ using ZentaRio.HaServices;
 using NorvaTix.HaUDFSrv.Controls;
 using NorvaTix.HaUDFSrv.Properties;
 using Microsoft.VisualBasic;
-using X14 = FarPoint.Win.Spread.Model;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices.ComTypes;

@@ -101,7 +101,6 @@ namespace NorvaTix.HaAllocSrv
             }
             // Once an exception is caught, the method returns true. A message is shown only when
             // the failing command was enumHaInitialize.
-            bool fun = true;
             if (Microsoft.VisualBasic.Information.Err().Number != 0)
             {
                 if (nCmdMsg == CmdMsg.enumHaInitialize)
@@ -110,7 +109,7 @@ namespace NorvaTix.HaAllocSrv
                        Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal, false, true);
                 }
             }
-            return fun;
+            return true;
         }
         public override void Reset()
         {
