@@ -167,7 +167,7 @@ namespace NorvaTix.HaUDFSrv
             m_rValveSearchDistance = 5;
             m_bAssociateDomainPipe = false;
             m_bDechloDevice = false;
-            m_rDechloMinorLoss = (double)5;
+            m_rDechloMinorLoss = 5;
             m_nValveHighlightSymbol = 0; // ciValveHighlightCircle;
             // With that packing, 255 is pure red (255,0,0).
             m_nValveHighlightColor = 255; // RGB(255,0,0);

@@ -185,7 +185,7 @@ namespace NorvaTix.HaUDFSrv
 		{
 			try
 			{
-				if (((CHaMapBaseSrv)CHaMapSrv.Instance).AoApp == null)
+				if (CHaMapSrv.Instance.AoApp == null)
 					return;
 				OpenItemDialog dlg = new OpenItemDialog() { MultiSelect = false };
 				dlg.Filter = "tables_all";
@@ -273,7 +273,7 @@ namespace NorvaTix.HaUDFSrv
 			short nItem = LocateGISField(sSelectItem);
 			if (nItem > -1)
 			{
-				lstGISFields.SetSelected((int)nItem, true);
+				lstGISFields.SetSelected(nItem, true);
 			}
 			else
 			{
@@ -292,7 +292,7 @@ namespace NorvaTix.HaUDFSrv
 			int nCurIndex = ((System.Windows.Forms.ListControl)lstGISFields).SelectedIndex;
 			nIndex = LocateGISField(sItem);
 			if (nIndex > -1)
-				lstGISFields.Items.RemoveAt((int)nIndex);
+				lstGISFields.Items.RemoveAt(nIndex);
 			if (lstGISFields.Items.Count < 1)
 				return;
 			if (nCurIndex >= lstGISFields.Items.Count)
@@ -312,7 +312,7 @@ namespace NorvaTix.HaUDFSrv
 			functionReturnValue = -1;
 			for (i = 0; i <= lstGISFields.Items.Count - 1; i++)
 			{
-				if ((string)lstGISFields.Items[i].ToString() == sItem)
+				if (lstGISFields.Items[i].ToString() == sItem)
 				{
 					functionReturnValue = i;
 					return functionReturnValue;
@@ -403,7 +403,7 @@ namespace NorvaTix.HaUDFSrv
 			// still proceeds, because it creates features and blank records even with no mappings.
 			if (!bAddNew && i < 1)
 				return;
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null) return;
 			FeatureLayer fLayer = null;
 			FeatureClass oMapFeatureClass = null;

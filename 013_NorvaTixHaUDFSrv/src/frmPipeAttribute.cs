@@ -66,12 +66,12 @@ namespace NorvaTix.HaUDFSrv
 
                 nDecP = HxDll.Hx_GetSysLong(6002);
                 oTblInfoMain = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
-                if ((object)oTblInfoMain == null)
+                if (oTblInfoMain == null)
                     return functionReturnValue;
 
 
                 oTblInfoISP = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoISPPipe);
-                if ((object)oTblInfoISP == null)
+                if (oTblInfoISP == null)
                     return functionReturnValue;
 
                 // Tab 0 shows the main pipe table and tab 1 the ISP pipe table. The index is
@@ -104,7 +104,7 @@ namespace NorvaTix.HaUDFSrv
                     spd2.CellType = FpSpreadWrap.CellTypeStaticText;
                     spd2.BackColor = ColorTranslator.FromOle(Information.RGB(192, 192, 192));
                     HnTableInfo oTableInfo;
-                    if ((i == (short)0))
+                    if ((i == 0))
                     {
                         oTableInfo = oTblInfoMain;
                     }
@@ -217,7 +217,7 @@ namespace NorvaTix.HaUDFSrv
                         // Rows are allocated in blocks of 500 so the grid is not resized on every
                         // record.
                         spd[nDB].MaxRows = 500;
-                        if ((nDB == (short)0))
+                        if ((nDB == 0))
                         {
                             oTableDB = oTableUDF;
                         }
@@ -410,11 +410,11 @@ namespace NorvaTix.HaUDFSrv
             try
             {
                 oTableUDF = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
-                if ((object)oTableUDF == null)
+                if (oTableUDF == null)
                     return false;
 
                 oTableUDFISP = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoISPPipe);
-                if ((object)oTableUDFISP == null)
+                if (oTableUDFISP == null)
                     return false;
 
                 int nRow = 0;
@@ -423,7 +423,7 @@ namespace NorvaTix.HaUDFSrv
                 var oRec = new HnRecord();
                 for (short i = 0; i <= 1; i += 1)
                 {
-                    if ((i == (short)0))
+                    if ((i == 0))
                     {
                         oDB = oTableUDF;
                     }
@@ -617,13 +617,13 @@ namespace NorvaTix.HaUDFSrv
 
             XDBTable oTableISP = null;
             CHaUDFInfo oUDFInfo = mdlHaUDFSrv.GetUDFInfo();
-            if ((object)oUDFInfo == null)
+            if (oUDFInfo == null)
             {
                 return;
             }
 
             var oMap = CHaMapSrv.Instance.GetAoFocusMap();
-            if ((object)oMap == null)
+            if (oMap == null)
             {
                 return;
             }
@@ -631,7 +631,7 @@ namespace NorvaTix.HaUDFSrv
             ArcGIS.Desktop.Mapping.Layer oLayer =
                 await mdlHaUDFSrv.GetUDFLayer(oMap, mdlHaUDFSrv.UDFElmType.UDFTypePipe);
             var pFeatureLayer = (ArcGIS.Desktop.Mapping.FeatureLayer)oLayer;
-            if ((object)pFeatureLayer == null)
+            if (pFeatureLayer == null)
             {
                 return;
             }
@@ -649,7 +649,7 @@ namespace NorvaTix.HaUDFSrv
                     pFeatureCursor.MoveNext();
                     pFeature = (ArcGIS.Core.Data.Feature)pFeatureCursor.Current;
                 });
-            if ((object)pFeature == null)
+            if (pFeature == null)
             {
                 CMsgSrv.SysMsg(Properties.Resources.STR_NO_PIPE_EXISTS);
                 return;
@@ -660,10 +660,10 @@ namespace NorvaTix.HaUDFSrv
             string sNodeID = "";
             XDBTable oTable = null;
             oTable = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
-            if ((object)oTable != null)
+            if (oTable != null)
             {
                 oTableISP = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoISPPipe);
-                if ((object)oTableISP != null)
+                if (oTableISP != null)
                 {
                     HnTableInfo oTInfoMain = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
                     HnTableInfo oTInfoISP = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoISPPipe);
@@ -687,7 +687,7 @@ namespace NorvaTix.HaUDFSrv
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(
                         () =>
                         {
-                            while ((object)pFeature != null)
+                            while (pFeature != null)
                             {
                                 sNodeID = CHaStrHandle.StrTrim(pFeature[nUDFFld]);
                                 bOk = sNodeID.Length > 0;
@@ -726,19 +726,19 @@ namespace NorvaTix.HaUDFSrv
                                 pFeature = (ArcGIS.Core.Data.Feature)pFeatureCursor.Current;
                             }
                         }).ConfigureAwait(true);
-                    if ((object)pFeatureCursor != null)
+                    if (pFeatureCursor != null)
                     {
                         pFeatureCursor.Dispose();
                     }
 
                     pFeatureCursor = null;
-                    if ((object)oTable != null)
+                    if (oTable != null)
                     {
                         oTable.Reset();
                     }
 
                     oTable = null;
-                    if ((object)oTableISP != null)
+                    if (oTableISP != null)
                     {
                         oTableISP.Reset();
                     }
@@ -751,18 +751,18 @@ namespace NorvaTix.HaUDFSrv
 
             // This path is reached when either table failed to open. It releases whatever was
             // acquired without reloading the grids.
-            if ((object)pFeatureCursor != null)
+            if (pFeatureCursor != null)
             {
                 pFeatureCursor.Dispose();
             }
 
-            if ((object)oTable != null)
+            if (oTable != null)
             {
                 oTable.Reset();
             }
 
             oTable = null;
-            if ((object)oTableISP != null)
+            if (oTableISP != null)
             {
                 oTableISP.Reset();
             }

@@ -281,7 +281,7 @@ namespace NorvaTix.HaUDFSrv
 
                 FeatureClass pPipeFeatureClass;
                 pPipeFeatureClass = await CHaLayerSrv.GetFeatureClass(
-                    (FeatureLayer)((CHaModelBaseSrv)CHaModelSrv.Instance).GetLayerByElmType(pMap, 5, ""));
+                    (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, ""));
 
                 string sValveIDFieldName;
                 sValveIDFieldName = "";
@@ -324,7 +324,7 @@ namespace NorvaTix.HaUDFSrv
                 FeatureClass pNodeFeatureClass;
                 pNodeFeatureClass =
                     await CHaLayerSrv.GetFeatureClass(
-                        (FeatureLayer)((CHaModelBaseSrv)CHaModelSrv.Instance).GetLayerByElmType(pMap, 0, ""));
+                        (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0, ""));
 
                 bool bHydrantPipeClosed;
                 bHydrantPipeClosed = false;

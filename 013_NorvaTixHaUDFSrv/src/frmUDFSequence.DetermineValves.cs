@@ -75,7 +75,7 @@ namespace NorvaTix.HaUDFSrv
         {
           return;
         }
-        pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+        pMap = CHaMapSrv.Instance.GetAoFocusMap();
         if (pMap == null)
         {
           return;

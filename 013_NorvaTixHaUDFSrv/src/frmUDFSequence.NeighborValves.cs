@@ -622,7 +622,7 @@ namespace NorvaTix.HaUDFSrv
                 return;
             }
 
-            Map pMap = ((CHaMapSrv)CHaMapSrv.Instance).GetAoFocusMap();
+            Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 
             if (pMap == null)
             {
@@ -696,7 +696,7 @@ namespace NorvaTix.HaUDFSrv
                     return;
                 }
 
-                Map pMap = ((CHaMapSrv)CHaMapSrv.Instance).GetAoFocusMap();
+                Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 
                 if (pMap == null)
                 {
@@ -707,7 +707,7 @@ namespace NorvaTix.HaUDFSrv
 
                 // Element type 5 is the pipe layer. The same code picks the default pipe symbol
                 // below.
-                pFeatureLayer = (FeatureLayer)((CHaModelSrv)CHaModelSrv.Instance).GetLayerByElmType(pMap, 5);
+                pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5);
                 pFeatureClass = await CHaLayerSrv.GetFeatureClass(pFeatureLayer);
                 pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeatureClass, sFilter);
                 if (pFeatureCursor == null)
@@ -724,7 +724,7 @@ namespace NorvaTix.HaUDFSrv
 
                 int nHighColor = 0;
 
-                nHighColor = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetHighlightColor();
+                nHighColor = CHaMapSrv.Instance.GetHighlightColor();
 
                 CIMSymbol pSym;
 

@@ -28,7 +28,7 @@ namespace NorvaTix.HaUDFSrv
 		private async void cmdSelPath_Click(object sender, EventArgs e)
 		{
 			new CHaStrHandle();
-			_ = ((CHaMapBaseSrv)CHaMapSrv.Instance).AoApp;
+			_ = CHaMapSrv.Instance.AoApp;
 			CHaMapSelection.ResetSelection(true);
 			CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_STARTING_NODE, CHaMsgInfo.MsgType.InfoMsg, CHaMsgInfo.MsgPlace.StatusBar, MsgBoxStyle.ApplicationModal, false, true, "");
 			string sStartingID = default(string);
@@ -96,12 +96,12 @@ namespace NorvaTix.HaUDFSrv
 			oState.pFeatureCursor = null;
 			try
 			{
-				Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+				Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 				if (pMap == null)
 				{
 					return false;
 				}
-				FeatureLayer pFeatureLayer = (FeatureLayer)((CHaModelBaseSrv)CHaModelSrv.Instance).GetLayerByElmType(pMap, 5, "");
+				FeatureLayer pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "");
 				await CHaLayerSrv.GetFeatureClass(pFeatureLayer);
 				// The straight start-to-end line is buffered by 1000 map units, so the search
 				// returns features within that band around the line.
@@ -288,7 +288,7 @@ namespace NorvaTix.HaUDFSrv
 			{
 				return;
 			}
-			((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			CHaMapSrv.Instance.GetAoFocusMap();
 		}
 
 		private async void spdHighVelocityPipes_CellClick(object sender, CellClickEventArgs e)
@@ -308,7 +308,7 @@ namespace NorvaTix.HaUDFSrv
 			{
 				return;
 			}
-			((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			CHaMapSrv.Instance.GetAoFocusMap();
 		}
 
 		[DebuggerNonUserCode]

@@ -66,7 +66,7 @@ namespace NorvaTix.HaUDFSrv
 
             try
             {
-                CHaMapBaseSrv oMapSrv = (CHaMapBaseSrv) CHaMapSrv.Instance;
+                CHaMapBaseSrv oMapSrv = CHaMapSrv.Instance;
                 oMapSrv.AoApp.SetMouseCursor(2);
                 pMap = (Map)oMapSrv.GetAoFocusMap();
                 if (pMap==null)

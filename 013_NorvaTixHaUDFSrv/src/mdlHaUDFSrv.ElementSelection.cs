@@ -56,7 +56,7 @@ namespace NorvaTix.HaUDFSrv
             else
             {
                 // An empty ID means the pick produced no usable element.
-                ElmID = ((CHaMapBaseSrv)CHaMapSrv.Instance).SelectGetElmID();
+                ElmID = CHaMapSrv.Instance.SelectGetElmID();
                 if (ElmID.Length < 1)
                 {
                     selectUDFElement = "";
@@ -98,8 +98,8 @@ namespace NorvaTix.HaUDFSrv
           ArcGIS.Core.Geometry.Geometry pSearchEnvelop,
           bool bFlash)
         {
-            ArcGIS.Core.Data.Feature pElmFea = (ArcGIS.Core.Data.Feature)null;
-            ArcGIS.Core.Data.Feature oSelectedFeature = (ArcGIS.Core.Data.Feature)null;
+            ArcGIS.Core.Data.Feature pElmFea = null;
+            ArcGIS.Core.Data.Feature oSelectedFeature = null;
             Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
             CHaUDFInfo pInfo = mdlHaUDFSrv.GetUDFInfo();
             if (pInfo == null)
@@ -166,7 +166,7 @@ namespace NorvaTix.HaUDFSrv
           ArcGIS.Desktop.Mapping.Map pMap,
           mdlHaUDFSrv.UDFElmType nElmType)
         {
-            ArcGIS.Desktop.Mapping.Layer udfLayer = (ArcGIS.Desktop.Mapping.Layer)null;
+            ArcGIS.Desktop.Mapping.Layer udfLayer = null;
             CHaUDFInfo pInfo = mdlHaUDFSrv.GetUDFInfo();
             if (pInfo == null)
                 return udfLayer;
@@ -347,7 +347,7 @@ namespace NorvaTix.HaUDFSrv
           mdlHaUDFSrv.UDFElmType nElmType,
           string sID)
         {
-            ArcGIS.Core.Data.Feature pElmFea = (ArcGIS.Core.Data.Feature)null;
+            ArcGIS.Core.Data.Feature pElmFea = null;
             Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
             if (pMap == null)
                 return pElmFea;
@@ -358,7 +358,7 @@ namespace NorvaTix.HaUDFSrv
             string sIDFld = mdlHaUDFSrv.GetUDFFieldName(nElmType, false);
             if (sIDFld.Length < 1)
                 return pElmFea;
-            ArcGIS.Core.Data.RowCursor pCursor = (ArcGIS.Core.Data.RowCursor)null;
+            ArcGIS.Core.Data.RowCursor pCursor = null;
 
             // Single quotes in the ID are doubled so the value stays a string literal in the where
             // clause, e.g. O'Neil becomes 'O''Neil'. A null ID searches for ''.

@@ -279,7 +279,7 @@ namespace NorvaTix.HaUDFSrv
                 // in a single pass.
                 for (i = 0; i <= pMap.Layers.Count - 1; i++)
                 {
-                    Obvebex.Common.Core.CHaModelBaseSrv _Instance = (Obvebex.Common.Core.CHaModelBaseSrv)ZentaRio.HaServices.CHaModelSrv.Instance;
+                    Obvebex.Common.Core.CHaModelBaseSrv _Instance = ZentaRio.HaServices.CHaModelSrv.Instance;
                     Layer pLayer = pMap.Layers[i];
                     if ((pLayer != null) && pLayer is FeatureLayer)
                     {

@@ -52,7 +52,7 @@ public partial class mdlHaUDFSrv
         {
             functionReturnValue = false;
 
-            Map? pMap = ((CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+            Map? pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
             if (pMap is null)
                 return functionReturnValue;
 

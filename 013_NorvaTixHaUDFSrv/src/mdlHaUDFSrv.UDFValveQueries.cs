@@ -27,8 +27,8 @@ namespace NorvaTix.HaUDFSrv
     /// </summary>
     private static async Task<RowCursor> GetValveFeatureCursor(Map pMap, string sZone, int nSeq)
     {
-      RowCursor returnValue = (RowCursor) null;
-      XDBTable oTable = (XDBTable) null;
+      RowCursor returnValue = null;
+      XDBTable oTable = null;
       try
       {
         string sFieldName = "";
@@ -128,10 +128,10 @@ namespace NorvaTix.HaUDFSrv
     private static string GetTargetPipeIDFilter(string sZone, int nSeq)
     {
       string targetPipeIdFilter = "";
-      XDBTable xdbTable = (XDBTable) null;
+      XDBTable xdbTable = null;
       try
       {
-        if (((CHaMapBaseSrv) CHaMapSrv.Instance).GetAoFocusMap() == null)
+        if (CHaMapSrv.Instance.GetAoFocusMap() == null)
           return targetPipeIdFilter;
         xdbTable = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFSeq, -999, -999);
         if (xdbTable == null)
@@ -173,7 +173,7 @@ namespace NorvaTix.HaUDFSrv
       }
       if (xdbTable != null)
         xdbTable.Reset();
-      xdbTable = (XDBTable) null;
+      xdbTable = null;
       return targetPipeIdFilter;
     }
 
@@ -198,7 +198,7 @@ namespace NorvaTix.HaUDFSrv
         CMsgSrv.SysMsg("Node '" + sID + Resources.STR_IS_NOT_IN_SELECTION_SET + sSelSet + "'.", CHaMsgInfo.MsgType.MsgStop, CHaMsgInfo.MsgPlace.Border, MsgBoxStyle.ApplicationModal, false, true, "");
       if (xdbTable != null)
         xdbTable.Reset();
-      xdbTable = (XDBTable) null;
+      xdbTable = null;
       return udfNode;
     }
 
@@ -210,7 +210,7 @@ namespace NorvaTix.HaUDFSrv
     public static bool IsOperableHydrant(string sID)
     {
       bool operableHydrant = true;
-      XDBTable xdbTable = (XDBTable) null;
+      XDBTable xdbTable = null;
       try
       {
         xdbTable = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, -999, -999);
@@ -225,7 +225,7 @@ namespace NorvaTix.HaUDFSrv
       }
       if (xdbTable != null)
         xdbTable.Reset();
-      xdbTable = (XDBTable) null;
+      xdbTable = null;
       return operableHydrant;
     }
 
@@ -236,7 +236,7 @@ namespace NorvaTix.HaUDFSrv
     public static bool IsOperableValve(string sID)
     {
       bool operableValve = true;
-      XDBTable xdbTable = (XDBTable) null;
+      XDBTable xdbTable = null;
       try
       {
         xdbTable = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, -999, -999);
@@ -251,7 +251,7 @@ namespace NorvaTix.HaUDFSrv
       }
       if (xdbTable != null)
         xdbTable.Reset();
-      xdbTable = (XDBTable) null;
+      xdbTable = null;
       return operableValve;
     }
 
