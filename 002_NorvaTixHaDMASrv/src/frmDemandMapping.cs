@@ -40,7 +40,7 @@ namespace NorvaTix.HaDMASrv
             m_oAllocInfo = oAllocInfo;
             // The meter allocation option is always forced to 2 for this dialog, whatever the
             // caller passed in.
-            m_oAllocInfo.m_nMeterAllocateOpt = (short)2;
+            m_oAllocInfo.m_nMeterAllocateOpt = 2;
             // Steps run in order and stop at the first failure: tables, then layer lists, then
             // stored values.
             var rValue = InitData();

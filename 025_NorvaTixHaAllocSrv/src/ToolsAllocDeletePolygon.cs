@@ -50,7 +50,7 @@ internal class ToolsAllocDeletePolygon : MapTool
         return QueuedTask.Run(async () =>
         {
             if (MapView.Active.ViewingMode != MapViewingMode.Map) return false;
-            var pHaApp = ((CHaMapBaseSrv)CHaMapSrv.Instance).AoApp;
+            var pHaApp = CHaMapSrv.Instance.AoApp;
 
             // A click gives an empty or zero-area rectangle, so the search uses a buffer around
             // the mouse-up point, with a radius of 10 when no application object exists.

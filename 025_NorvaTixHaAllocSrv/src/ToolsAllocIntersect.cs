@@ -82,7 +82,7 @@ internal class ToolsAllocIntersect : MapTool
         {
             // Only a 2D map view is handled; other viewing modes end the sketch with false.
             if (MapView.Active.ViewingMode != MapViewingMode.Map) return false;
-            var pHaApp = ((CHaMapBaseSrv)CHaMapSrv.Instance).AoApp;
+            var pHaApp = CHaMapSrv.Instance.AoApp;
 
             // A click without dragging gives no usable rectangle, so the search uses a buffer
             // around the mouse-up point instead. The radius is 10 when no application object

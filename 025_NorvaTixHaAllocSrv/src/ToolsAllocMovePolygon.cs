@@ -72,7 +72,7 @@ internal class ToolsAllocMovePolygon : MapTool
         return QueuedTask.Run(async () =>
         {
             if (MapView.Active.ViewingMode != MapViewingMode.Map) return false;
-            var pHaApp = ((CHaMapBaseSrv)CHaMapSrv.Instance).AoApp;
+            var pHaApp = CHaMapSrv.Instance.AoApp;
 
             // 分兩種類型
             if (SketchType == SketchGeometryType.Rectangle)

@@ -585,7 +585,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async void cmbPolyLayer_SelectedIndexChanged(System.Object eventSender, System.EventArgs eventArgs)
         {
-            Map pMap = (Map)((CHaMapSrv)CHaMapSrv.Instance).GetAoFocusMap();
+            Map pMap = (Map)CHaMapSrv.Instance.GetAoFocusMap();
 
             if (pMap == null)
             {
@@ -675,7 +675,7 @@ namespace NorvaTix.HaAllocSrv
 
 			//other/junction polyline   2/2: not updatable, existing layer, existing fields::
 
-            Map pMap = (Map)((CHaMapSrv)CHaMapSrv.Instance).GetAoFocusMap();
+            Map pMap = (Map)CHaMapSrv.Instance.GetAoFocusMap();
 
             if (pMap == null)
             {
@@ -830,7 +830,7 @@ namespace NorvaTix.HaAllocSrv
 						CMsgSrv.SysMsg(NorvaTix.HaAllocSrv.Properties.Resources.STR_COULD_NOT_CREATE_POLYGON_LAYER, CHaMsgInfo.MsgType.Stop, CHaMsgInfo.MsgPlace.ClientServer, MsgBoxStyle.ApplicationModal);
 						return returnValue;
 					}
-					pMap = (Map)((CHaMapSrv)CHaMapSrv.Instance).GetAoFocusMap();
+					pMap = (Map)CHaMapSrv.Instance.GetAoFocusMap();
 					if (pMap != null)
 					{
                         await mdlHaAllocSrv.AddShapeFile(pMap, sFile + ".shp");

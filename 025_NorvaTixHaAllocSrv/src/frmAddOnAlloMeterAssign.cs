@@ -74,7 +74,7 @@ namespace NorvaTix.HaAllocSrv
 				return result;
 			}
 
-			txtFileName.Text = await ((Obvebex.Common.Core.CHaModelBaseSrv)ZentaRio.HaServices.CHaModelSrv.Instance).GetFeatureLayerFileName(m_pMeterLayer, false);
+			txtFileName.Text = await ZentaRio.HaServices.CHaModelSrv.Instance.GetFeatureLayerFileName(m_pMeterLayer, false);
 
 			// Get fields
 			IReadOnlyList<Field> fields = await CHaLayerSrv.GetFields(m_pMeterLayer);
@@ -138,7 +138,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async void cmdAssignJnt_Click(Object eventSender, System.EventArgs eventArgs)
 		{
-            Obvebex.Common.Core.CHaMapBaseSrv oMapSrv = (Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance;
+            Obvebex.Common.Core.CHaMapBaseSrv oMapSrv = ZentaRio.HaMapSrv.CHaMapSrv.Instance;
             Map pMap = oMapSrv.GetAoFocusMap();
 			if (pMap == null)
 			{
@@ -226,7 +226,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async void cmdAssignPipe_Click(Object eventSender, System.EventArgs eventArgs)
 		{
-            Obvebex.Common.Core.CHaMapBaseSrv oMapSrv = (Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance;
+            Obvebex.Common.Core.CHaMapBaseSrv oMapSrv = ZentaRio.HaMapSrv.CHaMapSrv.Instance;
             Map pMap = oMapSrv.GetAoFocusMap();
             if (pMap == null)
 			{
@@ -317,7 +317,7 @@ namespace NorvaTix.HaAllocSrv
 
 		public async void cmdPipeSelMeter_Click(Object eventSender, System.EventArgs eventArgs)
 		{
-			Map pMap = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return;
@@ -342,7 +342,7 @@ namespace NorvaTix.HaAllocSrv
                 return;
             }
 
-            Geometry pGeometry = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).SelectGetObject2();
+            Geometry pGeometry = ZentaRio.HaMapSrv.CHaMapSrv.Instance.SelectGetObject2();
             if (pGeometry == null)
             {
                 return;
@@ -364,7 +364,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async void cmdJntSelMeter_Click(Object eventSender, System.EventArgs eventArgs)
 		{
-            Map pMap = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+            Map pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return;
@@ -392,7 +392,7 @@ namespace NorvaTix.HaAllocSrv
                 return;
             }
 
-            Geometry pGeometry = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).SelectGetObject2();
+            Geometry pGeometry = ZentaRio.HaMapSrv.CHaMapSrv.Instance.SelectGetObject2();
             if (pGeometry == null)
             {
                 return;
@@ -407,7 +407,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async void cmdSelectJunction_Click(Object eventSender, System.EventArgs eventArgs)
         {
-            Map pMap = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+            Map pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
             if (pMap == null)
             {
                 return;
@@ -466,7 +466,7 @@ namespace NorvaTix.HaAllocSrv
 			RowCursor pFeatureCursor = null;
 			try
 			{
-                Map pMap = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+                Map pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
 				if (pMap == null)
 				{
 					return;

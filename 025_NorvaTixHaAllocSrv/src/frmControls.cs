@@ -56,7 +56,7 @@ namespace NorvaTix.HaAllocSrv
 
         public async System.Threading.Tasks.Task ResetActivePolyLyr(string sFile, bool bFindBackLayer)
         {
-            ArcGIS.Desktop.Mapping.Map pMap = ((Obvebex.Common.Core.CHaMapBaseSrv)ZentaRio.HaMapSrv.CHaMapSrv.Instance).GetAoFocusMap();
+            ArcGIS.Desktop.Mapping.Map pMap = ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetAoFocusMap();
             if (pMap is null)
             {
                 return;

@@ -305,7 +305,7 @@ namespace NorvaTix.HaAllocSrv
 		public static async Task<FeatureLayer> GetActivePolyLayer()
 		{
 			FeatureLayer pPolyLyr = null;
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return pPolyLyr;
@@ -321,7 +321,7 @@ namespace NorvaTix.HaAllocSrv
 			{
 				return;
 			}
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return;
@@ -360,7 +360,7 @@ namespace NorvaTix.HaAllocSrv
 
 		public static async Task AutoAssignJunction()
 		{
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return;
@@ -388,7 +388,7 @@ namespace NorvaTix.HaAllocSrv
 					// A junction field at index 0 is treated as absent, as elsewhere in this file.
 					if (nJctFldIndex > 0)
 					{
-						FeatureClass pJntFeatCls = await Obvebex.Common.Core.CHaLayerSrv.GetFeatureClass((FeatureLayer)((CHaModelBaseSrv)CHaModelSrv.Instance).GetLayerByElmType(pMap, 0));
+						FeatureClass pJntFeatCls = await Obvebex.Common.Core.CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0));
 						RowCursor pPolyFeatCur = pPolyFeatCls.Search(null, false);
 						try
 						{
@@ -480,7 +480,7 @@ namespace NorvaTix.HaAllocSrv
 
 		public static async Task AssignPolygon()
 		{
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null)
 			{
 				return;
@@ -633,12 +633,12 @@ namespace NorvaTix.HaAllocSrv
 					{
 						if (pFeatLayer.Name == sLayerName)
 						{
-							sFileName = await ((CHaModelBaseSrv)CHaModelSrv.Instance).GetFeatureLayerFileName(pFeatLayer);
+							sFileName = await CHaModelSrv.Instance.GetFeatureLayerFileName(pFeatLayer);
 						}
 					}
 					else if (pFeatLayer.Name == sLayerName)
 					{
-						sFileName = await ((CHaModelBaseSrv)CHaModelSrv.Instance).GetFeatureLayerFileName(pFeatLayer);
+						sFileName = await CHaModelSrv.Instance.GetFeatureLayerFileName(pFeatLayer);
 					}
 				}
 			}
@@ -1031,7 +1031,7 @@ namespace NorvaTix.HaAllocSrv
 		public static async Task<bool> AddNewField(string sLayer, GeometryType nShapeType, ArcGIS.Core.Data.Field pField)
 		{
 			bool returnValue = false;
-			Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+			Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			int nMapIndex = await Obvebex.Common.Core.CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sLayer, (int)nShapeType);
 			if (nMapIndex < 0)
 			{
@@ -1098,7 +1098,7 @@ namespace NorvaTix.HaAllocSrv
 					return;
 				}
 				string sLayer = sMeterLayer;
-				Map pMap = ((CHaMapBaseSrv)CHaMapSrv.Instance).GetAoFocusMap();
+				Map pMap = CHaMapSrv.Instance.GetAoFocusMap();
 				if (pMap == null)
 				{
 					return;
