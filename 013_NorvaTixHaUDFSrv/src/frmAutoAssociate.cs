@@ -271,7 +271,7 @@ namespace NorvaTix.HaUDFSrv
                         }
                         else
                         {
-                            pPipeFeatureLayer = (ArcGIS.Desktop.Mapping.FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5);
+                            pPipeFeatureLayer = (ArcGIS.Desktop.Mapping.FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm);
                             if (pPipeFeatureLayer == null)
                             {
                                 return false;

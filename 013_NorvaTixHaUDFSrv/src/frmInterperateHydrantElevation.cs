@@ -241,7 +241,7 @@ namespace NorvaTix.HaUDFSrv
 							if (oJunctionTable != null)
 							{
 
-								pLayer = (FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, 5);
+								pLayer = (FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm);
 								pPipeFeatureClass = await CHaLayerSrv.GetFeatureClass(pLayer);
 								pPipeFeature = null;
 

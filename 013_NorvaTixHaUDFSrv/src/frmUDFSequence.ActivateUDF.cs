@@ -281,7 +281,7 @@ namespace NorvaTix.HaUDFSrv
 
                 FeatureClass pPipeFeatureClass;
                 pPipeFeatureClass = await CHaLayerSrv.GetFeatureClass(
-                    (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, ""));
+                    (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, ""));
 
                 string sValveIDFieldName;
                 sValveIDFieldName = "";
@@ -324,7 +324,7 @@ namespace NorvaTix.HaUDFSrv
                 FeatureClass pNodeFeatureClass;
                 pNodeFeatureClass =
                     await CHaLayerSrv.GetFeatureClass(
-                        (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0, ""));
+                        (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm, ""));
 
                 bool bHydrantPipeClosed;
                 bHydrantPipeClosed = false;

@@ -313,7 +313,7 @@ namespace NorvaTix.HaUDFSrv
           sLonelyNode = sZoneAFromNodeId;
         }
         // The result of this call is discarded. Only the awaited call itself happens here.
-        await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, ""));
+        await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, ""));
         pValveFeaLayer = null;
         sPhyNodeIdName = "";
         iPhyIdFieldPos = 0;
@@ -335,7 +335,7 @@ namespace NorvaTix.HaUDFSrv
         pValveRecSet = new();
         pStr = new();
         int pLinksCount = pTree.TotalLinkCount;
-        var pPhyFeaLayer = await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0, ""));
+        var pPhyFeaLayer = await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm, ""));
 
         sValveId = "";
         // BF_Visit marks every node reachable from sLonelyNode. The loop below treats any

@@ -707,7 +707,7 @@ namespace NorvaTix.HaUDFSrv
 
                 // Element type 5 is the pipe layer. The same code picks the default pipe symbol
                 // below.
-                pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5);
+                pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm);
                 pFeatureClass = await CHaLayerSrv.GetFeatureClass(pFeatureLayer);
                 pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeatureClass, sFilter);
                 if (pFeatureCursor == null)

@@ -101,7 +101,7 @@ namespace NorvaTix.HaUDFSrv
 				{
 					return false;
 				}
-				FeatureLayer pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "");
+				FeatureLayer pFeatureLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "");
 				await CHaLayerSrv.GetFeatureClass(pFeatureLayer);
 				// The straight start-to-end line is buffered by 1000 map units, so the search
 				// returns features within that band around the line.

@@ -311,7 +311,7 @@ namespace NorvaTix.HaUDFSrv
                 ArcGIS.Core.Data.FeatureClass pPipeFeatCls = null;
                 // Element type 5 selects the model pipe layer; the same number is used in
                 // UpdateConnectivityFields.
-                FeatureLayer pPipeFeatLayer = CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, 5, "") as FeatureLayer;
+                FeatureLayer pPipeFeatLayer = CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "") as FeatureLayer;
                 pPipeFeatCls = await CHaLayerSrv.GetFeatureClass(pPipeFeatLayer);
              
 
@@ -380,7 +380,7 @@ namespace NorvaTix.HaUDFSrv
                 if (pUDFInfo == null)
                     return returnValue;
 
-                if (!(CHaModelBaseSrv.Instance.GetLayerByElmType(MapView.Active.Map, 5, "") is FeatureLayer))
+                if (!(CHaModelBaseSrv.Instance.GetLayerByElmType(MapView.Active.Map, CHaModelBaseSrv.glBasePipeElm, "") is FeatureLayer))
                     return false;
 
                 IList<NearElemMapping> nearMappings = new List<NearElemMapping>();

@@ -106,11 +106,11 @@ namespace NorvaTix.HaUDFSrv
             if (bISJunction)
             {
                 // Element type 0 is used for junctions and type 5 for pipes.
-                pFL = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0, "");
+                pFL = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm, "");
             }
             else
             {
-                pFL = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "");
+                pFL = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "");
             }
             if (pFL == null)
             {

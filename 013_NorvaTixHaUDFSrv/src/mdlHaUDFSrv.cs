@@ -403,7 +403,7 @@ namespace NorvaTix.HaUDFSrv
 
             RowCursor? qfc = null;
             Feature? pFeature = null;
-            qfc = ((FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "")).GetFeatureClass().Search(null, false);
+            qfc = ((FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "")).GetFeatureClass().Search(null, false);
             // The cursor must be advanced once before Current holds the first row; an empty class
             // returns at this point.
             qfc.MoveNext();
@@ -459,7 +459,7 @@ namespace NorvaTix.HaUDFSrv
 
             RowCursor? qfc = null;
             Feature? pFeature = null;
-            qfc = await CHaMapSelection.SearchFeatures(((FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "")).GetFeatureClass(), "SELCODE=1", "", true);
+            qfc = await CHaMapSelection.SearchFeatures(((FeatureLayer)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "")).GetFeatureClass(), "SELCODE=1", "", true);
 
             // 도메인을 이용한 셀렉션은 ResetSelectionDomain 에서 모든 수도관에 대해 초기화를 한 후 도메인에 대해 추가 셀렉션을 진행 하기 때문에 초기화는 도메인을 이용해 선택된 수도관에 대해서만 진행
             qfc.MoveNext();
@@ -541,7 +541,7 @@ namespace NorvaTix.HaUDFSrv
                 }
 
                 // 수도관 레이어 가져옴
-                FeatureLayer? pFromFeatureLayer = (FeatureLayer?)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, 5, "");
+                FeatureLayer? pFromFeatureLayer = (FeatureLayer?)ZentaRio.HaServices.CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm, "");
 
                 // 지형지물 레이어와 수도관 레이어를 이용하여 SpatialJoin 수행
                 CHaMapSrv.Instance.AoApp.SetMouseCursor(2);

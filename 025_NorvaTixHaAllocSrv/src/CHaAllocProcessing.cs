@@ -50,8 +50,8 @@ namespace NorvaTix.HaAllocSrv
             var pPrimary = nMethod == 0 || nMethod == 2 ? await Layer(pMap, m_oAllocInfo.m_sPrimaryFile, 4) : null;
             var pSecondary = nMethod == 0 ? await Layer(pMap, m_oAllocInfo.m_sSecondaryFile, 4) : null;
             if (pMain == null || (nMethod == 0 && pSecondary == null) || (nMethod == 2 && pPrimary == null)) return;
-            var pJunctions = CHaModelSrv.Instance.GetLayerByElmType(pMap, 0) as FeatureLayer;
-            var pPipes = CHaModelSrv.Instance.GetLayerByElmType(pMap, 5) as FeatureLayer;
+            var pJunctions = CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm) as FeatureLayer;
+            var pPipes = CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBasePipeElm) as FeatureLayer;
 
             var oPieces = new List<(string sJnt, string sUsage, double rDemand)>();
             var oUsageTotals = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);

@@ -559,7 +559,7 @@ namespace NorvaTix.HaAllocSrv
             {
                 // With the junction source, the layer comes from the model by element type 0
                 // rather than from the meter combo.
-                pLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0, "");
+                pLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm, "");
             }
             nCounter = 0;
 

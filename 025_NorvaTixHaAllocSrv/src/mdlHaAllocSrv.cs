@@ -388,7 +388,7 @@ namespace NorvaTix.HaAllocSrv
 					// A junction field at index 0 is treated as absent, as elsewhere in this file.
 					if (nJctFldIndex > 0)
 					{
-						FeatureClass pJntFeatCls = await Obvebex.Common.Core.CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0));
+						FeatureClass pJntFeatCls = await Obvebex.Common.Core.CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm));
 						RowCursor pPolyFeatCur = pPolyFeatCls.Search(null, false);
 						try
 						{

@@ -45,7 +45,7 @@ namespace NorvaTix.HaAllocSrv
                 frm.ShowDialog();
                 if (!frm.m_bOk) return;
 
-                var oJunctionLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, 0);
+                var oJunctionLayer = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, CHaModelBaseSrv.glBaseJctElm);
                 CHaThiessenPolygon.ThieesenMethod nBoundryOpt = frm.m_nBoundryOpt;
 
                 ArcGIS.Core.Geometry.Geometry oBoundry;
