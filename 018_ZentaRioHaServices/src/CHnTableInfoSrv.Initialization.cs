@@ -53,7 +53,7 @@ namespace ZentaRio.HaServices
                     m_oDataBag[j] = new CHaDataBag();
 
                 // table ACTGROUP
-                var lbTbl = m_oTableInfo[1];
+                var lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoActGroup];
                 // In each table block the field count set here matches the number of Add or Add3
                 // calls that follow. When you add or remove a field, update m_nTotalFields and
                 // m_nReservedFields in the same step.
@@ -72,7 +72,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("DATA_TYPE", "Data Type", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ACTION
-                lbTbl = m_oTableInfo[2];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoAction];
                 lbTbl.m_nTotalFields = 6;
                 lbTbl.m_nReservedFields = 6;
                 lbTbl.m_bUniqueID = true;
@@ -86,7 +86,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("STATUS", "Status", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ALINK
-                lbTbl = m_oTableInfo[3];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoALink];
                 lbTbl.m_nTotalFields = 1;
                 lbTbl.m_nReservedFields = 1;
                 lbTbl.m_bUniqueID = true;
@@ -95,7 +95,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IANNO/ANNO
-                var tblAnno = m_oTableInfo[4];
+                var tblAnno = m_oTableInfo[GlobalEnum.TableInfo.TableInfoAnno];
                 // Both editions share the 23 fields below, and only the physical table name
                 // depends on the edition. The total and reserved counts must stay at 23 to match
                 // the Add calls.
@@ -139,7 +139,7 @@ namespace ZentaRio.HaServices
                 tblAnno.Add("LNPLACE", "Line Place Option", XDBFieldType.LONG, 4, 0, System.Convert.ToString(1), -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ANNODATA
-                var lbATbl = m_oTableInfo[5];
+                var lbATbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoAnnoData];
                 lbATbl.m_nTotalFields = 2;
                 lbATbl.m_nReservedFields = 2;
                 lbATbl.m_bUniqueID = false;
@@ -149,7 +149,7 @@ namespace ZentaRio.HaServices
                 lbATbl.Add("TEXT", "Text", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ANODE
-                lbATbl = m_oTableInfo[6];
+                lbATbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoANode];
                 lbATbl.m_nTotalFields = 1;
                 lbATbl.m_nReservedFields = 1;
                 lbATbl.m_bUniqueID = true;
@@ -158,7 +158,7 @@ namespace ZentaRio.HaServices
                 lbATbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CBLINK
-                lbATbl = m_oTableInfo[7];
+                lbATbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCBLink];
                 lbATbl.m_nTotalFields = 2;
                 lbATbl.m_nReservedFields = 2;
                 lbATbl.m_bUniqueID = true;
@@ -168,7 +168,7 @@ namespace ZentaRio.HaServices
                 lbATbl.Add("TYPE", "Type", XDBFieldType.LONG, 8, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CBNODE
-                lbTbl = m_oTableInfo[8];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCBNode];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -178,7 +178,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 11, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ICONTOUR/CONTOUR
-                var tblContour = m_oTableInfo[9];
+                var tblContour = m_oTableInfo[GlobalEnum.TableInfo.TableInfoContour];
                 // Every one of the 33 Add calls below counts toward this total. Keep the count in
                 // step with the list.
                 tblContour.m_nTotalFields = 33;
@@ -233,7 +233,7 @@ namespace ZentaRio.HaServices
                 tblContour.Add("SMOOTHTYPE", "Smooth Type", XDBFieldType.LONG, 11, 0, System.Convert.ToString(3), -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CONTROL
-                lbTbl = m_oTableInfo[10];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoControl];
                 // CONTROL allows duplicate IDs, so one control ID can have several rows.
                 // m_bUniqueID is false for that reason.
                 lbTbl.m_nTotalFields = 12;
@@ -260,7 +260,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("CTRL_CLOCK", "Control Clock", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table COSTING
-                lbTbl = m_oTableInfo[11];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCosting];
                 lbTbl.m_nTotalFields = 7;
                 lbTbl.m_nReservedFields = 7;
                 lbTbl.m_bUniqueID = true;
@@ -277,7 +277,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("PARAM_E", "Parameter E", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CNTRDATA
-                var lbCtrIn = m_oTableInfo[12];
+                var lbCtrIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCtrData];
                 lbCtrIn.m_nTotalFields = 4;
                 lbCtrIn.m_nReservedFields = 4;
                 lbCtrIn.m_bUniqueID = false;
@@ -289,7 +289,7 @@ namespace ZentaRio.HaServices
                 lbCtrIn.Add("COLOR", "Color", XDBFieldType.LONG, 11, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CTRLSET
-                var lbCOut = m_oTableInfo[13];
+                var lbCOut = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCtrlSet];
                 lbCOut.m_nTotalFields = 2;
                 lbCOut.m_nReservedFields = 2;
                 lbCOut.m_bUniqueID = true;
@@ -299,7 +299,7 @@ namespace ZentaRio.HaServices
                 lbCOut.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Control Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CURVE
-                lbTbl = m_oTableInfo[14];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCurve];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -310,7 +310,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table CUVDATA
-                lbTbl = m_oTableInfo[15];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoCuvData];
                 // CUVDATA rows point back to CURVE in slot 14 through m_nAssocTable. The slot
                 // numbers are positional, so moving CURVE to another slot would break this link.
                 lbTbl.m_nTotalFields = 3;
@@ -325,7 +325,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("Y", "Y", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table DEMAND
-                var tblDemand = m_oTableInfo[16];
+                var tblDemand = m_oTableInfo[GlobalEnum.TableInfo.TableInfoDemand];
                 // The count is 1 for ID plus 10 pairs of DEMANDn and PATTERNn fields, so 1 + 10 ×
                 // 2 = 21. If the loop bound changes, this count must change with it.
                 tblDemand.m_nTotalFields = 21;
@@ -354,7 +354,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table DMDSET
-                var lbSTbl = m_oTableInfo[17];
+                var lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoDmdSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -364,7 +364,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Demand Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table DMLINK
-                lbTbl = m_oTableInfo[18];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoDMLink];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -374,7 +374,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table DMNODE
-                lbTbl = m_oTableInfo[19];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoDMNode];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -384,7 +384,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table EMITTER
-                var lbETbl = m_oTableInfo[20];
+                var lbETbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoEmitter];
                 lbETbl.m_nTotalFields = 2;
                 lbETbl.m_nReservedFields = 2;
                 lbETbl.m_bUniqueID = true;
@@ -394,7 +394,7 @@ namespace ZentaRio.HaServices
                 lbETbl.Add("FLOW_COEFF", "Flow Coefficiency", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ENERGY
-                lbTbl = m_oTableInfo[21];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoEnergy];
                 lbTbl.m_nTotalFields = 4;
                 lbTbl.m_nReservedFields = 4;
                 lbTbl.m_bUniqueID = true;
@@ -406,7 +406,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ENG_RATE", "Energy Rate", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ENGDATA
-                lbTbl = m_oTableInfo[22];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoEngData];
                 lbTbl.m_nTotalFields = 5;
                 lbTbl.m_nReservedFields = 5;
                 lbTbl.m_bUniqueID = false;
@@ -419,7 +419,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("CURVE", "Curve", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ENGSET
-                lbSTbl = m_oTableInfo[23];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoEngSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -429,7 +429,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Energy Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ERULE
-                lbTbl = m_oTableInfo[24];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoERule];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -440,7 +440,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("PRIORITY", "Priority", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table ERUDATA
-                var lbRIn = m_oTableInfo[25];
+                var lbRIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoEruData];
                 lbRIn.m_nTotalFields = 15;
                 lbRIn.m_nReservedFields = 15;
                 lbRIn.m_bUniqueID = false;
@@ -463,7 +463,7 @@ namespace ZentaRio.HaServices
                 lbRIn.Add("TARGET_ID", "Target ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FDMDATA
-                lbRIn = m_oTableInfo[26];
+                lbRIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFdmData];
                 lbRIn.m_nTotalFields = 4;
                 lbRIn.m_nReservedFields = 4;
                 lbRIn.m_bUniqueID = false;
@@ -475,7 +475,7 @@ namespace ZentaRio.HaServices
                 lbRIn.Add("FIELD2", "Field2", XDBFieldType.STRING, 40, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FDSDATA
-                lbRIn = m_oTableInfo[27];
+                lbRIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFdsData];
                 lbRIn.m_nTotalFields = 3;
                 lbRIn.m_nReservedFields = 3;
                 lbRIn.m_bUniqueID = false;
@@ -486,7 +486,7 @@ namespace ZentaRio.HaServices
                 lbRIn.Add("FIELD", "Field", XDBFieldType.STRING, 40, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FFLOW
-                lbTbl = m_oTableInfo[28];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFFlow];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -497,7 +497,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("PATTERN", "Pattern", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FFSET
-                lbSTbl = m_oTableInfo[29];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFFSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -507,7 +507,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Fireflow Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FLDMAP
-                lbSTbl = m_oTableInfo[30];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFldMap];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -517,7 +517,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table FLDSET
-                lbSTbl = m_oTableInfo[31];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoFldSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -527,7 +527,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table GRID
-                var lbGTbl = m_oTableInfo[34];
+                var lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoGrid];
                 // The slots are not filled in index order. GRID is slot 34 but is set up before
                 // slots 32 and 33, and that is fine only because each slot is assigned on its own.
                 lbGTbl.m_nTotalFields = 4;
@@ -541,7 +541,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("Z", "Z", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table GIS Exchange
-                lbTbl = m_oTableInfo[32];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoGISGate];
                 // The count of 15 matches the Add calls below. The table is named GISGATE even
                 // though the section comment calls it GIS Exchange.
                 lbTbl.m_nTotalFields = 15;
@@ -567,7 +567,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("DISTANCE", "Distance", XDBFieldType.DOUBLE, 20, 9, "0.001", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table GISFDATA
-                var lbGFDTbl = m_oTableInfo[33];
+                var lbGFDTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoGISFdata];
                 lbGFDTbl.m_nTotalFields = 4;
                 lbGFDTbl.m_nReservedFields = 4;
                 lbGFDTbl.m_bUniqueID = false;
@@ -587,7 +587,7 @@ namespace ZentaRio.HaServices
                 lbGFDTbl.Add("GISFLD", "GIS Field", XDBFieldType.STRING, 30, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IMPORTTLK
-                lbTbl = m_oTableInfo[36];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoImpLink];
                 // The section comment says IMPORTTLK, but the physical name set here is IMPLINK.
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
@@ -599,7 +599,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("VALID", "Valid", XDBFieldType.BOOLEAN, 1, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IMPORTTND
-                lbTbl = m_oTableInfo[37];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoImpNode];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -610,7 +610,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("VALID", "Valid", XDBFieldType.BOOLEAN, 1, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LEVEL
-                lbGTbl = m_oTableInfo[38];
+                lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLevel];
                 // LEVEL has one field and no ID column, yet m_bUniqueID is true, so uniqueness for
                 // this table rests on the LEVEL value itself.
                 lbGTbl.m_nTotalFields = 1;
@@ -621,7 +621,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("LEVEL", "Level", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LKHLINKS
-                lbGTbl = m_oTableInfo[39];
+                lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLkHLinks];
                 lbGTbl.m_nTotalFields = 6;
                 lbGTbl.m_nReservedFields = 6;
                 lbGTbl.m_bUniqueID = false;
@@ -635,7 +635,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("ARG", "Argument", XDBFieldType.STRING, 254, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LOGIC
-                lbGTbl = m_oTableInfo[42];
+                lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLogic];
                 lbGTbl.m_nTotalFields = 2;
                 lbGTbl.m_nReservedFields = 2;
                 lbGTbl.m_bUniqueID = true;
@@ -645,7 +645,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("STATEMENT", "Statement", XDBFieldType.STRING, 254, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LOGICSET
-                lbGTbl = m_oTableInfo[43];
+                lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLogicSet];
                 lbGTbl.m_nTotalFields = 2;
                 lbGTbl.m_nReservedFields = 2;
                 lbGTbl.m_bUniqueID = true;
@@ -655,7 +655,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Logical Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LUCOEFF
-                lbSTbl = m_oTableInfo[44];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLUCoeff];
                 lbSTbl.m_nTotalFields = 5;
                 lbSTbl.m_nReservedFields = 5;
                 lbSTbl.m_bUniqueID = true;
@@ -670,7 +670,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("AREA", "Area", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table JUNCTION
-                var lbJTbl = m_oTableInfo[35];
+                var lbJTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoJunction];
                 // The JUNCTION name and title are the same in every edition. Only the field layout
                 // below depends on the edition.
                 lbJTbl.m_sName = "JUNCTION";
@@ -737,7 +737,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table LINK
-                var lbLinkTbl = m_oTableInfo[40];
+                var lbLinkTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLink];
                 lbLinkTbl.m_nTotalFields = 10;
                 lbLinkTbl.m_nReservedFields = 10;
                 lbLinkTbl.m_bUniqueID = true;
@@ -755,7 +755,7 @@ namespace ZentaRio.HaServices
                 lbLinkTbl.Add("ANNOHNDL", "Annotation Handle", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LINKQUAL
-                var lbLinkWTbl = m_oTableInfo[41];
+                var lbLinkWTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLinkQual];
                 lbLinkWTbl.m_nTotalFields = 3;
                 lbLinkWTbl.m_nReservedFields = 3;
                 lbLinkWTbl.m_bUniqueID = true;
@@ -766,7 +766,7 @@ namespace ZentaRio.HaServices
                 lbLinkWTbl.Add("WALL", "Wall", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table MAPSSLK
-                lbLinkWTbl = m_oTableInfo[45];
+                lbLinkWTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMapssLk];
                 lbLinkWTbl.m_nTotalFields = 7;
                 lbLinkWTbl.m_nReservedFields = 7;
                 lbLinkWTbl.m_bUniqueID = true;
@@ -778,7 +778,7 @@ namespace ZentaRio.HaServices
                 lbLinkWTbl.Add("S_FLOW", "Flow", XDBFieldType.STRING, 1, 1, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table MAPSSND
-                var lbNodeWTbl = m_oTableInfo[46];
+                var lbNodeWTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMapssNd];
                 // MAPSSND declares 5 fields but adds only ID.
                 lbNodeWTbl.m_nTotalFields = 5;
                 lbNodeWTbl.m_nReservedFields = 5;
@@ -788,7 +788,7 @@ namespace ZentaRio.HaServices
                 lbNodeWTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table MIXING
-                var lbModel = m_oTableInfo[47];
+                var lbModel = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMixing];
                 lbModel.m_nTotalFields = 3;
                 lbModel.m_nReservedFields = 3;
                 lbModel.m_bUniqueID = true;
@@ -799,7 +799,7 @@ namespace ZentaRio.HaServices
                 lbModel.Add("VOLUME", "Volume", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table MOLINK
-                lbTbl = m_oTableInfo[48];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMoLink];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -809,7 +809,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("FLAG", "Flag", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table MONODE
-                lbTbl = m_oTableInfo[49];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMoNode];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -819,7 +819,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("FLAG", "Flag", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NODE HOTLINK
-                lbGTbl = m_oTableInfo[50];
+                lbGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNdHLinks];
                 lbGTbl.m_nTotalFields = 6;
                 lbGTbl.m_nReservedFields = 6;
                 lbGTbl.m_bUniqueID = false;
@@ -833,7 +833,7 @@ namespace ZentaRio.HaServices
                 lbGTbl.Add("ARG", "Argument", XDBFieldType.STRING, 254, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NODE
-                var lbNodeTbl = m_oTableInfo[51];
+                var lbNodeTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNode];
                 lbNodeTbl.m_nTotalFields = 9;
                 lbNodeTbl.m_nReservedFields = 9;
                 lbNodeTbl.m_bUniqueID = true;
@@ -850,7 +850,7 @@ namespace ZentaRio.HaServices
                 lbNodeTbl.Add("Z", "Z", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NODEQUAL
-                var lbNWTbl = m_oTableInfo[52];
+                var lbNWTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNodeQual];
                 lbNWTbl.m_nTotalFields = 2;
                 lbNWTbl.m_nReservedFields = 2;
                 lbNWTbl.m_bUniqueID = true;
@@ -860,7 +860,7 @@ namespace ZentaRio.HaServices
                 lbNWTbl.Add("INITIAL", "Initial", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table OPERSET
-                lbSTbl = m_oTableInfo[53];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoOperSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -870,7 +870,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Operation Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table JCTOUT
-                var lbOJTbl = m_oTableInfo[54];
+                var lbOJTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoJctOut];
                 lbOJTbl.m_nTotalFields = 1;
                 lbOJTbl.m_nReservedFields = 1;
                 lbOJTbl.m_bUniqueID = true;
@@ -879,7 +879,7 @@ namespace ZentaRio.HaServices
                 lbOJTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TANKOUT
-                var lbOTTbl = m_oTableInfo[55];
+                var lbOTTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTankOut];
                 lbOTTbl.m_nTotalFields = 1;
                 lbOTTbl.m_nReservedFields = 1;
                 lbOTTbl.m_bUniqueID = true;
@@ -888,7 +888,7 @@ namespace ZentaRio.HaServices
                 lbOTTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RESOUT
-                var lbORTbl = m_oTableInfo[56];
+                var lbORTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoResOut];
                 lbORTbl.m_nTotalFields = 1;
                 lbORTbl.m_nReservedFields = 1;
                 lbORTbl.m_bUniqueID = true;
@@ -897,7 +897,7 @@ namespace ZentaRio.HaServices
                 lbORTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPEOUT
-                var lbOPTbl = m_oTableInfo[57];
+                var lbOPTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeOut];
                 lbOPTbl.m_nTotalFields = 1;
                 lbOPTbl.m_nReservedFields = 1;
                 lbOPTbl.m_bUniqueID = true;
@@ -906,7 +906,7 @@ namespace ZentaRio.HaServices
                 lbOPTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PUMPOUT
-                var lbOPUTbl = m_oTableInfo[58];
+                var lbOPUTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPumpOut];
                 lbOPUTbl.m_nTotalFields = 1;
                 lbOPUTbl.m_nReservedFields = 1;
                 lbOPUTbl.m_bUniqueID = true;
@@ -915,7 +915,7 @@ namespace ZentaRio.HaServices
                 lbOPUTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table VALVEOUT
-                var lbOVTbl = m_oTableInfo[59];
+                var lbOVTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoValveOut];
                 lbOVTbl.m_nTotalFields = 1;
                 lbOVTbl.m_nReservedFields = 1;
                 lbOVTbl.m_bUniqueID = true;
@@ -924,7 +924,7 @@ namespace ZentaRio.HaServices
                 lbOVTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PATNDATA
-                var lbPIn = m_oTableInfo[60];
+                var lbPIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPatnData];
                 lbPIn.m_nTotalFields = 3;
                 lbPIn.m_nReservedFields = 3;
                 lbPIn.m_bUniqueID = false;
@@ -937,7 +937,7 @@ namespace ZentaRio.HaServices
                 lbPIn.Add("FACTOR", "Factor", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PATTERN
-                var lbPTbl = m_oTableInfo[61];
+                var lbPTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPattern];
                 lbPTbl.m_nTotalFields = 3;
                 lbPTbl.m_nReservedFields = 3;
                 lbPTbl.m_bUniqueID = true;
@@ -948,7 +948,7 @@ namespace ZentaRio.HaServices
                 lbPTbl.Add("TYPE", "Type", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIDGNSET
-                var lbSDTbl = m_oTableInfo[62];
+                var lbSDTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPidgnSet];
                 lbSDTbl.m_nTotalFields = 2;
                 lbSDTbl.m_nReservedFields = 2;
                 lbSDTbl.m_bUniqueID = true;
@@ -958,7 +958,7 @@ namespace ZentaRio.HaServices
                 lbSDTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Pipe Design Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPE
-                var lbPipeTbl = m_oTableInfo[63];
+                var lbPipeTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipe];
                 // PIPE's name and title are always set, but its fields are set only for AQUASUITE
                 // and INFOWORKS. In any other edition the PIPE slot keeps zero fields here.
                 lbPipeTbl.m_sName = "PIPE";
@@ -1011,7 +1011,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table PIPECNST
-                lbPipeTbl = m_oTableInfo[64];
+                lbPipeTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeCnSt];
                 lbPipeTbl.m_nTotalFields = 3;
                 lbPipeTbl.m_nReservedFields = 3;
                 lbPipeTbl.m_bUniqueID = true;
@@ -1022,7 +1022,7 @@ namespace ZentaRio.HaServices
                 lbPipeTbl.Add("V_MIN", "Minimum Velocity", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPEDGN
-                lbPipeTbl = m_oTableInfo[65];
+                lbPipeTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeDgn];
                 lbPipeTbl.m_nTotalFields = 5;
                 lbPipeTbl.m_nReservedFields = 5;
                 lbPipeTbl.m_bUniqueID = true;
@@ -1039,7 +1039,7 @@ namespace ZentaRio.HaServices
                     false, "", -1, DBFieldLookUpFlag.AUTO_INDEX);
 
                 // table PIPEHYD
-                var lbPipeHTbl = m_oTableInfo[66];
+                var lbPipeHTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeHyd];
                 // PIPEHYD is set up only for AQUASUITE and INFOWORKS. In other editions it keeps
                 // just its name and title.
                 lbPipeHTbl.m_sName = "PIPEHYD";
@@ -1098,7 +1098,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table PIPESET
-                lbSTbl = m_oTableInfo[67];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1108,7 +1108,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Pipe Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPESHP
-                var lbCTbl = m_oTableInfo[68];
+                var lbCTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeShp];
                 // The count is 2 (ID and TYPE) plus the six PARAM fields from the loop, so 2 + 6 =
                 // 8.
                 lbCTbl.m_nTotalFields = 8;
@@ -1125,7 +1125,7 @@ namespace ZentaRio.HaServices
                     lbCTbl.Add("PARAM" + i.ToString(), "Parameter" + i.ToString(), XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPESPLT
-                lbModel = m_oTableInfo[69];
+                lbModel = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeSplt];
                 lbModel.m_nTotalFields = 4;
                 lbModel.m_nReservedFields = 4;
                 lbModel.m_bUniqueID = true;
@@ -1138,7 +1138,7 @@ namespace ZentaRio.HaServices
                     DBFieldLookUpFlag.AUTO_INDEX);
 
                 // table PISPTSET
-                lbSTbl = m_oTableInfo[70];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPiSptSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1148,7 +1148,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table POLYREG
-                var lbRTbl = m_oTableInfo[71];
+                var lbRTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPolyReg];
                 // POLYREG never sets m_bUniqueID and has no ID field, so it keeps whatever default
                 // HnTableInfo gives it.
                 lbRTbl.m_nTotalFields = 4;
@@ -1163,7 +1163,7 @@ namespace ZentaRio.HaServices
                 lbRTbl.Add("USAGEFLD", "Usage Type Field", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PREMISE
-                lbTbl = m_oTableInfo[72];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPremise];
                 lbTbl.m_nTotalFields = 10;
                 lbTbl.m_nReservedFields = 10;
                 lbTbl.m_bUniqueID = true;
@@ -1181,7 +1181,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("COMP_STAT", "Compute Status", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PRESSDEM
-                lbTbl = m_oTableInfo[73];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPressDem];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -1192,7 +1192,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("CURVE_ID", "Curve ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PUMP
-                var lbPumpTbl = m_oTableInfo[74];
+                var lbPumpTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPump];
                 // PUMP has separate layouts for AQUASUITE, INFOSWMM and INFOWORKS. Any other
                 // edition keeps it with no fields.
                 lbPumpTbl.m_sName = "PUMP";
@@ -1255,7 +1255,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table PUMPHYD
-                var lbPumpHTbl = m_oTableInfo[75];
+                var lbPumpHTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPumpHyd];
                 lbPumpHTbl.m_sName = "PUMPHYD";
                 lbPumpHTbl.m_sTitle = "Pump Modeling";
 
@@ -1335,7 +1335,7 @@ namespace ZentaRio.HaServices
                 }
 
                 // table PUMPSET
-                lbSTbl = m_oTableInfo[76];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoPumpSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1345,7 +1345,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "New Pump Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QRYSET
-                lbTbl = m_oTableInfo[77];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQrySet];
                 lbTbl.m_nTotalFields = 6;
                 lbTbl.m_nReservedFields = 6;
                 lbTbl.m_bUniqueID = true;
@@ -1359,7 +1359,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("USE_LWIDTH", "Use Line Width", XDBFieldType.BOOLEAN, 1, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QSETDATA
-                lbTbl = m_oTableInfo[78];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQSetData];
                 lbTbl.m_nTotalFields = 5;
                 lbTbl.m_nReservedFields = 5;
                 lbTbl.m_bUniqueID = false;
@@ -1372,7 +1372,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("LINE_WIDTH", "Line Width", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QSSSLK
-                lbTbl = m_oTableInfo[79];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQsssLk];
                 // QSSSLK declares 5 fields and QSSSND declares 4, but each adds only ID.
                 lbTbl.m_nTotalFields = 5;
                 lbTbl.m_nReservedFields = 5;
@@ -1382,7 +1382,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QSSSND
-                lbTbl = m_oTableInfo[80];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQsssNd];
                 lbTbl.m_nTotalFields = 4;
                 lbTbl.m_nReservedFields = 4;
                 lbTbl.m_bUniqueID = true;
@@ -1391,7 +1391,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QUALSET
-                lbSTbl = m_oTableInfo[81];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQualSet];
                 // QUALSET sets no m_nTotalFields, unlike the other set tables. It keeps the
                 // default value while having two Add calls.
                 lbSTbl.m_nReservedFields = 2;
@@ -1402,7 +1402,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Quality Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table QUERY
-                var lbQTbl = m_oTableInfo[82];
+                var lbQTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoQuery];
                 lbQTbl.m_nTotalFields = 7;
                 lbQTbl.m_nReservedFields = 7;
                 lbQTbl.m_bUniqueID = true;
@@ -1417,7 +1417,7 @@ namespace ZentaRio.HaServices
                 lbQTbl.Add("QUERY2", "Query2", XDBFieldType.STRING, 254, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RELATE
-                lbTbl = m_oTableInfo[83];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoRelate];
                 lbTbl.m_nTotalFields = 8;
                 lbTbl.m_nReservedFields = 8;
                 lbTbl.m_bUniqueID = true;
@@ -1433,7 +1433,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("EXTERNAL", "External", XDBFieldType.STRING, 254, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table REPORT
-                tblContour = m_oTableInfo[84];
+                tblContour = m_oTableInfo[GlobalEnum.TableInfo.TableInfoReport];
                 tblContour.m_nTotalFields = 13;
                 tblContour.m_nReservedFields = 13;
                 tblContour.m_bUniqueID = true;
@@ -1454,7 +1454,7 @@ namespace ZentaRio.HaServices
                 tblContour.Add("STATISTIC", "Statistic", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RESERVOIR
-                var lbRsrvTbl = m_oTableInfo[85];
+                var lbRsrvTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoRes];
                 lbRsrvTbl.m_nTotalFields = 7;
                 lbRsrvTbl.m_nReservedFields = 7;
                 lbRsrvTbl.m_nIDType = 1;
@@ -1474,7 +1474,7 @@ namespace ZentaRio.HaServices
                 lbRsrvTbl.Add("PHASE", Resource.STR_Phase, XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RESHYD
-                var lbRTbl2 = m_oTableInfo[86];
+                var lbRTbl2 = m_oTableInfo[GlobalEnum.TableInfo.TableInfoResHyd];
                 lbRTbl2.m_nTotalFields = 4;
                 lbRTbl2.m_nReservedFields = 4;
                 lbRTbl2.m_bUniqueID = true;
@@ -1492,7 +1492,7 @@ namespace ZentaRio.HaServices
                     false, "", -1, DBFieldLookUpFlag.PATTERN_INDEX);
 
                 // table RPTDATA
-                var lbRpIn = m_oTableInfo[87];
+                var lbRpIn = m_oTableInfo[GlobalEnum.TableInfo.TableInfoRptData];
                 lbRpIn.m_nTotalFields = 5;
                 lbRpIn.m_nReservedFields = 5;
                 lbRpIn.m_bUniqueID = false;
@@ -1506,7 +1506,7 @@ namespace ZentaRio.HaServices
                 lbRpIn.Add("VALUE", "Value", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RULE
-                lbTbl = m_oTableInfo[88];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoRule];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -1517,7 +1517,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("STATEMENT", "Statement", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table RUNOPT
-                lbSDTbl = m_oTableInfo[89];
+                lbSDTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoRunOpt];
                 lbSDTbl.m_nTotalFields = 21;
                 lbSDTbl.m_nReservedFields = 21;
                 lbSDTbl.m_bUniqueID = true;
@@ -1546,7 +1546,7 @@ namespace ZentaRio.HaServices
                 lbSDTbl.Add("PF_D", "PF_D", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SCENARIO
-                lbPTbl = m_oTableInfo[91];
+                lbPTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoScenario];
                 lbPTbl.m_nTotalFields = 22;
                 lbPTbl.m_nReservedFields = 22;
                 lbPTbl.m_bUniqueID = true;
@@ -1573,7 +1573,7 @@ namespace ZentaRio.HaServices
                 lbPTbl.Add("OPER_SET", "Operation Set", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SCADASYS
-                lbTbl = m_oTableInfo[90];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSCADASys];
                 // SCADASYS declares 3 fields but adds 4.
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
@@ -1586,7 +1586,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("FLOW_UNIT", "Flow Unit", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDALINK
-                lbTbl = m_oTableInfo[92];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDALink];
                 lbTbl.m_nTotalFields = 6;
                 lbTbl.m_nReservedFields = 6;
                 lbTbl.m_bUniqueID = true;
@@ -1600,7 +1600,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("OFFSET", "Offset", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDANODE
-                var lbSJTbl = m_oTableInfo[93];
+                var lbSJTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDANode];
                 lbSJTbl.m_nTotalFields = 7;
                 lbSJTbl.m_nReservedFields = 7;
                 lbSJTbl.m_bUniqueID = true;
@@ -1615,7 +1615,7 @@ namespace ZentaRio.HaServices
                 lbSJTbl.Add("OFFSET", "Offset", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDAPUMP
-                var lbRPTbl = m_oTableInfo[94];
+                var lbRPTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDAPump];
                 lbRPTbl.m_nTotalFields = 8;
                 lbRPTbl.m_nReservedFields = 8;
                 lbRPTbl.m_bUniqueID = true;
@@ -1631,7 +1631,7 @@ namespace ZentaRio.HaServices
                 lbRPTbl.Add("OFFSET", "Offset", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDASET
-                lbSTbl = m_oTableInfo[95];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDASet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1641,7 +1641,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New SCADA Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDATANK
-                var lbSNTbl = m_oTableInfo[96];
+                var lbSNTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDATank];
                 lbSNTbl.m_nTotalFields = 8;
                 lbSNTbl.m_nReservedFields = 8;
                 lbSNTbl.m_bUniqueID = true;
@@ -1657,7 +1657,7 @@ namespace ZentaRio.HaServices
                 lbSNTbl.Add("OFFSET", "Offset", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SDAVALVE
-                var lbXTbl = m_oTableInfo[97];
+                var lbXTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSDAValve];
                 lbXTbl.m_nTotalFields = 6;
                 lbXTbl.m_nReservedFields = 6;
                 lbXTbl.m_bUniqueID = true;
@@ -1671,7 +1671,7 @@ namespace ZentaRio.HaServices
                 lbXTbl.Add("OFFSET", "Offset", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SELSET
-                lbSTbl = m_oTableInfo[98];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSelSet];
                 lbSTbl.m_nTotalFields = 3;
                 lbSTbl.m_nReservedFields = 3;
                 lbSTbl.m_bUniqueID = true;
@@ -1682,7 +1682,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("COLOR", "Color", XDBFieldType.DOUBLE, 10, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table SOURCE
-                var lbInTbl = m_oTableInfo[99];
+                var lbInTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSource];
                 lbInTbl.m_nTotalFields = 4;
                 lbInTbl.m_nReservedFields = 4;
                 lbInTbl.m_bUniqueID = true;
@@ -1694,7 +1694,7 @@ namespace ZentaRio.HaServices
                 lbInTbl.Add("PATTERN", "Pattern", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LKSTATUS
-                lbTbl = m_oTableInfo[100];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoStatus];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -1707,7 +1707,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("SETTING", "Setting", XDBFieldType.LONG, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TANK
-                var lbTankTbl = m_oTableInfo[101];
+                var lbTankTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTank];
                 lbTankTbl.m_nTotalFields = 7;
                 lbTankTbl.m_nReservedFields = 7;
                 lbTankTbl.m_nIDType = 1;
@@ -1726,7 +1726,7 @@ namespace ZentaRio.HaServices
                 lbTankTbl.Add("PHASE", "Phase", XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TANKHYD
-                var lbTank2Tbl = m_oTableInfo[102];
+                var lbTank2Tbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTankHyd];
                 lbTank2Tbl.m_nTotalFields = 10;
                 lbTank2Tbl.m_nReservedFields = 10;
                 lbTank2Tbl.m_bUniqueID = true;
@@ -1756,7 +1756,7 @@ namespace ZentaRio.HaServices
                 lbTank2Tbl.Add("OVERFLOW", "Allow Overflow", XDBFieldType.BOOLEAN, 1, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TANKQUAL
-                var lbTankWTbl = m_oTableInfo[103];
+                var lbTankWTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTankQual];
                 lbTankWTbl.m_nTotalFields = 2;
                 lbTankWTbl.m_nReservedFields = 2;
                 lbTankWTbl.m_bUniqueID = true;
@@ -1766,7 +1766,7 @@ namespace ZentaRio.HaServices
                 lbTankWTbl.Add("REACTION", "Reaction", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TANKSET
-                lbSTbl = m_oTableInfo[104];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTankSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1776,7 +1776,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Tank Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table TIME
-                var lbSGTbl = m_oTableInfo[105];
+                var lbSGTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoTime];
                 // The count is ID, DESCRIPT and STEADY plus 9 value and unit pairs, so 3 + 9 × 2 =
                 // 21.
                 lbSGTbl.m_nTotalFields = 21;
@@ -1809,7 +1809,7 @@ namespace ZentaRio.HaServices
                 lbSGTbl.Add("RUNST_UNIT", "Start Clocktime Unit", XDBFieldType.LONG, 4, 0, System.Convert.ToString(2), -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table VALVE
-                var lbValveTbl = m_oTableInfo[106];
+                var lbValveTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoValve];
                 lbValveTbl.m_nTotalFields = 7;
                 lbValveTbl.m_nReservedFields = 7;
                 lbValveTbl.m_nAssocTable = 40;
@@ -1827,7 +1827,7 @@ namespace ZentaRio.HaServices
                 lbValveTbl.Add("PHASE", Resource.STR_Phase, XDBFieldType.LONG, 4, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table VALVEHYD
-                var lbValve2Tbl = m_oTableInfo[107];
+                var lbValve2Tbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoValveHyd];
                 lbValve2Tbl.m_nTotalFields = 10;
                 lbValve2Tbl.m_nReservedFields = 10;
                 lbValve2Tbl.m_bUniqueID = true;
@@ -1857,7 +1857,7 @@ namespace ZentaRio.HaServices
                     false, "", -1, DBFieldLookUpFlag.NONE, "", 3);
 
                 // table VALVESET
-                lbSTbl = m_oTableInfo[108];
+                lbSTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoValveSet];
                 lbSTbl.m_nTotalFields = 2;
                 lbSTbl.m_nReservedFields = 2;
                 lbSTbl.m_bUniqueID = true;
@@ -1867,7 +1867,7 @@ namespace ZentaRio.HaServices
                 lbSTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 60, 0, "New Valve Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table VERTEX
-                var lbVTbl = m_oTableInfo[109];
+                var lbVTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoVertex];
                 lbVTbl.m_nTotalFields = 6;
                 lbVTbl.m_nReservedFields = 6;
                 lbVTbl.m_bUniqueID = false;
@@ -1882,7 +1882,7 @@ namespace ZentaRio.HaServices
                 lbVTbl.Add("Z", "Z", XDBFieldType.DOUBLE, 20, 6, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table EXTRA LOAD
-                var lbEXTbl = m_oTableInfo[110];
+                var lbEXTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoXLoad];
                 lbEXTbl.m_nTotalFields = 6;
                 lbEXTbl.m_nReservedFields = 6;
                 lbEXTbl.m_bUniqueID = false;
@@ -1895,7 +1895,7 @@ namespace ZentaRio.HaServices
                 lbEXTbl.Add("COVERAGE", "Coverage", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table EXTRA LOAD SET
-                lbTbl = m_oTableInfo[111];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoXLoadSet];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -1907,7 +1907,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table EXCHANGE - LINK
-                lbTbl = m_oTableInfo[112];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoXngLink];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -1919,7 +1919,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 11, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table EXCHANGE - NODE
-                lbTbl = m_oTableInfo[113];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoXngNode];
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
@@ -1929,7 +1929,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("TYPE", "Type", XDBFieldType.LONG, 11, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NAMEVIEW
-                var lbNViewTbl = m_oTableInfo[114];
+                var lbNViewTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNameView];
                 lbNViewTbl.m_nTotalFields = 5;
                 lbNViewTbl.m_nReservedFields = 5;
                 // NAMEVIEW never sets m_bUniqueID and is keyed by NAME rather than ID.
@@ -1942,7 +1942,7 @@ namespace ZentaRio.HaServices
                 lbNViewTbl.Add("TOP", "Top", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PIPE CONTROL
-                lbTbl = m_oTableInfo[115];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLkCtrl];
                 // LKCTRL and NDCTRL each declare 12 fields but add only ID.
                 lbTbl.m_nTotalFields = 12;
                 lbTbl.m_nReservedFields = 12;
@@ -1952,7 +1952,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NODE CONTROL
-                lbTbl = m_oTableInfo[116];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNdCtrl];
                 lbTbl.m_nTotalFields = 12;
                 lbTbl.m_nReservedFields = 12;
                 lbTbl.m_bUniqueID = false;
@@ -1961,7 +1961,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table NODE STATUS
-                lbTbl = m_oTableInfo[117];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoNdStatus];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -1972,7 +1972,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("SETTING", "Setting", XDBFieldType.LONG, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table LINK STATUS
-                lbTbl = m_oTableInfo[118];
+                lbTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLkStatus];
                 lbTbl.m_nTotalFields = 3;
                 lbTbl.m_nReservedFields = 3;
                 lbTbl.m_bUniqueID = true;
@@ -1983,7 +1983,7 @@ namespace ZentaRio.HaServices
                 lbTbl.Add("SETTING", "Setting", XDBFieldType.LONG, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table PROTMSG
-                var lbPrMsgTbl = m_oTableInfo[119];
+                var lbPrMsgTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoProtectorMsg];
                 lbPrMsgTbl.m_nTotalFields = 4;
                 lbPrMsgTbl.m_nReservedFields = 4;
                 lbPrMsgTbl.m_sName = "PROTMSG";
@@ -1994,11 +1994,11 @@ namespace ZentaRio.HaServices
                 lbPrMsgTbl.Add("MSGDATE", "MSGDATE", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // Slots 120 and 121 get only a name. They have no fields, no title and no counts.
-                m_oTableInfo[120].m_sName = "MRRULE";
-                m_oTableInfo[121].m_sName = "MRWARN";
+                m_oTableInfo[GlobalEnum.TableInfo.TableInfoMRRule].m_sName = "MRRULE";
+                m_oTableInfo[GlobalEnum.TableInfo.TableInfoMRWarn].m_sName = "MRWARN";
 
                 // Landuse Coeff II
-                var lbSTbl2 = m_oTableInfo[122];
+                var lbSTbl2 = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLUCoeff2];
                 lbSTbl2.m_nTotalFields = 5;
                 lbSTbl2.m_nReservedFields = 5;
                 lbSTbl2.m_bUniqueID = true;
@@ -2011,7 +2011,7 @@ namespace ZentaRio.HaServices
                 lbSTbl2.Add("AREA", "Area", XDBFieldType.DOUBLE, 20, 9, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IW Map Display
-                var lbMapDisTbl = m_oTableInfo[216];
+                var lbMapDisTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMapDisplay];
                 // Map display, surge and leakage sets sit at slots 216 to 218, well above the
                 // slots filled earlier. The array has to reach at least index 218 for these lines
                 // to run.
@@ -2024,7 +2024,7 @@ namespace ZentaRio.HaServices
                 lbMapDisTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 100, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IW_SURGESET
-                var lbSurgSetTbl = m_oTableInfo[217];
+                var lbSurgSetTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoSurgeSet];
                 lbSurgSetTbl.m_nTotalFields = 2;
                 lbSurgSetTbl.m_nReservedFields = 2;
                 lbSurgSetTbl.m_bUniqueID = true;
@@ -2034,7 +2034,7 @@ namespace ZentaRio.HaServices
                 lbSurgSetTbl.Add("DESCRIPT", "Descript", XDBFieldType.STRING, 255, 0, "New Surge Set", -1, false, "", -1, DBFieldLookUpFlag.NONE);
 
                 // table IW_LEAKSET
-                var lbLeakSetTbl = m_oTableInfo[218];
+                var lbLeakSetTbl = m_oTableInfo[GlobalEnum.TableInfo.TableInfoLeakageSet];
                 lbLeakSetTbl.m_nTotalFields = 2;
                 lbLeakSetTbl.m_nReservedFields = 2;
                 lbLeakSetTbl.m_bUniqueID = true;

@@ -1,5 +1,6 @@
 using System;
 
+using Obvebex.Common;
 using Obvebex.Common.Interfaces;
 using Obvebex.DataAccess;
 using Obvebex.HaSrvReg;
@@ -24,17 +25,17 @@ namespace ZentaRio.HaServices
 
             // These slots only receive a table name. Their field layouts are not set in this
             // method.
-            m_oTableInfo[188].m_sName = "CHAMBOUT";
-            m_oTableInfo[189].m_sName = "DISCGHGL";
-            m_oTableInfo[190].m_sName = "FORCEOUT";
-            m_oTableInfo[191].m_sName = "HLNODE";
-            m_oTableInfo[192].m_sName = "HLLINK";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoChambOut].m_sName = "CHAMBOUT";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoDiscgHGL].m_sName = "DISCGHGL";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoForceOut].m_sName = "FORCEOUT";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoHLNode].m_sName = "HLNODE";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoHLLink].m_sName = "HLLINK";
 
             #endregion
 
             #region MANHOLE
 
-            HnTableInfo tbl_Manhole = m_oTableInfo[194];
+            HnTableInfo tbl_Manhole = m_oTableInfo[GlobalEnum.TableInfo.TableInfoManhole];
             // m_nTotalFields is 8, but m_nReservedFields is 7 and eight fields are added below.
             // The wet well table, by contrast, sets both to 7.
             tbl_Manhole.m_nTotalFields = 8;
@@ -65,7 +66,7 @@ namespace ZentaRio.HaServices
             #region MHHYD
 
 
-            HnTableInfo tbl_MHHyd = m_oTableInfo[195];
+            HnTableInfo tbl_MHHyd = m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhHyd];
 
 
             // Field count: 4 leading fields, plus 10 load groups of 4 fields each (40), plus 14
@@ -122,28 +123,28 @@ namespace ZentaRio.HaServices
 
             #region different table oder
 
-            m_oTableInfo[196].m_sName = "MHOFFSET";
-            m_oTableInfo[197].m_sName = "MHOUT";
-            m_oTableInfo[198].m_sName = "MHSET";
-            m_oTableInfo[199].m_sName = "MHSHP";
-            m_oTableInfo[200].m_sName = "MHTYPE";
-            m_oTableInfo[201].m_sName = "NDSOURCE";
-            m_oTableInfo[202].m_sName = "OPUTMH";
-            m_oTableInfo[203].m_sName = "OPUTWELL";
-            m_oTableInfo[204].m_sName = "OPUTPIPE";
-            m_oTableInfo[205].m_sName = "OPUTPUMP";
-            m_oTableInfo[206].m_sName = "OUTLEOUT";
-            m_oTableInfo[207].m_sName = "PIIISET";
-            m_oTableInfo[208].m_sName = "PIPEII";
-            m_oTableInfo[209].m_sName = "WWELL";
-            m_oTableInfo[210].m_sName = "WWELLHYD";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhOffset].m_sName = "MHOFFSET";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhOut].m_sName = "MHOUT";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhSet].m_sName = "MHSET";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhShp].m_sName = "MHSHP";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoMhType].m_sName = "MHTYPE";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoNdSource].m_sName = "NDSOURCE";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoOputMh].m_sName = "OPUTMH";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoOputWell].m_sName = "OPUTWELL";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoOputPipe].m_sName = "OPUTPIPE";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoOputPump].m_sName = "OPUTPUMP";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoOutLeOut].m_sName = "OUTLEOUT";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoPiIISet].m_sName = "PIIISET";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeII].m_sName = "PIPEII";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWell].m_sName = "WWELL";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWellHyd].m_sName = "WWELLHYD";
 
             #endregion
 
             #region WWELL
             // Slot 209 was named "WWELL" above and is named again here, so the two names must stay
             // identical.
-            HnTableInfo tbl_WWell = m_oTableInfo[209];
+            HnTableInfo tbl_WWell = m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWell];
             tbl_WWell.m_nTotalFields = 7;
             tbl_WWell.m_nReservedFields = 7;
             // m_nIDType is 1 here, while the manhole table sets it to 0.
@@ -170,7 +171,7 @@ namespace ZentaRio.HaServices
 
             #region WWELLHYD
 
-            HnTableInfo tbl_WWellHyd = m_oTableInfo[210];
+            HnTableInfo tbl_WWellHyd = m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWellHyd];
 
             // Field count: 9 fields are added below, matching this value.
             tbl_WWellHyd.m_nTotalFields = 9;
@@ -200,11 +201,11 @@ namespace ZentaRio.HaServices
             #region different table order
 
             // These trailing slots, up to 215, are named only and get no field layout here.
-            m_oTableInfo[211].m_sName = "WWELLSET";
-            m_oTableInfo[212].m_sName = "WWELLOUT";
-            m_oTableInfo[213].m_sName = "PIPEWQ";
-            m_oTableInfo[214].m_sName = "NCPIXSEC";
-            m_oTableInfo[215].m_sName = "NCPIDGN";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWellSet].m_sName = "WWELLSET";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoWWellOut].m_sName = "WWELLOUT";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoPipeWQ].m_sName = "PIPEWQ";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoNCPIXSEC].m_sName = "NCPIXSEC";
+            m_oTableInfo[GlobalEnum.TableInfo.TableInfoNCPIDGN].m_sName = "NCPIDGN";
 
             #endregion
 
