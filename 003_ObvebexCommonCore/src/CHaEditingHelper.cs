@@ -95,17 +95,17 @@ namespace Obvebex.Common.Core
         nCnt = pTable.Query("ID<>' '", "ID", pRecSet, 1, true);
         for (i = 1; i <= nCnt; i++)
         {
-          bool bccc = true;
+          bool bSubtypeMatch = true;
           // A subtype above 100 keeps every row whose column 3 is above 100; otherwise rows must
           // match either of the two subtypes.
           if (nSubType > -1)
           {
             if (nSubType > 100)// allowable domain values  (from 2009 for now)
-              bccc = pRecSet.Item(i).Item(3).ToInt32 > 100;
+              bSubtypeMatch = pRecSet.Item(i).Item(3).ToInt32 > 100;
             else
-              bccc = (pRecSet.Item(i).Item(3).ToInt32 == nSubType) || (pRecSet.Item(i).Item(3).ToInt32 == nSecondSubtype);
+              bSubtypeMatch = (pRecSet.Item(i).Item(3).ToInt32 == nSubType) || (pRecSet.Item(i).Item(3).ToInt32 == nSecondSubtype);
           }
-          if (bccc == true)
+          if (bSubtypeMatch == true)
           {
             sID = Strings.UCase(CHaStrHandle.StrTrim(Convert.ToString(pRecSet.Item(i).Item(1).Value)));
 
