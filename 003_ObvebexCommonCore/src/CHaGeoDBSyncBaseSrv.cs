@@ -273,7 +273,7 @@ namespace Obvebex.Common.Core
                 {
                     using (var join = originTable.GetJoin())
                     {
-                        originTable = (ArcGIS.Core.Data.Table)join.GetOriginTable();
+                        originTable = join.GetOriginTable();
                     }
                 }
                 using (Datastore datastore = originTable.GetDatastore())

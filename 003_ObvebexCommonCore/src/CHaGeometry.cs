@@ -307,7 +307,7 @@ namespace Obvebex.Common.Core
             ArcGIS.Core.Geometry.ReadOnlySegmentCollection pLineSegCol3 = null;
             // The first split at pPt1 must give two parts. If either part is missing, the method
             // returns false.
-            bRes = SplitLineWithPoint(((ArcGIS.Core.Geometry.Polyline)pLine).Points, (MapPoint)pPt1,
+            bRes = SplitLineWithPoint(((ArcGIS.Core.Geometry.Polyline)pLine).Points, pPt1,
                 ref pLineSegCol1, ref pLineSegCol2, bProjectOn);
             if (!bRes)
             {

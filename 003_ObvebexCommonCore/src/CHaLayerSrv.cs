@@ -647,7 +647,7 @@ namespace Obvebex.Common.Core
                 }
                 // This returns the Task from the FeatureClass overload, which QueuedTask.Run
                 // unwraps into the definition.
-                return GetFeatureClassDefinition((FeatureClass)pTable);
+                return GetFeatureClassDefinition(pTable);
 
             });
 
@@ -750,7 +750,7 @@ namespace Obvebex.Common.Core
                 // "OID >= 0" matches every row, because object IDs are not negative, so the whole
                 // class is emptied.
                 queryFilter.WhereClause = objectIdField + ">=0";
-                pFeatureClass.DeleteRows((QueryFilter)queryFilter);
+                pFeatureClass.DeleteRows(queryFilter);
             });
 
         public static Task<int> GetCount(Table pTable) => QueuedTask.Run( () => (int)pTable.GetCount());
@@ -855,7 +855,7 @@ namespace Obvebex.Common.Core
                     // With no active map view there is nothing to redraw, so the call does
                     // nothing. A null extent redraws the whole layer.
                     if (MapView.Active is null) return;
-                    MapView.Active.Invalidate((Layer)pFeatureLayer, extent);
+                    MapView.Active.Invalidate(pFeatureLayer, extent);
                 });
 
     }

@@ -1304,11 +1304,11 @@ namespace Obvebex.Common.Core
                 string sSubCatchShp = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(GlobalConst.STR_SYS_Shp_Template_Folder_Point) + "\\Map.gdb" + "\\Junction";
                 // Covers element types from Aquifer through Subcatch inclusive. All are built from
                 // the Junction template. Subcatch gets POLYLINE and every other type gets POINT.
-                for (int i = (int)GlobalEnum.InfoSWMMElmType.ElmTypeStart; i <= (int)GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch; i++)
+                for (int i = GlobalEnum.InfoSWMMElmType.ElmTypeStart; i <= GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch; i++)
                 {
                     string layerName = Obvebex.HaSrvReg.CHaBase.ModelSrv.ElmType2LayerName(i);
                     string geometryType = "POINT";
-                    if (i == (int)GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch)
+                    if (i == GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch)
                     {
                         geometryType = "POLYLINE";
                     }

@@ -261,7 +261,7 @@ namespace Obvebex.Common.Core
 
                 await Project.Current.SaveEditsAsync();
 
-                int nLayerIndex = (int)GlobalEnum.LayerIndex.LayerIndexPipe;
+                int nLayerIndex = GlobalEnum.LayerIndex.LayerIndexPipe;
                 CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, nLayerIndex, "").ClearDisplayCache();
 
                 // Node fields are rewritten only when at least one end node is given. If only one
@@ -274,7 +274,7 @@ namespace Obvebex.Common.Core
                 bool bRet = true;
                 if (bUpdateNode)
                 {
-                    oTable = CHaXDBSrv.Instance.OpenTableEx((int)GlobalEnum.TableInfo.TableInfoLink, -999, -999);
+                    oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                     if (oTable == null)
                     {
                         return false;
@@ -321,12 +321,12 @@ namespace Obvebex.Common.Core
 
                 // The hydraulic LENGTH is refreshed only for link elements and only when the
                 // hydraulic system flag is on. The new value is the length of the reshaped line.
-                if (nElmType == (int)GlobalEnum.LayerIndex.LayerIndexPipe)
+                if (nElmType == GlobalEnum.LayerIndex.LayerIndexPipe)
                 {
                     bool bHyd = CHaBase.SysCallSrv.Hx_GetSysBool(GlobalEnum.EMSystemVarType.kSVAutoLength);
                     if (bHyd)
                     {
-                        oTableHyd = CHaXDBSrv.Instance.OpenTableEx((int)GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
+                        oTableHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
                         if (oTableHyd != null && oTableHyd.SeekRecord(sID, oRecord, DBConst.XDBRecAccept.XDBRecAcceptNormal, true))
                         {
                             int nLengthFieldIndex = oRecord.FindField("LENGTH", 1);
@@ -411,9 +411,9 @@ namespace Obvebex.Common.Core
             // string.
             string sID = (string)pFeature[2];
 
-            int nElmType = (int)GlobalEnum.LayerIndex.LayerIndexJunction;
+            int nElmType = GlobalEnum.LayerIndex.LayerIndexJunction;
             if (!bIsNode)
-                nElmType = (int)GlobalEnum.LayerIndex.LayerIndexPipe;
+                nElmType = GlobalEnum.LayerIndex.LayerIndexPipe;
 
             ((IHaMapEditNetwork)this).DeleteElementEx(nElmType, sID, true);
         }
@@ -447,7 +447,7 @@ namespace Obvebex.Common.Core
                 // Runs once for every layer order value from LAYER_JUNCTION through LAYER_LINK.
                 // Each pass only queues its work through QueuedTask.Run without awaiting it, so
                 // Hx_DeleteSS below can start before the feature deletes have finished.
-                for (int i = (int)GlobalEnum.LayerIndex.LayerIndexJunction; i <= (int)GlobalEnum.LayerIndex.LayerIndexPipe; i++)
+                for (int i = GlobalEnum.LayerIndex.LayerIndexJunction; i <= GlobalEnum.LayerIndex.LayerIndexPipe; i++)
                 {
                     DeleteElmentsEx(pMap, bIsDomain, i);
                 }
@@ -458,13 +458,13 @@ namespace Obvebex.Common.Core
                 // selection delete passes the link and node table paths instead.
                 if (bIsDomain)
                 {
-                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMLink);
-                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMNode);
+                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMLink);
+                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMNode);
                 }
                 else
                 {
-                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoCBLink);
-                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoCBNode);
+                    sCBTablePath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoCBLink);
+                    sGeoTablePath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoCBNode);
                 }
 
                 CHaMapBaseSrv.Instance.SuspendCallBack = true;

@@ -127,7 +127,7 @@ namespace Obvebex.Common.Core
                         var pRetLayer = GetRasterLayerFromGroupLayer(pMap, pCompositLayer, sLayerName);
                         if (pRetLayer is object)
                         {
-                            pFeatureLayer = (FeatureLayer)pRetLayer;
+                            pFeatureLayer = pRetLayer;
                             break;
                         }
                     }
@@ -393,7 +393,7 @@ namespace Obvebex.Common.Core
                 return null;
             }
 
-            string sLayerName = ModelSrv.ElmType2LayerName((int)nElmType);
+            string sLayerName = ModelSrv.ElmType2LayerName(nElmType);
             if (string.IsNullOrEmpty(sLayerName))
             {
                 return null;
@@ -416,7 +416,7 @@ namespace Obvebex.Common.Core
             FeatureClass returnValue = null;
             // Depends on GetLayerByElmType only returning FeatureLayer instances, which keeps this
             // cast from throwing.
-            FeatureLayer pSinglePatchLayer = (FeatureLayer)GetLayerByElmType(pMap, (int)nElmType);
+            FeatureLayer pSinglePatchLayer = (FeatureLayer)GetLayerByElmType(pMap, nElmType);
             if (pSinglePatchLayer is object)
             {
                 returnValue = await CHaLayerSrv.GetFeatureClass(pSinglePatchLayer);
@@ -645,7 +645,7 @@ namespace Obvebex.Common.Core
         {
             IHaModelSrv pModelSrv = (IHaModelSrv)CHaSrvMgr.Instance.GetSrv(typeof(IHaModelSrv));
 
-            return GetLayerByElmType(pMap, pModelSrv.IDType2ElmType((int)nIDType));
+            return GetLayerByElmType(pMap, pModelSrv.IDType2ElmType(nIDType));
         }
 
         /// <param name="nElmType">Elem típus</param>
@@ -709,7 +709,7 @@ namespace Obvebex.Common.Core
             if (nElmType >= 0 && nElmType < m_lstElmProperty.Count)
             {
                 // Nem biztos, hogy megállapítható az ENUM-ban
-                return m_lstElmProperty[(int)nElmType].SubName;
+                return m_lstElmProperty[nElmType].SubName;
             }
             else
             {

@@ -54,7 +54,7 @@ namespace Obvebex.Common.Core
 /// <summary>
 /// Stretch mode value meant for SetStretchBltMode.
 /// </summary>
-public const short COLORONCOLOR = (short)3;
+public const short COLORONCOLOR = 3;
         public struct POINTAPI
         {
             public int x;
@@ -68,14 +68,14 @@ public const short COLORONCOLOR = (short)3;
 /// <summary>
 /// Index values passed to GetDeviceCaps as nIndex.
 /// </summary>
-public const short HORZSIZE = (short)4;
-public const short VERTSIZE = (short)6;
-public const short HORZRES = (short)8;
-public const short VERTRES = (short)10;
-public const short ASPECTX = (short)40;
-public const short ASPECTY = (short)42;
-public const short LOGPIXELSX = (short)88;
-public const short LOGPIXELSY = (short)90;
+public const short HORZSIZE = 4;
+public const short VERTSIZE = 6;
+public const short HORZRES = 8;
+public const short VERTRES = 10;
+public const short ASPECTX = 40;
+public const short ASPECTY = 42;
+public const short LOGPIXELSX = 88;
+public const short LOGPIXELSY = 90;
 
 
 

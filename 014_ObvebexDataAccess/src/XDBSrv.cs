@@ -62,7 +62,7 @@ namespace Obvebex.DataAccess
             m_Code4 = new Code4();
             InitCodeBase = false;
             this.m_bAutoOpen = true;
-            this.m_nAccessMode = (short)2;
+            this.m_nAccessMode = 2;
             this.m_bAutoPack = false;
             this.m_bErrorMsgOpenFile = true;
             // The settings below are applied only when init returns nonzero. If it returns zero,
@@ -78,7 +78,7 @@ namespace Obvebex.DataAccess
                 m_Code4.errOff = 1;
                 // The value 20 is also the unique setting that CreateDBFTable gives the ID tag
                 // when a unique ID is requested.
-                m_Code4.errDefaultUnique = (short)20;
+                m_Code4.errDefaultUnique = 20;
                 m_Code4.errCreate = 0;
                 m_Code4.errExpr = 0;
                 m_Code4.errExpr = 0;
@@ -88,7 +88,7 @@ namespace Obvebex.DataAccess
                 m_Code4.errTagName = 0;
                 m_Code4.errOpen = 0;
                 m_Code4.errRelate = 0;
-                m_Code4.lockAttempts = (short)5;
+                m_Code4.lockAttempts = 5;
                 m_Code4.optimize = -1;
                 m_Code4.optimizeWrite = -1;
                 m_Code4.singleOpen = 0;
@@ -169,7 +169,7 @@ namespace Obvebex.DataAccess
             if (!bRefresh)
             {
                 field.m_strName = cbField.name();
-                field.m_nLength = (int)cbField.len();
+                field.m_nLength = cbField.len();
                 field.m_nDecimal = cbField.decimals();
             }
             nCBType = cbField.type();
@@ -672,7 +672,7 @@ namespace Obvebex.DataAccess
         {
             bool BlankRecord = default;
             BlankRecord = false;
-            if (d4.appendStart((short)0) == 0)
+            if (d4.appendStart(0) == 0)
             {
                 d4.blank();
                 BlankRecord = this.FetchRecord(d4, Rec, false, true);
@@ -683,7 +683,7 @@ namespace Obvebex.DataAccess
         public bool AppendRecord(Data4 d4, HnRecord Rec, bool bNameSearch, bool bResetRec)
         {
             int rc = default;
-            rc = d4.appendStart((short)0);
+            rc = d4.appendStart(0);
             if (rc == 0)
             {
                 if (Rec == null)
@@ -1201,7 +1201,7 @@ namespace Obvebex.DataAccess
                 // Deleted records are copied as well, along with their deletion flag, because the
                 // whole buffer is copied.
                 d4Src.go(nRec);
-                d4New.appendStart((short)0);
+                d4New.appendStart(0);
                 u4memCpy(ptrData4New, ptrData4Src, nRecSize);
                 // The buffer was filled by a direct memory copy and not through field assignment,
                 // so the record is marked as changed here. Otherwise the append may not see the
@@ -1350,13 +1350,13 @@ namespace Obvebex.DataAccess
                 if (bSEQ)
                 {
                     ti = new Tag4info(m_Code4);
-                    ti.add("ID", "UPPER(ID)", "", (short)(TableInfo.m_bUniqueID ? 20 : 0), (short)0);
+                    ti.add("ID", "UPPER(ID)", "", (short)(TableInfo.m_bUniqueID ? 20 : 0), 0);
                     ti.add("SEQ", "SEQ", "", 0, 0);
                 }
                 else
                 {
                     ti = new Tag4info(m_Code4);
-                    ti.add("ID", "UPPER(ID)", "", (short)(TableInfo.m_bUniqueID ? 20 : 0), (short)0);
+                    ti.add("ID", "UPPER(ID)", "", (short)(TableInfo.m_bUniqueID ? 20 : 0), 0);
                 }
             }
             if (sTableName.Length > 0)

@@ -353,16 +353,16 @@ public class CHaProtectInfo
 				// Pattern used throughout: parse the first token with the current value as
 				// fallback, then drop that token. A missing trailing token therefore keeps the
 				// default.
-				m_nConSourceColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConSourceColor);
+				m_nConSourceColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConSourceColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nConAffectedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConAffectedColor);
+				m_nConAffectedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConAffectedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sConTime = strH.GetString(strH.GetFirstToken(sStr, "|"), m_sConTime);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nConTimeStep = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConTimeStep);
+				m_nConTimeStep = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nConTimeStep);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_rConDuration = strH.GetDouble(strH.GetFirstToken(sStr, "|"), m_rConDuration);
@@ -387,13 +387,13 @@ public class CHaProtectInfo
 				m_bIsoIncludePumps = strH.GetBoolean(strH.GetFirstToken(sStr, "|"), m_bIsoIncludePumps);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nIsoSourceColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoSourceColor);
+				m_nIsoSourceColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoSourceColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nIsoAffectedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoAffectedColor);
+				m_nIsoAffectedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoAffectedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nIsoClosedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoClosedColor);
+				m_nIsoClosedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nIsoClosedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sIsoSource = strH.GetString(strH.GetFirstToken(sStr, "|"), "");
@@ -419,13 +419,13 @@ public class CHaProtectInfo
 				m_bBreakIncludePumps = strH.GetBoolean(strH.GetFirstToken(sStr, "|"), m_bBreakIncludePumps);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nBreakSourceColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakSourceColor);
+				m_nBreakSourceColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakSourceColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nBreakAffectedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakAffectedColor);
+				m_nBreakAffectedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakAffectedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nBreakClosedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakClosedColor);
+				m_nBreakClosedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nBreakClosedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sBreakSource = strH.GetString(strH.GetFirstToken(sStr, "|"), "");
@@ -454,16 +454,16 @@ public class CHaProtectInfo
 				m_rFireAccuracy = strH.GetDouble(strH.GetFirstToken(sStr, "|"), m_rFireAccuracy);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nFireIteration = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireIteration);
+				m_nFireIteration = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireIteration);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nFireTimeStep = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireTimeStep);
+				m_nFireTimeStep = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireTimeStep);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sFireTime = strH.GetString(strH.GetFirstToken(sStr, "|"), m_sFireTime);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nFireNodes = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireNodes);
+				m_nFireNodes = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nFireNodes);
 			}
 
 			// ------------------------------------
@@ -472,13 +472,13 @@ public class CHaProtectInfo
 			if (sStr.Length > 0)
 			{
 				// 10/2/2001 修改
-				m_nEventTimeStep = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nEventTimeStep);
+				m_nEventTimeStep = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nEventTimeStep);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sEventTime = strH.GetString(strH.GetFirstToken(sStr, "|"), m_sEventTime);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nEventAffectedColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nEventAffectedColor);
+				m_nEventAffectedColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nEventAffectedColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sEventAffectedSS = strH.GetString(strH.GetFirstToken(sStr, "|"), "");
@@ -501,16 +501,16 @@ public class CHaProtectInfo
 				m_bVulNoPumpNodes = strH.GetBoolean(strH.GetFirstToken(sStr, "|"), m_bVulNoPumpNodes);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nVulCriticalPipeColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulCriticalPipeColor);
+				m_nVulCriticalPipeColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulCriticalPipeColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nVulNonCriticalPipeColor = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulNonCriticalPipeColor);
+				m_nVulNonCriticalPipeColor = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulNonCriticalPipeColor);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sVulTime = strH.GetString(strH.GetFirstToken(sStr, "|"), m_sVulTime);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
-				m_nVulTimeStep = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulTimeStep);
+				m_nVulTimeStep = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nVulTimeStep);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_sVulCriticalPipeSS = strH.GetString(strH.GetFirstToken(sStr, "|"), "");
@@ -525,7 +525,7 @@ public class CHaProtectInfo
 			if (sStr.Length > 0)
 			{
 				// 05/12/2001 修改
-				m_nNotifyMethod = (int)strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nNotifyMethod);
+				m_nNotifyMethod = strH.GetLong(strH.GetFirstToken(sStr, "|"), m_nNotifyMethod);
 				sStr = strH.AfterFirstToken(sStr, "|");
 
 				m_rNotifyDistance = strH.GetDouble(strH.GetFirstToken(sStr, "|"), m_rNotifyDistance);

@@ -780,7 +780,7 @@ namespace NorvaTix.HaProtectSrv
 				// tab's selection table is used, or an empty name when it has no file.
 				if (optIsoClosablePipes0.Checked == true)
 				{
-					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath((short)18); //'PIPE'
+					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(18); //'PIPE'
 				}
 				else if (WinAPI.FileExists(sFacilityTable + ".dbf") == false)
 				{
@@ -794,7 +794,7 @@ namespace NorvaTix.HaProtectSrv
 				sClosedSS = m_oProtectInfo.m_sBreakClosedSS;
 				if (optBreakClosablePipes0.Checked == true)
 				{
-					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath((short)18); //'PIPE'
+					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(18); //'PIPE'
 					if (WinAPI.FileExists(sFacilityTable + ".dbf") == false)
 					{
 						sFacilityTable = "";

@@ -779,10 +779,10 @@ namespace ZentaRio.HaServices
                 switch (sType)
                 {
                     case "Node":
-                        nNetworkType = (int)CHaBase.NetworkType.NetworkTypeNode;
+                        nNetworkType = CHaBase.NetworkType.NetworkTypeNode;
                         break;
                     case "Link":
-                        nNetworkType = (int)CHaBase.NetworkType.NetworkTypeLink;
+                        nNetworkType = CHaBase.NetworkType.NetworkTypeLink;
                         break;
 
                     default:
@@ -830,10 +830,10 @@ namespace ZentaRio.HaServices
         /// </summary>
         public int IDType2NetworkType(int nIDType)
         {
-            int nNetworkType = (int)CHaBase.NetworkType.NetworkNone;
+            int nNetworkType = CHaBase.NetworkType.NetworkNone;
 
             // This default replaces the NetworkNone set on the line above.
-            nNetworkType = (int)CHaBase.NetworkType.NetworkTypeJunction;
+            nNetworkType = CHaBase.NetworkType.NetworkTypeJunction;
             CHaElmProperty elmPro = ElmProperties.FirstOrDefault(e => e.DataIDType == nIDType);
             if (elmPro == null)
                 return nNetworkType;

@@ -360,7 +360,7 @@ namespace ZentaRio.HaServices
                                 // The title starts as the column name. A mapped title from the
                                 // field mapping table may replace it further down.
                                 TableInfo(sElmTblID).Item(jcnt, 1).m_sTitle = oRecord.Item(jcnt).m_strName;
-                                TableInfo(sElmTblID).Item(jcnt, 1).m_nType = (HnFieldType)oRecord.Item(jcnt).m_nType;
+                                TableInfo(sElmTblID).Item(jcnt, 1).m_nType = oRecord.Item(jcnt).m_nType;
                                 TableInfo(sElmTblID).Item(jcnt, 1).m_nLength = oRecord.Item(jcnt).m_nLength;
                                 TableInfo(sElmTblID).Item(jcnt, 1).m_nDecimal = oRecord.Item(jcnt).m_nDecimal;
                             }
@@ -377,7 +377,7 @@ namespace ZentaRio.HaServices
                                 bool nSimuVisible = false;
                                 short nCategory = (short)(-1);
 #pragma warning disable CS0618 // Type or member is obsolete
-                                TableInfo(sElmTblID).Add(sName, sFormName, (int)nDataType, nLength, nDecPlace, string.Empty, nInputFlag, nSimuVisible, string.Empty, (int)nCategory, 0);
+                                TableInfo(sElmTblID).Add(sName, sFormName, nDataType, nLength, nDecPlace, string.Empty, nInputFlag, nSimuVisible, string.Empty, nCategory, 0);
 #pragma warning restore CS0618 // Type or member is obsolete
                                 TableInfo(sElmTblID).m_nTotalFields = TableInfo(sElmTblID).m_nTotalFields + 1;
                             }
@@ -533,7 +533,7 @@ namespace ZentaRio.HaServices
                                 HnField oField = TableInfo(nElmTblID).Item(k, 1);
                                 oField.m_strName = oRecord.Item(k).m_strName;
                                 oField.m_sTitle = oRecord.Item(k).m_strName;
-                                oField.m_nType = (HnFieldType)oRecord.Item(k).m_nType;
+                                oField.m_nType = oRecord.Item(k).m_nType;
                                 oField.m_nLength = oRecord.Item(k).m_nLength;
                                 oField.m_nDecimal = oRecord.Item(k).m_nDecimal;
                             }

@@ -130,7 +130,7 @@ namespace Obvebex.HaSrvReg
 
                 if (sTargetService.Length > 0)
                 {
-                    oSrv = (CHaSrv)GetSrv(sTargetService);
+                    oSrv = GetSrv(sTargetService);
                     if (oSrv != null)
                     {
                         bSuccess = await oSrv.OnCmdMsg(nCmdMsg, sTargetService, vaData1, nData2, vaOut);

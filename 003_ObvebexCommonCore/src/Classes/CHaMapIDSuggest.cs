@@ -28,7 +28,7 @@ namespace Obvebex.Common.Core.Classes
                 strID = "";
 
                 // Open table
-                int nTableInfo = bIsNode ? (int)GlobalEnum.TableInfo.TableInfoNode : (int)GlobalEnum.TableInfo.TableInfoLink;
+                int nTableInfo = bIsNode ? GlobalEnum.TableInfo.TableInfoNode : GlobalEnum.TableInfo.TableInfoLink;
 
                 oTable = CHaXDBSrv.Instance.OpenTableEx(nTableInfo);
                 if (oTable != null)
@@ -88,7 +88,7 @@ namespace Obvebex.Common.Core.Classes
             string strID = "";
             int nTableInfo;
 
-            nTableInfo =  ((IHaModelSrv)CHaSrvMgr.Instance.GetSrv(typeof(IHaModelSrv))).IDType2TableInfo((int)nIDType, true);
+            nTableInfo =  ((IHaModelSrv)CHaSrvMgr.Instance.GetSrv(typeof(IHaModelSrv))).IDType2TableInfo(nIDType, true);
             
             strID = Marshal.PtrToStringAnsi(SysCallSrv.Hx_IDSuggest(nIDType)).ToUpper();
             if (bDescript)
@@ -114,7 +114,7 @@ namespace Obvebex.Common.Core.Classes
             string strDescript = "";
             int nTableInfo;
 
-			nTableInfo = CHaBase.ModelSrv.IDType2TableInfo((int)nIDType, true);
+			nTableInfo = CHaBase.ModelSrv.IDType2TableInfo(nIDType, true);
 			strDescript = "";
 
 			// A table-info value of zero or below means no ID table, so the description stays
@@ -135,7 +135,7 @@ namespace Obvebex.Common.Core.Classes
         {
             int nTableInfo = 0;
 
-			nTableInfo = CHaBase.ModelSrv.IDType2TableInfo((int)nIDType, true);
+			nTableInfo = CHaBase.ModelSrv.IDType2TableInfo(nIDType, true);
 
 			if (nTableInfo > 0)
             {
@@ -254,7 +254,7 @@ namespace Obvebex.Common.Core.Classes
 
 		public static bool IsIDExisting(string sID, bool bIsNode, bool bMessage, DataAccess.DBConst.XDBRecAccept nAcceptOptions) {
 			int nTableInfo;
-			nTableInfo = (bIsNode) ? (int)GlobalEnum.TableInfo.TableInfoNode : (int)GlobalEnum.TableInfo.TableInfoLink;
+			nTableInfo = (bIsNode) ? GlobalEnum.TableInfo.TableInfoNode : GlobalEnum.TableInfo.TableInfoLink;
 			return IsDuplicatedIDEx(sID, nTableInfo, bMessage, nAcceptOptions);
 		}
 		#endregion 

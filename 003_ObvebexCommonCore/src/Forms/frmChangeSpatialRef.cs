@@ -269,7 +269,7 @@ namespace Obvebex.Common.Core.Forms
                     txtDetail.Text = "Unknown Coordinate System";
                 }
                 string sDetail = "Name: " + sName;
-                var spatialReference = (SpatialReference)pSpatialRef;
+                var spatialReference = pSpatialRef;
                 sDetail += "\r\nWell-Known ID: " + spatialReference.Wkid.ToString();
                 sDetail += "\r\nWell Known Text: " + spatialReference.Wkt;
                 sDetail += "\r\nName: " + spatialReference.Name;

@@ -188,11 +188,11 @@ namespace Obvebex.Common.Core.Forms
             {
                 if (IsNode == true)
                 {
-                    FilterTable = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMNode);
+                    FilterTable = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMNode);
                 }
                 else
                 {
-                    FilterTable = CHaXDBSrv.Instance.GetTablePath((int)GlobalEnum.TableInfo.TableInfoDMLink);
+                    FilterTable = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMLink);
                 }
             }
             else

@@ -278,7 +278,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             // counted only where one of those differs from the previous shown element.
             for (int k = 0; k < zone.TopElements.Count; k++)
             {
-                BoundaryElement element = (BoundaryElement)zone.TopElements[k];
+                BoundaryElement element = zone.TopElements[k];
                 if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                 {
                     // Elevations are compared after truncation to Int32, so 100.2 and 100.9 count
@@ -315,7 +315,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                 lastinout = -1;
                 for (int k = 0; k < zone.TopElements.Count; k++)
                 {
-                    BoundaryElement element = (BoundaryElement)zone.TopElements[k];
+                    BoundaryElement element = zone.TopElements[k];
                     if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                     {
                         if ((Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
@@ -348,7 +348,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             // Only the first element in a run of the same type, level and
                             // direction draws a shape. The following elements are labelled after
                             // it with a comma prefix.
-                            if ((int)lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
+                            if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
                                 offefSymbol = m_symbolWidth;
@@ -429,7 +429,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                 lastType = -1;
                 for (int k = 0; k < zone.InElements.Count; k++)
                 {
-                    BoundaryElement element = (BoundaryElement)zone.InElements[k];
+                    BoundaryElement element = zone.InElements[k];
                     if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                     {
                         labelOrder += 1;
@@ -459,7 +459,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         if (bShowSymbol)
                         {
                             SizeF labelSize = g.MeasureString(element.ID, m_boundTextFont2);
-                            if ((int)lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
+                            if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
                             {
                                 DrawElementShape(g, System.Convert.ToSingle(endY - m_symbolWidth), System.Convert.ToSingle(elementHeight), element);
                                 offefSymbol = endY - labelSize.Width - m_symbolWidth - m_textPadding;
@@ -537,7 +537,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             labelOrder = 0;
             for (int t = 0; t < zone.BottomElements.Count; t++)
             {
-                BoundaryElement element = (BoundaryElement)zone.BottomElements[t];
+                BoundaryElement element = zone.BottomElements[t];
                 if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                 {
                     if ((Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
@@ -562,7 +562,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                 firstLabelX = m_boxWidth / 2 * 1.2;
                 for (int k = 0; k < zone.BottomElements.Count; k++)
                 {
-                    BoundaryElement element = (BoundaryElement)zone.BottomElements[k];
+                    BoundaryElement element = zone.BottomElements[k];
                     if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                     {
                         if ((Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
@@ -592,7 +592,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         double offefSymbol = 0;
                         if (bShowSymbol)
                         {
-                            if ((int)lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
+                            if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
                                 offefSymbol = m_symbolWidth;
@@ -671,7 +671,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                 firstLabelX = offsetX * 0.2;
                 for (int k = 0; k < zone.OutElements.Count; k++)
                 {
-                    BoundaryElement element = (BoundaryElement)zone.OutElements[k];
+                    BoundaryElement element = zone.OutElements[k];
                     if ((bool)Config["SHOW_ZFLOW"] || element.Flow != 0)
                     {
                         labelOrder += 1;
@@ -701,7 +701,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         double offefSymbol = 0;
                         if (bShowSymbol)
                         {
-                            if ((int)lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
+                            if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
                                 offefSymbol = m_symbolWidth;

@@ -216,11 +216,11 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             // height, the box is sized from 80% of the content height instead. Example: a 1000x600
             // view gives content 900x540. Width 720 would need height about 930, so the height
             // becomes 432 and the width about 334.
-            _boxHeight = Convert.ToSingle((float)_boxRatio * _boxWidth);
+            _boxHeight = Convert.ToSingle(_boxRatio * _boxWidth);
             if (_boxHeight >= _contentHeight)
             {
                 _boxHeight = _contentHeight * 0.8f;
-                _boxWidth = Convert.ToSingle(((float)_contentHeight * 0.8f) / _boxRatio);
+                _boxWidth = Convert.ToSingle((_contentHeight * 0.8f) / _boxRatio);
             }
 
             // 박스 위치 계산
@@ -1058,11 +1058,11 @@ namespace NorvaTix.HaPZMSrv.MassBalance
 
                 // 박스 크기 계산 : 컨텐츠의 폭과 높이 기준
                 _boxWidth = _contentWidth * 0.8f;
-                _boxHeight = Convert.ToSingle((float)_boxRatio * _boxWidth);
+                _boxHeight = Convert.ToSingle(_boxRatio * _boxWidth);
                 if (_boxHeight >= _contentHeight)
                 {
                     _boxHeight = _contentHeight;
-                    _boxWidth = Convert.ToSingle(_contentHeight / (float)_boxRatio);
+                    _boxWidth = Convert.ToSingle(_contentHeight / _boxRatio);
                 }
 
                 // 박스 위치 계산

@@ -121,7 +121,7 @@ namespace CodeBase
 
 
 		public short isNull() {
-			return expr4nullLow (this.expr,(short)1);
+			return expr4nullLow (this.expr,1);
 		}
 
 

@@ -195,7 +195,7 @@ internal class HnEngine
             status = status
         };
         COPYDATASTRUCT cds;
-        cds.dwData = (nuint)WM_USER_ENGINE_MESSAGE;
+        cds.dwData = WM_USER_ENGINE_MESSAGE;
         cds.cbData = (uint)Marshal.SizeOf<SimMessage>();
         // The buffer must stay valid for the whole SendMessageTimeout call, because the receiver
         // reads it during that call. It is freed in the finally block even if marshalling throws.
