@@ -22,13 +22,16 @@ namespace InfoSync
 
         public void Dispose()
         {
-            if (Process != null)
+            // Taken with the exit handler's lock; Process is cleared first because HasExited can
+            // raise Exited on this thread, whose handler would dispose it.
+            lock (this)
             {
-                if (!Process.HasExited)
-                {
-                    Process.Kill();
-                }
+                Process process = Process;
                 Process = null;
+                if (process != null && !process.HasExited)
+                {
+                    process.Kill();
+                }
             }
         }
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace InfoSync
@@ -53,13 +54,18 @@ namespace InfoSync
             Process.StartInfo.RedirectStandardInput = true;
             Process.StartInfo.RedirectStandardOutput = true;
             Process.EnableRaisingEvents = true;
+            ManualResetEventSlim readDone = new ManualResetEventSlim();
             // Clears Process when rclone exits so a later Config call can start again.
             Process.Exited += (_, e) =>
             {
-                if (Process != null)
+                readDone.Wait();
+                lock (this)
                 {
-                    Process.Dispose();
-                    Process = null;
+                    if (Process != null)
+                    {
+                        Process.Dispose();
+                        Process = null;
+                    }
                 }
             };
             StringBuilder builder = new StringBuilder();
@@ -87,6 +93,7 @@ namespace InfoSync
                     }
                 }
             }
+            readDone.Set();
             // Returns only after rclone closes its output, so this blocks until setup ends.
             return true;
         }
