@@ -261,12 +261,15 @@ namespace NorvaTix.HaDMASrv
 							oSpd.ActiveSheet.Rows.Add(oSpd.ActiveSheet.ActiveRow.Index, 1);
 						}
 
+						m_bDirty = true;
+
 						break;
 					}
 
 				case "DeleteRow":
 					{
 						DeleteRow();
+						m_bDirty = true;
 
 						break;
 					}
@@ -322,6 +325,26 @@ namespace NorvaTix.HaDMASrv
 				if (oDBTable is null)
 				{
 					return SaveDataRet;
+				}
+
+				int chkRow = 0;
+				while (chkRow < oSpd.ActiveSheet.RowCount)
+				{
+					if (oSpd.ActiveSheet.Cells[chkRow, 0/* colMeter */].Text.Trim() == "")
+					{
+						MessageBox.Show("Invalid Meter ID");
+						oSpd.ActiveSheet.SetActiveCell(chkRow, 0);
+						return false;
+					}
+
+					if (oSpd.ActiveSheet.Cells[chkRow, 1/* colJunction */].Text.Trim() == "")
+					{
+						MessageBox.Show("Invalid Junction ID");
+						oSpd.ActiveSheet.SetActiveCell(chkRow, 0);
+						return false;
+					}
+
+					chkRow += 1;
 				}
 
 				// Zap the table
