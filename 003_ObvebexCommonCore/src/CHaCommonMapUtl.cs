@@ -234,9 +234,9 @@ namespace Obvebex.Common.Core
 
                 // 移除尾巴下層
                 string sExtDir = sDatabase;
-                // When the dataset name is embedded in the path, it is cut off together with its
+                // When the path ends with the dataset name, it is cut off together with its
                 // separator, e.g. "C:\a.gdb\Pipes" with "Pipes" becomes "C:\a.gdb".
-                if (sDatabase.Contains(sDataset))
+                if (sDatabase.EndsWith(sDataset))
                 {
                     sExtDir = sDatabase.Substring(0, ((sDatabase.Length - sDataset.Length) - 1));
                 }
@@ -330,7 +330,7 @@ namespace Obvebex.Common.Core
                         case "CAD Annotation Feature Class":
                         case "CAD Polygon Feature Class":
                             {
-                                var connectionPath = new FileSystemConnectionPath(new Uri(sExtDir), FileSystemDatastoreType.Shapefile);
+                                var connectionPath = new FileSystemConnectionPath(new Uri(sExtDir), FileSystemDatastoreType.Cad);
                                 using (var fileSystemDatastore = new FileSystemDatastore(connectionPath))
                                 {
                                     if (isTable)
@@ -396,6 +396,7 @@ namespace Obvebex.Common.Core
 
             string sMapPath = Obvebex.Common.Core.CHaPrjSrv.Instance.DBPath;
             if (sMapPath.Length < 1) return;
+            sMapPath = Strings.UCase(sMapPath + "\\Map\\Map.gdb");
 
             for (int j = 0; j <= pCompositLayer.Layers.Count - 1; j++)
             {
@@ -423,17 +424,17 @@ namespace Obvebex.Common.Core
                         {
                             ArcGIS.Desktop.Mapping.FeatureLayer oFtrLayer = (ArcGIS.Desktop.Mapping.FeatureLayer)oTmpLayer;
                             // A shape type of zero or less lists feature layers of any geometry.
-                            if (nShapeType > 0)
+                            if (nShapeType > 0 && nShapeType != ArcGIS.Core.CIM.esriGeometryType.esriGeometryAny)
                             {
-                                // sMapPath here is the bare DBPath, unlike the caller, which
-                                // compares against the upper-cased Map\Map.gdb path.
+                                // sMapPath here is the upper-cased Map\Map.gdb path, the same
+                                // as in the caller.
                                 if (oFtrLayer.ShapeType == nShapeType && sMapPath != CHaModelBaseSrv.Instance.GetFeatureLayerFilePath(oFtrLayer).ToUpper())
                                 {
                                     string strName;
                                     if (bOnlyLayerName)
                                         strName = oFtrLayer.Name;
                                     else
-                                        strName = CHaModelBaseSrv.Instance.GetFeatureLayerFilePath(oFtrLayer).ToUpper();
+                                        strName = await CHaModelBaseSrv.Instance.GetFeatureLayerFileName(oFtrLayer);
 
                                     if (string.IsNullOrEmpty(strName) == false)
                                     {

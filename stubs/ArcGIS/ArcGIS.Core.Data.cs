@@ -84,7 +84,7 @@ namespace ArcGIS.Core.Data
         public void Dispose() { }
     }
 
-    public enum FileSystemDatastoreType { Shapefile, Raster }
+    public enum FileSystemDatastoreType { Shapefile, Raster, Cad }
 
     public class FileSystemConnectionPath : Connector
     {
