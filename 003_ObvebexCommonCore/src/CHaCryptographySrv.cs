@@ -131,7 +131,7 @@ namespace Obvebex.Common.Core
 
       // The whole file length is passed on, so the file must hold exactly one protected blob; the
       // cast to int limits it to about 2 GB.
-      using (FileStream stream = new FileStream(inFile, FileMode.Open))
+      using (FileStream stream = new FileStream(inFile, FileMode.Open, FileAccess.Read, FileShare.Read))
       {
         return DecryptDataFromStream(outFile, entropy, scope, stream, (int)stream.Length);
       }
@@ -147,7 +147,7 @@ namespace Obvebex.Common.Core
         throw new FileNotFoundException("Error: file does not exist.");
       }
 
-      using (FileStream stream = new FileStream(inFile, FileMode.Open))
+      using (FileStream stream = new FileStream(inFile, FileMode.Open, FileAccess.Read, FileShare.Read))
       {
         return DecryptDataFromStream(entropy, scope, stream, (int)stream.Length);
       }
@@ -189,9 +189,18 @@ namespace Obvebex.Common.Core
       byte[] outBuffer;
       if (s.CanRead)
       {
-        // A single Read call may return fewer bytes than requested on some streams; a short read
+        // Read is repeated until the requested bytes arrive; a stream that ends early
         // leaves zeros and Unprotect will then fail.
-        s.Read(inBuffer, 0, length);
+        int offset = 0;
+        while (offset < length)
+        {
+          int read = s.Read(inBuffer, offset, length - offset);
+          if (read == 0)
+          {
+            break;
+          }
+          offset += read;
+        }
         outBuffer = ProtectedData.Unprotect(inBuffer, entropy, scope);
       }
       else
