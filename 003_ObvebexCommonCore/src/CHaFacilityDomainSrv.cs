@@ -470,6 +470,7 @@ namespace Obvebex.Common.Core
                     for (int i = 0; i <= 5; i++)
                     {
                         FeatureLayer pFeatLyr = (FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i, "");
+                        if (pFeatLyr == null) continue;
                         Selection oSelection = pFeatLyr.GetSelection();
                         RowCursor pCur = oSelection.Search(null, false);
                         if (pCur != null)
@@ -521,6 +522,7 @@ namespace Obvebex.Common.Core
                 for (int i = 5; i >= 0; i--)
                 {
                     FeatureLayer pFeatureLayer = (FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i, "");
+                    if (pFeatureLayer == null) continue;
                     string sWhere;
                     // Layers that have the table joined take the filter for their own element
                     // type; all others take the generic filter from -1.

@@ -59,7 +59,7 @@ namespace Obvebex.Common.Core
             for (int i = 0; i <= 5; i++)
             {
                 FeatureLayer pGeoFeatureLayer = (FeatureLayer)ModelSrv.GetLayerByElmType(pMap, i);
-                if (await HasTableJoined(pGeoFeatureLayer))
+                if (pGeoFeatureLayer != null && await HasTableJoined(pGeoFeatureLayer))
                     return true;
             }
             return false;
@@ -238,8 +238,8 @@ namespace Obvebex.Common.Core
             {
                 System.Diagnostics.Trace.Write(ex.ToString());
             }
-            // If an exception was caught, the method still returns true.
-            returnValue = true;
+            // If an exception was caught, the method returns false.
+            returnValue = false;
             return returnValue;
         }
         /// <summary>
@@ -257,6 +257,8 @@ namespace Obvebex.Common.Core
             {
 
                 Layer pLayer = CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i);
+                if (pLayer == null)
+                    continue;
                 // A direct cast, so a layer that is present but not a FeatureLayer throws here.
                 FeatureLayer pGeoFeatureLayer = (FeatureLayer)pLayer;
                 string sLayerName = CHaModelBaseSrv.Instance.ElmType2LayerName(i);

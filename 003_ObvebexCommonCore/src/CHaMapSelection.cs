@@ -1304,6 +1304,7 @@ namespace Obvebex.Common.Core
                         if (bIsNode == CHaBase.ModelSrv.IsNodeElm(i))
                         {
                             pFeatureLayer = (FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i);
+                            if (pFeatureLayer == null) continue;
 
                             pFeatureLayer.ClearSelection();
 
@@ -2389,6 +2390,7 @@ namespace Obvebex.Common.Core
                         if (bIsNode == CHaBase.ModelSrv.IsNodeElm(i))
                         {
                             pFeatureLayer = (FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i);
+                            if (pFeatureLayer == null) continue;
 
                             if (bReset)
                             {
