@@ -21,6 +21,7 @@ namespace Obvebex.Common.Core
     public class CHaGeoDBSyncBaseSrv : Obvebex.HaSrvReg.CHaSrv
     {
         private static CHaGeoDBSyncBaseSrv singleton;
+        private bool m_bLastStatementOk;
         /// <summary>
         /// Lazily created and not thread-safe; the setter allows the instance to be replaced.
         /// </summary>
@@ -89,11 +90,15 @@ namespace Obvebex.Common.Core
                     if (((string)value).ToUpper() != "NULL")
                         value = "'" + ((string)value).Replace("'", "''") + "'";
                 
+                bool bStatementOk = false;
                 await QueuedTask.Run(() => {
                     // fieldName and the table name go into the SQL unquoted.
                     string sql = "UPDATE " + pFeatCls.GetName() + " SET " + fieldName + " = " + value + " WHERE " + @"MOID" + " IN " + sb.ToString() ;
                     ExecuteStatement(pFeatCls, sql);
+                    bStatementOk = m_bLastStatementOk;
                 });
+                if (!bStatementOk)
+                    return false;
                 //Done with the edit; save changes.
                 await Project.Current.SaveEditsAsync();
                 return true;
@@ -172,8 +177,8 @@ namespace Obvebex.Common.Core
                                                         {
                                                             var oStrHandle = new CHaStrHandle();
                                                             // Logical fields are turned from text into bool. A
-                                                            // null value throws here.
-                                                            row[iRowFieldIndex] = oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
+                                                            // null value is stored as null.
+                                                            row[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : (object)oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
                                                         }
                                                         else
                                                             row[iRowFieldIndex] = oRecord.Item(i).Value;
@@ -197,7 +202,7 @@ namespace Obvebex.Common.Core
                                                         if (oTableInfo.field(i).m_nType == DBConst.XDBFieldType.XDBFieldTypeBoolean)
                                                         {
                                                             var oStrHandle = new CHaStrHandle();
-                                                            rowBuffer[iRowFieldIndex] = oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
+                                                            rowBuffer[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : (object)oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
                                                         }
                                                         else
                                                             rowBuffer[iRowFieldIndex] = oRecord.Item(i).Value;
@@ -214,12 +219,14 @@ namespace Obvebex.Common.Core
                             }, table);
                         try
                         {
-                            // A failed edit discards all pending project edits, not only this
-                            // operation.
+                            // A failed edit discards pending project edits only when there were
+                            // none before this operation.
+                            bool bHadEdits = Project.Current.HasEdits;
                             if (!mEditOperation.Execute())
                             {
                                 CMsgSrv.SysMsg("Edit error! " + mEditOperation.ErrorMessage, CHaMsgInfo.MsgType.MsgTips, CHaMsgInfo.MsgPlace.MsgOnly, MsgBoxStyle.Information, false, true, "");
-                                await Project.Current.DiscardEditsAsync();
+                                if (!bHadEdits)
+                                    await Project.Current.DiscardEditsAsync();
                                 return false;
                             }
                             await Project.Current.SaveEditsAsync();
@@ -265,6 +272,7 @@ namespace Obvebex.Common.Core
         {
             EditOperation mEditOperation = new ArcGIS.Desktop.Editing.EditOperation();
             mEditOperation.ShowProgressor = false;
+            m_bLastStatementOk = true;
 
             try
             {
@@ -290,12 +298,14 @@ namespace Obvebex.Common.Core
 
                     if (!mEditOperation.Execute())
                     {
+                        m_bLastStatementOk = false;
                         CMsgSrv.SysMsg(mEditOperation.ErrorMessage, CHaMsgInfo.MsgType.MsgError, CHaMsgInfo.MsgPlace.MsgOnly, MsgBoxStyle.ApplicationModal, false, true, "");
                     }
                 }
             }
             catch (System.Exception ex)
             {
+                m_bLastStatementOk = false;
                 CMsgSrv.SysMsg(ex.Message,CHaMsgInfo.MsgType.MsgError, CHaMsgInfo.MsgPlace.MsgOnly, MsgBoxStyle.ApplicationModal, false, true, "");
             }
         }
