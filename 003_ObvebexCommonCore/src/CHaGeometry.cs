@@ -504,9 +504,9 @@ namespace Obvebex.Common.Core
         {
             // Move shifts by offsets, so pNewLoc's X and Y are treated as deltas, not as a target
             // location.
-            GeometryEngine.Instance.Move(pPoly, pNewLoc.X, pNewLoc.Y);
+            Geometry pMoved = GeometryEngine.Instance.Move(pPoly, pNewLoc.X, pNewLoc.Y);
 
-            return pPoly;
+            return pMoved;
         }
         public static Geometry GetMovePoly(Polygon pPoly, Map pMap)
         {
