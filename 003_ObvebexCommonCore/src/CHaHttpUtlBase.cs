@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -317,11 +318,11 @@ namespace Obvebex.Common.Core
                 }
                 else if (obj is double objDbl)
                 {
-                    stringBuilder.Append($"\"{key}\":{objDbl},");
+                    stringBuilder.Append($"\"{key}\":{objDbl.ToString(CultureInfo.InvariantCulture)},");
                 }
                 else if (obj is float objFlt)
                 {
-                    stringBuilder.Append($"\"{key}\":{objFlt},");
+                    stringBuilder.Append($"\"{key}\":{objFlt.ToString(CultureInfo.InvariantCulture)},");
                 }
                 else if (obj is IDictionary<string, object> objDict)
                 {
