@@ -381,6 +381,7 @@ namespace Obvebex.Common.Core
 
             CHaStrHandle stringHandle = new();
             oCmbo.Items.Clear();
+            List<string> sItems = new();
             int nLyrCount = pMap.Layers.Count;
             string sBaseDBPath;
             // Layers stored in the project's own Map geodatabase are left out of the list. The
@@ -415,17 +416,17 @@ namespace Obvebex.Common.Core
                                     {
                                         // IndexOf returns -1 when the text is absent, so "+ 1 < 1"
                                         // holds only when sBaseDBPath does not occur in sFile. The
-                                        // comparison is case-sensitive against the upper-cased
+                                        // comparison upper-cases sFile to match the upper-cased
                                         // base path.
-                                        if (sFile.IndexOf(sBaseDBPath) + 1 < 1)
+                                        if (sFile.ToUpper().IndexOf(sBaseDBPath) + 1 < 1)
                                         {
                                             if (bFullPath)
                                             {
-                                                oCmbo.Items.Add(sFile);
+                                                sItems.Add(sFile);
                                             }
                                             else
                                             {
-                                                oCmbo.Items.Add(pFeatureLayer.Name);
+                                                sItems.Add(pFeatureLayer.Name);
                                             }
                                         }
                                     }
@@ -437,6 +438,7 @@ namespace Obvebex.Common.Core
 
                 return;
             });
+            oCmbo.Items.AddRange(sItems.ToArray());
             // The first entry is selected only when the list is not empty. An empty list keeps
             // SelectedIndex at -1.
             if (oCmbo.Items.Count > 0)
@@ -634,13 +636,13 @@ namespace Obvebex.Common.Core
         public static Task<FeatureClassDefinition?> GetFeatureClassDefinition(FeatureLayer pFeatureLayer)
             => QueuedTask.Run(() =>
             {
-                if(pFeatureLayer is null) return null;
+                if(pFeatureLayer is null) return Task.FromResult<FeatureClassDefinition>(null);
 
                 if (pFeatureLayer.GetFeatureClass() is null)
-                    return null;
+                    return Task.FromResult<FeatureClassDefinition>(null);
 
                 var pTable = pFeatureLayer.GetFeatureClass();
-                if (pTable == null) return null;
+                if (pTable == null) return Task.FromResult<FeatureClassDefinition>(null);
                 while (pTable.IsJoinedTable())
                 {
                     pTable = pTable.GetJoin().GetOriginTable();
@@ -826,7 +828,7 @@ namespace Obvebex.Common.Core
                 labelClass.ExpressionEngine = LabelExpressionEngine.VBScript;
                 // On a joined table the field needs the qualified form "[<layer>.<field>]" in
                 // VBScript. Otherwise the bare "[field]" is used.
-                if ((await GetFeatureClass(pFeatureLayer)).IsJoinedTable())
+                if (pFeatureLayer.GetFeatureClass().IsJoinedTable())
                     labelClass.Expression = "[" + pFeatureLayer?.ToString() + "." + sLabelField + "]";
                 else
                     labelClass.Expression = "[" + sLabelField + "]";
