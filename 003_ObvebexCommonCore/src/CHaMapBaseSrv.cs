@@ -569,7 +569,7 @@ namespace Obvebex.Common.Core
         public bool SelectAction2(System.IntPtr hWnd, ref int nReturnType, int nTargetType, GlobalEnum.HotSelMode nSelMode, bool bEnforced)
         {
             bool bReturn = false;
-            if (nTargetType == CHaBase.NetworkType.NetworkTypeNode) nTargetType = CHaBase.NetworkType.NetworkTypeNode;
+            if (nTargetType == 31) nTargetType = CHaBase.NetworkType.NetworkTypeNode;
             if (m_oSrvHotSelect != null)
             {
                 bReturn = m_oSrvHotSelect.HideAndExcuteAction(hWnd, nTargetType, nSelMode, bEnforced);
@@ -1213,20 +1213,19 @@ namespace Obvebex.Common.Core
         {
             try
             {
-                // The tool is started without being awaited. True is returned once it is launched,
-                // not when the file geodatabase exists.
-                return await QueuedTask.Run(() =>
+                // The tool is awaited, and true is returned only when it reports success.
+                return await QueuedTask.Run(async () =>
                 {
                     // the parameters to the tool are in an array
                     IReadOnlyList<string> toolParams = Geoprocessing.MakeValueArray(fileGdbPath, fileGdbName, "Current");
 
                     // Execute the tool. The name of the tool is <toolbox>.<tool name>
                     var cts = new CancellationTokenSource();
-                    var returnType = Geoprocessing.ExecuteToolAsync("management.CreateFileGDB", toolParams, null, cts.Token, (eventName, o) =>
+                    var returnType = await Geoprocessing.ExecuteToolAsync("management.CreateFileGDB", toolParams, null, cts.Token, (eventName, o) =>
                     {
                     }, GPExecuteToolFlags.AddOutputsToMap | GPExecuteToolFlags.RefreshProjectItems);
 
-                    return true;
+                    return !returnType.IsFailed;
                 });
             }
             catch (Exception e)
@@ -1249,11 +1248,11 @@ namespace Obvebex.Common.Core
 
                 var cts = new CancellationTokenSource();
 
-                await Geoprocessing.ExecuteToolAsync("management.CreateFeatureclass", toolParams, null, cts.Token, (eventName, o) =>
+                var gpResult = await Geoprocessing.ExecuteToolAsync("management.CreateFeatureclass", toolParams, null, cts.Token, (eventName, o) =>
                 {
                 }, GPExecuteToolFlags.None);
 
-                return true;
+                return !gpResult.IsFailed;
             }
             catch (Exception e)
             {
@@ -1303,14 +1302,14 @@ namespace Obvebex.Common.Core
                 bool bReturn = await ExecuteAddFileGDB(sLocation, sName);
                 string sSubCatchShp = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(GlobalConst.STR_SYS_Shp_Template_Folder_Point) + "\\Map.gdb" + "\\Junction";
                 // Covers element types from Aquifer through Subcatch inclusive. All are built from
-                // the Junction template. Subcatch gets POLYLINE and every other type gets POINT.
+                // the Junction template. Subcatch gets POLYGON and every other type gets POINT.
                 for (int i = GlobalEnum.InfoSWMMElmType.ElmTypeStart; i <= GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch; i++)
                 {
                     string layerName = Obvebex.HaSrvReg.CHaBase.ModelSrv.ElmType2LayerName(i);
                     string geometryType = "POINT";
                     if (i == GlobalEnum.InfoSWMMElmType.ElmTypeSubcatch)
                     {
-                        geometryType = "POLYLINE";
+                        geometryType = "POLYGON";
                     }
                     await CHaProGeoDBSrv.CreateFeatureClass(sLocation + "\\" + sName, layerName, geometryType, sSubCatchShp, pSpatialReference);
                 }
@@ -1348,7 +1347,7 @@ namespace Obvebex.Common.Core
                         WorkspaceConnectionString = sConnectionString,
                         WorkspaceFactory = WorkspaceFactory.FileGDB,
                         Dataset = sLayer,
-                        DatasetType = esriDatasetType.esriDTFeatureDataset
+                        DatasetType = esriDatasetType.esriDTFeatureClass
                     };
                     // The second argument asks Pro to validate the new connection when it is set.
                     pFeatureLayer.SetDataConnection(cimDataConnection, true);
