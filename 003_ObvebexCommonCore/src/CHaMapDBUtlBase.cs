@@ -260,7 +260,7 @@ namespace Obvebex.Common.Core
             int nFldY = -1;
             oTable = CHaXDBSrv.Instance.OpenTableEx(145, -999, -999);
             bRet = oTable != null;
-            if (bRet) bRet = oTable.SeekRecord(sID, oRec);
+            if (bRet) bRet = oTable.SeekRecord(sID, oRec) || oTable.BlankRecord(oRec);
             if (bRet)
             {
                 nFldX = oRec.FindField("X", 1);
@@ -794,7 +794,7 @@ namespace Obvebex.Common.Core
                     FeatureLayer pFeatureLayer = (FeatureLayer)CHaBase.ModelSrv.GetLayerByElmType(pMap, i, "");
                     if (pFeatureLayer != null)
                     {
-                        pFeatureLayer.GetFeatureClass(); // The result of this query is subsequently redundant
+                        await QueuedTask.Run(() => pFeatureLayer.GetFeatureClass()); // The result of this query is subsequently redundant
                         pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeatureLayer, sFilter);
                         if (CHaDataExchangeBase.Instance.UpdateLinksGeo(pFeatureCursor, i == 5))
                         {
@@ -1061,6 +1061,7 @@ namespace Obvebex.Common.Core
                                 {
                                     if (closeNodes[i] == sNodeID) continue;
                                     sCloseID2 = closeNodes[i];
+                                    bFound = false;
                                     for (int j = 1; j <= nLinkCount; j++)
                                     {
                                         if (sCloseID2.ToUpper() == CHaStrHandle.StrTrim(oHnRcs.Item(j).Item(3).Value).ToUpper())
@@ -1069,9 +1070,10 @@ namespace Obvebex.Common.Core
                                             break; // found
                                         }
                                     }
+                                    if (!bFound) break;
                                 }
-                                // sCloseID becomes the last candidate examined, and only if no
-                                // candidate was found to be a linked neighbour.
+                                // sCloseID becomes the first candidate that is not a linked
+                                // neighbour, if there is one.
                                 if (!bFound) sCloseID = sCloseID2;
                             }
                             else if (closeNodes[0] != null) sCloseID = closeNodes[0];
@@ -1555,7 +1557,7 @@ namespace Obvebex.Common.Core
                                         oRecDMLink.Item(1).Value = sLinkId;
                                         oTableDMLink.AppendRecord(oRecDMLink, true, true);
                                     }
-                                    else
+                                    else if (!bSplitted)
                                     {
                                         --nResultPipeCount;
                                     }
@@ -2139,7 +2141,7 @@ namespace Obvebex.Common.Core
                         await QueuedTask.Run(() =>
                         {
                             EditOperation pEditOperation = new EditOperation();
-                            pEditOperation.Callback(async (EditOperation.IEditContext context) =>
+                            pEditOperation.Callback((EditOperation.IEditContext context) =>
                             {
                                 for (i = 0; i <= nTotal - 1; i++)
                                 {
@@ -2168,7 +2170,7 @@ namespace Obvebex.Common.Core
                                         // The filter should return both pipes of the pair. The
                                         // loop below expects exactly two rows, in either order.
                                         sFilter = "MOID='" + EscapeSql(oCrossingPipes[i].oPipe1.sID) + "' or MOID='" + EscapeSql(oCrossingPipes[i].oPipe2.sID) + "'";
-                                        pPipeFeatureCursor = await CHaMapSelection.SearchFeatures(pLinkFeatureClass, sFilter, "", false);
+                                        pPipeFeatureCursor = pLinkFeatureClass.Search(new QueryFilter { WhereClause = sFilter }, false);
 
                                         bOk = (pPipeFeatureCursor != null);
                                         if (bOk)
