@@ -225,12 +225,12 @@ namespace Obvebex.Common.Core
 
                 // The shape is written inside a callback so that reading the row and storing the
                 // new geometry both happen within the edit operation on pFeatureClass.
-                edit.Callback(async (context) =>
+                edit.Callback((context) =>
                 {
                     // Single quotes in the ID are doubled so an ID such as O'1 becomes 'O''1' and
                     // stays one SQL string literal.
                     string sWhere = "MOID = '" + sID.Replace("'", "''") + "'";
-                    using (RowCursor pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeatureClass, sWhere, ""))
+                    using (RowCursor pFeatureCursor = pFeatureClass.Search(new QueryFilter() { WhereClause = sWhere }, false))
                     {
                         if (pFeatureCursor != null)
                         {
@@ -445,8 +445,8 @@ namespace Obvebex.Common.Core
             try
             {
                 // Runs once for every layer order value from LAYER_JUNCTION through LAYER_LINK.
-                // Each pass only queues its work through QueuedTask.Run without awaiting it, so
-                // Hx_DeleteSS below can start before the feature deletes have finished.
+                // Each pass waits for its QueuedTask.Run work, so Hx_DeleteSS below starts only
+                // after the feature deletes have finished.
                 for (int i = GlobalEnum.LayerIndex.LayerIndexJunction; i <= GlobalEnum.LayerIndex.LayerIndexPipe; i++)
                 {
                     DeleteElmentsEx(pMap, bIsDomain, i);
@@ -482,9 +482,10 @@ namespace Obvebex.Common.Core
         {
             // AddIn이라서 BasicFeatureLayer로 타입캐스팅
             BasicFeatureLayer pFeatureLayer = (BasicFeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, nElmType);
+            if (pFeatureLayer == null) return;
 
-            // The task is not awaited, so this method returns before any feature is deleted, and
-            // an exception inside the lambda never reaches the caller.
+            // The task is waited on, so this method returns after the features are deleted, and
+            // an exception inside the lambda reaches the caller.
             QueuedTask.Run(async () =>
             {
                 if (bIsDomain)
@@ -539,7 +540,7 @@ namespace Obvebex.Common.Core
                     DeleteElementInList(pFeatureLayer, OIDList);
                 }
                 return;
-            });
+            }).Wait();
 
             return;
         }
@@ -564,7 +565,7 @@ namespace Obvebex.Common.Core
             return oList;
         }
         // AddIn이라서 BasicFeatureLayer로 타입캐스팅
-        async void DeleteElementInList(BasicFeatureLayer pFeatureLayer, List<long> pList)
+        void DeleteElementInList(BasicFeatureLayer pFeatureLayer, List<long> pList)
         {
             EditOperation edit = new()
             {
@@ -572,7 +573,7 @@ namespace Obvebex.Common.Core
             };
 
             edit.Delete(pFeatureLayer, pList);
-            await edit.ExecuteAsync();
+            edit.Execute();
         }
         /// <summary>
         /// Each feature ID is read from field 2. Empty IDs are skipped. Database records are
