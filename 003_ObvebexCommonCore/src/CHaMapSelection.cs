@@ -2434,8 +2434,6 @@ namespace Obvebex.Common.Core
                             }
                         }//next index
                     } //loop
-                    // Saves all pending project edits, not only edits made here.
-                    await Project.Current.SaveEditsAsync();
                 });
                 returnValue = true;
 
