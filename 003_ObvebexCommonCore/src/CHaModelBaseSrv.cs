@@ -119,12 +119,11 @@ namespace Obvebex.Common.Core
                     }
                     else if (pLayer is GroupLayer)    // Ha GroupLayer akkor rekurzívan meghívjuk
                     {
-                        // Reassigning the parameter does not change the rest of this loop, because
-                        // the loop bound was captured at the start and the indexer reads it again
-                        // only on the next pass.
-                        pCompositLayer = (CompositeLayer)pLayer;
+                        // The nested group is held in its own variable, so the rest of this loop
+                        // still walks the outer group.
+                        var pNewCompositLayer = (CompositeLayer)pLayer;
 
-                        var pRetLayer = GetRasterLayerFromGroupLayer(pMap, pCompositLayer, sLayerName);
+                        var pRetLayer = GetRasterLayerFromGroupLayer(pMap, pNewCompositLayer, sLayerName);
                         if (pRetLayer is object)
                         {
                             pFeatureLayer = pRetLayer;
@@ -610,8 +609,8 @@ namespace Obvebex.Common.Core
                     }
                     else if (pLayer is GroupLayer)    // Ha GroupLayer akkor rekurzívan meghívjuk
                     {
-                        pCompositLayer = (CompositeLayer)pLayer;
-                        Layer pRetLayer = await GetFeatureLayerFromGroupLayer(pMap, pCompositLayer, sFileName, sLayerTitle);
+                        var pNewCompositLayer = (CompositeLayer)pLayer;
+                        Layer pRetLayer = await GetFeatureLayerFromGroupLayer(pMap, pNewCompositLayer, sFileName, sLayerTitle);
                         if (pRetLayer is object)
                         {
                             returnValue = (FeatureLayer)pRetLayer;
