@@ -93,10 +93,15 @@ namespace Obvebex.Common.Core {
                     //-----------------------------------------------------
                     if (await IsTableExists(geodatabase, tableName)) {
                         if (isOverwritten) {
-                            // The table is deleted through a second geodatabase connection, and
-                            // always as a file geodatabase, whatever gdbType was passed. The
-                            // result of the delete is not checked before the create is built.
-                            await DeleteTable(sLocation + "\\" + tableName, GeodatabaseType.FileGeodatabase);
+                            // The table is deleted through this same geodatabase connection, and
+                            // the create is built only when the delete succeeds.
+                            using (TableDefinition oldDefinition = geodatabase.GetDefinition<TableDefinition>(tableName)) {
+                                SchemaBuilder dropBuilder = new SchemaBuilder(geodatabase);
+                                dropBuilder.Delete(new TableDescription(oldDefinition));
+                                if (!dropBuilder.Build()) {
+                                    return false;
+                                }
+                            }
                         }
                         else {
                             return true;
@@ -665,13 +670,12 @@ namespace Obvebex.Common.Core {
 
                     var cancelTokenSource = new CancellationTokenSource();
 
-                    // The tool result is ignored, so this returns true even when DeleteField
-                    // fails. Only an exception yields false.
-                    await Geoprocessing.ExecuteToolAsync("management.DeleteField", toolParams, null,
+                    // This returns false when DeleteField fails or an exception is raised.
+                    IGPResult result = await Geoprocessing.ExecuteToolAsync("management.DeleteField", toolParams, null,
                         cancelTokenSource.Token,
                         (eventName, o) => { }, GPExecuteToolFlags.None);
 
-                    return true;
+                    return !result.IsFailed;
                 }
                 catch (Exception) {
                     return false;
@@ -1044,10 +1048,11 @@ namespace Obvebex.Common.Core {
 
                     return geodatabase;
                 }
-                // Cannot be opened, so remove any leftover folder and create the geodatabase.
+                // Cannot be opened. An existing folder is left untouched and null is returned;
+                // otherwise the geodatabase is created.
                 catch (ArcGIS.Core.Data.Exceptions.GeodatabaseException) {
                     if (Directory.Exists(sLocation + "\\" + sGeodatabaseName)) {
-                        Directory.Delete(sLocation + "\\" + sGeodatabaseName, true);
+                        return null;
                     }
                     // If creation fails here as well, the exception escapes the catch clause and
                     // faults the returned task, rather than returning null.
@@ -1202,11 +1207,12 @@ namespace Obvebex.Common.Core {
                             fields.Add(new FieldDescription(pFields[i]));
                         }
                     }
-                    // The rebuilt description uses only the name and the non-geometry fields, so
-                    // it describes the class as a table.
-                    var tableDescription = new TableDescription(featureClass.GetName(), fields);
+                    // The rebuilt description uses the name, the non-geometry fields and the
+                    // current shape description, so it describes the class as a feature class.
+                    var shapeDescription = new ShapeDescription(featureClass.GetDefinition());
+                    var featureClassDescription = new FeatureClassDescription(featureClass.GetName(), fields, shapeDescription);
 
-                    schemaBuilder.Modify(tableDescription);
+                    schemaBuilder.Modify(featureClassDescription);
 
                     bReturn = schemaBuilder.Build();
                 }

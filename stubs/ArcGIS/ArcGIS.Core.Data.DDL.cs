@@ -24,6 +24,7 @@ namespace ArcGIS.Core.Data.DDL
     public class ShapeDescription
     {
         public ShapeDescription(GeometryType type, SpatialReference sr) { GeometryType = type; SpatialReference = sr; }
+        public ShapeDescription(FeatureClassDefinition def) : this(def.GetShapeType(), def.GetSpatialReference()) { HasZ = def.HasZ(); HasM = def.HasM(); }
         public GeometryType GeometryType { get; set; }
         public SpatialReference SpatialReference { get; set; }
         public bool HasZ { get; set; }
