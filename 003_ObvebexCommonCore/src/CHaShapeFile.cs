@@ -48,6 +48,9 @@ namespace Obvebex.Common.Core
             if (api.FileExists(sPath + "\\" + sFileName + ".shx")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".shx", sDestPath + "\\" + sFileName + ".shx", 0);
             if (api.FileExists(sPath + "\\" + sFileName + ".sbx")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".sbx", sDestPath + "\\" + sFileName + ".sbx", 0);
             if (api.FileExists(sPath + "\\" + sFileName + ".sbn")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".sbn", sDestPath + "\\" + sFileName + ".sbn", 0);
+            if (api.FileExists(sPath + "\\" + sFileName + ".cpg")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".cpg", sDestPath + "\\" + sFileName + ".cpg", 0);
+            if (api.FileExists(sPath + "\\" + sFileName + ".prj")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".prj", sDestPath + "\\" + sFileName + ".prj", 0);
+            if (api.FileExists(sPath + "\\" + sFileName + ".shp.xml")) CHaWinAPI.CopyFile(sPath + "\\" + sFileName + ".shp.xml", sDestPath + "\\" + sFileName + ".shp.xml", 0);
         }
 
         public static FeatureClass? CreateShapeFile(string sFilepath, string sFileName, IReadOnlyList<Field> pFields)
