@@ -314,19 +314,19 @@ namespace Obvebex.Common.Core
                                 {
                                     if (oActTable.RecSeek(sOID))
                                     {
-                                        if (pFeature[3].ToString() != GlobalConst.TYPE_ACTIVE(CHaBase.AppType))
+                                        if (pFeature[3]?.ToString() != GlobalConst.TYPE_ACTIVE(CHaBase.AppType))
                                         {
                                             oActiveOIDSet.Add(pFeature.GetObjectID());
                                             bUpdateFeat = true;
                                         }
                                     }
-                                    else if (pFeature[3].ToString() != GlobalConst.TYPE_INACTIVE(CHaBase.AppType))
+                                    else if (pFeature[3]?.ToString() != GlobalConst.TYPE_INACTIVE(CHaBase.AppType))
                                     {
                                         oInactiveOIDSet.Add(pFeature.GetObjectID());
                                         bUpdateFeat = true;
                                     }
                                 }
-                                else if (pFeature[3].ToString() != GlobalConst.TYPE_ACTIVE(CHaBase.AppType))
+                                else if (pFeature[3]?.ToString() != GlobalConst.TYPE_ACTIVE(CHaBase.AppType))
                                 {
                                     oActiveOIDSet.Add(pFeature.GetObjectID());
                                     bUpdateFeat = true;
@@ -540,6 +540,10 @@ namespace Obvebex.Common.Core
                         if (bIsNode == CHaBase.ModelSrv.IsNodeElm(i))
                         {
                             BasicFeatureLayer pFeatureLayer = (BasicFeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i);
+                            if (pFeatureLayer is null)
+                            {
+                                continue;
+                            }
 
                             RowCursor pFeatureCursor = pFeatureLayer.Search();
                             List<long> pActivOIDSet = new List<long>();
@@ -770,6 +774,11 @@ namespace Obvebex.Common.Core
                         if (bIsNode == CHaBase.ModelSrv.IsNodeElm(i))
                         {
                             FeatureLayer pFeatureLayer = (FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, i);
+                            if (pFeatureLayer is null)
+                            {
+                                continue;
+                            }
+
                             var values = string.Empty;
                             string sql = string.Empty;
                             if (m_bIsDomain)
@@ -782,7 +791,7 @@ namespace Obvebex.Common.Core
                                     values = string.Join(",", pDomainOIDSet.Select(value => $"'{value.Replace("'", "''")}'"));
 
                                     // Construct an SQL update statement
-                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Domain} WHERE MOTYPE <> {sType_Domain} AND MOID IN ({values})";
+                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Domain} WHERE (MOTYPE IS NULL OR MOTYPE <> {sType_Domain}) AND MOID IN ({values})";
                                     await ExecuteStatement(pFeatureLayer, sql);
                                 }
 
@@ -797,12 +806,12 @@ namespace Obvebex.Common.Core
                                         values = string.Join(",", pActivOIDSet.Select(value => $"'{value.Replace("'", "''")}'"));
 
                                         // Construct an SQL update statement
-                                        sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Active} WHERE MOTYPE <> {sType_Active} AND MOID IN ({values})";
+                                        sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Active} WHERE (MOTYPE IS NULL OR MOTYPE <> {sType_Active}) AND MOID IN ({values})";
                                         await ExecuteStatement(pFeatureLayer, sql);
                                     }
 
                                     // update the rest to inactive
-                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_InActive} WHERE MOTYPE <> {sType_InActive}";
+                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_InActive} WHERE (MOTYPE IS NULL OR MOTYPE <> {sType_InActive})";
                                     if (pDomainOIDSet.Any() || pActivOIDSet.Any())
                                     {
                                         values = string.Join(",", (pDomainOIDSet.Concat(pActivOIDSet)).Select(value => $"'{value.Replace("'", "''")}'"));
@@ -817,7 +826,7 @@ namespace Obvebex.Common.Core
                                     // active. values still holds the domain ID list from above, so
                                     // when the domain is empty the NOT IN clause is left off and
                                     // every feature becomes active.
-                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Active} WHERE MOTYPE <> {sType_Active}";
+                                    sql = $"UPDATE {pFeatureLayer.Name} SET MOTYPE = {sType_Active} WHERE (MOTYPE IS NULL OR MOTYPE <> {sType_Active})";
                                     if (!string.IsNullOrWhiteSpace(values))
                                     {
                                         sql += $" AND MOID NOT IN ({values})";
@@ -1141,7 +1150,7 @@ namespace Obvebex.Common.Core
                     var values = string.Join(",", oidSet.Select(value => $"{value}"));
 
                     // Construct an SQL update statement
-                    string sql = $"UPDATE {pFeatLyr.Name} SET MOTYPE = {moType} WHERE MOTYPE <> {moType} AND OBJECTID IN ({values})";
+                    string sql = $"UPDATE {pFeatLyr.Name} SET MOTYPE = {moType} WHERE (MOTYPE IS NULL OR MOTYPE <> {moType}) AND OBJECTID IN ({values})";
                     await ExecuteStatement(pFeatLyr, sql);
                 }
 
