@@ -1230,7 +1230,7 @@ namespace Obvebex.Common.Core
 
                             // On a joined class, MOTYPE must be qualified with the original class
                             // name. For example, "Pipe" gives "Pipe.MOTYPE <> 2".
-                            if (pFeatCls.IsJoinedTable())
+                            if (pFeatCls != null && pFeatCls.IsJoinedTable())
                             {
                                 using (var pFeatClsOrig = await CHaLayerSrv.GetOriginalFeatureClass(pFeatCls))
                                 {
