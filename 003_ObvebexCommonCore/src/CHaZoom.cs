@@ -156,8 +156,12 @@ namespace Obvebex.Common.Core
             if (pExtent == null)
                 return ;
 
+            MapView pActive = MapView.Active;
+            if (pActive == null)
+                return ;
+
         await QueuedTask.Run(() => {
-                MapView.Active.Map.CalculateFullExtent();
+                pActive.Map.CalculateFullExtent();
 
                 double rPer;
 
@@ -207,11 +211,11 @@ namespace Obvebex.Common.Core
             });
             // pExtent is captured by the queued lambda, so the adjusted value is ready once the
             // await completes.
-            await MapView.Active.ZoomToAsync(pExtent);
+            await pActive.ZoomToAsync(pExtent);
             if (bFlash)
                 {
                 Application.DoEvents();
-                CHaCommonMapUtl.FlashShape (pActElm.m_oShape, MapView.Active);
+                CHaCommonMapUtl.FlashShape (pActElm.m_oShape, pActive);
                 }
 
         }
