@@ -590,8 +590,8 @@ namespace Obvebex.Common.Core.Classes
 
 				if (nRow == -1)
 				{
-					nRow = 1;
-					nRow2 = sp.ActiveSheet.RowCount;
+					nRow = 0;
+					nRow2 = sp.ActiveSheet.RowCount - 1;
 				}
 
 				frmBlockEdit fr = new frmBlockEdit();
