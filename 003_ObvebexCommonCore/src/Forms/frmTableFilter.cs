@@ -209,7 +209,10 @@ namespace Obvebex.Common.Core.Forms
 
                 pDBRelate = CHaXDBSrv.Instance.GetDBRelate();
                 if (pDBRelate == null)
+                {
                     Close();
+                    return;
+                }
 
                 try
                 {
@@ -230,12 +233,13 @@ namespace Obvebex.Common.Core.Forms
                     var xdbFld = new DataAccess.HnField();
 
                     //Get the type of the field
-                    if (!pDBRelate.Top()) Close();
+                    if (!pDBRelate.Top()) { Close(); return; }
 
                     if (pDBRelate.FetchField(1, iRel, xdbFld) == false)
                     {
                         MessageBox.Show(Properties.Resources.STR_Invalid_field + FieldName);
                         Close();
+                        return;
                     }
 
                     //Get the value of the field
