@@ -380,10 +380,14 @@ namespace Obvebex.Common.Core
 				}
 				else
 				{
-					// make the item before the deleted one the active item
+					// make the item before the deleted one (or the new first item) the active item
 					if (iActItem > 0)
 					{
 						lstView_ItemClick(lstView.Items[iActItem - 1]);
+					}
+					else
+					{
+						lstView_ItemClick(lstView.Items[0]);
 					}
 				}
 
