@@ -274,7 +274,8 @@ namespace NorvaTix.EngineRun {
         /// together with the file downloads.
         /// </summary>
         protected virtual async Task FinishJob(HttpClient jobClient, HttpClient resultClient, HttpClient downloadClient) {
-            tasks[string.Empty] = PollJob(jobClient);
+            lock (tasks)
+                tasks[string.Empty] = PollJob(jobClient);
             using var response = await resultClient.GetAsync($"results/modeldbs/{document.DbId}/resultsets/{document.ResultId}/files");
             if (!response.IsSuccessStatusCode) {
                 document.Status = "";
@@ -335,7 +336,10 @@ namespace NorvaTix.EngineRun {
         protected virtual async Task DownloadOutputs(FileResult[] results, HttpClient client) {
             foreach (var result in results)
                 DownloadFile(result.Filename, client);
-            await Task.WhenAll(tasks.Values);
+            Task[] pending;
+            lock (tasks)
+                pending = tasks.Values.ToArray();
+            await Task.WhenAll(pending);
         }
 
         /// <summary>
@@ -356,7 +360,7 @@ namespace NorvaTix.EngineRun {
                     var message = "Downloading " + filename;
                     using var response = await client.GetAsync(filename, HttpCompletionOption.ResponseHeadersRead);
                     if (response.IsSuccessStatusCode) {
-                        using var stream = File.OpenWrite(path);
+                        using var stream = File.Create(path);
                         using var copying = response.Content.CopyToAsync(stream);
                         ReportProgress(document.Status, -1, message);
                         await copying;
