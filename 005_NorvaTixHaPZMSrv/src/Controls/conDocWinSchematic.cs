@@ -527,18 +527,24 @@ namespace NorvaTix.HaPZMSrv.Controls
 
             if (frm.ShowDialog() == DialogResult.OK)
             {
-                // The control is disabled during SaveToXml so it cannot be used mid-save. If the
-                // save throws, it stays disabled.
+                // The control is disabled during SaveToXml so it cannot be used mid-save. It is
+                // enabled again even if the save throws.
                 base.Enabled = false;
-                this.dgvPZM.SaveToXml(frm.FileName);
-                CMsgSrv.Instance.Msg("Save Schematic Configuration File to " + frm.FileName + ".",
-                  CHaMsgInfo.MsgType.Normal,
-                  CHaMsgInfo.MsgPlace.Both,
-                  MsgBoxStyle.Information,
-                  false,
-                  true,
-                  "System Schematics");
-                base.Enabled = true;
+                try
+                {
+                    this.dgvPZM.SaveToXml(frm.FileName);
+                    CMsgSrv.Instance.Msg("Save Schematic Configuration File to " + frm.FileName + ".",
+                      CHaMsgInfo.MsgType.Normal,
+                      CHaMsgInfo.MsgPlace.Both,
+                      MsgBoxStyle.Information,
+                      false,
+                      true,
+                      "System Schematics");
+                }
+                finally
+                {
+                    base.Enabled = true;
+                }
             }
         }
 
