@@ -240,8 +240,8 @@ namespace NorvaTix.HaPZMSrv.Forms
 				// automatic leaves the earlier custom values in the settings untouched.
 				if(this._settings.ScaleOpt == ScaleOption.Custom)
 				{
-					this._settings.MaxScale = Math.Abs(Convert.ToSingle(CHaStrHandle.Obj2Dbl(this.txtMaxScale.Text)));	
-					this._settings.MinScale = Math.Abs(Convert.ToSingle(CHaStrHandle.Obj2Dbl(this.txtMinScale.Text)));	
+					this._settings.MaxScale = Convert.ToSingle(CHaStrHandle.Obj2Dbl(this.txtMaxScale.Text));	
+					this._settings.MinScale = Convert.ToSingle(CHaStrHandle.Obj2Dbl(this.txtMinScale.Text));	
 					this._settings.TickInterval = Math.Abs(Convert.ToSingle(CHaStrHandle.Obj2Dbl(this.txtTickInterval.Text)));	
 				}
 
