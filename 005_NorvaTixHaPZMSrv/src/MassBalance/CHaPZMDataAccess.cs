@@ -316,7 +316,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         // The adjacency table is searched by zone ID for every element. Its column
                         // 2 is then matched against the element's column 2 ID. The first match
                         // supplies AdjacentZone. With no match, AdjacentZone stays at its default.
-                        int nAdjRec = oAdjTable.SeekRecSet(oZonID, oAdjRecSet, 1, true);
+                        int nAdjRec = (oAdjTable == null) ? 0 : oAdjTable.SeekRecSet(oZonID, oAdjRecSet, 1, true);
                         for(int m = 1; m <= nAdjRec; m++){
                             HnRecord oAdjRec = oAdjRecSet.Item(m);
                             if (oAdjRec.Item(2) == null)
