@@ -98,10 +98,9 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             m_pageWidth = this.Page.Width;
             m_pageHeight = this.Page.Height;
 
-            // m_pageWidth and m_pageHeight are ints, so this is integer division: any page wider
-            // than it is tall gives 0, and the else branch runs. A page of 600x800 gives 1, which
-            // is greater than 0.75, so the width limits the content.
-            if (m_pageHeight / m_pageWidth > m_contentRatio)
+            // The page's width/height ratio is compared with m_contentRatio in floating point. A
+            // page narrower than 3:4, such as 600x1000, gives 0.6, so the width limits the content.
+            if ((float)m_pageWidth / m_pageHeight < m_contentRatio)
             {
                 // The content is 90% of the limiting page side, and the other side comes from
                 // m_contentRatio (width/height = 0.75). For an 800 px wide page, the content is
@@ -148,8 +147,8 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             double minZ = zone.MinElevation;
             double maxZ = zone.MaxElevation;
             // When a zone has a single elevation, the lower label reads 0 so that the two bounds
-            // still differ. Only the local copy changes here; DrawElements sets the zone's own
-            // MinElevation to 0 for the same case.
+            // still differ. Only the local copy changes here; DrawElements uses a local lower
+            // bound of 0 for the same case.
             if (zone.MinElevation == zone.MaxElevation)
             {
                 minZ = 0;
@@ -262,17 +261,17 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             int lastType = -1;
             int lastinout = -1;
             int shownElements = 0;
-            // This writes to the zone object itself. It keeps the divisor below non-zero, and it
-            // also changes MinElevation for the later elevation tests and for any later draw of
-            // the same zone.
+            // A local lower bound keeps the divisor below non-zero and is used for the later
+            // elevation tests; the zone object itself is not changed.
+            double minElevation = zone.MinElevation;
             if (zone.MinElevation == zone.MaxElevation)
             {
-                zone.MinElevation = 0;
+                minElevation = 0;
             }
             // i is pixels per elevation unit, so an elevation e maps to y = B - i*(e -
             // MinElevation). For a box 400 px high covering 100..300, i is 2 and e = 200 lands 200
             // px above the bottom.
-            double i = m_boxHeight / (zone.MaxElevation - zone.MinElevation);
+            double i = m_boxHeight / (zone.MaxElevation - minElevation);
             // This first pass only counts groups. Elements that come one after another with the
             // same whole-number elevation and the same direction share one leader line. A group is
             // counted only where one of those differs from the previous shown element.
@@ -448,7 +447,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         // group.
                         if ((Int32)lastEle != element.Elevation)
                         {
-                            elementHeight = B - i * (element.Elevation - zone.MinElevation);
+                            elementHeight = B - i * (element.Elevation - minElevation);
                             Pen pl = new Pen(Color.Black);
                             AdjustableArrowCap aL = new AdjustableArrowCap(5, 10);
                             pl.CustomEndCap = aL;
@@ -514,7 +513,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         }
                         // Elevations equal to the zone bounds are already printed by DrawBox, so
                         // only elevations strictly between the bounds get a label inside the box.
-                        if (element.Elevation > zone.MinElevation && element.Elevation < zone.MaxElevation)
+                        if (element.Elevation > minElevation && element.Elevation < zone.MaxElevation)
                         {
                             //绘出元素的标高标签
                             System.Drawing.StringFormat sfr = new System.Drawing.StringFormat();
@@ -579,8 +578,8 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             pl.CustomEndCap = aL;
                             if (element.InOut == PZMInOut.Out)
                             {
-                                // bIn is false here, so DrawLineArrow puts the arrowhead on the
-                                // other end of the vertical leg to suit a line below the box.
+                                // bIn is false here, so DrawLineArrow draws the vertical leg
+                                // first, with the arrowhead away from the box, for a line below it.
                                 DrawLineArrow(g, endY, B, R + firstLabelX, elementHeight, false);
                             }
                             else
@@ -682,9 +681,9 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             // An element at the minimum elevation attaches exactly at the bottom
                             // edge. Otherwise it is placed on the same elevation scale as the left
                             // side.
-                            if (element.Elevation != zone.MinElevation)
+                            if (element.Elevation != minElevation)
                             {
-                                elementHeight = B - i * (element.Elevation - zone.MinElevation);//最小点等于左下角点
+                                elementHeight = B - i * (element.Elevation - minElevation);//最小点等于左下角点
                             }
                             else
                             {//如果和海拔最小值相同，将其连接到最底部的box底部
@@ -750,7 +749,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(offefSymbol + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
                             preX = preX + m_textPadding + symbolSize.Width;
                         }
-                        if (element.Elevation > zone.MinElevation && element.Elevation < zone.MaxElevation)
+                        if (element.Elevation > minElevation && element.Elevation < zone.MaxElevation)
                         {
                             //绘出元素的标高标签
                             System.Drawing.StringFormat sfa = new System.Drawing.StringFormat();
@@ -768,8 +767,8 @@ namespace NorvaTix.HaPZMSrv.MassBalance
         }
 
         /// <summary>
-        /// This draws a two-segment elbow line. The test picks which segment goes first, so the
-        /// arrowhead always lands on the vertical leg at the end nearer the box. For an element
+        /// This draws a two-segment elbow line. The test picks which segment goes first and
+        /// where the arrowhead lands, so an outgoing line points away from the box. For an element
         /// above the box (bIn true), the arrow is placed so the vertical leg meets the box's top
         /// edge.
         /// </summary>
@@ -780,8 +779,8 @@ namespace NorvaTix.HaPZMSrv.MassBalance
             {
                 System.Drawing.Pen pl = new Pen(Color.Black);
                 System.Drawing.Drawing2D.AdjustableArrowCap aL = new AdjustableArrowCap(5, 10);
-                pl.CustomStartCap = aL;
-                // Vertical leg first, with the arrowhead at its start, then the horizontal run at
+                pl.CustomEndCap = aL;
+                // Vertical leg first, with the arrowhead at its end, then the horizontal run at
                 // endY.
                 g.DrawLine(pl, System.Convert.ToSingle(startX), System.Convert.ToSingle(startY), System.Convert.ToSingle(startX), System.Convert.ToSingle(endY));
                 g.DrawLine(System.Drawing.Pens.Black, System.Convert.ToSingle(startX), System.Convert.ToSingle(endY), System.Convert.ToSingle(endX), System.Convert.ToSingle(endY));
