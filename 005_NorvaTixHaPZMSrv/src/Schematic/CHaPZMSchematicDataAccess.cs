@@ -1272,6 +1272,10 @@ namespace NorvaTix.HaPZMSrv.Schematic
         public Reservior SetReservior(string id, NetworkElement startElem)
         {
             Reservior reservior = null;
+            if (startElem == null)
+            {
+                return reservior;
+            }
 
             int reservoirType = 56;
             XDBTable reservoirAtt = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(reservoirType);
@@ -1392,6 +1396,10 @@ namespace NorvaTix.HaPZMSrv.Schematic
         {
             XDBTable linkSchemaAtt = null;
             Pump pump = null;
+            if (startElem == null)
+            {
+                return pump;
+            }
 
             int pumpType = 58;
             XDBTable pumpAtt = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(pumpType);
@@ -1442,16 +1450,16 @@ namespace NorvaTix.HaPZMSrv.Schematic
                     return pump;
                 }
                 HnRecSet linkRecSet = new HnRecSet();
-                linkSchemaAtt.Query(sWhere, "ID", linkRecSet, 1, true);
+                int linkCount = linkSchemaAtt.Query(sWhere, "ID", linkRecSet, 1, true);
                 bool forWard = false;
                 // Columns 2 and 3 of the link record are compared as the FROM and TO ends. Both
                 // ends must match for the link to count as forward, and anything else is treated
                 // as reversed.
-                if (id == CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(3).Value) && lastElemID == CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(2).Value))
+                if (linkCount >= 1 && id == CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(3).Value) && lastElemID == CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(2).Value))
                 {
                     forWard = true;
                 }
-                string linkID = CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(1).Value);
+                string linkID = linkCount >= 1 ? CHaStrHandle.StrTrim(linkRecSet.Item(1).Item(1).Value) : string.Empty;
 
                 int linkStatus = 57;
                 statusRecAtt = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(linkStatus);
@@ -1461,7 +1469,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
 
                 // The status value stays 0 when the link has no record in table type 57, and 0
                 // always ends in None below.
-                if (statusRecAtt.SeekRecord(linkID, rec3, DBConst.XDBRecAccept.RECCONST_EQUAL, true))
+                if (linkCount >= 1 && statusRecAtt.SeekRecord(linkID, rec3, DBConst.XDBRecAccept.RECCONST_EQUAL, true))
                 {
                     value = rec3.Item(2).ToInt32;
                 }
@@ -1586,6 +1594,10 @@ namespace NorvaTix.HaPZMSrv.Schematic
         {
             XDBTable linkSchemaAtt = null;
             Valve valve = null;
+            if (startElem == null)
+            {
+                return valve;
+            }
 
             int valveType = 59;
             XDBTable valveAtt = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(valveType);
@@ -1633,13 +1645,13 @@ namespace NorvaTix.HaPZMSrv.Schematic
                     return valve;
                 }
                 HnRecSet res1 = new HnRecSet();
-                linkSchemaAtt.Query(sWhere, "ID", res1, 1, true);
+                int linkCount = linkSchemaAtt.Query(sWhere, "ID", res1, 1, true);
                 bool forWard = false;
-                if (id == CHaStrHandle.StrTrim(res1.Item(1).Item(3).Value) && lastElemID == CHaStrHandle.StrTrim(res1.Item(1).Item(2).Value))
+                if (linkCount >= 1 && id == CHaStrHandle.StrTrim(res1.Item(1).Item(3).Value) && lastElemID == CHaStrHandle.StrTrim(res1.Item(1).Item(2).Value))
                 {
                     forWard = true;
                 }
-                string linkID = CHaStrHandle.StrTrim(res1.Item(1).Item(1).Value);
+                string linkID = linkCount >= 1 ? CHaStrHandle.StrTrim(res1.Item(1).Item(1).Value) : string.Empty;
 
                 int linkStatus = 57;
                 statusRecAtt = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(linkStatus);
@@ -1647,7 +1659,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
                 HnRecord rec3 = new HnRecord();
                 int value = 0;
 
-                if (statusRecAtt.SeekRecord(linkID, rec3, DBConst.XDBRecAccept.RECCONST_EQUAL, true))
+                if (linkCount >= 1 && statusRecAtt.SeekRecord(linkID, rec3, DBConst.XDBRecAccept.RECCONST_EQUAL, true))
                 {
                     value = rec3.Item(2).ToInt32;
                 }
@@ -1740,6 +1752,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
             pipe.ZoneID = CHaStrHandle.StrTrim(oRec.Item(1).Value);
             pipe.ID = CHaStrHandle.StrTrim(oRec.Item(2).Value);
             pipe.OriginalInOut = (PZMInOut)oRec.Item(3).ToInt32;
+            pipe.InOut = (PZMInOut)oRec.Item(3).ToInt32;
             pipe.Elevation = oRec.Item(4).ToDouble;
             pipe.Flow = oRec.Item(5).ToDouble;
             // An empty status is read as "Closed", and that in turn sets InOut to None below. For
