@@ -49,7 +49,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
             {
                 for (int iType = 0; iType <= 5; iType++)
                 {
-                    Map pMap = MapView.Active.Map;
+                    Map pMap = MapView.Active?.Map;
                     if (pMap == null) return;
 
                     string lyrName = CHaModelBaseSrv.Instance.ElmType2LayerName(iType);
@@ -103,7 +103,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
 
             await QueuedTask.Run(async () =>
             {
-                Map pMap = MapView.Active.Map;
+                Map pMap = MapView.Active?.Map;
                 if (pMap == null) return;
 
                 for (int iType = 0; iType <= 5; iType++)
@@ -165,7 +165,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
 
             await QueuedTask.Run(async () =>
             {
-                Map pMap = MapView.Active.Map;
+                Map pMap = MapView.Active?.Map;
                 if (pMap == null) return;
 
                 Feature feat = null;
