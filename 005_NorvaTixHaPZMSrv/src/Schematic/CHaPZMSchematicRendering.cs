@@ -338,6 +338,7 @@ namespace NorvaTix.HaPZMSrv.Schematic {
 
             if(_settings != null) {
                 this._diagramView.Diagram.ShadowsStyle = _settings.ShadowStyle;
+                _zoneWidth = _settings.ZoneWidth;
                 if(_settings.AutoSpacing) {
                     _linkLength = nZoneCount == 1
                                 ? 0
@@ -803,12 +804,12 @@ namespace NorvaTix.HaPZMSrv.Schematic {
                                 this._addedDeviceUI[existedID].NetWorkElements.Add(element);
                                 ShapeNode docentNode = this._addedDeviceUI[existedID].DeviceNode;
                                 docentNode.ToolTip = docentNode.ToolTip + ", " + element.ID;
-                                // continue only skips the rest when the element is new to this
-                                // device. An already-known element falls through without updating
-                                // preElement or preDeviceUI.
-                                continue;
+                                // Either way the element becomes the chain predecessor, and no
+                                // device or link is created for it.
                             }
-
+                            preElement = element;
+                            preDeviceUI = this._addedDeviceUI[existedID];
+                            continue;
                         } else {
                             DeviceUI deviceUI = null;
                             if(element.Elevation > zone.MaxElevation) {
