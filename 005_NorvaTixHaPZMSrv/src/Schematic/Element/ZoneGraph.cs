@@ -54,6 +54,9 @@ namespace NorvaTix.HaPZMSrv.Schematic.Element
         public bool BuildPressureZoneGraph()
         {
             Initialized = false;
+            _zoneConnectionMap.Clear();
+            _top = double.MinValue;
+            _bottom = double.MaxValue;
             XDBTable pzmAdjTable = null;
             HnRecord pzmAdjRec = null;
 
