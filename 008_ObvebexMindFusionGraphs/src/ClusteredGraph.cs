@@ -411,7 +411,7 @@ namespace Obvebex.MindFusion.Graphs {
             // inclusion tree are left unchanged.
             ClusteredGraph copy = new ClusteredGraph(this);
             ClusteredEmbedding embedding = copy.DoGetEmbedding();               // we tell the copy to do get the embedding
-            return null;
+            return embedding;
         }
 
         private ClusteredEmbedding DoGetEmbedding() {
@@ -555,10 +555,10 @@ namespace Obvebex.MindFusion.Graphs {
                     if (inducedVertex == lambda)                                // lambda is unique to each induced graph - ignore it: it's not in underlyingGraph
                         continue;
                     Vertex originalVertex = inducedGraph.vertexCopyToOrigMap[inducedVertex];
-                    if (allHubs.Contains(inducedVertex))                        // keep only hubs in the induced graph
+                    if (allHubs.Contains(originalVertex))                        // keep only hubs in the induced graph
                         clusterHubs[cluster].Add(originalVertex);
-                    if (wheelGraphVertexToClusterMap.ContainsKey(inducedVertex))
-                        clusterWheelVerticesToClusterMap[cluster][originalVertex] = wheelGraphVertexToClusterMap[inducedVertex];
+                    if (wheelGraphVertexToClusterMap.ContainsKey(originalVertex))
+                        clusterWheelVerticesToClusterMap[cluster][originalVertex] = wheelGraphVertexToClusterMap[originalVertex];
                     underlyingGraph.RemoveVertex(originalVertex);
                 }
 
@@ -752,23 +752,25 @@ namespace Obvebex.MindFusion.Graphs {
             while (clusterStack.Count > 0) {
                 TreeNode<Vertex> cluster2 = clusterStack.Pop();
                 Graph cluster2Graph = clusterToInducedSubgraphMap[cluster2];
-                Graph partialGraph = clusterToConnectingBlockMap[cluster2];
+                Graph partialGraph = clusterToConnectingBlockMap.ContainsKey(cluster2) ? clusterToConnectingBlockMap[cluster2] : null;
+                Vertex cluster2Lambda;
+                clusterToVirtualSinkMap.TryGetValue(cluster2, out cluster2Lambda);
                 Set<Vertex> cluster2hubs = clusterHubs[cluster2];
                 Dictionary<Vertex, TreeNode<Vertex>> cluster2wheel = clusterWheelVerticesToClusterMap[cluster2];
 
                 List<Vertex> verticesToRemove = new List<Vertex>();
                 foreach (Vertex ugv in underlyingGraph.Vertices) {
                     // The tag map is used because the tree's children lists are changed during
-                    // expansion; a vertex without a tag would throw here.
-                    if (wheelGraphVertexToClusterMap[ugv] == cluster2)                  // do not call "cluster2.children.contains" !!!
+                    // expansion; a vertex without a tag is skipped.
+                    if (wheelGraphVertexToClusterMap.ContainsKey(ugv) && wheelGraphVertexToClusterMap[ugv] == cluster2)                  // do not call "cluster2.children.contains" !!!
                         verticesToRemove.Add(ugv);
                 }
                 // Reattaches the cluster that was removed from its parent during contraction.
                 cluster2.Parent.Children.Add(cluster2);
                 foreach (Vertex cluster2GraphVertex in cluster2Graph.Vertices) {
                     // A cluster whose lambda was removed has no entry in clusterToVirtualSinkMap,
-                    // so this lookup throws KeyNotFoundException for it.
-                    if (cluster2GraphVertex == clusterToVirtualSinkMap[cluster2])
+                    // so cluster2Lambda is null for it.
+                    if (cluster2GraphVertex == cluster2Lambda)
                         continue;                                       // do not place the lambda vertex in the underlying graph
                     Vertex underlyingGraphVertex = cluster2Graph.vertexCopyToOrigMap[cluster2GraphVertex];
                     underlyingGraph.Vertices.Add(underlyingGraphVertex);
@@ -782,11 +784,11 @@ namespace Obvebex.MindFusion.Graphs {
                 // being added twice.
                 Set<Edge> addedInducedEdges = new Set<Edge>();
                 foreach (Vertex cluster2GraphVertex in cluster2Graph.Vertices) {
-                    if (cluster2GraphVertex == clusterToVirtualSinkMap[cluster2])           // do not consider edges to the lambda vertex
+                    if (cluster2GraphVertex == cluster2Lambda)           // do not consider edges to the lambda vertex
                         continue;
                     foreach (Edge cluster2Edge in cluster2GraphVertex.Edges) {
                         Vertex othercluster2GraphVertex = cluster2Edge.GetOtherEnd(cluster2GraphVertex);
-                        if (othercluster2GraphVertex != clusterToVirtualSinkMap[cluster2]
+                        if (othercluster2GraphVertex != cluster2Lambda
                             && !addedInducedEdges.Contains(cluster2Edge))
                         {
                             Edge underlyingGraphEdge = cluster2Graph.edgeCopyToOrigMap[cluster2Edge];
@@ -803,7 +805,7 @@ namespace Obvebex.MindFusion.Graphs {
                 foreach (Vertex wheelVertex in verticesToRemove) {
                     foreach (Edge edge in wheelVertex.Edges) {
                         Vertex otherVertex = edge.GetOtherEnd(wheelVertex);
-                        if (wheelGraphVertexToClusterMap[otherVertex] != cluster2) {
+                        if (!wheelGraphVertexToClusterMap.ContainsKey(otherVertex) || wheelGraphVertexToClusterMap[otherVertex] != cluster2) {
                             outerInducedGraphEdge = edge;
                             outerHub = wheelVertex;
                             break;
@@ -828,7 +830,7 @@ namespace Obvebex.MindFusion.Graphs {
                     currEdge = embedding[outerHub][tempIdx];
                     Vertex otherVertex = currEdge.GetOtherEnd(outerHub);
                     tempIdx = embedding[otherVertex].IndexOf(currEdge);
-                    if (wheelGraphVertexToClusterMap[otherVertex] != cluster2) {
+                    if (!wheelGraphVertexToClusterMap.ContainsKey(otherVertex) || wheelGraphVertexToClusterMap[otherVertex] != cluster2) {
                         if (currEdge != outerInducedGraphEdge)                  // the cycle is complete when we are back to this edge
                             virtualEmbeddingEdgeOrder.Add(currEdge);
                         idx = (idx + 1) % embedding[outerHub].Count;
@@ -886,10 +888,11 @@ namespace Obvebex.MindFusion.Graphs {
                         embedding[originalVertex].Add(originalEdge);
 
                         // Border edges are placed in front of the wheel edge that stood for them
-                        // in this vertex's order, so they take over its position.
+                        // in the outer vertex's order, so they take over its position.
                         if (partialEmbeddingVirtualEdgeOrder.Contains(inducedEdge)) {
-                            int tIndex = embedding[originalVertex].IndexOf(virtualWheelEdgeMap[originalEdge]);
-                            embedding[originalVertex].Insert(tIndex, originalEdge);
+                            Vertex outerVertex = originalEdge.GetOtherEnd(originalVertex);
+                            int tIndex = embedding[outerVertex].IndexOf(virtualWheelEdgeMap[originalEdge]);
+                            embedding[outerVertex].Insert(tIndex, originalEdge);
                             // Added here so that border edges are not in the graph while the walk
                             // above runs around the wheel.
                             underlyingGraph.AddEdge(originalEdge);                      // we do not add connecting edges before, so as to not pollute the graph
