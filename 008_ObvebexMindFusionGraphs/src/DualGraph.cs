@@ -403,8 +403,9 @@ namespace Obvebex.MindFusion.Graphs
                   faces.Add(newFace);
                   faces.Add(revFace);
 
-                  // Reads the incident-face cache, so it throws when caching was off even though
-                  // the block above checks for null.
+                  // Reads the incident-face cache, so it runs only when caching was on, like the
+                  // block above.
+                  if (incidentFaces != null)
                   foreach (Vertex faceVertex in newFace.GetVertices())
                   {
                         List<Face> vertexFaces = GetIncidentFaces(faceVertex);
@@ -414,6 +415,7 @@ namespace Obvebex.MindFusion.Graphs
                         }
                   }
 
+                  if (incidentFaces != null)
                   foreach (Vertex faceVertex in revFace.GetVertices())
                   {
                         List<Face> vertexFaces = GetIncidentFaces(faceVertex);
