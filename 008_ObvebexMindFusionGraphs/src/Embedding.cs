@@ -15,6 +15,7 @@ namespace Obvebex.MindFusion.Graphs
             Graph graph;
             List<Face> faces;
             Dictionary<Edge, Face> faceOnLeftMap, faceOnRightMap;
+            Dictionary<Edge, Edge> edgeMap;
             Face externalFace;
 
             /// <summary> 
@@ -37,6 +38,7 @@ namespace Obvebex.MindFusion.Graphs
             {
                   this.graph = copy.graph;
                   embedding = copy.embedding;
+                  edgeMap = copy.edgeMap;
             }
 
             /// <summary>
@@ -46,6 +48,7 @@ namespace Obvebex.MindFusion.Graphs
             public Embedding(Embedding copy, Dictionary<Vertex, Vertex> vertexCopyToOrigMap, Dictionary<Edge, Edge> edgeCopyToOrigMap)
             {
                   this.graph = copy.graph;
+                  this.edgeMap = edgeCopyToOrigMap;
                   embedding = new Dictionary<Vertex, List<Edge>>();
 
                   foreach (Vertex v in copy.embedding.Keys)
@@ -400,8 +403,13 @@ namespace Obvebex.MindFusion.Graphs
 
                   // Each undirected edge bounds one face per side; a side already mapped belongs
                   // to a face found earlier.
-                  foreach (Edge edge in graph.Edges)
+                  foreach (Edge graphEdge in graph.Edges)
                   {
+                        Edge edge = edgeMap != null ? edgeMap[graphEdge] : graphEdge;
+                        // A mapped copy drops the copy's edges at vertices removed from it, such
+                        // as a temporary hub.
+                        if (edgeMap != null && (!embedding.ContainsKey(edge.Origin) || !embedding.ContainsKey(edge.Destination)))
+                              continue;
                         // if the edge is not on any face, enumerate the face for this edge 
                         if (!faceOnRightMap.ContainsKey(edge))
                               faces.Add(EnumerateFaceEdges(edge, edge.Origin));
