@@ -60,12 +60,13 @@ namespace Obvebex.MindFusion.Graphs
                     var p = points[i];
                     var c = points[(i + 1) % points.Count];
                     var n = points[(i + 2) % points.Count];
+                    var turn = (c.X - p.X) * (n.Y - c.Y) - (c.Y - p.Y) * (n.X - c.X);
 
                     if (p.X > n.X)
                     {
                         if (p.Y == n.Y)
                             angles[i] = Math.PI;
-                        else if (p.Y < n.Y)
+                        else if (turn > 0)
                             angles[i] = Math.PI / 2;
                         else
                             angles[i] = 3 * Math.PI / 2;
@@ -74,7 +75,7 @@ namespace Obvebex.MindFusion.Graphs
                     {
                         if (p.Y == n.Y)
                             angles[i] = 0;
-                        else if (p.Y < n.Y)
+                        else if (turn < 0)
                             angles[i] = 3 * Math.PI / 2;
                         else
                             angles[i] = Math.PI / 2;
