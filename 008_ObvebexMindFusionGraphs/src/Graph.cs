@@ -279,8 +279,12 @@ namespace Obvebex.MindFusion.Graphs {
             backMostEdges = CreateIdArray(vertices.Count, -1);
 
             for (int i = 0; i < vertices.Count; i++)
-                if (searchOrder[i] == -1)
+                if (searchOrder[i] == -1) {
+                    // The previous root's part is closed before a new separate part is searched.
+                    if (visitedVertices.Count > 0)
+                        StackToComponent(0);
                     EdgeConnectivityDfs(i, i);
+                }
 
             // Whatever is left on the stack after all searches (the root's part) forms the last
             // component. Passing 0 pops every vertex whose lowpoint is at or after DFS number 0,
