@@ -582,8 +582,9 @@ public class PQTree<T>
             }
         }
 
-        // partialChild2 is destroyed here even if the merge above did not happen.
-        partialChild2.Destroy();
+        // partialChild2 is destroyed here only once the merge above has detached it from pNode.
+        if (partialChild2.Parent == null)
+            partialChild2.Destroy();
 
         if (pNode.Children == 1)
         {
@@ -2097,14 +2098,14 @@ public class PQTree<T>
 
         public Node GetLeaf()
         {
-            // A node with a child count of zero is returned as a leaf. A Q-node never raises its
-            // child count, so it is treated the same way.
-            if (Children == 0)
+            // A node without children is returned as a leaf. A Q-node is checked through its
+            // endmost children, since it never raises its child count.
+            if (!HasChildren())
                 return this;
             else if (type == NodeType.PNode)
                 return circularLink.GetLeaf();
             else if (type == NodeType.QNode)
-                return endMostChildren[0];
+                return endMostChildren[0].GetLeaf();
             else
                 return null;
         }
