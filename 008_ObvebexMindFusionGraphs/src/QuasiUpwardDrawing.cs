@@ -144,6 +144,7 @@ namespace Obvebex.MindFusion.Graphs
 
         internal QuasiUpwardDrawing(Graph graph, Graph planarGraph, Embedding embedding, Dictionary<Edge, List<Edge>> nonplanarReplacement)
         {
+            this.embedding = embedding;
             Draw(graph, planarGraph, embedding, nonplanarReplacement, new List<Edge>());
         }
 
