@@ -371,7 +371,7 @@ namespace ZentaRio.HaLiveDataSrv
                     var obj = JToken.ReadFrom(jReader) as JArray;
                     if (obj == null)
                     {
-                        return;
+                        continue;
                     }
                     if (_sensorMappings == null)
                     {
