@@ -610,7 +610,7 @@ namespace ZentaRio.HaLiveDataSrv
                 HnRecSet roSet = new HnRecSet();
 
                 //导入传感器则需要排除info360的连接
-                if (connInfo != null)
+                if (connInfo == null)
                 {
                     conds = "CONNECT <> 'info360com'";
                 }
@@ -625,10 +625,11 @@ namespace ZentaRio.HaLiveDataSrv
                 }
 
                 //按照删除的连接或排除的连接获取需要删除的工况
-                if (deleteSensors)
+                if (deleteSensors && !string.IsNullOrEmpty(conds))
                 {
-                    // With an empty condition, every sensor row is selected. The table is released
-                    // before DeleteSensor reopens SENSORS for each row.
+                    // A connection that is not stored leaves the condition empty, so no sensor is
+                    // deleted. The table is released before DeleteSensor reopens SENSORS for each
+                    // row.
                     int count = sensTable.Query(conds, "ID", roSet);
                     sensTable.Reset();
                     sensTable = null;
