@@ -228,13 +228,18 @@ namespace ZentaRio.HaLiveDataSrv.Services
 
                 List<CHaSensorData> resultList = new List<CHaSensorData>();
 
-                foreach (var sensor in sensors)
+                try
                 {
-                    resultList.Add(new CHaSensorData { Id = sensor.Id, Data = await FetchDataAsync(connection, sensor, from, to) });
-                    step();
+                    foreach (var sensor in sensors)
+                    {
+                        resultList.Add(new CHaSensorData { Id = sensor.Id, Data = await FetchDataAsync(connection, sensor, from, to) });
+                        step();
+                    }
                 }
-
-                connection.Close();
+                finally
+                {
+                    connection.Close();
+                }
 
                 return resultList.ToArray();
         }
