@@ -1643,13 +1643,13 @@ namespace ZentaRio.HaLiveDataSrv
                 {
                     foreach (var data in item.Data)
                     {
-                        // ts is the offset returned by the last ConvertTimeToIANATimezone call,
-                        // which is the conversion for config.To. That one offset is applied to
-                        // every sample. For example, if ts is -7 hours, a 15:00 sample becomes
-                        // 08:00. If the range crosses a daylight-saving change, samples before the
-                        // change are still shifted by the offset that applies at To. When no
-                        // timezone is known, ts stays zero and times are left unchanged.
-                        data.DateTime = data.DateTime.AddHours(ts.TotalHours);
+                        // Each sample is shifted by the zone offset in effect at that sample. For
+                        // example, at -7 hours a 15:00 sample becomes 08:00. When no timezone is
+                        // known, ts stays zero and times are left unchanged.
+                        TimeSpan sampleTs = ts;
+                        if (tenantInfo.ContainsKey("timezone") && !string.IsNullOrWhiteSpace(tenantInfo["timezone"]))
+                            service.ConvertTimeToIANATimezone(data.DateTime, tenantInfo["timezone"], TimeZoneInfo.Utc, out sampleTs);
+                        data.DateTime = data.DateTime.AddHours(sampleTs.TotalHours);
                     }
                 }
 

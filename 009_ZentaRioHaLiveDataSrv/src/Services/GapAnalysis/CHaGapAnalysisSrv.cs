@@ -375,10 +375,13 @@ namespace ZentaRio.HaLiveDataSrv.Services.GapAnalysis
                 {
                     foreach (var sData in sensor.Data)
                     {
-                        // Shifts each reading by the offset from the last zone conversion. When
+                        // Shifts each reading by the zone offset in effect at that reading. When
                         // the tenant has no time zone, ts stays zero and readings keep the times
                         // returned by the adapter.
-                        sData.DateTime = sData.DateTime.AddHours(ts.TotalHours);
+                        TimeSpan readingTs = ts;
+                        if (tenantInfo.ContainsKey("timezone") && !string.IsNullOrWhiteSpace(tenantInfo["timezone"]))
+                            service.ConvertTimeToIANATimezone(sData.DateTime, tenantInfo["timezone"], TimeZoneInfo.Utc, out readingTs);
+                        sData.DateTime = sData.DateTime.AddHours(readingTs.TotalHours);
                     }
                 }
 
