@@ -173,7 +173,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.GapAnalysis
 
             // Sum of squared deviations of the sensor values from their mean.
             var avgDiffDataSum = summaryInfo.SensorData.Data.Sum(d => (d.Value - avgSensorData) * (d.Value - avgSensorData));
-            summaryInfo.RSR = diffDataSqrtSum / avgDiffDataSum;
+            summaryInfo.RSR = diffDataSqrtSum / Math.Sqrt(avgDiffDataSum);
         }
     }
 }
