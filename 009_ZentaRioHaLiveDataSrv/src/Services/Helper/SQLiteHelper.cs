@@ -61,14 +61,14 @@ public class SQLiteHelper
     public static int Execute(string sSql, string sDbFullPath, IDictionary<string, object> dicParameters = null)
     {
         // Each call opens and closes its own connection, so there is no shared state between
-        // calls. If the command throws, Close is skipped and the connection is never disposed.
+        // calls. If the command throws, Close is skipped but the connection is still disposed.
         try
         {
             // This stays -1 only if the command is never run; on an exception the method throws
             // instead of returning it.
             int iRes = -1;
             // 打开连接
-            var conn = Connect(sDbFullPath);
+            using var conn = Connect(sDbFullPath);
             // 创建命令
             using (var command = conn.CreateCommand())
             {
@@ -143,7 +143,7 @@ public class SQLiteHelper
             // 2 inserts returns 5.
             int iRes = 0;
             // 打开连接
-            SqliteConnection conn = Connect(sDbFullPath);
+            using SqliteConnection conn = Connect(sDbFullPath);
             // 创建命令
             using (var transaction = conn.BeginTransaction())
             {
@@ -208,7 +208,7 @@ public class SQLiteHelper
             // reaches the caller.
             DataTable dt = null;
             // 打开连接
-            SqliteConnection conn = Connect(sDbFullPath);
+            using SqliteConnection conn = Connect(sDbFullPath);
             // 创建命令
             using (var command = conn.CreateCommand())
             {
@@ -268,7 +268,7 @@ public class SQLiteHelper
         try
         {
             // 打开连接
-            var conn = Connect(sDbFullPath);
+            using var conn = Connect(sDbFullPath);
             // 创建命令
             using (var command = conn.CreateCommand())
             {
