@@ -445,7 +445,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.Info360
                     else
                     {
                         var patternDataDetails = (patternData?["patternData"])?.Children().ToList();
-                        int count = patternDataDetails.Count();
+                        int count = patternDataDetails?.Count() ?? 0;
                         if (count > 0)
                         {
                             foreach (var patterDataDetail in patternDataDetails)
