@@ -268,7 +268,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.Login
             {
                 _loginObj = GetLoginObj(ConnInfo);
             }
-            if (_loginObj == null)
+            if (_loginObj == null || ConnInfo == null)
             {
                 return null;
             }
@@ -276,8 +276,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.Login
             DateTime? expires = _loginObj.ParsingExpirationTime(token);
             if (expires.HasValue)
             {
-                // _connInfo is assumed non-null here because GetLoginObj returned an object only
-                // for a non-null connection.
+                // _connInfo is non-null here because ConnInfo was checked above.
                 _connInfo.AccessToken = token;
                 _connInfo.AccessTokenExpirationTime = expires.Value;
             }
