@@ -126,9 +126,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.ModelResult
                 {
                     blnRet = oMappingTable.UpdateRecord(oMappingRec, true, false, false);
                 }
-                // This overwrites the result of AppendRecord or UpdateRecord, so any run that
-                // reaches here returns true.
-                blnRet = true;
+                // blnRet holds the result of AppendRecord or UpdateRecord.
 
             }
             catch (Exception ex)
@@ -406,10 +404,10 @@ namespace ZentaRio.HaLiveDataSrv.Services.ModelResult
                                     }
                                     else
                                     {
-                                        // Without a tenant time zone, local times are written with
-                                        // a 'Z' suffix but are not converted to UTC.
-                                        oDataItem.extractTimeStamp = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fff'Z'");
-                                        oDataItem.timeStamp = activeSCADAEvent.StartTime.AddHours(timeArr[i]).ToString("yyyy-MM-ddTHH:mm:ss.fff'Z'");
+                                        // Without a tenant time zone, local times are converted
+                                        // to UTC before being written with a 'Z' suffix.
+                                        oDataItem.extractTimeStamp = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fff'Z'");
+                                        oDataItem.timeStamp = activeSCADAEvent.StartTime.AddHours(timeArr[i]).ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fff'Z'");
                                     }
 
                                     lstData.Add(oDataItem);
@@ -683,7 +681,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.ModelResult
                             SensorName = columnIndex.ContainsKey("SensorName".ToUpper()) ? lineContents[columnIndex["SensorName".ToUpper()]] : string.Empty,
                             SensorType = columnIndex.ContainsKey("SensorType".ToUpper()) ? lineContents[columnIndex["SensorType".ToUpper()]] : string.Empty,
                             Unit = columnIndex.ContainsKey("Unit".ToUpper()) ? lineContents[columnIndex["Unit".ToUpper()]] : string.Empty,
-                            Interval = columnIndex.ContainsKey("Interval".ToUpper()) ? Convert.ToInt32(lineContents[columnIndex["Interval".ToUpper()]]) : 100,
+                            Interval = columnIndex.ContainsKey("Interval".ToUpper()) && int.TryParse(lineContents[columnIndex["Interval".ToUpper()]], out int parsedInterval) ? parsedInterval : 100,
                         };
                         mapping.Sensor = sensorInfo;
                         string mappingid = string.Empty;
