@@ -46,10 +46,10 @@ namespace ZentaRio.HaLiveDataSrv.Services.Pattern
         {
             HnTableInfo patternTB = new HnTableInfo();
 
-            // Seven fields are added below while six are declared here, and no SENSORS field is
-            // created, even though the save and read code look for one.
-            patternTB.m_nTotalFields = 6;
-            patternTB.m_nReservedFields = 6;
+            // These counts must agree with the number of Add calls below. No SENSORS field is
+            // created, so the save and read code skip it.
+            patternTB.m_nTotalFields = 7;
+            patternTB.m_nReservedFields = 7;
             patternTB.m_bUniqueID = true;
             patternTB.m_sName = "INFO360PATNS";
             patternTB.m_sTitle = "Info360 Patterns";
@@ -111,8 +111,8 @@ namespace ZentaRio.HaLiveDataSrv.Services.Pattern
                         JArray? sensorArray = (JArray?)p?["sensors"];
                         // A pattern's sensor IDs are flattened into a single comma-separated
                         // string, which is stored in Sensors.
-                        string[] sensorIds = new string[sensorArray.Count];
-                        for (int i = 0; i < sensorArray.Count; i++)
+                        string[] sensorIds = new string[sensorArray?.Count ?? 0];
+                        for (int i = 0; i < sensorIds.Length; i++)
                         {
                             sensorIds[i] = sensorArray?[i]?["sensorId"]?.ToString();
                         }
@@ -914,6 +914,11 @@ namespace ZentaRio.HaLiveDataSrv.Services.Pattern
             if (fieldIndex > 0)
             {
                 pattern.Duration = CHaStrHandle.StrTrim(record.Item(fieldIndex).Value);
+            }
+            fieldIndex = record.FindField("UNIT");
+            if (fieldIndex > 0)
+            {
+                pattern.Unit = CHaStrHandle.StrTrim(record.Item(fieldIndex).Value);
             }
             fieldIndex = record.FindField("NORMALIZE");
             if (fieldIndex > 0)
