@@ -90,7 +90,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.SCADAEvent
                 string sUpdateEventQuery = $"UPDATE scada_event SET name = $new_name, start_time = $start_time, end_time = $end_time WHERE name = $old_name";
                 var parameters = new Dictionary<string, object>
                     {
-                        {"old_name", originalEventName },
+                        {"old_name", sQueryScalar },
                         {"new_name", eventItem.Name},
                         {"start_time", eventItem.StartTime},
                         {"end_time", eventItem.EndTime }
@@ -489,8 +489,8 @@ namespace ZentaRio.HaLiveDataSrv.Services.SCADAEvent
                 else
                 {
                     var events = ((CHaWindowSCADAEventManagerViewModel)owner.DataContext).EventItems;
-                    // The entry is found by the new name, so after a rename no match is found and
-                    // IndexOf returns -1.
+                    // The dialog edits the list's own item, so after a rename the entry already
+                    // carries the new name and is found by it.
                     var originalEvent = events.FirstOrDefault(s => s.Name == newEventItem.Name);
                     int iIndex = events.IndexOf(originalEvent);
                     events[iIndex] = newEventItem;
