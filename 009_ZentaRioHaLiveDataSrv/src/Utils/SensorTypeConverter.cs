@@ -13,7 +13,7 @@ public class SensorTypeConverter : IValueConverter
         string sensorType = (string)value;
         // Matches Name or Alias ignoring case, and the first match wins. Both map to the Alias,
         // and unmapped types are shown unchanged.
-        var mapping = CHaLiveDataSrv.Instance.LiveDataInfo.SensorMappings.Where(m => m.Name.ToUpper() == sensorType.ToUpper() || m.Alias.ToUpper() == sensorType.ToUpper()).FirstOrDefault();
+        var mapping = CHaLiveDataSrv.Instance.LiveDataInfo.SensorMappings.Where(m => m.Name.ToUpper() == sensorType?.ToUpper() || m.Alias.ToUpper() == sensorType?.ToUpper()).FirstOrDefault();
         if (mapping != null)
         {
             return mapping.Alias;
