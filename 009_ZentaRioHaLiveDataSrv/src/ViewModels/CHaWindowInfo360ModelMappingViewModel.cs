@@ -217,6 +217,7 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
         }
 
         private CHaModelMapping _originModelMapping;
+        private string _originSensorName;
 
         /// <summary>
         /// Runs for both save and cancel; without a committed change an edit reverts to the
@@ -228,6 +229,10 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
             if (!_makeChange && _originModelMapping != null)
             {
                 ModelMapping = _originModelMapping;
+                if (ModelMapping.Sensor != null)
+                {
+                    ModelMapping.Sensor.SensorName = _originSensorName;
+                }
             }
 
             ParseModelMappingInfo?.Invoke(((Window)parameter).Owner, ModelMapping, Mode);
@@ -264,9 +269,10 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
             _originModelMapping.ResultType = mapping.ResultType;
             _originModelMapping.ElmType = mapping.ElmType;
             _originModelMapping.ElmName = mapping.ElmName;
-            // Sensor is copied by reference, so changes made to that sensor object itself are not
-            // undone by the snapshot.
+            // Sensor is copied by reference; its name is kept separately so a cancel can put it
+            // back on that sensor object.
             _originModelMapping.Sensor = mapping.Sensor;
+            _originSensorName = mapping.Sensor?.SensorName;
         }
 
         public class ObjectTypeItem
