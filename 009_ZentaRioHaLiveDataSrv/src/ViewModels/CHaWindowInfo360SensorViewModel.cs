@@ -182,7 +182,7 @@ public class CHaWindowInfo360SensorViewModel : CHaViewModelBase
         {
             ((Window)parameter).IsEnabled = false;
         }
-        if (Sensor != null)
+        if (Sensor != null && !string.IsNullOrWhiteSpace(Sensor.Type))
         {
             await LoadSensors(Sensor.Type);
             if (!string.IsNullOrWhiteSpace(Sensor.TagValue))
