@@ -192,7 +192,7 @@ namespace ZentaRio.HaLiveDataSrv.Views
         /// </summary>
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (Sensor == null) return;
+            if (Sensor == null || Sensor.Type == null) return;
             if (!TypeUnits.ContainsKey(Sensor.Type)) return;
             if (TypeUnits[Sensor.Type].Contains(Sensor.Unit)) return;
             Sensor.Unit = TypeUnits[Sensor.Type][0];
