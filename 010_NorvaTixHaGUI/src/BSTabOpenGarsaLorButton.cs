@@ -122,7 +122,10 @@ namespace NorvaTix.HaGUI
                         }
                     }
                     else
-                        MapView.Active.Map.SetName("GarsaLor");
+                    {
+                        var activeMap = MapView.Active.Map;
+                        await QueuedTask.Run(() => activeMap.SetName("GarsaLor"));
+                    }
 
 
                     // Saved before initialization so the imported map is stored in the .aprx.
@@ -156,7 +159,7 @@ namespace NorvaTix.HaGUI
             }
 
             // The backup is made only when none exists, so an earlier backup is never overwritten.
-            if (!File.Exists(sPath + "\\" + sFilename + ".IWDB_Bak"))
+            if (!Directory.Exists(sPath + "\\" + sFilename + ".IWDB_Bak"))
             {
                 CHaWinAPI.CopyDir(sPath + "\\" + sFilename + ".IWDB",
                 sPath + "\\" + sFilename + ".IWDB_Bak");
