@@ -11,11 +11,14 @@ namespace NorvaTix.HaGUI
     //------------------------------------------------------------------------------
     {
         /// <summary>
-        /// Opens the facility manager parented to the Pro main window; unlike the domain buttons
-        /// there is no null check on g_oSrv.
+        /// Opens the facility manager parented to the Pro main window; like the domain buttons
+        /// it does nothing while g_oSrv is null.
         /// </summary>
         protected override void OnClick()
         {
+            if (mdlHaGUI.g_oSrv == null)
+                return;
+
             mdlHaGUI.FixAttributeBrowserEditingIssue();
 
             var p = new WindowInteropHelper(Application.Current.MainWindow);
