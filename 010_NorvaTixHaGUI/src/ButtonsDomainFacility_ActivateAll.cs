@@ -8,11 +8,11 @@ namespace NorvaTix.HaGUI
     //------------------------------------------------------------------------------
     {
         /// <summary>
-        /// Activates all facilities through the services object, which must already exist.
+        /// Activates all facilities through the services object, if it exists.
         /// </summary>
         protected override void OnClick()
         {
-            mdlHaGUI.g_oSrv.FacilityActivateAll();
+            mdlHaGUI.g_oSrv?.FacilityActivateAll();
         }
     }
 }

@@ -14,6 +14,9 @@ namespace NorvaTix.HaGUI
         /// </summary>
         protected override void OnClick()
         {
+            if (mdlHaGUI.g_oSrv == null)
+                return;
+
             mdlHaGUI.g_oSrv.FacilityActivateDomain();
             CMsgSrv.SysMsg("Domain Facilities Activated.", CHaMsgInfo.MsgType.mtProjectMess, CHaMsgInfo.MsgPlace.mpMsgBox);
             mdlHaGUI.SetDomainStatus();

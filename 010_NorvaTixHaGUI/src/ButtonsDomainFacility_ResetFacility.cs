@@ -8,11 +8,11 @@ namespace NorvaTix.HaGUI
     //------------------------------------------------------------------------------
     {
         /// <summary>
-        /// Resets facilities through the services object, which must already exist.
+        /// Resets facilities through the services object, if it exists.
         /// </summary>
         protected override void OnClick()
         {
-            mdlHaGUI.g_oSrv.FacilityReset();
+            mdlHaGUI.g_oSrv?.FacilityReset();
         }
     }
 }
