@@ -219,7 +219,7 @@ namespace NorvaTix.HaGUI
                     return;
                 if (mdlHaGUI.g_oSrv == null)
                     return;
-                var pMap = MapView.Active.Map;
+                var pMap = MapView.Active?.Map;
                 // The flag is cleared only when the map source update succeeds; on an exception it
                 // is cleared after the catch.
                 if (await mdlHaGUI.g_oSrv.SetMapSourceData(mdlHaGUI.g_oSrv.PrjDBPath, mdlHaGUI.g_oSrv.PrjKey + "." + GlobalConst.PRJ_FOLDEREXT(CHaBase.AppType)))
@@ -253,7 +253,7 @@ namespace NorvaTix.HaGUI
                             return;
                         m_bSaving = true;
                         GlobalEnum.ApplicationType nAppType = CHaBase.AppType;
-                        var pMap = MapView.Active.Map;
+                        var pMap = MapView.Active?.Map;
                         if (await mdlHaGUI.g_oSrv.SavePrj(sNewDbPath))
                         {
                             if (!mdlHaGUI.g_oSrv.PrjVirtualDB)
