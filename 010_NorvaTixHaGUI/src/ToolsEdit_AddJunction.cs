@@ -15,7 +15,7 @@ namespace NorvaTix.HaGUI
       // A single point click completes the sketch. Snapping is set on each activation, not here.
       IsSketchTool = true;
       SketchType = SketchGeometryType.Point;
-      SketchOutputMode = SketchOutputMode.Screen;
+      SketchOutputMode = SketchOutputMode.Map;
     }
 
     protected override Task OnToolActivateAsync(bool active)

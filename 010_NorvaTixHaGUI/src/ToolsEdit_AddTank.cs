@@ -10,10 +10,10 @@ namespace NorvaTix.HaGUI
   {
     public ToolsEdit_AddTank()
     {
-      // A point sketch completes on one click, in screen output.
+      // A point sketch completes on one click, in map output.
       IsSketchTool = true;
       SketchType = SketchGeometryType.Point;
-      SketchOutputMode = SketchOutputMode.Screen;
+      SketchOutputMode = SketchOutputMode.Map;
     }
 
     protected override System.Threading.Tasks.Task OnToolActivateAsync(bool active)

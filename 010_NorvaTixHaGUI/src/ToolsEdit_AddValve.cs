@@ -11,10 +11,10 @@ namespace NorvaTix.HaGUI
   {
     public ToolsEdit_AddValve()
     {
-      // A point sketch completes on one click, in screen output.
+      // A point sketch completes on one click, in map output.
       IsSketchTool = true;
       SketchType = SketchGeometryType.Point;
-      SketchOutputMode = SketchOutputMode.Screen;
+      SketchOutputMode = SketchOutputMode.Map;
     }
 
     protected override System.Threading.Tasks.Task OnToolActivateAsync(bool active)
