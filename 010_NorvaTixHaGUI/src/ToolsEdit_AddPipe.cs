@@ -30,7 +30,7 @@ namespace NorvaTix.HaGUI
     {
       IsSketchTool = true;
       SketchType = SketchGeometryType.Line;
-      SketchOutputMode = SketchOutputMode.Screen;
+      SketchOutputMode = SketchOutputMode.Map;
     }
 
     protected override System.Threading.Tasks.Task OnToolActivateAsync(bool active)
@@ -80,7 +80,7 @@ namespace NorvaTix.HaGUI
                                   // Projected first so the new polyline below takes the node's
                                   // spatial reference.
                                   geometry = CHaGeometry.Project(geometry, pFeature.GetShape().SpatialReference);
-                                  List<MapPoint> listPoints = pPolyline.Points.ToList();
+                                  List<MapPoint> listPoints = ((Polyline)geometry).Points.ToList();
                                   MapPoint mp = (MapPoint)pFeature.GetShape();
                                   // Moves the end vertex exactly onto the node's coordinates, so
                                   // the pipe ends on it.
@@ -92,6 +92,9 @@ namespace NorvaTix.HaGUI
 
                                   // Overlay stays visible while the service works. It is disposed
                                   // whether the add succeeds or fails.
+                                  if (_lineSymbol == null) {
+                                    _lineSymbol = SymbolFactory.Instance.ConstructLineSymbol(ColorFactory.Instance.RedRGB, 2.0, SimpleLineStyle.Solid);
+                                  }
                                   _graphic = await AddOverlayAsync(pNewPolyline, _lineSymbol.MakeSymbolReference());
                                   var fl = MapView.Active.Map.FindLayers("Pipe", true).FirstOrDefault() as FeatureLayer;
                                   // Element code 5, with the start and end node IDs.
