@@ -271,6 +271,7 @@ namespace NorvaTix.HaGUI
                     // The snapped node's own shape is added as the end point so the pipe ends
                     // exactly on that node.
                     g_oSrv.DigiLinkAddPoint(pFeat.GetShape() as MapPoint, -1, sNodeID, true, -1);
+                    pPtCol = (ReadOnlyPointCollection?)g_oSrv.DigiLinkGetLine();
                     pLineAdd = PolylineBuilderEx.CreatePolyline(pPtCol, pClickPnt.SpatialReference);
                     if (pLineAdd is not null)
                     {
