@@ -126,6 +126,7 @@ namespace NorvaTix.HaGUI
                 if (bSameLink)
                 {
                     m_pEditVertexInfo = null;
+                    m_iActiveIdx = -1;
                     m_bIsEditing = false;
                     m_sEditingPipeID = pLinkFea[2].ToString();
                     // The shape is cloned so that later vertex edits build new lines from this
@@ -144,7 +145,7 @@ namespace NorvaTix.HaGUI
                     m_bIsEditing = true;
                     // The nearest vertex is recorded on mouse down; mouse up decides, from its
                     // distance, whether the drag moves that vertex or inserts a new one.
-                    m_pEditVertexInfo = GeometryEngine.Instance.NearestVertex(pLinkFea.GetShape(), clickPoint);
+                    m_pEditVertexInfo = GeometryEngine.Instance.NearestVertex(m_pEditingPipeShape, clickPoint);
                     await StartSketchAsync();
                 }
                 return;
@@ -227,7 +228,7 @@ namespace NorvaTix.HaGUI
                                 // index 2 of 5.
                                 currentPoints.Insert(segmentIdx.Value + 1, pAddVertex);
                                 
-                                pNewLine = PolylineBuilderEx.CreatePolyline(currentPoints, pNewLine?.SpatialReference);
+                                pNewLine = PolylineBuilderEx.CreatePolyline(currentPoints, pOldLine.SpatialReference);
                                 
                                 await mdlHaGUI.g_oSrv.EditNetworkEditVertex(MapView.Active.Map, m_sEditingPipeID, pNewLine);
                                 UpdateOverlay(m_ctrlLineGraphic, pNewLine, m_ctrlLineSym.MakeSymbolReference());
