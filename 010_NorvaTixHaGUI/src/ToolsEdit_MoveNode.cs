@@ -123,6 +123,7 @@ namespace NorvaTix.HaGUI
                 }
 
                 // use the MapView.Overlay AddOverlay method to add the graphic at the pointer location
+                _pntSymbol ??= SymbolFactory.Instance.ConstructPointSymbol();
                 _graphic = await AddOverlayAsync(pNewPoint, _pntSymbol.MakeSymbolReference());
 
                 if (await g_oSrv.EditNetworkMoveNode(MapView.Active.Map, m_sNodeID, pNewPoint))

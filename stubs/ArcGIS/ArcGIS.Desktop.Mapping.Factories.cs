@@ -44,6 +44,7 @@ namespace ArcGIS.Desktop.Mapping
         public CIMMarker ConstructMarker(int unicodeCharacterCode, string fontFamilyName, string fontStyleName, int size, CIMColor color = null)
             => new CIMCharacterMarker { CharacterIndex = unicodeCharacterCode, FontFamilyName = fontFamilyName, FontStyleName = fontStyleName, Size = size, Symbol = ConstructPolygonSymbol(color ?? ColorFactory.Instance.BlackRGB) };
         public CIMPointSymbol ConstructPointSymbol(CIMColor color, double size = 10, SimpleMarkerStyle style = SimpleMarkerStyle.Circle) => new CIMPointSymbol { SymbolLayers = new CIMSymbolLayer[] { ConstructMarker(color, size, style) } };
+        public CIMPointSymbol ConstructPointSymbol() => ConstructPointSymbol(ColorFactory.Instance.BlackRGB);
         public CIMPointSymbol ConstructPointSymbol(CIMMarker marker) => new CIMPointSymbol { SymbolLayers = new CIMSymbolLayer[] { marker } };
         public CIMLineSymbol ConstructLineSymbol(CIMColor color, double width = 1, SimpleLineStyle style = SimpleLineStyle.Solid) => new CIMLineSymbol { SymbolLayers = new CIMSymbolLayer[] { ConstructStroke(color, width, style) } };
         public CIMLineSymbol ConstructLineSymbol(CIMStroke stroke) => new CIMLineSymbol { SymbolLayers = new CIMSymbolLayer[] { stroke } };
