@@ -91,6 +91,7 @@ namespace NorvaTix.HaGUI
                         return false;
                     }
                     geometry = Obvebex.Common.Core.CHaGeometry.Project(geometry, pNodeFeat.GetShape().SpatialReference);
+                    pPolyline = geometry as Polyline;
 
                     List<MapPoint> points = pPolyline.Points.ToList();
                     
@@ -104,6 +105,7 @@ namespace NorvaTix.HaGUI
                     Polyline pNewPolyline = pblnbldr.ToGeometry();
                     
                     m_sEndID = (string)pNodeFeat[2];
+                    _lineSymbol ??= SymbolFactory.Instance.ConstructLineSymbol(ColorFactory.Instance.RedRGB);
                     System.IDisposable _graphicTemp = await AddOverlayAsync(pNewPolyline, _lineSymbol.MakeSymbolReference());
                     _graphic = _graphicTemp;
                     FeatureLayer? pFLayer = MapView.Active.Map.FindLayers("Pipe", true).FirstOrDefault() as FeatureLayer;
