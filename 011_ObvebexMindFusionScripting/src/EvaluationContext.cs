@@ -527,8 +527,12 @@ public class EvaluationContext
         if (value is bool)
             return (bool)value;
 
-        // Numbers are tried before text, so any non-zero number is true; GetInt32 never throws, so
-        // this branch always returns and the string parse below is never reached.
+        bool parsedBool;
+        if (value is string && bool.TryParse((string)value, out parsedBool))
+            return parsedBool;
+
+        // Apart from boolean text, numbers are tried before text, so any non-zero number is true;
+        // GetInt32 never throws, so this branch always returns and the string parse below is never reached.
         try
         {
             int temp = GetInt32(value);
@@ -1335,10 +1339,19 @@ class Functions
     }
 
     /// <summary>
-    /// The converters never throw, so this always returns true, even for null or "abc".
+    /// Null and text that doesn't parse as a number return false; other values return true.
     /// </summary>
     public bool IsNumeric(object value)
     {
+        if (value == null)
+            return false;
+
+        if (value is string)
+        {
+            double parsed;
+            if (!double.TryParse((string)value, NumberStyles.Float | NumberStyles.AllowThousands, cultureInfo, out parsed))
+                return false;
+        }
         try
         {
             GetInt32(value);
@@ -1808,6 +1821,10 @@ class Functions
         if (value is bool)
             return (bool)value;
 
+        bool parsedBool;
+        if (value is string && bool.TryParse((string)value, out parsedBool))
+            return parsedBool;
+
         try
         {
             int temp = GetInt32(value);
@@ -1858,8 +1875,9 @@ class Functions
         if (value is double)
             return (int)(double)value;
 
-        // Unlike the context's version, decimal isn't handled and converts to 0, so CInt, CLong
-        // and CDbl of a decimal yield 0.
+        // Decimal is handled as in the context's version.
+        if (value is decimal)
+            return (int)(decimal)value;
         if (value is string)
         {
             try
@@ -1911,6 +1929,9 @@ class Functions
         if (value is double)
             return (long)(double)value;
 
+        if (value is decimal)
+            return (long)(decimal)value;
+
         if (value is string)
         {
             try
@@ -1961,6 +1982,9 @@ class Functions
 
         if (value is double)
             return (double)value;
+
+        if (value is decimal)
+            return (double)(decimal)value;
 
         if (value is string)
         {
