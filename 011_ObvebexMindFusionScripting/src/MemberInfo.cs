@@ -95,12 +95,12 @@ namespace Obvebex.MindFusion.Scripting
 				// try to set the value using reflection
 				try
 				{
-					// Direct assignment works when the value already fits the property type. Any
-					// exception falls through to the conversion below.
+					// Direct assignment works when the value already fits the property type. A type
+					// mismatch falls through to the conversion below.
 					property.SetValue(target, value, null);
 					return;
 				}
-				catch {}
+				catch (System.ArgumentException) {}
 				// we failed, use type converter
 				TypeConverter tc = null;
 				// get type converter for the property type
