@@ -2077,7 +2077,7 @@ namespace Obvebex.Common
             public const int LayerIndexWeir = 8;
             public const int LayerIndexOutlet = 9;
             public const int LayerIndexSubcatch = 10;
-            public const int LayerIndexLast = 0;
+            public const int LayerIndexLast = 10;
         }
 
         public enum TankElmType
@@ -2255,7 +2255,7 @@ namespace Obvebex.Common
             public const int TableInfoWashoff = 154;
             public const int TableInfoWeir = 155;
             public const int TableInfoWeirHyd = 156;
-            public const int TableInfoXSection = 167;
+            public const int TableInfoXSection = 157;
 
             public const int TableInfoLoading = 158;
             public const int TableInfoSoil = 159;
