@@ -23,8 +23,8 @@ namespace Obvebex.Common.Graph
         /// Both tables are 1-based: slot 0 is never filled, and entries 1..m_nTotalNodes and
         /// 1..m_nTotalLinks are the live ones. Every loop here relies on that.
         /// </summary>
-        private CHnSTNode[] m_oNodes = new CHnSTNode[MAX_ST_NODE_COUNT];
-        private CHnSTLink[] m_oLinks = new CHnSTLink[MAX_ST_LINK_COUNT];
+        private CHnSTNode[] m_oNodes = new CHnSTNode[MAX_ST_NODE_COUNT + 1];
+        private CHnSTLink[] m_oLinks = new CHnSTLink[MAX_ST_LINK_COUNT + 1];
 
         private bool m_bOutputNode;
         private int m_nTotalNodes;
@@ -399,12 +399,12 @@ namespace Obvebex.Common.Graph
             CHnSTLink oLink = null;
             oLink = m_oLinks[m_nTotalLinks + 1];
 
-            if (!AddNodeLink(oFromNode, oLink)) { return bReturn; }
-            if (!AddNodeLink(oToNode, oLink)) { return bReturn; }
-
             oLink.ID = sID;
             oLink.Node1 = oFromNode;
             oLink.Node2 = oToNode;
+
+            if (!AddNodeLink(oFromNode, oLink)) { return bReturn; }
+            if (!AddNodeLink(oToNode, oLink)) { return bReturn; }
 
             m_nTotalLinks++;
 
