@@ -358,8 +358,8 @@ namespace NorvaTix.HaUDFSrv
             // 1010 - UDFSEQ
             var udfSeq = m_oTableInfo[1010];
             // The sequence table uses Add, which takes no help text, instead of Add3.
-            udfSeq.m_nTotalFields = 43;
-            udfSeq.m_nReservedFields = 43;
+            udfSeq.m_nTotalFields = 44;
+            udfSeq.m_nReservedFields = 44;
             udfSeq.m_bUniqueID = true;
             udfSeq.m_sName = "UDFSEQ";
             udfSeq.m_sTitle = Properties.Resources.STR_SEQUENCE;
