@@ -431,6 +431,8 @@ namespace NorvaTix.HaUDFSrv
                     // The last field has no trailing separator, so sData is not advanced after it.
                     m_nClosingValveColor = (int)strHandle.GetLong(strHandle.GetFirstToken(sData, "|"), m_nClosingValveColor);
                 }
+
+                rc = true;
             } //try
 
             catch { }
