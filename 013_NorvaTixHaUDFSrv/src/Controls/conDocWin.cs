@@ -572,10 +572,10 @@ namespace NorvaTix.HaUDFSrv.Controls
 				nRows = rsUdfSeq.Query("RUN='" + sActiveZone.Replace("'", "''") + " '", "SEQ", oRecSet, 1, true);
 				this.cmbSeq.Items.Clear();
 
-				// A run with exactly one step takes the else branch, so the slider range becomes
-				// 0..1 and no "Seq" entries are added; StepSeq, MoveFirst, FastForward and
-				// ZoomActiveSequence all return early when Maximum is below 2.
-				if (nRows > 1)
+				// A run with exactly one step gets the slider range 1..1 and a single "Seq" entry;
+				// StepSeq, MoveFirst, FastForward and ZoomActiveSequence all return early when
+				// Maximum is below 2.
+				if (nRows > 0)
 				{
 					this.scbSeq.Maximum = nRows;
 					this.scbSeq.Minimum = 1;
@@ -718,8 +718,8 @@ namespace NorvaTix.HaUDFSrv.Controls
 		public async Task DisplayUDFSequence(bool bForceResetSymbol)
 		{
 			// Both conditions must hold, so this clear path is reached only when the slider is
-			// disabled and its Maximum is below 1.
-			if (this.scbSeq.Maximum < 1 & !this.scbSeq.Enabled)
+			// disabled and its Maximum is at most 1.
+			if (this.scbSeq.Maximum <= 1 & !this.scbSeq.Enabled)
 			{
 				if (this.m_bPopultingZones)
 				{
