@@ -233,7 +233,7 @@ namespace NorvaTix.HaUDFSrv.Controls
 				oField = tableInfo.field(nIdx, 1);
 				sheetIdx = m_nSectionStartIndex[(byte)(nIndex), (int)(SpdSection.SpdSectionInformation)] + nIdx - 1;
 				_with9.ActiveSheet.Cells[sheetIdx, 0].Text = Obvebex.HaTools.CHaStrHandle.StrTrim(oField.m_sTitle);
-				m_sHelpText[(byte)(nIndex), _with9.ActiveSheet.ActiveRowIndex + 1] = tableInfo.ItemEx(nIdx).m_sFieldHelp;
+				m_sHelpText[(byte)(nIndex), sheetIdx] = tableInfo.ItemEx(nIdx).m_sFieldHelp;
 				if (oField.m_nType == Obvebex.DataAccess.DBConst.XDBFieldType.FTBoolean)
 				{
 					FarPoint.Win.Spread.CellType.ComboBoxCellType combo = new FarPoint.Win.Spread.CellType.ComboBoxCellType();
@@ -559,7 +559,14 @@ namespace NorvaTix.HaUDFSrv.Controls
 						}
 						else if (oField.m_nType == Obvebex.DataAccess.DBConst.XDBFieldType.FTFloat)
 						{
-							ptrSpd.ActiveSheet.Cells[sheetIdx, 1].Value = oField.ToDouble;
+							if (oField.m_bBlank)
+							{
+								ptrSpd.ActiveSheet.Cells[sheetIdx, 1].Text = "";
+							}
+							else
+							{
+								ptrSpd.ActiveSheet.Cells[sheetIdx, 1].Value = oField.ToDouble;
+							}
 						}
 						else
 						{
@@ -1108,7 +1115,7 @@ namespace NorvaTix.HaUDFSrv.Controls
 			double nNoteHeight = 0;
 			double nWidth1 = 0;
 			nWidth = ClientRectangle.Width;
-			nHeight = ClientRectangle.Height - tbrView.Top + tbrView.Height;
+			nHeight = ClientRectangle.Height - (tbrView.Top + tbrView.Height);
 			if (nHeight < 0)
 			{
 				nHeight = 0;
