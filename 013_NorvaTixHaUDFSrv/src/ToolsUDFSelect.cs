@@ -99,7 +99,7 @@ namespace NorvaTix.HaUDFSrv
 				}
 				else if (geometry is Polygon && ((Polygon)geometry).Area == 0.0)
 				{
-					geometry = GetBufferedGeometry(m_pUpPoint as MapPoint);
+					geometry = GetBufferedGeometry(((Polygon)geometry).Extent.Center);
 				}
 				await mdlHaUDFSrv.ActivateUDFElm(15, geometry);
 				return true;
