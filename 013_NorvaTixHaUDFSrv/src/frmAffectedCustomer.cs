@@ -270,35 +270,50 @@ namespace NorvaTix.HaUDFSrv
 			}
 
 			i = 1;
+			List<string[]> rowTexts = new List<string[]>();
 			await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
 			{
 				while (pFeature != null)
 				{
-					// The grid grows 500 rows at a time while reading. Line 292 trims it back to
-					// the rows actually filled.
-					if (i >= spdWrap.MaxRows)
-					{
-						spdWrap.MaxRows = spdWrap.MaxRows + 500;
-					}
-
-					spdWrap.Row = i;
+					string[] rowText = new string[nFieldCount + 1];
 					if (pRefernceGeometry != null)
 					{
-						spdWrap.Col = 2;
-						spdWrap.Text = CHaCommonMapUtl.GetDistance(pRefernceGeometry, pFeature.GetShape(), false).ToString();
+						rowText[0] = CHaCommonMapUtl.GetDistance(pRefernceGeometry, pFeature.GetShape(), false).ToString();
 					}
-					for (j = nOIDFld + 1; j <= nFieldCount - 1; j++)
+					for (int k = nOIDFld + 1; k <= nFieldCount - 1; k++)
 					{
-						spdWrap.Col = 2 + j - nOIDFld;
-						spdWrap.Text = CHaStrHandle.StrTrim(pFeature[j]);
+						rowText[k] = CHaStrHandle.StrTrim(pFeature[k]);
 					}
-
-					i += 1;
+					rowTexts.Add(rowText);
 
 					pFeatureCursor.MoveNext();
 					pFeature = pFeatureCursor.Current as Feature;
 				}
 			});
+
+			foreach (string[] rowText in rowTexts)
+			{
+				// The grid grows 500 rows at a time while filling. The MaxRows assignment after
+				// this loop trims it back to the rows actually filled.
+				if (i >= spdWrap.MaxRows)
+				{
+					spdWrap.MaxRows = spdWrap.MaxRows + 500;
+				}
+
+				spdWrap.Row = i;
+				if (pRefernceGeometry != null)
+				{
+					spdWrap.Col = 2;
+					spdWrap.Text = rowText[0];
+				}
+				for (j = nOIDFld + 1; j <= nFieldCount - 1; j++)
+				{
+					spdWrap.Col = 2 + j - nOIDFld;
+					spdWrap.Text = rowText[j];
+				}
+
+				i += 1;
+			}
 
 			// i ends one past the last row written, so a cursor with one feature leaves MaxRows at
 			// 1.
