@@ -35,7 +35,7 @@ namespace Obvebex.Common.Core
 				if (oGeometry != null && !oGeometry.IsEmpty == true)
 				{
 
-					double r = (oGeometry.Extent.Width + oGeometry.Extent.Height) / 2;
+					double r = (oGeometry.Extent.Width + oGeometry.Extent.Height) / 4;
 					txtDistance.Text = r.ToString();
 
 				}

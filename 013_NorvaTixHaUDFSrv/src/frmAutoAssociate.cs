@@ -496,9 +496,9 @@ namespace NorvaTix.HaUDFSrv
 
 
         /// <summary>
-        /// Sets the search distance from a radius picked on the map. The value is the mean of the
-        /// picked extent's width and height; for example, a 40 by 40 extent gives 40, which is the
-        /// diameter, not the radius.
+        /// Sets the search distance from a radius picked on the map. The value is half the mean of the
+        /// picked extent's width and height; for example, a 40 by 40 extent gives 20, which is the
+        /// radius.
         /// </summary>
         public void cmdDistance_Click(System.Object eventSender, EventArgs eventArgs)
         {
@@ -514,7 +514,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     if (pGeo.IsEmpty == false)
                     {
-                        rDist = (pGeo.Extent.Width + pGeo.Extent.Height) / 2;        
+                        rDist = (pGeo.Extent.Width + pGeo.Extent.Height) / 4;        
                         txtDistance.Text = rDist.ToString();
                     }
                 }
