@@ -577,7 +577,13 @@ namespace NorvaTix.HaUDFSrv
 		
 		// Recomputes the flow coefficient after the discharge coefficient changes. The handler
 		// returns early unless the button passed in is checked.
-		opt_CheckedChanged(opt2p5, new EventArgs());
+		foreach (System.Windows.Forms.RadioButton opt in Picture1.Controls)
+		{
+			if (opt.Checked && opt != optOther)
+			{
+				opt_CheckedChanged(opt, new EventArgs());
+			}
+		}
         }
 
         private void SetupSizeOption(System.Windows.Forms.RadioButton opt, string sName, int nTag, System.ComponentModel.ComponentResourceManager resources)
