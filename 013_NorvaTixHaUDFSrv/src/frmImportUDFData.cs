@@ -632,9 +632,13 @@ namespace NorvaTix.HaUDFSrv
 									while (oFeature != null)
 									{
 										sElmID = CHaStrHandle.StrTrim(oFeature[nGISFld]);
-										// bOk keeps its value from the table-opening step here, so
-										// feature sources have no per-row check for an empty ID or
-										// for selection-set membership, unlike the table branch.
+										// As in the table branch, rows with an empty ID or, with
+										// junction hydrants, an ID outside the selection set are skipped.
+										bOk = sElmID.Length > 0;
+										if (bOk && oUDFInfo.m_bJunctionHydrant && m_nDataType == (int)CHaUDFDBSrv.AssetType.TypeHydrant)
+										{
+											bOk = oTableSelSet.RecSeek(sElmID, 1);
+										}
 										if (bOk)
 										{
 											if (!(oUDFTable.SeekRecord(sElmID, oUDFRec, DBConst.XDBRecAccept.RA_COMPLETE, true))) // Refresh Record
