@@ -100,9 +100,9 @@ namespace NorvaTix.HaUDFSrv
 
 			int index = await CHaLayerSrv.GetLayerPathMapIndexEx(pMap, cmbPolyLayer.Text, 4, "");
 
-			// Results of 0 or below leave the layer null, so the ID combo is refilled with no
+			// Negative results leave the layer null, so the ID combo is refilled with no
 			// fields.
-			if (index > 0)
+			if (index >= 0)
 			{
 				pFeatureLayer = ((FeatureLayer)pMap.Layers[index]);
 			}
