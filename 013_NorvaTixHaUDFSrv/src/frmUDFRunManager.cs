@@ -404,6 +404,12 @@ namespace NorvaTix.HaUDFSrv
                         oLstItem.SubItems[1].Text = sDescript;
                     }
                 }
+                else
+                {
+                    oTable.Reset();
+                    oTable = null;
+                    return;
+                }
 
                 //Update the run ID where it is used
                 HnField oField = new HnField();
