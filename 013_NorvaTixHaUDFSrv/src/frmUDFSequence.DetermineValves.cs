@@ -359,9 +359,9 @@ namespace NorvaTix.HaUDFSrv
           }
           sValveId = n.ID;
           pLinkCount = n.TotalLink;
-          // This shows a message box for every tree node, listing its ID, its visited flag and its
+          // This logs a debug line for every tree node, listing its ID, its visited flag and its
           // link count.
-          CMsgSrv.SysMsg(sValveId + "=" + n.Visited.ToString() + ", " + pLinkCount.ToString(), CHaMsgInfo.MsgType.UserInformation, CHaMsgInfo.MsgPlace.MessageBoxOnly);
+          CMsgSrv.SysMsg(sValveId + "=" + n.Visited.ToString() + ", " + pLinkCount.ToString(), CHaMsgInfo.MsgType.DebugInformation, CHaMsgInfo.MsgPlace.DbLog);
           if (!n.Visited)
           {
             CMsgSrv.SysMsg(Resources.STR_COULD_NOT_DETERMINE_VALVE_STATUS_PIPE + n.Links[1].ID + Resources.STR_MAY_NOT_CONNECT_TO_OTHER_PIPES_IN_THE, CHaMsgInfo.MsgType.DebugInformation, CHaMsgInfo.MsgPlace.DbLog);
