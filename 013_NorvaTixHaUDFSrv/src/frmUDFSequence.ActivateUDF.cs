@@ -77,7 +77,7 @@ namespace NorvaTix.HaUDFSrv
                     return;
                 nIndex = 0;
                 // The active list item text must be a number; otherwise int.Parse throws and the
-                // empty catch ends the click with no action.
+                // catch reports the error and ends the click with no action.
                 nIndex = int.Parse(m_oActLstItem.Text);
                 string sFlush = "";
                 sFlush = conDocWin.Default.GetActiveFlush();
@@ -543,12 +543,14 @@ namespace NorvaTix.HaUDFSrv
 
                 await HighlightClosedValves();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CMsgSrv.SysMsg(ex.Message, CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.Application,
+                    MsgBoxStyle.ApplicationModal);
             }
             finally
             {
-                // Shown on every exit path, including early returns and swallowed exceptions, so
+                // Shown on every exit path, including early returns and caught exceptions, so
                 // the reminder appears even when no valves were changed.
                 CMsgSrv.SysMsg("Engineering review of valve closure may be required for the isolation of target pipes!",
                     CHaMsgInfo.MsgType.Information, CHaMsgInfo.MsgPlace.Configuration, MsgBoxStyle.Information, false,
