@@ -54,7 +54,7 @@ internal partial class frmUDFSequence
                 // the stored order.
                 for (j = 1; j <= i; j++)
                 {
-                    sUdfSeq = CHaStrHandle.StrTrim(lstView.Items[j - 1].Text);
+                    sUdfSeq = CHaStrHandle.StrTrim(Convert.ToString(lstView.Items[j - 1].Tag));
 
                     if (sUdfSeq.Length > 0)
                     {
@@ -460,6 +460,7 @@ internal partial class frmUDFSequence
         }
         catch (Exception)
         {
+            return false;
         }
         finally
         {
@@ -478,8 +479,8 @@ internal partial class frmUDFSequence
             oTableBackup = null;
         }
 
-        // Returns true even after a caught exception, so InsertSeq goes on and writes the new
-        // record after a partial shift.
+        // Returns true only when the shift finished without an exception; otherwise false is
+        // returned and InsertSeq stops.
         return true;
     }
 
