@@ -593,8 +593,8 @@ namespace NorvaTix.HaUDFSrv
 						break;
 				}
 
-				// m_oActLstItem is set only after a load succeeds. After an exception it still
-				// points to the previous item, so that item is the one saved on the next switch.
+				// m_oActLstItem is set only after a load succeeds. After an exception it is
+				// cleared, so partly filled controls are not saved into any item on the next switch.
 				m_oActLstItem = Item;
 				this.sstab.Enabled = true;
 
@@ -605,6 +605,7 @@ namespace NorvaTix.HaUDFSrv
 			catch (System.Exception excep)
 			{
 				CMsgSrv.SysMsg(excep.ToString());
+				m_oActLstItem = null;
 
 				if (oTable != null)
 				{
@@ -663,7 +664,10 @@ namespace NorvaTix.HaUDFSrv
 					{
 						// The edits of the item being left are written back before the controls
 						// are overwritten with the new item's data.
-						SaveItem(m_oActLstItem);
+						if (!SaveItem(m_oActLstItem))
+						{
+							return;
+						}
 					}
 
 					string sSeqID = sID;
