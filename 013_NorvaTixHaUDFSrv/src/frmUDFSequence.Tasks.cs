@@ -657,6 +657,7 @@ namespace NorvaTix.HaUDFSrv
 					s = oCStr.GetFirstToken(CHaStrHandle.StrTrim(spdValveOp.Value), ",");
 					if (s.Length > 0)
 					{
+						bool bFirstRow = bRunTime;
 						bRunTime= false;
 
 						oRecord.Item(1).Value = sID;
@@ -673,7 +674,7 @@ namespace NorvaTix.HaUDFSrv
 
 						if (!bNew)
 						{
-							if (m > 1)
+							if (!bFirstRow)
 							{
 								bNew = !oTable.RecSeekNext(sID, 0);
 							}
