@@ -678,12 +678,16 @@ namespace NorvaTix.HaUDFSrv
                         {
                             // The fallback picks the last row only when the loop above selected
                             // nothing. A row that matched the active run ID by name keeps its
-                            // selection. In that case pList still points at the last item the loop
-                            // added, so that item is what gets loaded.
+                            // selection. In that case pList is set to the selected row, so that
+                            // row is what gets loaded.
                             if (lstView.SelectedItems.Count == 0)
                             {
                                 lstView.Items[lstView.Items.Count - 1].Selected = true;
                                 pList = lstView.Items[lstView.Items.Count - 1];
+                            }
+                            else
+                            {
+                                pList = lstView.SelectedItems[0];
                             }
                         }
                         // pList stays null only when the table returned no rows with a non-empty
