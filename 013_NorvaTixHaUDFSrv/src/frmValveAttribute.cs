@@ -53,8 +53,8 @@ namespace NorvaTix.HaUDFSrv
 
         /// <summary>
         /// Maps a field name from the first valve table to its grid column, which is always field
-        /// index plus one. ReadData uses this one map for both tabs, so a field on the second tab
-        /// is loaded only if a field of the same name exists in the first table.
+        /// index plus one. ReadData uses this map for the first tab only; on the second tab it
+        /// places field k in column 1 + k.
         /// </summary>
         private IDictionary<string, int> m_fieldMapping = new Dictionary<string, int>();
 
@@ -294,9 +294,9 @@ namespace NorvaTix.HaUDFSrv
 
                                     for (short k = 2; k <= pRec.Count; k++)
                                     {
-                                        if (m_fieldMapping.ContainsKey(pRec.Item(k).m_strName))
+                                        if (j == 1 || m_fieldMapping.ContainsKey(pRec.Item(k).m_strName))
                                         {
-                                            pspd.Col = m_fieldMapping[pRec.Item(k).m_strName];
+                                            pspd.Col = j == 1 ? 1 + k : m_fieldMapping[pRec.Item(k).m_strName];
                                             var nType = pRec.Item(k).m_nType;
 
                                             if (nType == DBConst.XDBFieldType.FT_String)
@@ -530,7 +530,7 @@ namespace NorvaTix.HaUDFSrv
                     case MsgBoxResult.No:
                         break;
                     case MsgBoxResult.Yes:
-                        SaveData();
+                        bCancel = !SaveData();
                         break;
                     case MsgBoxResult.Cancel:
                         bCancel = true;
