@@ -334,6 +334,10 @@ public static partial class mdlHaUDFSrv
                     excelWorkbookValve = excelWorkbooks.Add(1);
                     excelSheetsValve = excelWorkbookValve.Worksheets;
                     excelSheetValve = (Excel._Worksheet)excelSheetsValve.get_Item(1);
+                    oTable.Reset();
+                    oTable = OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, -999, -999);
+                    if (oTable == null)
+                        return;
                     if (!oTable.RecTop(1))
                         return;
 
@@ -568,6 +572,29 @@ public static partial class mdlHaUDFSrv
         catch
         {
         }
+        finally
+        {
+            // Excel is left running only when it was shown to the user.
+            try
+            {
+                if (excelApp != null && !excelApp.Visible)
+                {
+                    excelApp.DisplayAlerts = false;
+                    excelApp.Quit();
+                }
+            }
+            catch
+            {
+            }
+            ReleaseExcelObject(excelSheetHydrant);
+            ReleaseExcelObject(excelSheetsHydrant);
+            ReleaseExcelObject(excelWorkbookHydrant);
+            ReleaseExcelObject(excelSheetValve);
+            ReleaseExcelObject(excelSheetsValve);
+            ReleaseExcelObject(excelWorkbookValve);
+            ReleaseExcelObject(excelWorkbooks);
+            ReleaseExcelObject(excelApp);
+        }
 
         // The table is reset on every path that reaches here, including after an exception.
         if (oTable != null)
@@ -596,6 +623,18 @@ public static partial class mdlHaUDFSrv
         }
 
         return excelApp;
+    }
+
+    private static void ReleaseExcelObject(object o)
+    {
+        try
+        {
+            if (o != null && Marshal.IsComObject(o))
+                Marshal.ReleaseComObject(o);
+        }
+        catch
+        {
+        }
     }
 
     /// <summary>

@@ -9,12 +9,14 @@ namespace Microsoft.Office.Interop.Excel
     public interface Application
     {
         bool Visible { get; set; }
+        bool DisplayAlerts { get; set; }
         Workbooks Workbooks { get; }
         object ActiveSheet { get; }
         Range ActiveCell { get; }
         object Selection { get; }
         Range Columns { get; }
         Range get_Range(object Cell1, object Cell2);
+        void Quit();
     }
 
     public interface Workbooks
