@@ -314,7 +314,10 @@ public partial class mdlHaUDFSrv {
                                      });
             }
         }
-        catch (Exception) {
+        catch (Exception ex) {
+            CMsgSrv.SysMsg(ex.Message, CHaMsgInfo.MsgType.Exception,
+                           CHaMsgInfo.MsgPlace.AddInResult, Constants.vbApplicationModal,
+                           false, true, "");
         }
         finally {
             // Cursors are disposed in every exit path, and the UDF table is reset so its seek
@@ -327,8 +330,8 @@ public partial class mdlHaUDFSrv {
 
         CHaProgressBarSrv.Instance.ResetProBar();
 
-        // Errors are read through the VB Err object, not from the caught exception, which is
-        // discarded.
+        // Caught exceptions are reported in the catch block; the VB Err object is also checked
+        // here.
         if (Information.Err().Number != 0)
             CMsgSrv.SysMsg(Information.Err().Description, CHaMsgInfo.MsgType.Exception,
                            CHaMsgInfo.MsgPlace.AddInResult, Constants.vbApplicationModal,
