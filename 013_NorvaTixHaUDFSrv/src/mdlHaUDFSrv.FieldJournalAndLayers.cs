@@ -484,8 +484,9 @@ namespace NorvaTix.HaUDFSrv
                 });
                 CMsgSrv.SysMsg(Properties.Resources.STR_LENGTH_OF_HYDRANT_LATERALS_HAS_BEEN, CHaMsgInfo.MsgType.DialogPopup, CHaMsgInfo.MsgPlace.Status, MsgBoxStyle.ApplicationModal, false);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CMsgSrv.SysMsg(ex.Message, CHaMsgInfo.MsgType.LogOnly, CHaMsgInfo.MsgPlace.FileLog, MsgBoxStyle.ApplicationModal, false, true);
             }
             finally
             {
