@@ -587,8 +587,10 @@ namespace NorvaTix.HaUDFSrv
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _ = CMsgSrv.SysMsg(ex.Message,
+                    CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.FromMsgFct, MsgBoxStyle.ApplicationModal, false);
                 return;
             }
             finally
