@@ -556,9 +556,9 @@ namespace NorvaTix.HaUDFSrv
                 QueryFilter pQryFilter = new QueryFilter();
                 // NEAR_FID and NEAR_DIST are the fields the Near step wrote onto the point class;
                 // -1 marks a point with no pipe inside the search distance. rMinConnDist is
-                // formatted with the current culture, so a comma decimal separator would give a
-                // malformed where clause.
-                pQryFilter.WhereClause = "NEAR_FID <> -1 AND NEAR_DIST < " + rMinConnDist.ToString();
+                // formatted with the invariant culture, so the decimal separator is always a
+                // point.
+                pQryFilter.WhereClause = "NEAR_FID <> -1 AND NEAR_DIST < " + rMinConnDist.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 IList<NearElemMapping> nearMappings = new List<NearElemMapping>();
                 returnValue = await QueuedTask.Run<bool>(
                     async () => 
