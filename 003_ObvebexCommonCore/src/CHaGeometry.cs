@@ -298,7 +298,7 @@ namespace Obvebex.Common.Core
         /// <param name="bProjectOn">是否投影</param>
         /// <returns>拆線成功與否</returns>
         public static bool SplitLineWithPoint2(ArcGIS.Core.Geometry.Geometry pLine, ArcGIS.Core.Geometry.MapPoint pPt1, ArcGIS.Core.Geometry.MapPoint pPt2,
-             ArcGIS.Core.Geometry.Polyline pLine1, ArcGIS.Core.Geometry.Polyline pLine2, ArcGIS.Core.Geometry.Polyline pLine3, bool bProjectOn)
+             ref ArcGIS.Core.Geometry.Polyline pLine1, ref ArcGIS.Core.Geometry.Polyline pLine2, ref ArcGIS.Core.Geometry.Polyline pLine3, bool bProjectOn)
         {
             bool bRes = false;
 

@@ -134,7 +134,7 @@ namespace NorvaTix.HaUDFSrv
             else if (sPipeID == sPipe2)
             {
                 // Use the same search to split the other end
-                bSplitOK = Obvebex.Common.Core.CHaGeometry.SplitLineWithPoint2((ArcGIS.Core.Geometry.Polyline)pPipeLine2, pHydrant1Geo, (MapPoint)pHydrant2Geo, pSeg1, pSeg2, pSeg3, true);
+                bSplitOK = Obvebex.Common.Core.CHaGeometry.SplitLineWithPoint2((ArcGIS.Core.Geometry.Polyline)pPipeLine2, pHydrant1Geo, (MapPoint)pHydrant2Geo, ref pSeg1, ref pSeg2, ref pSeg3, true);
             }
             else
             {
