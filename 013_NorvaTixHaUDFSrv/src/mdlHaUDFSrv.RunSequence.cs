@@ -348,13 +348,22 @@ public partial class mdlHaUDFSrv
             double rLatRough2 = 0;
             double rLatMinor2 = 0;
             bool bBlankElv2 = false;
+            string sFromID2 = sFromID;
+            string sToID2 = sToID;
 
             if (sHydrant2.Length > 0)
             {
                 oRec.Reset();
-                // The seek result is checked only in non-junction mode. In junction mode the
-                // coefficient is read from whatever the failed seek left in the reset record.
+                // A missing secondary hydrant record stops the step in both modes.
                 var bRecSeek2 = oTableUDFHydr.SeekRecord(sHydrant2, oRec, DBConst.XDBRecAccept.DBREC_ACCEPT_TRUE);
+                if (!bRecSeek2)
+                {
+                    CMsgSrv.SysMsg(
+                        Properties.Resources.STR_COULD_NOT_LOCATE_HYDRANT_BLOWOFF + sHydrant2 + Properties.Resources.STR_RECORD,
+                        CHaMsgInfo.MsgType.HA_MSGINFO_ERROR, nMsgPlace,
+                        Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal);
+                    return functionReturnValue;
+                }
 
                 i = oRec.FindField("FLOW_COEFF");
                 if (i > 0)
@@ -412,9 +421,9 @@ public partial class mdlHaUDFSrv
                         rLatMinor2 = oRec.Item(i).ToDouble;
 
                     oRec.Reset();
-                    // When both hydrants share one host pipe, the endpoints read for the primary
-                    // pipe are kept. Otherwise they are replaced with the secondary pipe's
-                    // endpoints, and the elevation steps below use whichever pair is current.
+                    // When both hydrants share one host pipe, the primary pipe's endpoints serve
+                    // the secondary hydrant too. Otherwise the secondary pipe's endpoints are read
+                    // into their own pair, so the primary pair stays intact.
                     if (sPipeID != sPipe2)
                     {
                         if (!oTableLink.SeekRecord(sPipe2, oRec, DBConst.XDBRecAccept.DBREC_ACCEPT_TRUE))
@@ -428,11 +437,11 @@ public partial class mdlHaUDFSrv
 
                         i = oRec.FindField("FROM");
                         if (i > 0)
-                            sFromID = CHaStrHandle.StrTrim(oRec.Item(i).Value);
+                            sFromID2 = CHaStrHandle.StrTrim(oRec.Item(i).Value);
 
                         i = oRec.FindField("TO");
                         if (i > 0)
-                            sToID = CHaStrHandle.StrTrim(oRec.Item(i).Value);
+                            sToID2 = CHaStrHandle.StrTrim(oRec.Item(i).Value);
                     }
                 }
                 else
@@ -467,6 +476,10 @@ public partial class mdlHaUDFSrv
                             Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal);
                         return functionReturnValue;
                     }
+
+                    i = oRec.FindField("FROM");
+                    if (i > 0)
+                        sFromID2 = CHaStrHandle.StrTrim(oRec.Item(i).Value);
                 }
 
                 if (!IsActivePipe(ref sPipe2))
@@ -705,12 +718,12 @@ public partial class mdlHaUDFSrv
                     i = oTableJunction.FindField("ELEVATION");
                     if (i > 0)
                     {
-                        if (oTableJunction.RecSeek(sFromID, 1))
+                        if (oTableJunction.RecSeek(sFromID2, 1))
                         {
                             if (oTableJunction.FetchField(i, oFld, false))
                                 rElv1 = oFld.ToDouble;
                         }
-                        if (oTableJunction.RecSeek(sToID, 1))
+                        if (oTableJunction.RecSeek(sToID2, 1))
                         {
                             if (oTableJunction.FetchField(i, oFld, false))
                                 rElv2 = oFld.ToDouble;
@@ -899,16 +912,16 @@ public partial class mdlHaUDFSrv
                     rLatMinor = 0;
 
                     // Check direction
-                    if (sFromID == sHydrant1)
+                    if (sFromID2 == sHydrant2)
                     {
-                        pPipe1 = null;
-                        pPipe2 = pPipeLine2;
+                        pPipe3 = null;
+                        pPipe4 = pPipeLine2;
                         rLen = rLen * 0.9999;
                     }
                     else
                     {
-                        pPipe1 = pPipeLine2;
-                        pPipe2 = null;
+                        pPipe3 = pPipeLine2;
+                        pPipe4 = null;
                         rLen = rLen * 0.0001;
                     }
 
