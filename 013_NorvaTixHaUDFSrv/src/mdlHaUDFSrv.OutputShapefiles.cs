@@ -453,7 +453,7 @@ namespace NorvaTix.HaUDFSrv
                                        pFeature[10] = oRec.Item(4).Value;
                                         // Field 11 exists only in newer link shapefiles; the count
                                         // check keeps older files with 11 fields writable.
-                                        if (pFeature.GetFields().Count > 10)
+                                        if (pFeature.GetFields().Count > 11)
                                         {
                                             pFeature[11] = oRec.Item(5).Value;
                                         }
@@ -525,8 +525,8 @@ namespace NorvaTix.HaUDFSrv
                     string sValveID = "";
 
                     pSEQValveTable = OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoSEQValve);
-                    nValveFld = pSEQValveTable.FindField("VALVE_ID");
-                    nStatusFld = pSEQValveTable.FindField("STATUS");
+                    nValveFld = pSEQValveTable?.FindField("VALVE_ID") ?? 0;
+                    nStatusFld = pSEQValveTable?.FindField("STATUS") ?? 0;
 
                     int nSeqValveRec = 0;
                     string sClosedV = "";
@@ -536,7 +536,7 @@ namespace NorvaTix.HaUDFSrv
 
                     // Valve lists are built only when the node file has the valve fields beyond
                     // index 16, so older node shapefiles with fewer fields still accept rows.
-                    if (pFeature.GetFields().Count > 16)
+                    if (pFeature.GetFields().Count > 16 && pSEQValveTable != null)
                     {
                         // The ID literal ends in a space before the closing quote, so only
                         // SEQValve rows stored with that trailing space match; with 16 or fewer
