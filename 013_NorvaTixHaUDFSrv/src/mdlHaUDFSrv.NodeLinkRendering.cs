@@ -355,6 +355,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     // Earlier arrows are cleared before the rows are checked, so a step with no
                     // rows leaves the layer empty.
+                    if (MapView.Active == null) return false;
                     ClearUDFGraphics();
 
                     pFeatureCursor.MoveNext();
@@ -572,15 +573,16 @@ namespace NorvaTix.HaUDFSrv
                                 Symbol = p.Groups[0].Classes[0].Symbol,
                                 Visible = true
                             };
-                            p.Fields = new string[] { "SEQ" };
+                            pUniqueValueRenderer.Fields = new string[] { "SEQ" };
                             pUniqueValueRenderer.Groups = new ArcGIS.Core.CIM.CIMUniqueValueGroup[]
                             {
                             new ArcGIS.Core.CIM.CIMUniqueValueGroup { Classes = new ArcGIS.Core.CIM.CIMUniqueValueClass[] { pClass1 } }
                             };
+                            pRenderer = pUniqueValueRenderer;
                         }
                     }
 
-                    // The renderer read at the start is the one saved back.
+                    // The renderer read at the start, or the one built to replace it, is saved back.
                     pGeoFeatureLayer.SetRenderer(pRenderer);
                 }, TaskCreationOptions.None);
 
