@@ -257,10 +257,9 @@ namespace NorvaTix.HaUDFSrv
 
                 if (sFilter.Length < 1)
                 {
-                    // With no tags, IS NULL still gives a valid expression. It shows only valves
-                    // whose UDF field is empty, rather than removing the filter and showing every
-                    // valve.
-                    sFilter = sField + " IS NULL";
+                    // A GUID-like value that no real tag is expected to equal, so the layer shows
+                    // no valves instead of all of them.
+                    sFilter = sField + "='UDFC7923-04B0-40E5-ADF6-573A6703127F'";
                 }
 
                 CHaUDFInfo oUDFInfo = mdlHaUDFSrv.GetUDFInfo();
