@@ -694,7 +694,7 @@ namespace NorvaTix.HaUDFSrv
                 if (nIndex < 0)
                 {
                     // remove any stale layer with the same name
-                    RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Closed)");
+                    await RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Closed)");
 
                     // Add the closed valve layer
                     if (!await AddUDFValve(pMap, 5, "UDF Operation Valve (Closed)"))

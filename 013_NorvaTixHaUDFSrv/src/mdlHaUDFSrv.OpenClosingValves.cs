@@ -64,13 +64,13 @@ namespace NorvaTix.HaUDFSrv
 
                     command.Parameters.Clear();
                     // The zone is matched as a prefix followed by an underscore, so IDs such as
-                    // "Z1_003" belong to zone "Z1". An underscore inside zoneID itself also acts
-                    // as a LIKE wildcard.
-                    command.Parameters.Add(new DuckDB.NET.Data.DuckDBParameter("zone", zoneID + "_%"));
+                    // "Z1_003" belong to zone "Z1". An underscore inside zoneID itself is matched
+                    // literally.
+                    command.Parameters.Add(new DuckDB.NET.Data.DuckDBParameter("zone", zoneID + "_"));
                     command.Parameters.Add(new DuckDB.NET.Data.DuckDBParameter("seq", seq));
                     // 따옴표는 quote_marker 처리를 못하지만
                     // 안해주면 order 대소비교를 string으로 시행함.
-                    command.CommandText = "SELECT VALVE_ID, STATUS FROM SEQVALVE WHERE ID LIKE $zone AND \"ORDER\" < $seq ORDER BY \"ORDER\"";
+                    command.CommandText = "SELECT VALVE_ID, STATUS FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" < $seq ORDER BY \"ORDER\"";
                     using (var reader = await command.ExecuteReaderAsync())
                     {
                         while (reader.Read())
@@ -92,7 +92,7 @@ namespace NorvaTix.HaUDFSrv
 
                     // Valves scheduled in the current step are dropped from the set, so a valve
                     // that step touches again is not shown as previously closed.
-                    command.CommandText = "SELECT VALVE_ID FROM SEQVALVE WHERE ID LIKE $zone AND \"ORDER\" = $seq";
+                    command.CommandText = "SELECT VALVE_ID FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" = $seq";
                     using (var reader = await command.ExecuteReaderAsync())
                     {
                         while (reader.Read())
@@ -198,9 +198,9 @@ namespace NorvaTix.HaUDFSrv
                         else
                             nLayer = 4;
                         // Stray layers carrying the same title are removed before the new one is
-                        // added, so the map never holds two of them. This call is not awaited, so
-                        // removal can still be in progress when the add starts.
-                        RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Previous Closed)");
+                        // added, so the map never holds two of them. This call is awaited, so
+                        // removal has finished when the add starts.
+                        await RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Previous Closed)");
 
                         if (!await AddUDFValve(pMap, nLayer, "UDF Operation Valve (Previous Closed)"))
                             return returnValue;
@@ -266,10 +266,10 @@ namespace NorvaTix.HaUDFSrv
         }
 
         /// <summary>
-        /// async void: callers cannot await this method, and any exception it throws is handled
+        /// Callers can await this method, and any exception it throws is handled
         /// only by its own catch block.
         /// </summary>
-        private static async void RemoveDuplicateUDFLayer(Map pMap, string sLayerTitle)
+        private static async Task RemoveDuplicateUDFLayer(Map pMap, string sLayerTitle)
         {
             try
             {
@@ -395,7 +395,7 @@ namespace NorvaTix.HaUDFSrv
             nLayer = await CHaLayerSrv.GetLayerPathMapIndexEx(pMap, sFile, 1, "UDF Operation Valve (Open)");
             if (nLayer < 0)
             {
-                RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Open)");
+                await RemoveDuplicateUDFLayer(pMap, "UDF Operation Valve (Open)");
                 // A new "Open" layer is always inserted at index 5.
                 if (!await AddUDFValve(pMap, 5, "UDF Operation Valve (Open)"))
                     return returnValue;
