@@ -879,10 +879,9 @@ namespace NorvaTix.HaUDFSrv
                     bContinue = pTable.UpdateRecord(pRecord, true, false, false);
                 }
 
-                // Returns true whenever no exception occurs, even when the table, the record or
-                // the update fails. The result therefore does not show whether the description was
-                // saved.
-                returnValue = true;
+                // Returns true only when the table, the record and the update all succeed, so the
+                // result shows whether the description was saved.
+                returnValue = bContinue;
             }
             catch
             {
