@@ -219,8 +219,13 @@ namespace Obvebex.DataAccess
             int nMasterIndex = -999, string MasterExpr = "", string tagName = "", string NewAlias = "")
         {
             // Opened here, so passed as auto-close: Reset or CloseFile will close it.
-            return AddDBF(m_DBSrv.OpenDBF(dbfFile, -999, -999), nErrorAction, nRelateType, nMasterIndex,
-                MasterExpr, tagName, NewAlias, true);
+            Data4 d4 = m_DBSrv.OpenDBF(dbfFile, -999, -999);
+            if (AddDBF(d4, nErrorAction, nRelateType, nMasterIndex,
+                MasterExpr, tagName, NewAlias, true))
+                return true;
+            if (m_DBSrv.IsDBFValid(d4))
+                m_DBSrv.CloseDBF(d4);
+            return false;
         }
 
         public bool SetRelateType(int nIndex, int nRelateType)
