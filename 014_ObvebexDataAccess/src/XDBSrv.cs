@@ -16,24 +16,35 @@ namespace Obvebex.DataAccess
         public bool m_bAutoPack;
         public bool m_bErrorMsgOpenFile;
         /// <summary>
-        /// The Code4 is static, so every XDBSrv shares one engine instance. Because of this, the
-        /// finalizer or ResetCodeBase of any one instance releases it for all the others.
+        /// The Code4 is static, so every XDBSrv shares one engine instance. Because of this,
+        /// ResetCodeBase of any one instance releases it for all the others. The finalizer
+        /// releases it only when the last instance is collected.
         /// </summary>
         private static Code4 m_Code4;
+        private static int m_nInstances;
+        private static readonly object m_InstanceLock = new object();
 
         private const int Relate4QuerySet = 108;
         private const int E4QueryOff = 105;
 
         public XDBSrv()
         {
+            lock (m_InstanceLock)
             {
+                m_nInstances++;
                 this.InitCodeBase();
             }
         }
 
         ~XDBSrv()
         {
-            this.ResetCodeBase();
+            lock (m_InstanceLock)
+            {
+                if (--m_nInstances == 0)
+                {
+                    this.ResetCodeBase();
+                }
+            }
         }
 
         public bool IsValid()
@@ -1061,9 +1072,9 @@ namespace Obvebex.DataAccess
                 {
                     DeleteRec(d4, nAutoPackOption);
                     nCount++;
-                    // The limit applies only for values above 1. Any value of 1 or less deletes
+                    // The limit applies only for positive values. Any value of 0 or less deletes
                     // every match. An early return here also skips the pack below.
-                    if (nMaxCount > 1)
+                    if (nMaxCount > 0)
                     {
                         if (nCount >= nMaxCount)
                         {
@@ -1090,9 +1101,9 @@ namespace Obvebex.DataAccess
 
         public void RecallAll(Data4 d4, string Id)
         {
-            // RecSeek accepts only non-deleted records here, so this loop never reaches deleted
-            // records.
-            if (!RecSeek(d4, Id, (int)XDBRecAccept.XDBRecAcceptNormal))
+            // RecSeek accepts only deleted records here, so this loop visits only the records
+            // to recall.
+            if (!RecSeek(d4, Id, (int)XDBRecAccept.XDBRecAcceptDeleted))
             {
                 return;
             }
@@ -1100,7 +1111,7 @@ namespace Obvebex.DataAccess
             {
                 RecallRec(d4);
             }
-            while (RecSeekNext(d4, Id, (int)XDBRecAccept.XDBRecAcceptNormal));
+            while (RecSeekNext(d4, Id, (int)XDBRecAccept.XDBRecAcceptDeleted));
         }
 
         public bool CopyTable(string srcFile, string newFile, bool bFormatOnly)
@@ -1171,14 +1182,14 @@ namespace Obvebex.DataAccess
                 nRes = d4New.create(ref m_Code4, newFile, ref fi, ref ti);
             }
             fi.free();
-            // Success is taken as nRes > 0 here. CreateDBFTable below tests nRes == 0 for the same
+            // Success is taken as nRes == 0 here, as CreateDBFTable below tests for the same
             // create call.
-            CopyTable = nRes > 0;
-            // If create failed, nRes is 0 and d4New was never opened. In that case only the source
-            // is closed.
-            if (bFormatOnly || nRes == 0)
+            CopyTable = nRes == 0;
+            // If create failed, nRes is nonzero and d4New was never opened. In that case only the
+            // source is closed.
+            if (bFormatOnly || nRes != 0)
             {
-                if (nRes > 0)
+                if (nRes == 0)
                 {
                     this.CloseDBF(d4New);
                 }
@@ -1308,8 +1319,8 @@ namespace Obvebex.DataAccess
                     {
                         bSEQ = true;
                     }
-                    // Types without a case here, such as binary, reuse the ftype from the previous
-                    // field. The first field starts as 'C'.
+                    // Types without a case here reuse the ftype from the previous field. The first
+                    // field starts as 'C'.
                     switch (TableInfo.Item(i, 1).m_nType)
                     {
                         case XDBFieldType.XDBFieldTypeLong:
@@ -1339,6 +1350,12 @@ namespace Obvebex.DataAccess
                         case XDBFieldType.XDBFieldTypeString:
                             {
                                 ftype = 'C';
+                                break;
+                            }
+
+                        case XDBFieldType.XDBFieldTypeBinary:
+                            {
+                                ftype = 'B';
                                 break;
                             }
                     }

@@ -5,7 +5,7 @@ using static Obvebex.DataAccess.DBConst;
 
 public class XdbTableTests : IDisposable
 {
-	// One engine for the whole run: an XDBSrv finalizer releases the engine it shares with the others.
+	// One engine for the whole run, shared by every XDBSrv.
 	static readonly XDBSrv Srv = new XDBSrv();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "xdb" + Guid.NewGuid().ToString("N"));
 
