@@ -418,6 +418,7 @@ namespace Obvebex.MindFusion.Mapping
                 nodes.Add(shape.Id, shape.Points[0]);
             }
 
+            reader.Close();
             reader = new XmlTextReader(fileName);
             while (reader.ReadToFollowing("way"))
             {
@@ -432,6 +433,7 @@ namespace Obvebex.MindFusion.Mapping
                 if (shape.Points.Length > 1)
                     shapes.Add(polyline);
             }
+            reader.Close();
 
             // calculate the bounding box
             Rect bounds = null;
