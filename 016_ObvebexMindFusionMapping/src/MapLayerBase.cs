@@ -104,6 +104,12 @@ namespace Obvebex.MindFusion.Mapping
             get { return map; }
             set
             {
+                if (map != value)
+                {
+                    Selection.Clear();
+                    highlightedShape = null;
+                }
+
                 if (map != null)
                 {
                     map.PropertyChanged -= OnMapPropertyChanged;
