@@ -249,8 +249,8 @@ namespace Obvebex.MindFusion.Mapping
                     }
 
                     // Pads collapsed parts to at least three points for polygon filling. A part
-                    // that cleans down to zero points throws here.
-                    while (cleaned.Count < 3)
+                    // that cleans down to zero points is left empty.
+                    while (cleaned.Count > 0 && cleaned.Count < 3)
                         cleaned.Add(cleaned[0]);
 
                     cachedPartPoints.Add(cleaned);
