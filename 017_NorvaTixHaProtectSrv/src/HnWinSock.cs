@@ -18,12 +18,20 @@ namespace NorvaTix.HaProtectSrv
         public bool WSConnect(string sHostname, int iPort, int lTimeInterval, int lTimeOutLimit)
         {
             // Every address for the host is tried in order and the first that connects is kept; a
-            // failed Connect throws rather than moving on.
+            // failed Connect moves on to the next address.
             foreach (IPAddress address1 in System.Net.Dns.GetHostEntry(sHostname).AddressList)
             {
                 IPEndPoint addr = new(address1, iPort);
                 Socket temp_socket = new(addr.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-                temp_socket.Connect(addr);
+                try
+                {
+                    temp_socket.Connect(addr);
+                }
+                catch (SocketException)
+                {
+                    temp_socket.Close();
+                    continue;
+                }
                 if (temp_socket.Connected)
                 {
                     m_socket = temp_socket;
@@ -52,6 +60,8 @@ namespace NorvaTix.HaProtectSrv
 
                 do
                 {
+                    if (!m_socket.Poll(lTimeOutLimit * 1000, SelectMode.SelectRead))
+                        break;
                     nReceivedLen = m_socket.Receive(rcvBuf, rcvBuf.Length, 0);
 
                     // Only the bytes actually received are decoded, so a short last read adds no
