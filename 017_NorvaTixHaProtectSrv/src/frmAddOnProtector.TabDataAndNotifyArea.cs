@@ -194,7 +194,7 @@ namespace NorvaTix.HaProtectSrv
 					m_oProtectInfo.m_sBreakSource = cHaStrHandle.GetFirstToken(txtSource2.Text, ",");
 					m_oProtectInfo.m_bBreakIncludeValves = (chkIncludeValves1.CheckState == CheckState.Checked);
 					m_oProtectInfo.m_bBreakIncludePumps = (chkIncludePumps1.CheckState == CheckState.Checked);
-					m_oProtectInfo.m_nBreakClosablePipesOpt = (!optIsoClosablePipes0.Checked ? 1 : 0);
+					m_oProtectInfo.m_nBreakClosablePipesOpt = (!GetBreakClosablePipesRadioButtonByIndex(0).Checked ? 1 : 0);
 					m_oProtectInfo.m_nBreakSourceColor = ColorTranslator.ToOle(picSource2.BackColor);
 					m_oProtectInfo.m_nBreakAffectedColor = ColorTranslator.ToOle(picAffected2.BackColor);
 					m_oProtectInfo.m_nBreakClosedColor = ColorTranslator.ToOle(picClosed1.BackColor);
