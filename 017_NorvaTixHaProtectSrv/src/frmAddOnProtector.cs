@@ -691,8 +691,10 @@ namespace NorvaTix.HaProtectSrv
                     return;
                 }
             } //try
-            catch
+            catch (Exception ex)
             {
+                CMsgSrv.SysMsg(ex.Message, CHaMsgInfo.MsgType.msgError, CHaMsgInfo.MsgPlace.ErrHandle, MsgBoxStyle.ApplicationModal, false, true);
+                return;
             }
             finally
             {
@@ -700,7 +702,7 @@ namespace NorvaTix.HaProtectSrv
                     pFeatureCursor.Dispose();
                 Cursor.Current = pMouse;
             }
-            // Reached when nothing is found or an exception is thrown. The text shown comes from
+            // Reached when nothing is found. The text shown comes from
             // Err().Description.
             CMsgSrv.SysMsg(Information.Err().Description, CHaMsgInfo.MsgType.msgError, CHaMsgInfo.MsgPlace.ErrHandle, MsgBoxStyle.ApplicationModal, false, true);
         } //cmdNotify_Click
