@@ -25,6 +25,7 @@ namespace NorvaTix.HaProtectSrv
 	{
 		private CHaProtectInfo m_oProtectInfo;
 		private global::Microsoft.VisualBasic.Collection m_colNotifyLayer = new global::Microsoft.VisualBasic.Collection();
+		private Task m_oFillFieldsTask = Task.CompletedTask;
 
 		public System.Windows.Forms.ToolTip ToolTip1;
 		public System.Windows.Forms.ComboBox cmbNotifyLayer;
@@ -206,6 +207,7 @@ namespace NorvaTix.HaProtectSrv
 					// Setting SelectedIndex raises cmbNotifyLayer_SelectedIndexChanged, which
 					// fills txtLayer and refills the field combos for the chosen layer.
 					cmbNotifyLayer.SelectedIndex = nIndex;
+					await m_oFillFieldsTask;
 				}
 
 				GetSelectMethodRadioButtonByIndex(m_oProtectInfo.m_nNotifyMethod).Checked = true;
@@ -284,9 +286,9 @@ namespace NorvaTix.HaProtectSrv
 				returnValue = true;
 				return returnValue;
 			}
-			catch
+			catch (Exception ex)
 			{
-
+				CMsgSrv.SysMsg(Resources.STR_COOULD_NOT_INITIALIZE_DIALOG + ex.Message, CHaMsgInfo.MsgType.CATCH, CHaMsgInfo.MsgPlace.DLL, MsgBoxStyle.ApplicationModal, false, true, "");
 			}
 
 			if (Information.Err().Number != 0)
@@ -333,6 +335,8 @@ namespace NorvaTix.HaProtectSrv
 		{
 			checked
 			{
+				var oDone = new TaskCompletionSource<bool>();
+				m_oFillFieldsTask = oDone.Task;
 				try
 				{
 					if (cmbNotifyLayer.Items.Count < 1)
@@ -410,9 +414,13 @@ namespace NorvaTix.HaProtectSrv
 						}
 					}
 				}
-				catch
+				catch (Exception ex)
 				{
-
+					CMsgSrv.SysMsg("Fill Combo Data: " + ex.Message, CHaMsgInfo.MsgType.CATCH, CHaMsgInfo.MsgPlace.DLL, MsgBoxStyle.ApplicationModal, false, true, "");
+				}
+				finally
+				{
+					oDone.TrySetResult(true);
 				}
 
 				if (Information.Err().Number != 0)
