@@ -40,12 +40,10 @@ namespace NorvaTix.HaProtectSrv
 
                 frmDetail.ShowDialog(CHaMapSrv.Instance.GetAttrBrowserForm());
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Information.Err is VB error state, not the caught exception, so a managed
-                // exception may leave Number at zero and show no message.
-                if (Information.Err().Number != 0)
-                    Obvebex.Common.Core.CMsgSrv.SysMsg("Run Protector: " + Information.Err().Description, CHaMsgInfo.MsgType.Critical, CHaMsgInfo.MsgPlace.Both
+                // The caught exception's message is shown to the user.
+                Obvebex.Common.Core.CMsgSrv.SysMsg("Run Protector: " + ex.Message, CHaMsgInfo.MsgType.Critical, CHaMsgInfo.MsgPlace.Both
                         , MsgBoxStyle.ApplicationModal,false,true);
             }
         }
@@ -320,18 +318,26 @@ namespace NorvaTix.HaProtectSrv
                     }
 
                     var iRow = i2;
+                    string sDistance = null;
                     if (pRefernceGeometry != null)
                     {
-                        col = 1;
-                        sv.Cells[iRow, col].Text = CHaCommonMapUtl.GetDistance(pRefernceGeometry,
+                        sDistance = CHaCommonMapUtl.GetDistance(pRefernceGeometry,
                             pFeature.GetShape()).ToString();
                     }
 
+                    var sValues = new List<string>();
                     for (var i = nStartField + 1; i <= nFieldCount - 1; i++)
                     {
-                        col = 2 + i - nStartField - 1;
-                        sv.Cells[iRow, col].Text = CHaStrHandle.StrTrim(pFeature[i]);
+                        sValues.Add(CHaStrHandle.StrTrim(pFeature[i]));
                     }
+
+                    fpSpd.Invoke(new Action(() =>
+                    {
+                        if (sDistance != null)
+                            sv.Cells[iRow, 1].Text = sDistance;
+                        for (var j = 0; j < sValues.Count; j++)
+                            sv.Cells[iRow, 2 + j].Text = sValues[j];
+                    }));
 
                     i2++;
 
@@ -340,7 +346,10 @@ namespace NorvaTix.HaProtectSrv
                 }
 
                 // Trims the spare rows added in blocks of 500 down to the count actually written.
-                sv.RowCount = i2;
+                fpSpd.Invoke(new Action(() =>
+                {
+                    sv.RowCount = i2;
+                }));
 
                 if (pRefernceGeometry != null)
                 {
