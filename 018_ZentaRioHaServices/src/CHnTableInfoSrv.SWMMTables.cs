@@ -304,8 +304,8 @@ namespace ZentaRio.HaServices
             HnTableInfo xRGage = m_oTableInfo[(int)HaConst.HaTableID.Raingage];
             xRGage.m_sName = "RAINGAGE";
             xRGage.m_sTitle = "Raingage Information";
-            xRGage.m_nTotalFields = 13;
-            xRGage.m_nReservedFields = 13;
+            xRGage.m_nTotalFields = 17;
+            xRGage.m_nReservedFields = 17;
             xRGage.m_nIDType = (int)HaConst.HaFeatureType.raingage; // FeatureClass ID
             xRGage.m_nAssocTable = (int)HaConst.HaTableID.Raingage;
             xRGage.m_bUniqueID = true;
@@ -394,7 +394,7 @@ namespace ZentaRio.HaServices
             xSubcH.m_nTotalFields = 31;
             xSubcH.m_nReservedFields = 31;
             xSubcH.m_bUniqueID = true;
-            xSubcH.m_nAssocTable = (int)HaConst.HaTableID.Storage;
+            xSubcH.m_nAssocTable = (int)HaConst.HaTableID.Subcatch;
             xSubcH.m_sName = "SUBHYD";
             xSubcH.m_sTitle = "Subcatchment Modeling";
             xSubcH.Add3("ID", "ID", DBConst.XDBFieldType.type_string, 20, 0, "");
