@@ -1597,6 +1597,12 @@ namespace ZentaRio.HaServices.Classes
                             outletcurvetag = "Tabular/Head-Outflow";
                             break;
                         }
+
+                    case (int)OutletRatingCurve.OutletRatingCurveTabularIn_Out:
+                        {
+                            outletcurvetag = "Tabular/Inflow-Outflow";
+                            break;
+                        }
                 }
                 if (bEnumPrefix)
                 {
