@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using ArcGIS.Core;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
@@ -29,7 +30,7 @@ namespace ZentaRio.HaMapSrv
             return QueuedTask.Run(async () => 
             {
                 int nIndex = -1;
-                Map pMap = MapView.Active.Map;
+                Map pMap = MapView.Active?.Map;
                 if (pMap == null)
                 {
                     return false;
@@ -150,9 +151,9 @@ namespace ZentaRio.HaMapSrv
                                 // 目前输出的信息都包含了唯一性属性
                                 // 先取出，并写入
                                 Feature pFeat = pCursor.Current as Feature;
-                                // The id is wrapped in quotes but embedded quotes are not doubled,
-                                // so an id that contains a quote breaks the CSV row.
-                                velletiaWriter.Write("\"" + pFeat[sIDField].ToString() + "\"");
+                                // The id is wrapped in quotes and embedded quotes are doubled,
+                                // so an id that contains a quote keeps the CSV row intact.
+                                velletiaWriter.Write("\"" + Convert.ToString(pFeat[sIDField]).Replace("\"", "\"\"") + "\"");
 
                                 // 注意，输出csv，这里输出的兼容性问题比较大，需要严格遵循csv的语法和规范要求
                                 // 读取对应的shape信息
@@ -164,11 +165,11 @@ namespace ZentaRio.HaMapSrv
 
                                     case esriGeometryType.esriGeometryPoint:
                                         var pPoint = pFeat.GetShape() as MapPoint;
-                                        // ToString uses the current culture. Under a culture with
-                                        // a comma decimal separator, the numbers would split into
+                                        // ToString uses the invariant culture, so a dot is always
+                                        // the decimal separator and the numbers do not split into
                                         // extra columns.
-                                        velletiaWriter.Write("," + pPoint.X.ToString() + "," + pPoint.Y.ToString() + "," +
-                                            (double.IsNaN(pPoint.Z) ? 0.0 : pPoint.Z).ToString());
+                                        velletiaWriter.Write("," + pPoint.X.ToString(CultureInfo.InvariantCulture) + "," + pPoint.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                                            (double.IsNaN(pPoint.Z) ? 0.0 : pPoint.Z).ToString(CultureInfo.InvariantCulture));
                                         break;
                                     case esriGeometryType.esriGeometryPolyline:
                                         var pPolyline = pFeat.GetShape() as Polyline;
@@ -178,7 +179,7 @@ namespace ZentaRio.HaMapSrv
                                         for (int i = 0; i < pPolyline.Points.Count; i++)
                                         {
                                             var pPt = pPolyline.Points[i];
-                                            pBuilder.Append(pPt.X.ToString() + "," + pPt.Y.ToString() + ",");
+                                            pBuilder.Append(pPt.X.ToString(CultureInfo.InvariantCulture) + "," + pPt.Y.ToString(CultureInfo.InvariantCulture) + ",");
                                         }
                                         // A length above 2 means at least one vertex was appended,
                                         // so the trailing comma is dropped. With no vertices the
@@ -198,8 +199,8 @@ namespace ZentaRio.HaMapSrv
                                         // used because the consumer only needs one point per
                                         // feature.
                                         var pCenterPt = GeometryEngine.Instance.Centroid(pPoly);
-                                        velletiaWriter.Write("," + pCenterPt.X.ToString() + "," + pCenterPt.Y.ToString() + "," +
-                                            (double.IsNaN(pCenterPt.Z) ? 0.0 : pCenterPt.Z).ToString());
+                                        velletiaWriter.Write("," + pCenterPt.X.ToString(CultureInfo.InvariantCulture) + "," + pCenterPt.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                                            (double.IsNaN(pCenterPt.Z) ? 0.0 : pCenterPt.Z).ToString(CultureInfo.InvariantCulture));
                                         break;
                                 }
 
@@ -285,7 +286,7 @@ namespace ZentaRio.HaMapSrv
             FeatureClass pFeatCls = null;
 
             int nIndex = -1;
-            Map pMap = MapView.Active.Map;
+            Map pMap = MapView.Active?.Map;
             if (pMap == null)
             {
                 return pFeatCls;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using ArcGIS.Core;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
@@ -99,17 +100,17 @@ namespace ZentaRio.HaMapSrv
 
                                     StringBuilder aoBuilder = new StringBuilder();
 
-                                    aoBuilder.Append("\"" + pFeat[sIDField].ToString() + "\"");
+                                    aoBuilder.Append("\"" + Convert.ToString(pFeat[sIDField]).Replace("\"", "\"\"") + "\"");
 
                                     // 遵循易于mapinfo识别的规则，对标签进行输出
                                     // 写入 x,y,z值
                                     var pPoint = pFeat.GetShape() as MapPoint;
                                     // x
-                                    aoBuilder.Append(",").Append(pPoint.X);
+                                    aoBuilder.Append(",").Append(pPoint.X.ToString(CultureInfo.InvariantCulture));
                                     // y
-                                    aoBuilder.Append(",").Append(pPoint.Y);
+                                    aoBuilder.Append(",").Append(pPoint.Y.ToString(CultureInfo.InvariantCulture));
                                     // z -- 在mapinfo中，z是标签
-                                    aoBuilder.Append(",").Append(double.IsNaN(pPoint.Z) ? 0.0 : pPoint.Z).Append(",");
+                                    aoBuilder.Append(",").Append((double.IsNaN(pPoint.Z) ? 0.0 : pPoint.Z).ToString(CultureInfo.InvariantCulture)).Append(",");
 
                                     #region 如果还需要输出额外的信息
 
@@ -118,7 +119,7 @@ namespace ZentaRio.HaMapSrv
                                     if (pAdditonalInfo.ContainsKey("ElevField") && pFeat.FindField(pAdditonalInfo["ElevField"]) != -1)
                                     {
                                         // E -- 这个实际上是elevation
-                                        aoBuilder.Append(pFeat[pAdditonalInfo["ElevField"]].ToString() + ",");
+                                        aoBuilder.Append(Convert.ToString(pFeat[pAdditonalInfo["ElevField"]], CultureInfo.InvariantCulture) + ",");
                                     }
                                     else
                                     {

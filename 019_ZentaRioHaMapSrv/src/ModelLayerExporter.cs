@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using ArcGIS.Core;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
@@ -30,7 +31,7 @@ namespace ZentaRio.HaMapSrv
         public bool ValidateSpatialReference(int nElmType)
         {
             // 这个怎么处理，仍然可以溯及图层
-            FeatureLayer pLyr = CHaModelBaseSrv.Instance.GetLayerByElmType(MapView.Active.Map, nElmType) as FeatureLayer;
+            FeatureLayer pLyr = CHaModelBaseSrv.Instance.GetLayerByElmType(MapView.Active?.Map, nElmType) as FeatureLayer;
             // The layer is looked up outside the queued task. Only the spatial reference read runs
             // on it.
             if (pLyr == null)
@@ -156,15 +157,15 @@ namespace ZentaRio.HaMapSrv
                                 
                                 // 输出坐标
                                 var pPoint = pFeat.GetShape() as MapPoint;
-                                aoBuilder.Append(CHaStrHandle.StrTrim(pPoint.X) + ",");
-                                aoBuilder.Append(CHaStrHandle.StrTrim(pPoint.Y) + ",");
+                                aoBuilder.Append(pPoint.X.ToString(CultureInfo.InvariantCulture) + ",");
+                                aoBuilder.Append(pPoint.Y.ToString(CultureInfo.InvariantCulture) + ",");
                                 
                                 int nIndex = hnRecord.FindField("ELEVATION", 1);
                                 // Index 0 is treated as not found. Without elevation the row has a
                                 // trailing comma but an empty z.
                                 if (nIndex > 0)
                                 {
-                                    aoBuilder.Append(CHaStrHandle.StrTrim(hnRecord.Item(nIndex).Value));
+                                    aoBuilder.Append(CHaStrHandle.StrTrim(Convert.ToString(hnRecord.Item(nIndex).Value, CultureInfo.InvariantCulture)));
                                 }
 
                                 velletiaWriter.Write(aoBuilder.ToString());
@@ -249,7 +250,7 @@ namespace ZentaRio.HaMapSrv
             FeatureClass pFeatCls = null;
 
             int nIndex = -1;
-            Map pMap = MapView.Active.Map;
+            Map pMap = MapView.Active?.Map;
             if (pMap == null)
             {
                 return pFeatCls;

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 
 namespace ZentaRio.HaMapSrv
 {
@@ -129,7 +130,7 @@ namespace ZentaRio.HaMapSrv
                                     for (int i = 0; i < pl.Points.Count; i++)
                                     {
                                         MapPoint pt = pl.Points[i];
-                                        strbdr.Append(pt.X.ToString() + "," + pt.Y.ToString() + ",");
+                                        strbdr.Append(pt.X.ToString(CultureInfo.InvariantCulture) + "," + pt.Y.ToString(CultureInfo.InvariantCulture) + ",");
                                     }
 
                                     // Drops the trailing comma, but only when at least one point
