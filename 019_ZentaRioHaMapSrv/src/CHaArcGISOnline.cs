@@ -345,14 +345,22 @@ namespace ZentaRio.HaMapSrv
             }
         }
 
-        public static void UpdateSCADARunToArcGISOnline()
+        public static async void UpdateSCADARunToArcGISOnline()
         {
             ArcGISOnlineInfo pAGOInfo = CHaArcGISOnline.ReadArcGISOnlineInfo();
             if (pAGOInfo != null && pAGOInfo.m_bArcGISOnlineAutoUpdate)
             {
-                // This call is not awaited, so the upload thread may start before the output
+                // This call is awaited, so the upload thread starts only after the output
                 // source has switched.
-                SwitchToSCADAOutput();
+                try
+                {
+                    await SwitchToSCADAOutput();
+                }
+                catch (Exception ex)
+                {
+                    CMsgSrv.SysMsg(ex.ToString());
+                    return;
+                }
 
                 // The token and URL were saved when the service was chosen. A saved token is used
                 // as it is and is not renewed here.
