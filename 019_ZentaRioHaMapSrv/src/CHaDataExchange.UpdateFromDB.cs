@@ -33,7 +33,7 @@ namespace ZentaRio.HaMapSrv
         /// <summary>
         /// To update map data from database.
         /// </summary>
-        private async void UpdateFromDB(EditOperation.IEditContext context, List<string> domainIDList, List<string> inactiveIDList, List<string> moidList, bool isLocalFile)
+        private void UpdateFromDB(EditOperation.IEditContext context, List<string> domainIDList, List<string> inactiveIDList, List<string> moidList, bool isLocalFile)
         {
             // Each pass takes one feature from the model cursor; the loop ends when the cursor's
             // Current is null after the final MoveNext.
@@ -97,7 +97,7 @@ namespace ZentaRio.HaMapSrv
                         // containing a single quote breaks the query.
                         string sSearchCondition = "MOID='" + sElmID + "'";
 
-                        using (RowCursor cur = pMapFeatureCursor = await CHaMapSelection.SearchFeatures(pMapFeatureClass, sSearchCondition, ""))
+                        using (RowCursor cur = pMapFeatureCursor = CHaMapSelection.SearchFeatures(pMapFeatureClass, sSearchCondition, "").GetAwaiter().GetResult())
                         {
                             if (pMapFeatureCursor.MoveNext())
                             {
