@@ -190,7 +190,7 @@ namespace ZentaRio.HaMapSrv
                     {
                         if (nUpdateReason == XngReason.XnDeleteItem)
                             pFeature.Delete();
-                        else
+                        else if (UpdateNodeFromDBEx(sID, pFeature, oTableNode, nFldX, nFldY, true))
                             pFeature.Store();
                     }
 
@@ -461,9 +461,11 @@ namespace ZentaRio.HaMapSrv
                     if (pFeatureClass.GetCount() != nTotal)
                     {
                         // Drawing stays paused while the spatial index is removed and rebuilt, and
-                        // is resumed only after AddSpatialIndex returns. An exception in between
-                        // goes to the catch block with drawing still paused.
+                        // is resumed after AddSpatialIndex runs, also when an exception occurs in
+                        // between.
                         MapView.Active.DrawingPaused = true;
+                        try
+                        {
 
                         // The feature class is fetched again before the geoprocessing tools run on
                         // it and before the retried inserts are written to it.
@@ -494,14 +496,25 @@ namespace ZentaRio.HaMapSrv
 
                         }
 
-                        // The spatial index is rebuilt only after every retried row has been
-                        // stored.
+                        }
+                        finally
+                        {
+                        // The spatial index is rebuilt after the retried rows, also when one of
+                        // them fails.
                         var parameters2 = Geoprocessing.MakeValueArray(pFeatureClass);
-                        await Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", parameters2, null, new System.Threading.CancellationTokenSource().Token, (eventName, o) => { }, GPExecuteToolFlags.None);
-
-                        MapView.Active.DrawingPaused = false;
+                        try
+                        {
+                            await Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", parameters2, null, new System.Threading.CancellationTokenSource().Token, (eventName, o) => { }, GPExecuteToolFlags.None);
+                        }
+                        finally
+                        {
+                            MapView.Active.DrawingPaused = false;
+                        }
+                        }
 
                     }
+
+                    returnValue = true;
 
 
 
