@@ -640,11 +640,13 @@ namespace ZentaRio.HaMapSrv
                 if (oDataSource.m_bDetail)
                 {
                     pCursor = pTable.Search();
-                    pGISRow = pCursor.Current;
                     pCursor.MoveNext();
+                    pGISRow = pCursor.Current;
                     while (pGISRow != null)
                     {
                         pGISRow.Delete();
+                        pCursor.MoveNext();
+                        pGISRow = pCursor.Current;
                     }
 
                 }
@@ -679,11 +681,14 @@ namespace ZentaRio.HaMapSrv
                         {
                             //如果模式为插入，那么直接生成记录
 
-                            if (UpdateDB2GISEx(sID, bTable, pGISRow, sCGPList, sShpList, pMasterRecord))
+                            Row pNewRow = pTable.CreateRow(pBuffer);
+                            if (UpdateDB2GISEx(sID, bTable, pNewRow, sCGPList, sShpList, pMasterRecord))
                             {
-                                pGISRow[iGISIDPos] = sID;
-                                pTable.CreateRow(pBuffer);
+                                pNewRow[iGISIDPos] = sID;
+                                pNewRow.Store();
                             }
+                            else
+                                pNewRow.Delete();
                         }
                         else //Append is false, which will use as the Update
                         {
@@ -696,6 +701,7 @@ namespace ZentaRio.HaMapSrv
                                 sWhere = "";
 
                             // Only the first matching GIS row is updated.
+                            pCursor?.Dispose();
                             pCursor = sWhere.Length > 0 ? CHaMapSelection.SearchRows(pTable, sWhere, false, true) : null;
 
                             if (pCursor != null)
@@ -716,6 +722,7 @@ namespace ZentaRio.HaMapSrv
                     iCount++;
                     CHaProgressBarSrv.Instance.StepProBar(iCount);
                 } while (pMasterTable.RecSkip(1, 1));
+                pCursor?.Dispose();
 
                 // iCount includes records with no matching GIS row.
                 counts.Add(iCount);
