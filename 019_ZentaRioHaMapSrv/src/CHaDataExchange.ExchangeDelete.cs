@@ -216,9 +216,10 @@ namespace ZentaRio.HaMapSrv
 
                 bool bElementDeleted = false;
                 var editOperation = new EditOperation();
-                editOperation.Callback(async context =>
+                RowCursor featureCursor = await CHaMapSelection.SearchFeatures(pMapFeatureClass, sFilter, "", false);
+                editOperation.Callback(context =>
                 {
-                    using (RowCursor cursor = await CHaMapSelection.SearchFeatures(pMapFeatureClass, sFilter, "", false))
+                    using (RowCursor cursor = featureCursor)
                     {
                         while (cursor.MoveNext())
                         {
