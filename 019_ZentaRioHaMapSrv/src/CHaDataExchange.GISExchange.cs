@@ -673,8 +673,8 @@ namespace ZentaRio.HaMapSrv
                     {
                         sID = CHaStrHandle.StrTrim(pMasterRecord.Item(1).Value);
 
-                        // With FMTGUID set, the lookup key is converted with Convert2GUID. The
-                        // value written into the ID field is still the raw sID.
+                        // With FMTGUID set, the ID is converted with Convert2GUID, both as the
+                        // lookup key and as the value written into the ID field of a new row.
                         sID2 = bIsGUID == true ? Convert2GUID(sID) : sID;
 
                         if ((bAppend == true) || (oDataSource.m_bDetail))
@@ -684,7 +684,7 @@ namespace ZentaRio.HaMapSrv
                             Row pNewRow = pTable.CreateRow(pBuffer);
                             if (UpdateDB2GISEx(sID, bTable, pNewRow, sCGPList, sShpList, pMasterRecord))
                             {
-                                pNewRow[iGISIDPos] = sID;
+                                pNewRow[iGISIDPos] = sID2;
                                 pNewRow.Store();
                             }
                             else

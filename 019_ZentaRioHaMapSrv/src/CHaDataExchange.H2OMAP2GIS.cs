@@ -347,7 +347,7 @@ namespace ZentaRio.HaMapSrv
 											{
 												if (nGISFld >= 0)
 												{
-													row[nGISFld] = sElmID;
+													row[nGISFld] = bFormatGUID ? Convert2GUID(sElmID) : sElmID;
 												}
 												row.Store();
 											}
@@ -627,32 +627,32 @@ namespace ZentaRio.HaMapSrv
 
 								if (bOk)
 								{
-									EditOperation editOperation = new EditOperation();
-									editOperation.Callback(async context =>
+									if (bSpatialRelate)
 									{
-										if (bSpatialRelate)
+										// A location match can return several GIS features,
+										// and each one is updated from the same element's
+										// records.
+										pFeatureCursor = await GetSpatialTopologyRcs(pFeature, pMapFeature.GetShape(), nTopoType, rDist, sWhere, true);
+									}
+									else
+									{
+										if (bGISIDStr)
 										{
-											// A location match can return several GIS features,
-											// and each one is updated from the same element's
-											// records.
-											pFeatureCursor = await GetSpatialTopologyRcs(pFeature, pMapFeature.GetShape(), nTopoType, rDist, sWhere, true);
+											sFilter = sGISIDField + "='" + sGISIDi?.Replace("'", "''") + "'";
 										}
 										else
 										{
-											if (bGISIDStr)
-											{
-												sFilter = sGISIDField + "='" + sGISIDi?.Replace("'", "''") + "'";
-											}
-											else
-											{
-												sFilter = sGISIDField + "=" + sGISIDi;
-											}
-											if (sWhere.Length > 0)
-											{
-												sFilter = sFilter + " and " + sWhere;
-											}
-											pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeature, sFilter);
+											sFilter = sGISIDField + "=" + sGISIDi;
 										}
+										if (sWhere.Length > 0)
+										{
+											sFilter = sFilter + " and " + sWhere;
+										}
+										pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeature, sFilter);
+									}
+									EditOperation editOperation = new EditOperation();
+									editOperation.Callback(context =>
+									{
 
 										if (pFeatureCursor != null)
 										{
