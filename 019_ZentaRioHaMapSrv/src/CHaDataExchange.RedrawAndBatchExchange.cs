@@ -726,9 +726,9 @@ namespace ZentaRio.HaMapSrv
 			{
 				return;
 			}
-			// BatchExchangeEx is async void, so it returns at its first await and the slots below
-			// are cleared while the exchange may still be running.
-			BatchExchangeEx(bLoad, oDataSource);
+			// BatchExchangeEx is async void, so it returns at its first await; it is given a copy
+			// of the slots, so clearing them below does not affect the running exchange.
+			BatchExchangeEx(bLoad, (CHaExgDataSource[])oDataSource.Clone());
 			i = 0;
 			while (i <= 28)
 			{
