@@ -207,6 +207,8 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
                 }
             }
 
+            pFeatureLayer.SetSelection(gisSelection);
+            ZoomToSelection();
             //Display selected features not existing in DB to the grid control
             spd.ActiveSheet.RowCount = nCounter;
 

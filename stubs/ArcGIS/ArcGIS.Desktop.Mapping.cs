@@ -214,6 +214,7 @@ namespace ArcGIS.Desktop.Mapping
         public long GetFeatureCount() => FeatureClass.GetCount(Limit(null));
         public Selection GetSelection() => new Selection(FeatureClass, SelectedIds.ToList());
         public void ClearSelection() => SelectedIds.Clear();
+        public void SetSelection(Selection selection) { SelectedIds.Clear(); SelectedIds.AddRange(selection.GetObjectIDs()); }
         public Selection Select(QueryFilter filter = null, SelectionCombinationMethod method = SelectionCombinationMethod.New)
         {
             var ids = FeatureClass.Select(Limit(filter)).GetObjectIDs().ToList();
