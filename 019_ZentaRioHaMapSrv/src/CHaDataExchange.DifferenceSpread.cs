@@ -306,7 +306,7 @@ namespace ZentaRio.HaMapSrv
                               }
                            }
 
-                           if (vaValue != null)
+                           if (vaValue is bool)
                            {
                               if ((bool)vaValue)
                               {
