@@ -685,6 +685,8 @@ namespace ZentaRio.HaMapSrv
                     if (num6 != array2[i].GetCount())
                     {
                         MapView.Active.DrawingPaused = true;
+                        try
+                        {
                         IReadOnlyList<string> parameters = Geoprocessing.MakeValueArray(array2[i]);
                         CancellationTokenSource cancelationTokenSource = new CancellationTokenSource();
                         // The spatial index is removed before the retried inserts and added again
@@ -703,12 +705,14 @@ namespace ZentaRio.HaMapSrv
                                 }
                             }
                         }
-                        parameters = Geoprocessing.MakeValueArray(array2[i]);
-                        cancelationTokenSource = new CancellationTokenSource();
-                        Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", parameters, null, cancelationTokenSource.Token, delegate
+                        }
+                        finally
                         {
-                        });
-                        MapView.Active.DrawingPaused = false;
+                            Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", Geoprocessing.MakeValueArray(array2[i]), null, new CancellationTokenSource().Token, delegate
+                            {
+                            });
+                            MapView.Active.DrawingPaused = false;
+                        }
                     }
                 }
                 // Cursors, buffers and feature classes are released even for layers that were
