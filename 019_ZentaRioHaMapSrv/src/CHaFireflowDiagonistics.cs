@@ -54,7 +54,7 @@ namespace ZentaRio.HaMapSrv
                             XDBTable oTable = null;
                             oTable = CHaXDBSrv.Instance.OpenTable(item.Value, -999, -999);
                             //select all records and delete them using ZAP.
-                            oTable.Zap(1, 0);
+                            oTable?.Zap(1, 0);
                                
                             var children = jObject[item.Key].Children().ToList();
 
