@@ -420,12 +420,13 @@ namespace ZentaRio.HaMapSrv
             var isSuccess = true;
             using (var database = await GetDatabase(Path.GetDirectoryName(scenarioGdbPath), Path.GetFileName(scenarioGdbPath), GeodatabaseType.FileSystem))
             {
-                var isTableExist = await CHaProGeoDBSrv.IsTableExists(scenarioGdbPath, gdbTableName);
+                var existTableName = dataType == 0 ? gdbTableName + "_h" : gdbTableName;
+                var isTableExist = await CHaProGeoDBSrv.IsTableExists(scenarioGdbPath, existTableName);
 
                 // Clear the existin table
                 if (isTableExist)
                 {
-                    isSuccess = await CHaProGeoDBSrv.DeleteTable(scenarioGdbPath + "\\" + gdbTableName, GeodatabaseType.FileSystem);
+                    isSuccess = await CHaProGeoDBSrv.DeleteTable(scenarioGdbPath + "\\" + existTableName, GeodatabaseType.FileSystem);
                 }
 
                 // Export the data from dbf to gdb
@@ -442,7 +443,7 @@ namespace ZentaRio.HaMapSrv
                 }
                 var srcTabPath = CHaPrjSrv.GetPrjDBPath() + "\\" + dbfTableName + ".DBF";
                 var fieldMap = BuildFieldMap(
-                    desTabPath, fieldDict);
+                    srcTabPath, fieldDict);
 
                 // The result of the delete above is overwritten by the export result.
                 isSuccess = await CHaProGeoDBSrv.ExportTable(
@@ -861,6 +862,10 @@ namespace ZentaRio.HaMapSrv
                         // Build runs once per table, so each deletion is applied before the next
                         // is queued.
                         var isSuccess = schemaBuilder.Build();
+                        if (!isSuccess)
+                        {
+                            return false;
+                        }
                     }
                 }
                 catch (GeodatabaseException ex)
