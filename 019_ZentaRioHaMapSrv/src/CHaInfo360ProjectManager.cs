@@ -220,9 +220,13 @@ namespace ZentaRio.HaMapSrv
                         { "includeProducts", true },
                     };
                 var response = await CHaHttpHelper.PostAsyncWithRegion(projectsUrl, null, body, "us-west-2");
-                // Can become null if the response lacks projectsByUser.results, and
-                // JArray.FromObject below would then fail.
+                // Can become null if the response lacks projectsByUser.results; an empty
+                // array is then returned and the cache file is left untouched.
                 projList = (response as JObject)?["projectsByUser"]?["results"] as JArray;
+                if (projList == null)
+                {
+                    return new JArray();
+                }
             }
             // The cache is deleted and then rewritten, so an exception between the two steps
             // leaves no cache at all. LoadProjectList reads this same file.
