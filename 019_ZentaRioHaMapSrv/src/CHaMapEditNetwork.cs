@@ -136,7 +136,7 @@ namespace ZentaRio.HaMapSrv
             if (bOk)
             {
                 if (bIsNode)
-                    bOk = await AddNodeDbElm(nIDType, (ArcGIS.Core.Geometry.MapPoint)pGeometry, sID, sDescript, rElevation);
+                    bOk = await AddNodeDbElm(nIDType, pGeometry as ArcGIS.Core.Geometry.MapPoint ?? GeometryEngine.Instance.Centroid(pGeometry), sID, sDescript, rElevation);
                 else
                     bOk = await AddLinkDbElm(nIDType, (ArcGIS.Core.Geometry.Polyline)pGeometry, sID, sDescript, sFromNode, sToNode);
 
@@ -1048,8 +1048,8 @@ namespace ZentaRio.HaMapSrv
                             pLineFeat.Store();
                             oTableLink.UpdateRecord(oRecLink);
                             oTableLink.Reset();
-                            // pLine still holds the geometry from before the switch, not polyLine.
-                            CHaMapDBUtl.Instance.UpdateSingleLinkVertex(sLink, pLine);
+                            // polyLine holds the geometry after the switch.
+                            CHaMapDBUtl.Instance.UpdateSingleLinkVertex(sLink, polyLine);
                             await CHaCommonMapUtl.RefreshMapEx(false);
                         }
                     }
@@ -1480,15 +1480,15 @@ namespace ZentaRio.HaMapSrv
                                             if (k < 1)
                                                 k = nTo;
                                         }
-                                        else if (f.Length < 0 && nkx < 1)
+                                        else if (t.Length < 1 && nkx < 1)
                                         {
                                             nkx = nTo;
                                         }
                                     }
 
                                     // A nonzero start demand is added to the first end demand that
-                                    // has the same category. If no category matches, the demand is
-                                    // not moved.
+                                    // has the same category. If no category matches, it is added to
+                                    // the first end demand with a blank category.
                                     if (k > 0)
                                     {
                                         oRecTo.Item(2 * k).Value = oRecTo.Item(2 * k).ToDouble + rValue;
