@@ -167,6 +167,7 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
             if (CHaPrjSrv.GetPrjKey() == "")
             {
                 System.Windows.MessageBox.Show(Resources.STR_SAVE_BEFORE_RUN);
+                m_oSrvOutput.m_bSkipOutputTableUpdate = false;
                 return;
             }
 
@@ -386,7 +387,7 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
                     var searchMode = bIsNode == false
                         ? SearchOption.IntersectNoInteriors
                         : SearchOption.ContainsNoBoundaries;
-                    var readTableData = oTableDMNode;
+                    var readTableData = bIsNode ? oTableDMNode : oTableDMLink;
                     var container = bIsNode
                         ? new List<string> { "LON", "LAT" }
                         : new List<string> { "FROM_LON", "FROM_LAT", "TO_LON", "TO_LAT" };
