@@ -41,9 +41,9 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
     /// </summary>
     private async Task UpdateInitiallyClosedLayersAsync(FeatureClass pipeFeatCls, FeatureClass pumpFeatCls, FeatureClass valveFeatCls, StringBuilder lkSb, StringBuilder ndSb)
     {
-        // The datastore always comes from the pipe class, so pipeFeatCls is dereferenced here
-        // before its null check below; pumps and valves are assumed to share this geodatabase.
-        using var datastore = pipeFeatCls.GetDatastore();
+        // The datastore comes from the first class present; pipes, pumps and valves are assumed
+        // to share this geodatabase.
+        using var datastore = (pipeFeatCls ?? pumpFeatCls ?? valveFeatCls)?.GetDatastore();
         var geodatabase = datastore as Geodatabase;
 
         // Process pipes
