@@ -374,11 +374,11 @@ namespace ZentaRio.HaMapSrv
 					m_rSearchTolence = api.GetIniDouble(sIniFile, sSection, "Stroking Tolerance", 25, m_rSearchTolence);
 					for (int i = 0; i <= 5; i++)
 					{
-						// These values are read with a 100-character buffer, so a longer saved
+						// These values are read with a 1024-character buffer, so a longer saved
 						// mapping string comes back cut short. The last name may then be partial,
 						// and later names are lost.
-						string sSourceFields = api.GetIniStr(sIniFile, sSection, CHaModelSrv.Instance.ElmType2LayerName(i) + " GIS Fields", 100, "");
-						string sDestFields = api.GetIniStr(sIniFile, sSection, CHaModelSrv.Instance.ElmType2LayerName(i) + " GarsaLor Fields", 100, "");
+						string sSourceFields = api.GetIniStr(sIniFile, sSection, CHaModelSrv.Instance.ElmType2LayerName(i) + " GIS Fields", 1024, "");
+						string sDestFields = api.GetIniStr(sIniFile, sSection, CHaModelSrv.Instance.ElmType2LayerName(i) + " GarsaLor Fields", 1024, "");
 						m_nFieldMappingCount[i] = 0;
 
 						// Pairing stops as soon as either list runs out, so the count equals the
