@@ -181,6 +181,12 @@ namespace ZentaRio.HaMapSrv
                     // it even on failure.
                     m_bPopultingScen = true;
                     FindScnActivePath(sScnList, sProjectScn, nCounter);
+                    for (i = 1; i <= nCounter; i++) {
+                        var scnNodes = cmbScenario.TreeDropDown.Nodes.Find(sScnList[i].sID, true);
+                        if (scnNodes.GetLength(0) > 0) {
+                            scnNodes[0].ImageIndex = sScnList[i].nImgIndex;
+                        }
+                    }
 
                     // Tree node keys are scenario IDs, while the active data set may carry text
                     // after a comma, so only the first token is used to look the node up.
@@ -574,7 +580,7 @@ namespace ZentaRio.HaMapSrv
                 }
 
                 if ((bRet)) {
-                    if (scbTime.Maximum > 1)
+                    if (cmbTime.Items.Count > 1)
                     {
                         var sTimeTag1 = Marshal.PtrToStringAnsi(Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetPanelTimeDataTag(scbTime.Value));
                         i = cmbTime.Items.IndexOf(sTimeTag1);
@@ -605,9 +611,9 @@ namespace ZentaRio.HaMapSrv
                         cmbTime.Items.Add("Steady State");
                         cmbTime.SelectedIndex = 0;
                     }
-                    // A bar with maximum 1 (one real step or none) is disabled so the user cannot
+                    // A bar with one real step or none is disabled so the user cannot
                     // move to a step that does not exist.
-                    scbTime.Enabled = scbTime.Maximum > 1;
+                    scbTime.Enabled = cmbTime.Items.Count > 1;
                 }
                 else
                 {
@@ -994,14 +1000,14 @@ namespace ZentaRio.HaMapSrv
 
         public void MoveTimeIndex(bool bForward) {
             if(bForward) {
-                if(scbTime.Value < scbTime.Maximum) {
+                if(scbTime.Value < scbTime.Maximum && scbTime.Value + 1 < cmbTime.Items.Count) {
                     scbTime.Value++;
                     scbTime_Scroll(scbTime, new EventArgs());
                 }
             } else {
-                // Stepping back needs more than a single step in the range, matching the scroll
-                // bar being disabled when the maximum is 1.
-                if(scbTime.Value > 0 && scbTime.Maximum-scbTime.Minimum > 1) {
+                // Stepping back needs more than a single step, matching the scroll bar being
+                // disabled for one real step or none.
+                if(scbTime.Value > 0 && cmbTime.Items.Count > 1) {
                     scbTime.Value--;
                     scbTime_Scroll(scbTime, new EventArgs());
                 }
