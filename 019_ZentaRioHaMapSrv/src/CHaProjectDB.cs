@@ -389,10 +389,10 @@ namespace ZentaRio.HaMapSrv
             bool bRtn = false;
             try
             {
-                // The geoprocessing tool is started but not awaited, so true means only that the
-                // tool was launched, not that the export finished; sFileName and nHandle are not
+                // The geoprocessing tool is awaited, so true means the export finished without
+                // failing; sFileName and nHandle are not
                 // used.
-                bRtn = await QueuedTask.Run(() =>
+                bRtn = await QueuedTask.Run(async () =>
                 {
                     var inputLayer = CHaPrjSrv.GetPrjDBPath() + "\\Map\\Map.gdb\\" + sLayer;
                     var outputLayer = sExportFolder;
@@ -402,13 +402,13 @@ namespace ZentaRio.HaMapSrv
 
                     var cts = new CancellationTokenSource();
 
-                    Geoprocessing.ExecuteToolAsync("Conversion.FeatureClassToShapefile", parameters, null, cts.Token,
+                    var gpResult = await Geoprocessing.ExecuteToolAsync("Conversion.FeatureClassToShapefile", parameters, null, cts.Token,
                         (eventName, o) =>
                         {
                         },
                         GPExecuteToolFlags.AddOutputsToMap | GPExecuteToolFlags.AddToHistory);
 
-                    return true;
+                    return !gpResult.IsFailed;
                 });
 
                 return bRtn;
