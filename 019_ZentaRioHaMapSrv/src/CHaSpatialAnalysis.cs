@@ -131,6 +131,7 @@ namespace ZentaRio.HaMapSrv
                         // IDs in the model layer abort the whole update.
                         mapping.Add(sNwd, sXId);
                     }
+                    pCursor.Dispose();
                 }
 
                 string sInputFeatureClass =  string.Empty;
@@ -148,27 +149,29 @@ namespace ZentaRio.HaMapSrv
                     return false;
                 }
                 
-                RowCursor pCursor2 = await CHaMapSelection.SearchFeatures(pShpFeatureClass, false);
-                if (pCursor2 != null)
+                using (RowCursor pCursor2 = await CHaMapSelection.SearchFeatures(pShpFeatureClass, false))
                 {
-                    while (pCursor2.MoveNext())
+                    if (pCursor2 != null)
                     {
-                        Feature pFeature = pCursor2.Current as Feature;
-                        // Missing either field fails the whole call, although features already
-                        // stored stay changed.
-                        if (pFeature.FindField(sInputLayerField) == -1 || pFeature.FindField(sLayerTextField) == -1)
+                        while (pCursor2.MoveNext())
                         {
-                            return false;
-                        }
-                        // Null keys are skipped, and values are matched exactly, so keys padded
-                        // with spaces in the file do not match the trimmed model keys.
-                        if (pFeature[sInputLayerField] != null)
-                        {
-                            string sNode = pFeature[sInputLayerField].ToString();
-                            if (mapping.ContainsKey(sNode))
+                            Feature pFeature = pCursor2.Current as Feature;
+                            // Missing either field fails the whole call, although features already
+                            // stored stay changed.
+                            if (pFeature.FindField(sInputLayerField) == -1 || pFeature.FindField(sLayerTextField) == -1)
                             {
-                                pFeature[sLayerTextField] = mapping[sNode];
-                                pFeature.Store();
+                                return false;
+                            }
+                            // Null keys are skipped, and values are matched exactly, so keys padded
+                            // with spaces in the file do not match the trimmed model keys.
+                            if (pFeature[sInputLayerField] != null)
+                            {
+                                string sNode = pFeature[sInputLayerField].ToString();
+                                if (mapping.ContainsKey(sNode))
+                                {
+                                    pFeature[sLayerTextField] = mapping[sNode];
+                                    pFeature.Store();
+                                }
                             }
                         }
                     }
