@@ -644,6 +644,11 @@ namespace ZentaRio.HaMapSrv
 						}
 						else
 						{
+							if (i > 0 && n == i + 1)
+							{
+								oRecLevel = new HnRecord();
+								tabContourLevelSet.BlankRecord(oRecLevel);
+							}
 							oRecLevel.Item(nFldIndex).Value = oFldLevel.Value;
 							oRecLevel.Item(1).Value = m_sID;
 							oRecLevel.Item(2).Value = n - 1;
@@ -656,7 +661,7 @@ namespace ZentaRio.HaMapSrv
 				// removed before saving so the set matches the level table.
 				if (i > nRecCount)
 				{
-					for (int n = nRecCount; n <= i; n++)
+					for (int n = i; n > nRecCount; n--)
 					{
 						oRecSetLevel.Remove(n);
 					}
@@ -738,12 +743,9 @@ namespace ZentaRio.HaMapSrv
 			{
 				String sDBFPath = CHaXDBSrv.Instance.GetTablePath(16);
 				// use data from junction table
-				if (m_sFieldTag.Length >= 8)
+				if (!m_sFieldTag.ToUpper().StartsWith("DEMAND", StringComparison.Ordinal))
 				{
-					if (m_sFieldTag.Substring(0, 6).ToUpper() != "DEMAND")
-					{
-						sDBFPath = CHaXDBSrv.Instance.GetTablePath(35);
-					}
+					sDBFPath = CHaXDBSrv.Instance.GetTablePath(35);
 				}
 				if (sDBFPath.Length < 1)
 					return returnValue;
