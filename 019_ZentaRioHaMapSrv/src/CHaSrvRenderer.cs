@@ -499,8 +499,11 @@ namespace ZentaRio.HaMapSrv
                 m_sVCMAssessingValveSS = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sVCMAssessingValveSS);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_sVCMHydrantIDField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sVCMHydrantIDField);
-                sTemp = pStrH.AfterFirstToken(sTemp, "|");
+                // The hydrant ID field is saved with "||" after it, so the empty token is skipped.
+                sTemp = pStrH.AfterFirstToken(sTemp, "||");
                 m_sVCMHydrantPipeIDField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sVCMHydrantPipeIDField);
+                sTemp = pStrH.AfterFirstToken(sTemp, "|");
+                m_bVCMUseClosableValveQuery = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bVCMUseClosableValveQuery);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_bVCMUseAssessingValveSel = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bVCMUseAssessingValveSel);
             }
@@ -780,6 +783,7 @@ namespace ZentaRio.HaMapSrv
                             {
                                 // if the layer is created from the templates, repair the data source if needed
                                 CHaMapSrv.Instance.ResetElmLayerDataSource(pFeatureLayer, i);
+                                pFeatureClass = pFeatureLayer.GetFeatureClass();
                             }
 
                             //If the change is not needed, the GetFeatureClass will return null.
