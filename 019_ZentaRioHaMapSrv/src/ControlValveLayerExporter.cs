@@ -76,13 +76,14 @@ namespace ZentaRio.HaMapSrv
                         return bOK;
                     }
 
+                    using (feaClass)
                     using (StreamWriter writer = new StreamWriter(sExportFile))
                     {
                         // header
                         writer.WriteLine("asset_id,x,y,z,valve_type,status,state");
 
                         // contents
-                        RowCursor cursor = await CHaMapSelection.SearchFeatures(feaClass, "MOTYPE <> 2", string.Empty, false);
+                        using (RowCursor cursor = await CHaMapSelection.SearchFeatures(feaClass, "MOTYPE <> 2", string.Empty, false))
                         // A feature is written only when both valve tables hold its MOID; other
                         // features are skipped with no row, not even an empty one.
                         if (cursor != null)

@@ -121,6 +121,7 @@ namespace ZentaRio.HaMapSrv
                     bOK = true;
 
                     string sReprojectFilePath;
+                    using (pReprojectedFeatureClass)
                     using (var velletiaWriter = new StreamWriter(sExportFile))
                     {
                         // 1. 输出表头内容，固定的内容，都是id和坐标，如特殊情况，由子类进行重载

@@ -78,8 +78,8 @@ namespace ZentaRio.HaMapSrv
                         writer.Write("asset_id,us_node_id,ds_node_id,bends");
                         writer.WriteLine();
                         // contents
-                        FeatureClass feaClass = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(exportFile), "Pipe_reproject", "Shapefile Feature Class", true) as FeatureClass;
-                        RowCursor cursor = await CHaMapSelection.SearchFeatures(feaClass, "MOTYPE <> 2", string.Empty, false);
+                        using (FeatureClass feaClass = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(exportFile), "Pipe_reproject", "Shapefile Feature Class", true) as FeatureClass)
+                        using (RowCursor cursor = await CHaMapSelection.SearchFeatures(feaClass, "MOTYPE <> 2", string.Empty, false))
                         if (cursor != null)
                         {
                             while (cursor.MoveNext())

@@ -77,6 +77,7 @@ namespace ZentaRio.HaMapSrv
                     string sReprojectFilePath;
                     if (bOK)
                     {
+                        using (pReprojectedFeatureClass)
                         using (var velletiaWriter = new StreamWriter(sExportFile))
                         {
                             // 1. 输出表头内容
