@@ -1114,7 +1114,7 @@ namespace ZentaRio.HaMapSrv.Controls
             // target and method, not the instance.
             withBlock.EditingControl.PreviewKeyDown -= new PreviewKeyDownEventHandler(this.OSpd_PreviewKeyDown);
             this.m_sLastText = withBlock.ActiveSheet.ActiveCell.Text;
-            withBlock.EditMode = true;
+            withBlock.EditMode = false;
         }
     }
 }
