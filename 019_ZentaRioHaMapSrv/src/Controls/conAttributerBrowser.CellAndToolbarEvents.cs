@@ -487,8 +487,8 @@ namespace ZentaRio.HaMapSrv.Controls
                         case 4: //Reservoir
                             nReportIndex = (int)(bIsReport ? Hx_EMRptType.hx_EM_RESERVOIR_REPORT : Hx_EMRptType.hx_RESERVOIRE_GRAPH);
                             break;
-                        case 5: //Valve
-                            nReportIndex = (int)(bIsReport ? Hx_EMRptType.hx_EM_VALVE_REPORT : Hx_EMRptType.hx_VALVE_GRAPH);
+                        case 5: //Pipe
+                            nReportIndex = (int)(bIsReport ? Hx_EMRptType.hx_EM_PIPE_REPORT : Hx_EMRptType.hx_PIPE_GRAPH);
                             break;
                     }
                     break;
