@@ -413,6 +413,7 @@ namespace ZentaRio.HaMapSrv.Controls
 						if (sID.Length > 0)
 						{
 							sElmType = "";
+							sDescrip = "";
 							if (bIsNode)
 							{
 								if (rsIn_Jc.RecSeek(sID, 1))
@@ -420,8 +421,8 @@ namespace ZentaRio.HaMapSrv.Controls
 									sElmType = "JUNCTION";
 									if (rsIn_Jc.FetchField(2, pFld, false))
 									{
-										// sDescrip is not reset for each record, so an element
-										// without a description takes the previous element's text.
+										// sDescrip is reset for each record, so an element
+										// without a description shows none.
 										sDescrip = Conversions.ToString(CHaStrHandle.StrTrim(pFld.Value));
 									}
 								}
