@@ -54,7 +54,7 @@ public class PanelFormTests
         var sheet = spd.ActiveSheet;
         Assert.True(spd.Visible, Host.Messages.Text);
         Assert.Equal(("P1", "Main", "J1", "J2"), (sheet.Cells[0, 1].Text, sheet.Cells[1, 1].Text, sheet.Cells[3, 1].Text, sheet.Cells[4, 1].Text));
-        Assert.Equal(("Diameter", "100"), (sheet.Cells[7, 0].Text, sheet.Cells[7, 1].Text));
+        Assert.Equal(("Diameter", "100.00"), (sheet.Cells[7, 0].Text, sheet.Cells[7, 1].Text));
 
         // A diameter typed into its cell goes to the pipe's table with the Save button.
         var grid = spd.Controls.OfType<DataGridView>().Single();

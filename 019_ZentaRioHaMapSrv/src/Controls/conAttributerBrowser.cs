@@ -372,8 +372,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			int nIndex = this.GetTableInfoIndex(nSpdIndex, nSectionIndex);
 			HnTableInfo oInfo = null;
 
-			// An index of 0 or less gives null. InitSpd reads m_nTotalFields from the result
-			// without checking it.
+			// An index of 0 or less gives null, and InitSpd then adds no rows for that section.
 			if (nIndex > 0)
 			{
 				oInfo = CHaXDBSrv.Instance.TableInfo(nIndex);
@@ -409,7 +408,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			string sDiameterCompact = "\t" + CHaEditingSrv.GetTableComboStr((int)CHaXDBSrv.XDB_Table_Index.DIAMETERS_STD, (int)OBVEBEX_STD_DIAMS_TABLE_FIELDS.OBVEBEX_Diam, true);
 			string sSeriesCompact = "\t" + CHaEditingSrv.GetTableComboStr((int)CHaXDBSrv.XDB_Table_Index.PUMP_SERIES_MAP, (int)CHaXDBSrv.PUMP_SERIES_MAP_FIELDS.OBVEBEX_PUMP_SERIES, true);
 
-			// The system setting controls how many decimal places long integer fields show.
+			// The system setting controls how many decimal places real fields show.
 			int nDisplayPrecision = ZentaRio.Common.HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
 
 			FarPoint.Win.Spread.FpSpread spdEdit_Section = spdEdit[nIndex];
@@ -577,7 +576,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			// field 2 sits just below the section header. With a start of 5, field 2 lands on row
 			// 6.
 			j = 2;
-			for (; j <= oInfo.m_nTotalFields; j++)
+			for (; oInfo != null && j <= oInfo.m_nTotalFields; j++)
 			{
 				oField = (HnField)oInfo.field(j, 1);
 				oFieldInfo = oInfo.ItemEx(j);
@@ -621,7 +620,7 @@ namespace ZentaRio.HaMapSrv.Controls
 					if (oField.m_nType == DBConst.XDBFieldType.eLong)
 					{
 						oNumberType = new FarPoint.Win.Spread.CellType.NumberCellType();
-						oNumberType.DecimalPlaces = nDisplayPrecision;
+						oNumberType.DecimalPlaces = 0;
 						spdEdit_Section.ActiveSheet.Cells[nRow, nCol].CellType = oNumberType;
 					}
 					else
@@ -640,7 +639,7 @@ namespace ZentaRio.HaMapSrv.Controls
 							else
 							{
 								oNumberType = new FarPoint.Win.Spread.CellType.NumberCellType();
-								oNumberType.DecimalPlaces = 0;
+								oNumberType.DecimalPlaces = nDisplayPrecision;
 								spdEdit_Section.ActiveSheet.Cells[nRow, nCol].CellType = oNumberType;
 							}
 						}
@@ -684,8 +683,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			}
 			// The information header is placed m_nTotalFields rows after the modelling header.
 			// Fields 2..N take N-1 rows, so this count lines up with the last field row plus one.
-			// If oInfo is null the count is 0, but the loop above has already read
-			// oInfo.m_nTotalFields by then.
+			// If oInfo is null the count is 0 and the loop above adds no rows.
 			m_nSectionStartIndex[nIndex, 2] = m_nSectionStartIndex[nIndex, 1] + nCount;
 
 			nRow = m_nSectionStartIndex[nIndex, 2];
@@ -704,7 +702,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			// field 3 lands right below the header. With an information start of 20, field 3 goes
 			// to row 21.
 			j = 3;
-			for (; j <= oInfo.m_nTotalFields; j++)
+			for (; oInfo != null && j <= oInfo.m_nTotalFields; j++)
 			{
 				oField = (HnField)oInfo.field(j, 1);
 				oFieldInfo = oInfo.ItemEx(j);
@@ -742,7 +740,7 @@ namespace ZentaRio.HaMapSrv.Controls
 					if (oField.m_nType == DBConst.XDBFieldType.eLong)
 					{
 						oNumberType = new FarPoint.Win.Spread.CellType.NumberCellType();
-						oNumberType.DecimalPlaces = nDisplayPrecision;
+						oNumberType.DecimalPlaces = 0;
 						spdEdit_Section.ActiveSheet.Cells[nRow, nCol].CellType = oNumberType;
 					}
 					else
@@ -762,7 +760,7 @@ namespace ZentaRio.HaMapSrv.Controls
 							else
 							{
 								oNumberType = new FarPoint.Win.Spread.CellType.NumberCellType();
-								oNumberType.DecimalPlaces = 0;
+								oNumberType.DecimalPlaces = nDisplayPrecision;
 								spdEdit_Section.ActiveSheet.Cells[nRow, nCol].CellType = oNumberType;
 							}
 						}
@@ -789,8 +787,8 @@ namespace ZentaRio.HaMapSrv.Controls
 			}
 			// The output header follows the last information row. Fields 3..N take N-2 rows, so
 			// the header is at start + N - 1. With a start of 20 and N = 10, the fields fill rows
-			// 21-28 and the output header is row 29.
-			m_nSectionStartIndex[nIndex, 3] = m_nSectionStartIndex[nIndex, 2] + oInfo.m_nTotalFields - 1;
+			// 21-28 and the output header is row 29. Without an information table it is row 21.
+			m_nSectionStartIndex[nIndex, 3] = m_nSectionStartIndex[nIndex, 2] + (oInfo?.m_nTotalFields ?? 2) - 1;
 
 			//output section rows
 			nRow = m_nSectionStartIndex[nIndex, 3];
