@@ -310,6 +310,8 @@ namespace ZentaRio.HaMapSrv.CriticalityAnalysis.Views
             if (result != MsgBoxResult.Yes)
                 return;
 
+            try
+            {
             // The reference-layer fields are populated before the results are reset.
             CHaSrvCriticalityAnalysis.PopulateReferenceLayerFields();
 
@@ -334,6 +336,12 @@ namespace ZentaRio.HaMapSrv.CriticalityAnalysis.Views
             // The reset adds only this line. The checkbox labels and the saved timestamps keep
             // their last-run values.
             MessagesTextBox.Text += "\r\nGeospatial analysis results were reset.";
+            }
+            catch (Exception ex)
+            {
+                CMsgSrv.SysMsg($"Error resetting geospatial analysis results: {ex.Message}", CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.Local,
+                    MsgBoxStyle.Exclamation, false, true, "GarsaLor Pro");
+            }
         }
 
         private async Task RunGeospatialAnalysis()
