@@ -17,14 +17,15 @@ public class CHaDuckTable : CHaDuckObject<CHaDuckTable>
                 return null;
             }
 
-            // Released instances stay in the dictionary, so their Reference() returns null and
-            // this name yields null from then on.
-            if (Tables.TryGetValue(name, out var table))
+            // A released instance's Reference() returns null; it is then replaced by a new
+            // instance under the same name.
+            if (Tables.TryGetValue(name, out var table) && table.Reference() is { } held)
             {
-                return table.Reference();
+                return held;
             }
             else
             {
+                Tables.Remove(name);
                 // A blank name was already rejected above, so the new instance starts with a count
                 // of 1, owned by this caller.
                 table = new CHaDuckTable(name);
