@@ -75,7 +75,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                 LookUpEdit editor = (LookUpEdit)view.ActiveEditor;
                 // Only point layers classified as Asset are offered for a row's layer. Model
                 // layers are fixed by InitDataSource.
-                var layers = await GetTOCLayers(esriGeometryType.esriGeometryPoint);
+                var layers = await GetTOCLayers(esriGeometryType.esriGeometryPoint) ?? new List<TOCLayerItem>();
                 editor.Properties.DataSource = layers.Where(l => l.Type == UploadLayerType.Asset);
                 editor.Properties.DisplayMember = nameof(TOCLayerItem.Name);
                 editor.Properties.ValueMember = nameof(TOCLayerItem.FullPath);
@@ -178,7 +178,12 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                 if (nRetLayer == null) { continue; }
                 if (nRetLayer is GroupLayer)
                 {
-                    var tmplayers = await SetGroupLayer(nRetLayer as GroupLayer, esriGeometryType.esriGeometryPoint);
+                    var tmplayers = await SetGroupLayer(nRetLayer as GroupLayer, nShapeType);
+                    foreach (var tmpLayer in tmplayers)
+                    {
+                        tmpLayer.Type = modelLayers.Contains(tmpLayer.Name) ? UploadLayerType.Model : UploadLayerType.Asset;
+                    }
+                    layers.AddRange(tmplayers);
                 }
                 else
                 {
@@ -253,8 +258,8 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
         private async Task InitLookupItems()
         {
             List<TOCLayerItem> layers = new List<TOCLayerItem>();
-            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPoint));
-            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPolyline));
+            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPoint) ?? new List<TOCLayerItem>());
+            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPolyline) ?? new List<TOCLayerItem>());
             List<IDField> fields = new List<IDField>();
             foreach (var layer in layers)
             {
