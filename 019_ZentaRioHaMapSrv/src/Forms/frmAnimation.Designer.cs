@@ -80,7 +80,7 @@ namespace ZentaRio.HaMapSrv.Forms {
             }
             while ((sFolder.Length > 0)) {
                 this.cmbAnimation.Items.Add(oStr.GetFirstToken(sFolder, "/"));
-                sFolder = oStr.AfterFirstToken(sFolder, ",");
+                sFolder = oStr.AfterFirstToken(sFolder, "/");
             }
             return true;
         }
