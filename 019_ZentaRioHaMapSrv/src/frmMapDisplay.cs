@@ -838,6 +838,7 @@ namespace ZentaRio.HaMapSrv
 
                 // GET Preview
                 ArcGIS.Desktop.Mapping.SymbolStyleItem? si = null;
+                System.Drawing.Bitmap bmp = null;
                 // Thread Safe
                 await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                 {
@@ -848,11 +849,12 @@ namespace ZentaRio.HaMapSrv
                         PatchWidth = picPreview.Width
                     };
 
-                    // The preview image is assigned inside the QueuedTask.
-                    picPreview.Image = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
+                    // The preview image is made inside the QueuedTask and assigned on the UI thread.
+                    bmp = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
 
                     m_pTxtSym = pDisplaySym;
                 });
+                picPreview.Image = bmp;
             }
         }
 

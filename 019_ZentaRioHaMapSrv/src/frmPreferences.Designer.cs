@@ -45,6 +45,7 @@ namespace ZentaRio.HaMapSrv
                 if (frmSymSel.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
                     ArcGIS.Core.CIM.CIMSymbol pDisplaySym = frmSymSel.Symbol;
+                    System.Drawing.Bitmap bmp = null;
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                     {
                         ArcGIS.Desktop.Mapping.SymbolStyleItem si = new ArcGIS.Desktop.Mapping.SymbolStyleItem()
@@ -53,9 +54,10 @@ namespace ZentaRio.HaMapSrv
                             PatchHeight = picNodePreview.Height,
                             PatchWidth = picNodePreview.Width,
                         };
-                        picPipePreview.Image = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
+                        bmp = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
                         m_pPipeTxtSym = pDisplaySym;
                     });
+                    picPipePreview.Image = bmp;
                 }
 
 

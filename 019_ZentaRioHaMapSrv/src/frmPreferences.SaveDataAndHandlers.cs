@@ -528,6 +528,7 @@ namespace ZentaRio.HaMapSrv
                 {
                     ArcGIS.Core.CIM.CIMSymbol pDisplaySym = frmSymSel.Symbol;
                     ArcGIS.Desktop.Mapping.SymbolStyleItem si = null;
+                    System.Drawing.Bitmap bmp = null;
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                     {
                         si = new ArcGIS.Desktop.Mapping.SymbolStyleItem { Symbol = pDisplaySym };
@@ -536,10 +537,11 @@ namespace ZentaRio.HaMapSrv
                         si.PatchHeight = picNodePreview.Height;
                         si.PatchWidth = picNodePreview.Width;
 
-                        picNodePreview.Image = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
+                        bmp = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
 
                         m_pNodeTxtSym = pDisplaySym;
                     });
+                    picNodePreview.Image = bmp;
                 }
             }
         }

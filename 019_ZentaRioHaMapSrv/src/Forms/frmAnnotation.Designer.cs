@@ -876,6 +876,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 CIMSymbol pDisplaySym = frmSymSel.Symbol;
 
                 SymbolStyleItem si = null;
+                System.Drawing.Bitmap img = null;
                 await QueuedTask.Run(() =>
                 {
                     si = new SymbolStyleItem
@@ -884,9 +885,10 @@ namespace ZentaRio.HaMapSrv.Forms
                         PatchHeight = picPreview.Height,
                         PatchWidth = picPreview.Width
                     };
-                    picPreview.Image = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
+                    img = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
                     m_pTxtSym = pDisplaySym;
                 });
+                picPreview.Image = img;
             }
         }
 
