@@ -1558,7 +1558,8 @@ namespace ZentaRio.HaMapSrv.Forms
         public void cmdColor_Click(object eventSender, System.EventArgs eventArgs)
         {
 
-            cmmDlgColor.ShowDialog();
+            if (cmmDlgColor.ShowDialog() != DialogResult.OK)
+                return;
             // A chosen colour equal to the map background is reversed so the preview text stays
             // readable.
             txtPreview.ForeColor = System.Drawing.ColorTranslator.FromOle((ColorTranslator.ToOle(cmmDlgColor.Color) == CHaMapSrv.Instance.AoApp.GetMapBackColor()) ? CHaColor.ReverseColor(ColorTranslator.ToOle(cmmDlgColor.Color)) : ColorTranslator.ToOle(cmmDlgColor.Color));
@@ -1625,9 +1626,9 @@ namespace ZentaRio.HaMapSrv.Forms
             nOldRow = spd.ActiveSheet.RowCount;
             int col = 0;
             nClr = ColorTranslator.ToOle(spd.ActiveSheet.Cells[k, col].BackColor);
-            // Rows are grown to 100 before the values are written, so any index the loop reaches
-            // already exists. cmdCreateLevel_Click refuses more than 100 levels, which keeps the
-            // loop inside these rows; the sheet is trimmed to the real count afterwards.
+            // Rows are grown to 100 before the values are written, and grown further when an
+            // index the loop reaches does not exist yet; the sheet is trimmed to the real count
+            // afterwards.
             spd.ActiveSheet.RowCount = 100;
             nRow = 1;
             col = 1;
@@ -1637,6 +1638,8 @@ namespace ZentaRio.HaMapSrv.Forms
             for (double rValue = rMin; rValue < rMax; rValue += rStep)
             {
                 k = nRow - 1;
+                if (k >= spd.ActiveSheet.RowCount)
+                    spd.ActiveSheet.RowCount = k + 1;
                 // Only rows past the old count get the colour taken from the last old row.
                 // Existing rows keep their colour until the ramp or random pass below repaints
                 // them.
@@ -1655,6 +1658,8 @@ namespace ZentaRio.HaMapSrv.Forms
                     break;
             }
             k = nRow - 1;
+            if (k >= spd.ActiveSheet.RowCount)
+                spd.ActiveSheet.RowCount = k + 1;
             if (nRow > nOldRow)
             {
                 col = 0;
@@ -1889,6 +1894,7 @@ namespace ZentaRio.HaMapSrv.Forms
             {
                 CIMSymbol pDisplaySym = frmSymSel.Symbol;
                 SymbolStyleItem si = null;
+                System.Drawing.Bitmap bit = null;
                   await QueuedTask.Run(() =>
                   {
                       SymbolStyleItem styleItem = new()
@@ -1899,10 +1905,11 @@ namespace ZentaRio.HaMapSrv.Forms
                       };
                       si = styleItem;
 
-                      picPreview.Image = CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
+                      bit = CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
                     
                       m_pTxtSym = pDisplaySym;
                   });                  
+                picPreview.Image = bit;
             }
            
         }
