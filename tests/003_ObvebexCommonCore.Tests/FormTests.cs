@@ -137,4 +137,30 @@ public class FormTests : IDisposable
         using var block = Shown(new frmBlockEdit());
         Assert.Equal("1", block.txtValue.Text);
     }
+
+    [Fact]
+    public void HotLinkRowAfterTheDeletedFirstRowTakesTheNextUpdate()
+    {
+        var links = new HnRecSet();
+        foreach (var (link, text) in new[] { ("http://example.org/p1.pdf", "Drawing"), ("C:\\Docs\\p1.txt", "Notes") })
+        {
+            var r = new HnRecord();
+            r.Add2("ID", XDBFieldType.XDBFieldTypeString, 32, 0, "");
+            r.Add2("HOTLINK", XDBFieldType.XDBFieldTypeString, 120, 0, "");
+            r.Add2("DESCRIPT", XDBFieldType.XDBFieldTypeString, 60, 0, "");
+            r.Item(1).Value = "P1"; r.Item(2).Value = link; r.Item(3).Value = text;
+            links.Add(r);
+        }
+        using var hotLink = new frmHotLink { m_sID = "P1", m_oRecSet = links, m_oRec = links.Item(1), m_bEditable = true };
+        Assert.True(hotLink.Init());
+        Shown(hotLink);
+
+        // The first row is active; once it is deleted, an update goes to the row left in the list.
+        hotLink.cmdDelete_Click(hotLink, EventArgs.Empty);
+        Assert.Equal(1, hotLink.lstView.Items.Count);
+        hotLink.txtHotLink.Text = "C:\\Docs\\p2.txt";
+        hotLink.txtDescription.Text = "Report";
+        hotLink.cmdUpdate_Click(hotLink, EventArgs.Empty);
+        Assert.Equal(("C:\\Docs\\p2.txt", "Report"), (hotLink.lstView.Items[0].Text, hotLink.lstView.Items[0].SubItems[1].Text));
+    }
 }
