@@ -83,4 +83,17 @@ public class MapTests
         Assert.False(c.MoveNext());
         Assert.Equal(GeometryType.Point, back.GetDefinition().GetShapeType());
     }
+
+    [Fact]
+    public async Task ShapefileOpensFromAFolderWhoseNameStartsWithItsName()
+    {
+        var net = await Net.Create(("P1", 0, 0, 10, 0, 100));
+        var dir = System.IO.Path.Combine(net.Dir, "HydrantsData");
+        System.IO.Directory.CreateDirectory(dir);
+        Assert.True(await CHaProGeoDBSrv.CreateFeatureClass(dir, "Hydrants", "POINT", net.Gdb + "\\Junction", net.Map.SpatialReference ?? SpatialReferenceBuilder.CreateSpatialReference(3857)));
+
+        using var fc = await CHaCommonMapUtl.GetITable(dir, "Hydrants", "Shapefile Feature Class", false);
+        Assert.NotNull(fc);
+        Assert.Equal(GeometryType.Point, ((FeatureClass)fc).GetDefinition().GetShapeType());
+    }
 }
