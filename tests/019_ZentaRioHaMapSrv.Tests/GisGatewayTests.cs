@@ -117,6 +117,22 @@ public class GisGatewayTests
     }
 
     [Fact]
+    public async Task GatewayDifferenceSelectsTheSurveyPointTheNetworkLacks()
+    {
+        await MakeProject();
+        using var main = new frmGISGatewayMain();
+        Assert.True(main.Init(CHaMapSrv.Instance.SrvRenderer));
+        main.Show();
+        Host.Dialog<frmGISExchange>(main.cmdLoad.PerformClick, frm => Host.Dialog<frmGISGateDifference>(frm.cmdShow.PerformClick, diff => { }));
+        var layer = CHaMapSrv.Instance.GetAoFocusMap().GetLayersAsFlattenedList().OfType<ArcGIS.Desktop.Mapping.FeatureLayer>()
+            .Single(l => l.GetFeatureClass()?.GetName() == "Survey");
+        using var c = layer.GetSelection().Search();
+        var selected = new List<string>();
+        while (c.MoveNext()) selected.Add((string)c.Current["NODEID"]);
+        Assert.Equal(new[] { "X9" }, selected);
+    }
+
+    [Fact]
     public async Task GatewayLoadBySpatialJoinTakesTheSurveyPointNearEachJunction()
     {
         await MakeProject();
