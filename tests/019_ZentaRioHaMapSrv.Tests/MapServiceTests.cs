@@ -24,6 +24,25 @@ public class MapServiceTests
         Assert.False(await CHaMapSrv.Instance.OnCmdMsg(CmdMsg.CmdMsgOnPrjSave, "DB Service", null, 0, new Refer<object>()));
     }
 
+    /// <summary>
+    /// A junction merged into another: its demand, whose pattern the destination lacks, goes to the destination's first
+    /// demand without a pattern.
+    /// </summary>
+    [Fact]
+    public async Task AMergedJunctionsDemandGoesToTheDestinationsFreeDemand()
+    {
+        await Host.Project(("Junction", "J1", Host.Pt(0, 0)), ("Junction", "J2", Host.Pt(100, 0)));
+        Host.Table(35, new object[] { "ID", "J1" }, new object[] { "ID", "J2" });
+        Host.Table(40);
+        Host.Table(16, new object[] { "ID", "J1", "DEMAND1", 5.0, "PATTERN1", "RES" }, new object[] { "ID", "J2", "DEMAND1", 3.0, "PATTERN1", "COM" });
+        await Host.Load();
+
+        var start = new Obvebex.Common.HnStrList(); start.Add("J1");
+        var end = new Obvebex.Common.HnStrList(); end.Add("J2");
+        await ((Obvebex.Common.Interfaces.IHaMapEditNetwork)Obvebex.Common.Core.CHaMapEditBase.Instance).MergeNodeEx(start, end, true, false);
+        Assert.Equal((3.0, 5.0), (Host.Value(16, "J2", "DEMAND1"), Host.Value(16, "J2", "DEMAND2")));
+    }
+
     /// <summary>A request of the assistant panel to the MCP server, as the panel sends it; the server's answer.</summary>
     static JObject Ask(string method, string parameters)
     {
