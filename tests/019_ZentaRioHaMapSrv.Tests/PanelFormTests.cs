@@ -93,6 +93,23 @@ public class PanelFormTests
     }
 
     [Fact]
+    public async Task ValveSettingsSavedWithTheRendererLoadBack()
+    {
+        await MakeProject();
+        var renderer = CHaMapSrv.Instance.SrvRenderer;
+        (renderer.m_sVCMHydrantIDField, renderer.m_sVCMHydrantPipeIDField) = ("HYD_ID", "PIPE_ID");
+        (renderer.m_bVCMUseClosableValveQuery, renderer.m_bVCMUseAssessingValveSel) = (true, false);
+        var ini = System.IO.Path.Combine(Host.Dir, "Renderer.ini");
+        Assert.True(renderer.SaveData(ini));
+
+        (renderer.m_sVCMHydrantIDField, renderer.m_sVCMHydrantPipeIDField) = ("", "");
+        (renderer.m_bVCMUseClosableValveQuery, renderer.m_bVCMUseAssessingValveSel) = (false, true);
+        Assert.True(renderer.LoadData(ini));
+        Assert.Equal(("HYD_ID", "PIPE_ID", true, false), (renderer.m_sVCMHydrantIDField, renderer.m_sVCMHydrantPipeIDField,
+            renderer.m_bVCMUseClosableValveQuery, renderer.m_bVCMUseAssessingValveSel));
+    }
+
+    [Fact]
     public async Task ALinePlacementChosenInThePreferencesIsAppliedToThePipeLabels()
     {
         using var prefs = await Preferences();
