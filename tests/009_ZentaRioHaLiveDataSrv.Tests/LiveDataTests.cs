@@ -187,6 +187,21 @@ public class LiveDataTests : IDisposable
     }
 
     [Fact]
+    public void GapStatisticsGiveTheRatioOfRootMeanSquaredDifferenceToSensorSpread()
+    {
+        var t = new DateTime(2024, 1, 1);
+        var summary = new CHaGapSummaryInfo
+        {
+            SensorData = new CHaSensorData { Data = new[] { new CHaDateTimeValue { DateTime = t, Value = 10 }, new CHaDateTimeValue { DateTime = t.AddHours(1), Value = 30 } } },
+            ModelData = new CHaModelData { Data = new[] { new CHaDateTimeValue { DateTime = t, Value = 11 }, new CHaDateTimeValue { DateTime = t.AddHours(1), Value = 27 } } },
+        };
+        new CHaGapAnalysisStatistics().GapStatistics(summary);
+
+        // Differences 1 and 3 against sensor deviations -10 and 10: sqrt(1 + 9) / sqrt(100 + 100).
+        Assert.Equal(Math.Sqrt(10) / Math.Sqrt(200), summary.RSR, 6);
+    }
+
+    [Fact]
     public async Task SensorReadingsAreCachedInSqliteAndReadBack()
     {
         var cache = new CHaGapDatabaseSrv();
