@@ -154,6 +154,45 @@ public class LiveDataTests : IDisposable
     }
 
     [Fact]
+    public async Task ReadingsAcrossADaylightSavingChangeTakeTheTenantOffsetOfTheirOwnTime()
+    {
+        using (var db = new SqliteConnection("Data Source=" + Historian))
+        {
+            db.Open();
+            var cmd = db.CreateCommand();
+            cmd.CommandText = "CREATE TABLE readings (Time TEXT, Value REAL);" +
+                "INSERT INTO readings VALUES ('2024-03-09 12:00:00', 1), ('2024-03-10 12:00:00', 2);";
+            cmd.ExecuteNonQuery();
+        }
+        // An Info360 session whose tenant clock is New York's, where daylight saving starts on 2024-03-10.
+        using var cloud = new PatternCloud { TimeZone = "America/New_York" };
+        var folder = Path.Combine(CHaPrjSrv.GetPrjKey() + ".OUT", "Info360");
+        Directory.CreateDirectory(folder);
+        CHaCryptographySrv.EncryptStringDataToFile(JsonConvert.SerializeObject(new CHaLiveDataInfo360ConnectionInfo { Stage = "prod", AuthUrl = cloud.Url,
+            HubId = "hub1", AccessToken = PatternCloud.Token, AccessTokenExpirationTime = DateTime.Now.AddHours(1) }), Path.Combine(folder, "info360conn.dat"));
+        var vm = ConnectionDialog();
+        Assert.True(srv.UpdateConnectionInfo(vm.ConnInfo, out string connId));
+        srv.DatabaseConnection = vm.ConnectionBuilder.BuildConnection(vm.ConnInfo.Type,
+            vm.ConnectionBuilder.BuildConnectionString(vm.ConnInfo.Type, vm.ConnInfo.Provider, vm.ConnInfo.Source, vm.ConnInfo.Username, vm.ConnInfo.Password));
+        Assert.True(srv.UpdateSensorInfo(new CHaLiveDataSensorInfo { Name = "PS1", Type = "Pressure", Connection = connId, Table = "readings", DateField = "Time", ChannelField = "Value" }, out string sensorId));
+
+        IntPtr buffer = Marshal.AllocHGlobal(IntPtr.Size);
+        try
+        {
+            var config = new CHaSensorConfig { Sensors = new[] { sensorId }, From = new DateTime(2024, 3, 9), To = new DateTime(2024, 3, 11), Buffer = buffer };
+            Assert.True(await srv.FetchLiveDataAsync(JsonConvert.SerializeObject(config)));
+            var data = JsonConvert.DeserializeObject<CHaSensorData[]>(Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(buffer))).Single();
+            // 12:00 UTC is 07:00 in New York before the change (UTC-5) and 08:00 after it (UTC-4).
+            Assert.Equal(new[] { new DateTime(2024, 3, 9, 7, 0, 0), new DateTime(2024, 3, 10, 8, 0, 0) }, data.Data.Select(d => d.DateTime));
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(buffer);
+            ZentaRio.HaLiveDataSrv.Services.Login.CHaLoginSrv.Instance.ConnInfo = null;
+        }
+    }
+
+    [Fact]
     public void SCADAEventIsCreatedAndUpdated()
     {
         var events = new CHaSCADAEventSrv();
