@@ -16,6 +16,11 @@ public class NorvaTixTests
     {
         public DomainRun(string id, int priority, TaskJob job) : base(id, priority, job) { }
         public Task Launch() => LaunchEngine();
+        public Task Download(string url, params string[] files)
+        {
+            document.Status = "SUCCEEDED";
+            return DownloadOutputs(files.Select(f => new FileResult { Filename = f }).ToArray(), new System.Net.Http.HttpClient { BaseAddress = new Uri(url) });
+        }
     }
 
     static string NewJob(string runMode, out string runFolder)
@@ -88,6 +93,33 @@ public class NorvaTixTests
         Assert.Equal("42", status.TaskId);
         Assert.NotNull(status.EndTime);
         Assert.False(File.Exists(Path.Combine(run, "E7.lock")));
+    }
+
+    [Fact]
+    public async Task DomainRunDownloadReplacesAnOlderLongerOutput()
+    {
+        var job = new TaskJob();
+        job.Load(NewJob("Domain", out string run));
+        File.WriteAllText(Path.Combine(run, "E7.out"), "an older and much longer output");
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        var serving = Task.Run(async () =>
+        {
+            var ctx = await listener.GetContextAsync();
+            var bytes = System.Text.Encoding.ASCII.GetBytes("new output");
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        });
+
+        await new DomainRun("42", 0, job).Download(url, "E7.out");
+
+        await serving;
+        Assert.Equal("new output", File.ReadAllText(Path.Combine(run, "E7.out")));
     }
 
     [Fact]
