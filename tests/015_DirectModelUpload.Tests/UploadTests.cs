@@ -144,6 +144,21 @@ public class UploadTests : IDisposable
     }
 
     [Fact]
+    public async Task AssetFieldMappingDeclaresVelocitiesInASpeedUnitWithoutAUnitFile()
+    {
+        string csv = Path.Combine(dir, "criticality.csv"), meta = Path.Combine(dir, "criticality_metadata.json");
+        File.WriteAllText(csv, "id,max_velocity\nP1,2.5\n");
+        File.WriteAllText(meta, "{\"model\":\"m1\"}");
+        var upload = new AssetUpload();
+        upload.ParseInputParameters(new[] { csv, meta, LoginFile, "local", "forge", "MOID", Path.Combine(dir, "none.json") });
+
+        Assert.True(await upload.UploadFieldMapping(cloud.Url + "/upload", "u1", "MOID"));
+
+        var mapping = JObject.Parse(cloud.Requests.Last().body)["mapping"];
+        Assert.All(new[] { "max_velocity", "min_velocity", "avg_velocity" }, f => Assert.Equal("ft/s", mapping[f]["incoming_unit"].ToString()));
+    }
+
+    [Fact]
     public async Task UploadStopsOnMissingLoginFailedPresignedAddressAndCancel()
     {
         var upload = Insight();
