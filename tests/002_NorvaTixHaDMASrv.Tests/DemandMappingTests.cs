@@ -64,4 +64,52 @@ public class DemandMappingTests : AddInTestHost
         Assert.Equal(("IND", "J1"), (rec.Item(2).ToString().Trim(), rec.Item(3).ToString().Trim()));
         map.Reset();
     }
+
+    [Fact]
+    public async Task SavingARowAddedBlankKeepsTheStoredMapping()
+    {
+        await ThreeJunctions();
+        await Layer("Meters", GeometryType.Point, new[] { "MID", "USE", "HX_JNT" },
+            new object[] { Pt(55, 90), "M1", "RES", "" }, new object[] { Pt(10, 5), "M2", "COM", "" });
+        var srv = new CHaDMASrv();
+        // The service is registered once at a time: the other test of the class may have left it registered.
+        Mgr.RemoveSrv(srv);
+        Assert.True(srv.Init(Mgr));
+        var info = new CHaAllocInfo
+        {
+            m_nAllocateMethod = 3, m_sMeterFile = Gdb + "\\Meters", m_sMeterIDFld = "MID", m_sMeterUsageFld = "USE", m_sMeterJntFld = "HX_JNT",
+        };
+
+        using var frm = new frmDemandMapping();
+        Assert.True(await frm.Init(info));
+        frm.Show();
+        Application.DoEvents();
+
+        // The user adds a row with the toolbar and saves before filling it in, then closes the editor.
+        bool saved = false;
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (s, e) =>
+        {
+            var edit = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "frmEditMapping");
+            if (edit == null || saved) return;
+            saved = true;
+            var items = edit.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).ToList();
+            items.First(i => (string)i.Tag == "AddRow").PerformClick();
+            items.First(i => (string)i.Tag == "Save").PerformClick();
+            edit.Close();
+        };
+        var boxes = Answering(new List<string>());
+        timer.Start();
+        Find<System.Windows.Forms.Button>(frm, "btnRun").PerformClick();
+        Until(() => saved && !Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "frmEditMapping"));
+        timer.Dispose();
+        boxes.Dispose();
+
+        var map = srv.OpenDMATable(CHaDMASrv.EMDMATableType.kDMATableMeterMapping);
+        var rec = new HnRecord();
+        Assert.True(map.SeekRecord("M1", rec));
+        Assert.True(map.SeekRecord("M2", rec));
+        map.Reset();
+        Mgr.RemoveSrv(srv);
+    }
 }
