@@ -103,6 +103,19 @@ public class ModuleTests
     }
 
     [Fact]
+    public void DigitizedLinkDoubleClickedNearAJunctionEndsOnIt()
+    {
+        AddJunction(9500, 9500);
+        var pipes = Ids("Pipe");
+        Host.Draw("ToolsEdit_DigitizeNetwork", Pt(9300, 9500), Pt(9499, 9501));
+        var pipe = Ids("Pipe").Except(pipes).Single();
+        using var c = Layer("Pipe").Search(new QueryFilter { WhereClause = "MOID = '" + pipe + "'" });
+        Assert.True(c.MoveNext());
+        var end = ((Polyline)((Feature)c.Current).GetShape()).Points.Last();
+        Assert.Equal((9500.0, 9500.0), (end.X, end.Y));
+    }
+
+    [Fact]
     public void DeleteSelectionHandsThePickedElementsToTheEngine()
     {
         var pipe = AddPipe(6000, 6000, 6100, 6000);
