@@ -85,4 +85,24 @@ public class InfoSyncTests
         Assert.Equal(new[] { "n", "onedrive", "onedrive", "YOUR_ONEDRIVE_CLIENT_ID", "YOUR_ONEDRIVE_CLIENT_SECRET", "n", "y", "onedrive", "0", "y", "y", "q" }, lines.Skip(1));
         Assert.Equal("Quit...\r\n", messages.Last());
     }
+
+    [Fact]
+    public void OneDriveSetupFinishesWhenRcloneExitsBeforeItsOutputIsRead()
+    {
+        string bin = NewFolder();
+        string[] prompts = { "e/n/d/r/c/s/q>", "name>", "Storage>", "client_id>", "client_secret>", "y/n>", "y/n>", "config_type>\nchoice>", "Chose drive to use:>", "y/n>", "y/e/d>", "e/n/d/r/c/s/q>" };
+        string script = "#!/bin/sh\n" + string.Concat(prompts.Select(p => "printf '" + p.Replace("\n", "\\n") + "'\nread a\n")) +
+            // rclone ends with a long closing text and exits while the setup still reads it.
+            "head -c 60000 /dev/zero | tr '\\0' 'x'\n";
+        File.WriteAllText(Path.Combine(bin, "rclone"), script);
+        Process.Start("chmod", "+x " + Path.Combine(bin, "rclone")).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+        try
+        {
+            using var config = new RconfigOneDrive();
+            Assert.True(config.Config());
+        }
+        finally { Environment.SetEnvironmentVariable("PATH", path); }
+    }
 }
