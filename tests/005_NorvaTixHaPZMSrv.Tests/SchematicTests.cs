@@ -64,4 +64,19 @@ public class SchematicTests : IClassFixture<ZoneProject>
         Assert.Equal(new[] { "HIGH", "LOW" }, Enumerable.Range(0, sheet.RowCount).Select(r => sheet.Cells[r, 0].Text));
         summary.Close();
     }
+
+    [Fact]
+    public void TheMassBalancePictureOfAFlatZoneLeavesItsElevationsAlone()
+    {
+        var zone = new NorvaTix.HaPZMSrv.MassBalance.Element.PressureZone("FLAT") { MinElevation = 100, MaxElevation = 100 };
+        var page = new System.Windows.Forms.PictureBox { Width = 800, Height = 800 };
+        var rendering = NorvaTix.HaPZMSrv.MassBalance.CHaPZMRendering.Instance;
+        rendering.Page = page;
+        rendering.Config = new Dictionary<string, object> { ["SHOW_COLOR"] = false, ["SHOW_ZFLOW"] = false };
+        using (var bitmap = new System.Drawing.Bitmap(page.Width, page.Height))
+        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            rendering.FillGraph(g, zone);
+        // Drawing (and any repaint) shows the zone as it is: its minimum stays 100.
+        Assert.Equal((100.0, 100.0), (zone.MinElevation, zone.MaxElevation));
+    }
 }
