@@ -52,4 +52,25 @@ public class ProtectorTests : AddInTestHost
         Dialog<frmAddOnProtector>(() => Assert.True(srv.AddOnCmd(1, ref n, ref sData, ref r, ref va)), frm => (iteration, flow) = (frm.txtIteration.Text, frm.txtFlowDemand.Text));
         Assert.Equal(("7", "750"), (iteration, flow));
     }
+
+    [Fact]
+    public async Task TheBreakTabsClosablePipesChoiceIsKeptOnClose()
+    {
+        await MakeProject();
+        // One service of a name is registered at a time: any earlier one makes way, and this one does after the test.
+        Mgr.RemoveSrv(Mgr.GetSrv("Protector Service"));
+        var srv = new CHaProtectSrv();
+        Assert.True(srv.Init(Mgr));
+        var info = (CHaProtectInfo)typeof(CHaProtectSrv).GetField("m_oProtectInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(srv);
+
+        // The user picks the second closable-pipes option on the break tab only, then closes the dialog.
+        int n = 0; string sData = ""; double r = 0; object va = null;
+        Dialog<frmAddOnProtector>(() => Assert.True(srv.AddOnCmd(1, ref n, ref sData, ref r, ref va)), frm =>
+        {
+            frm.optBreakClosablePipes1.Checked = true;
+            frm.cmdClose.PerformClick();
+        });
+        Mgr.RemoveSrv(srv);
+        Assert.Equal((0, 1), (info.m_nIsoClosablePipesOpt, info.m_nBreakClosablePipesOpt));
+    }
 }
