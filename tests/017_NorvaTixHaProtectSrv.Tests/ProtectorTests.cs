@@ -73,4 +73,35 @@ public class ProtectorTests : AddInTestHost
         Mgr.RemoveSrv(srv);
         Assert.Equal((0, 1), (info.m_nIsoClosablePipesOpt, info.m_nBreakClosablePipesOpt));
     }
+
+    [Fact]
+    public void TheNotificationServersReplyComesBackWhileItKeepsTheConnectionOpen()
+    {
+        // A notification server that answers the request and keeps the connection open, as a persistent socket does.
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        System.Net.Sockets.Socket client = null;
+        var server = Task.Run(() =>
+        {
+            client = listener.AcceptSocket();
+            client.Receive(new byte[4096]);
+            client.Send(System.Text.Encoding.ASCII.GetBytes("THE NOTIFICATION ID IS 4521."));
+        });
+        var sock = Activator.CreateInstance(typeof(CHaProtectSrv).Assembly.GetType("NorvaTix.HaProtectSrv.HnWinSock"), true);
+        try
+        {
+            Assert.True((bool)sock.GetType().GetMethod("WSConnect").Invoke(sock, new object[] { "127.0.0.1", port, 200, 2000 }));
+            var reply = Task.Run(() => (string)sock.GetType().GetMethod("WSSendData").Invoke(sock, new object[] { "WEBINITIATE1><Record></Record>", 200, 2000 }));
+            Assert.True(reply.Wait(30000), "WSSendData did not return");
+            Assert.Equal("THE NOTIFICATION ID IS 4521.", reply.Result);
+        }
+        finally
+        {
+            server.Wait(5000);
+            client?.Close();
+            listener.Stop();
+            sock.GetType().GetMethod("WSCloseConnection").Invoke(sock, null);
+        }
+    }
 }
