@@ -51,4 +51,16 @@ public class GraphsTests
             for (int i = 1; i < points.Count; i++)
                 Assert.True(points[i].X == points[i - 1].X || points[i].Y == points[i - 1].Y);
     }
+
+    [Fact]
+    public void EdgeConnectedComponentsKeepSeparatePartsApart()
+    {
+        var graph = new Graph();
+        var v = Enumerable.Range(0, 6).Select(_ => graph.AddVertex()).ToList();
+        foreach (int i in new[] { 0, 3 })
+            for (int j = 0; j < 3; j++)
+                graph.AddEdge(v[i + j], v[i + (j + 1) % 3]);
+        var components = graph.GetEdgeConnectedComponents();
+        Assert.Equal(new[] { 3, 3 }, components.Select(c => c.Vertices.Count).ToArray());
+    }
 }
