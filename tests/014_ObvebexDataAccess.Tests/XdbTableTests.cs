@@ -138,4 +138,15 @@ public class XdbTableTests : IDisposable
 		finally { Srv.m_bErrorMsgOpenFile = msg; Srv.ResetError(); }
 		Assert.False(t.IsValid());
 	}
+
+	[Fact]
+	public void DeleteAllStopsAtTheMaximumCount()
+	{
+		var t = CreatePipeTable();
+		Append(t, "X", 1, 1);
+		Append(t, "X", 2, 1);
+		t.DeleteAll("X", 1, 0);
+		Assert.Equal(1, t.RecCount());
+		t.Reset();
+	}
 }
