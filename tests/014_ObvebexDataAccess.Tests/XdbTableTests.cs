@@ -149,4 +149,17 @@ public class XdbTableTests : IDisposable
 		Assert.Equal(1, t.RecCount());
 		t.Reset();
 	}
+
+	[Fact]
+	public void RecallAllRestoresTheDeletedRecordsOfAnID()
+	{
+		var t = CreatePipeTable();
+		Append(t, "X", 1, 1);
+		Append(t, "X", 2, 1);
+		t.DeleteAll("X", -1, 0);
+		Assert.Equal(0, t.RecCount());
+		t.RecallAll("X");
+		Assert.Equal(2, t.RecCount());
+		t.Reset();
+	}
 }
