@@ -162,4 +162,17 @@ public class XdbTableTests : IDisposable
 		Assert.Equal(2, t.RecCount());
 		t.Reset();
 	}
+
+	[Fact]
+	public void CopyTableOfTheFormatReportsSuccessAndLeavesAnEmptyTable()
+	{
+		var t = CreatePipeTable();
+		Append(t, "P1", 1, 100);
+		t.Reset();
+		Assert.True(Srv.CopyTable(dir + "\\PIPE", dir + "\\COPY", true));
+		var copy = new XDBTable { CBPointer = Srv };
+		Assert.True(copy.Init(Path.Combine(dir, "COPY")));
+		Assert.Equal(0, copy.RecCount());
+		copy.Reset();
+	}
 }
