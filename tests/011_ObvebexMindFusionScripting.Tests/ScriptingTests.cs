@@ -41,4 +41,11 @@ public class ScriptingTests
         Assert.Contains("'?'", character.Message);
         Assert.Null(Eval("[Missing]"));
     }
+
+    [Fact]
+    public void TakesTheTextTrueAsATrueCondition()
+    {
+        Assert.Equal(1.0, Eval("[IIf(\"true\", 1, 2)]"));
+        Assert.Equal(true, Eval("[CBool(\"True\")]"));
+    }
 }
