@@ -216,6 +216,18 @@ public class UDFTests
     }
 
     [Fact]
+    public void J3b_TheFlushingWindowOffersTheOneSequenceOfTheZone()
+    {
+        // The zone made above has one sequence; the flushing window's sequence list and slider are set again for it.
+        var win = NorvaTix.HaUDFSrv.Controls.conDocWin.Default;
+        Host.Run(() => { win.ResetSlider(1, false); return Task.CompletedTask; });
+        var seqs = (System.Windows.Forms.ComboBox)win.GetType().GetField("cmbSeq", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(win);
+        Assert.Equal(new[] { "Seq 1" }, seqs.Items.Cast<string>());
+        Assert.True(win.scbSeq.Enabled);
+        Assert.Equal(1, win.scbSeq.Value);
+    }
+
+    [Fact]
     public void J4_ZoneStatisticsReportThatTheZoneHasNoFlushingOutput()
     {
         // The zone's flushing output is cleared: the result layers of its run are deleted.
