@@ -60,17 +60,17 @@ namespace NorvaTix.HaUDFSrv
             command.ExecuteNonQuery();
             command.Parameters.Clear();
             sql.Clear();
-            // IDs are stored as "<zone>_<suffix>". For example, zone "Z1" becomes the pattern
-            // "Z1\_%" with a literal underscore, which matches "Z1_3" and also "Z1_10".
-            command.Parameters.Add((object) new DuckDBParameter("zone", (object) (sZone.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_") + "\\_%")));
-            command.CommandText = $"SELECT SHOW_PREV FROM UDFSEQ WHERE ID LIKE $zone ESCAPE '\\' AND SEQ = {nSeq}";
+            // IDs are stored as "<zone>_<suffix>". For example, zone "Z1" becomes the prefix
+            // "Z1_", matched literally, so "Z1_3" and also "Z1_10" match.
+            command.Parameters.Add((object) new DuckDBParameter("zone", (object) (sZone + "_")));
+            command.CommandText = $"SELECT SHOW_PREV FROM UDFSEQ WHERE starts_with(ID, $zone) AND SEQ = {nSeq}";
             object scalar = command.ExecuteScalar();
             // A missing or null SHOW_PREV counts as 0, so only this step's own valve rows are
             // read.
             int num = scalar == null || scalar == DBNull.Value ? 0 : Convert.ToInt32(scalar);
             // When SHOW_PREV is set, valve rows from all earlier steps and this step are replayed
             // in ascending ORDER, so this step's own rows come last.
-            command.CommandText = num == 0 ? $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE ID LIKE $zone ESCAPE '\\' AND \"ORDER\" = {nSeq}" : $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE ID LIKE $zone ESCAPE '\\' AND \"ORDER\" <= {nSeq} ORDER BY \"ORDER\"";
+            command.CommandText = num == 0 ? $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" = {nSeq}" : $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" <= {nSeq} ORDER BY \"ORDER\"";
             using (DbDataReader reader = await command.ExecuteReaderAsync())
             {
               while (reader.Read())
