@@ -372,15 +372,6 @@ public partial class mdlHaUDFSrv
 
                 if (!bJunctionHydrant)
                 {
-                    if (!bRecSeek2)
-                    {
-                        CMsgSrv.SysMsg(
-                            Properties.Resources.STR_COULD_NOT_LOCATE_HYDRANT_BLOWOFF + sHydrant2 + Properties.Resources.STR_HOST_PIPE,
-                            CHaMsgInfo.MsgType.HA_MSGINFO_ERROR, nMsgPlace,
-                            Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal);
-                        return functionReturnValue;
-                    }
-
                     i = oRec.FindField("PIPE_ID");
                     if (i > 0)
                         sPipe2 = CHaStrHandle.StrTrim(oRec.Item(i).Value);
