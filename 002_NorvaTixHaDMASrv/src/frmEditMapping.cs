@@ -327,6 +327,8 @@ namespace NorvaTix.HaDMASrv
 					return SaveDataRet;
 				}
 
+				// Meter and junction are required; the first row missing one stops the save before
+				// the table is touched and leaves m_bDirty set.
 				int chkRow = 0;
 				while (chkRow < oSpd.ActiveSheet.RowCount)
 				{
@@ -358,22 +360,6 @@ namespace NorvaTix.HaDMASrv
 				while (i < oSpd.ActiveSheet.RowCount)
 				{
 					sheetRow = i;
-					// Meter and junction are required; the first row missing one stops the save
-					// and leaves m_bDirty set.
-					if (oSpd.ActiveSheet.Cells[sheetRow, 0/* colMeter */].Text.Trim() == "")
-					{
-						MessageBox.Show("Invalid Meter ID");
-						oSpd.ActiveSheet.SetActiveCell(sheetRow, 0);
-						return false;
-					}
-
-					if (oSpd.ActiveSheet.Cells[sheetRow, 1/* colJunction */].Text.Trim() == "")
-					{
-						MessageBox.Show("Invalid Junction ID");
-						oSpd.ActiveSheet.SetActiveCell(sheetRow, 0);
-						return false;
-					}
-
 					if (oSpd.ActiveSheet.Cells[sheetRow, 2/* colUsage */].Text.Trim() == "")
 					{
 						// A blank usage is written back to the grid as Default as well as saved.
