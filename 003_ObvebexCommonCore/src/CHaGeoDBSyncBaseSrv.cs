@@ -21,7 +21,6 @@ namespace Obvebex.Common.Core
     public class CHaGeoDBSyncBaseSrv : Obvebex.HaSrvReg.CHaSrv
     {
         private static CHaGeoDBSyncBaseSrv singleton;
-        private bool m_bLastStatementOk;
         /// <summary>
         /// Lazily created and not thread-safe; the setter allows the instance to be replaced.
         /// </summary>
@@ -94,8 +93,7 @@ namespace Obvebex.Common.Core
                 await QueuedTask.Run(() => {
                     // fieldName and the table name go into the SQL unquoted.
                     string sql = "UPDATE " + pFeatCls.GetName() + " SET " + fieldName + " = " + value + " WHERE " + @"MOID" + " IN " + sb.ToString() ;
-                    ExecuteStatement(pFeatCls, sql);
-                    bStatementOk = m_bLastStatementOk;
+                    bStatementOk = ExecuteStatement(pFeatCls, sql);
                 });
                 if (!bStatementOk)
                     return false;
@@ -268,11 +266,11 @@ namespace Obvebex.Common.Core
         /// The statement is run against the geodatabase of the innermost origin table, because
         /// joined tables report the joined view rather than the real data store.
         /// </summary>
-        public void ExecuteStatement(ArcGIS.Core.Data.Table table, string statement)
+        public bool ExecuteStatement(ArcGIS.Core.Data.Table table, string statement)
         {
             EditOperation mEditOperation = new ArcGIS.Desktop.Editing.EditOperation();
             mEditOperation.ShowProgressor = false;
-            m_bLastStatementOk = true;
+            bool bOk = true;
 
             try
             {
@@ -298,16 +296,17 @@ namespace Obvebex.Common.Core
 
                     if (!mEditOperation.Execute())
                     {
-                        m_bLastStatementOk = false;
+                        bOk = false;
                         CMsgSrv.SysMsg(mEditOperation.ErrorMessage, CHaMsgInfo.MsgType.MsgError, CHaMsgInfo.MsgPlace.MsgOnly, MsgBoxStyle.ApplicationModal, false, true, "");
                     }
                 }
             }
             catch (System.Exception ex)
             {
-                m_bLastStatementOk = false;
+                bOk = false;
                 CMsgSrv.SysMsg(ex.Message,CHaMsgInfo.MsgType.MsgError, CHaMsgInfo.MsgPlace.MsgOnly, MsgBoxStyle.ApplicationModal, false, true, "");
             }
+            return bOk;
         }
         /// <summary>
         /// Replaces targetTable with a fresh export of originTable. Example: "C:\p\S.gdb\T" opens S
