@@ -399,6 +399,10 @@ public class frmGISGateDifference : Form
 
 	private void DoTask(object ButtonKey)
 	{
+		if (ssTab.SelectedIndex < 0)
+		{
+			return;
+		}
 		if (Operators.CompareString((string)ButtonKey, "Acending", TextCompare: false) == 0)
 		{
 			FpSpread fpSpread = spd[ssTab.SelectedIndex];
