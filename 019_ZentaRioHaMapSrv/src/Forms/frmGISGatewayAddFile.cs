@@ -2327,7 +2327,7 @@ namespace ZentaRio.HaMapSrv.Forms
 			//
 			// frmGISGatewayAddFile
 			//
-			this.AcceptButton = this.cmdClose;
+			this.AcceptButton = this.cmdOK;
 			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = System.Drawing.SystemColors.Control;
