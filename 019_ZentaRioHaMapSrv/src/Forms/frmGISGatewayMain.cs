@@ -659,6 +659,8 @@ namespace ZentaRio.HaMapSrv.Forms
                     oTable.Reset();
                 oTable = null;
                 m_bBeingEdit = false;
+                if (this.lstView.SelectedItems.Count > 0)
+                    this.lstView_ItemClick(this.lstView.SelectedItems[0]);
             }
             catch (Exception exc)
             {
