@@ -720,7 +720,7 @@ public class frmPolylineConversion : Form
 			await QueuedTask.Run(delegate
 			{
 				EditOperation pARecordEdit = new EditOperation();
-				pARecordEdit.Callback(async delegate
+				pARecordEdit.Callback(delegate
 				{
 					Polyline pLine = null;
 					int nSegCount = 0;
@@ -768,7 +768,7 @@ public class frmPolylineConversion : Form
 							double rFromDist2 = m_oMapSettings.m_rJunctionSeachingDist;
 							for (int k = 0; k <= 4; k++)
 							{
-								pNodeFeatureCursor = await CHaMapSelection.SpatialSearchFeaturesEx(pNodeFeatureClass[k], pFromSelGeo, SpatialRelationship.Contains, false, "", false, 3);
+								pNodeFeatureCursor = CHaMapSelection.SpatialSearchFeaturesEx(pNodeFeatureClass[k], pFromSelGeo, SpatialRelationship.Contains, false, "", false, 3).Result;
 								GetClosest2Features(pNodeFeatureCursor, pPtFrom, ref rFromDist1, ref rFromDist2, ref pFromNodeFeature1, ref pFromNodeFeature2);
 								if (pNodeFeatureCursor != null)
 								{
@@ -784,7 +784,7 @@ public class frmPolylineConversion : Form
 							double rToDist2 = m_oMapSettings.m_rJunctionSeachingDist;
 							for (int k = 0; k <= 4; k++)
 							{
-								pNodeFeatureCursor = await CHaMapSelection.SpatialSearchFeaturesEx(pNodeFeatureClass[k], pToSelGeo, SpatialRelationship.Contains, false, "", false, 3);
+								pNodeFeatureCursor = CHaMapSelection.SpatialSearchFeaturesEx(pNodeFeatureClass[k], pToSelGeo, SpatialRelationship.Contains, false, "", false, 3).Result;
 								GetClosest2Features(pNodeFeatureCursor, pPtTo, ref rToDist1, ref rToDist2, ref pToNodeFeature1, ref pToNodeFeature2);
 								if (pNodeFeatureCursor != null)
 								{
@@ -957,8 +957,8 @@ public class frmPolylineConversion : Form
 			{
 				rDist1 = GeometryEngine.Instance.Distance(pProximityShape, pFeature.GetShape());
 				pFeature1 = pFeature;
+				pFeatureCursor.MoveNext();
 			}
-			pFeatureCursor.MoveNext();
 			for (pFeature = (Feature)pFeatureCursor.Current; pFeature != null; pFeature = (Feature)pFeatureCursor.Current)
 			{
 				double num = GeometryEngine.Instance.Distance(pProximityShape, pFeature.GetShape());
