@@ -215,6 +215,7 @@ namespace ZentaRio.HaMapSrv.Forms
             int offsetY = 0;
             int startX = 9;
             int startY = 16;
+            Bitmap previewBmp = null;
             await QueuedTask.Run(() =>
             {
                 // 获取当前符号
@@ -225,14 +226,15 @@ namespace ZentaRio.HaMapSrv.Forms
                     Symbol = m_pSym,
                 };
                 SymbolStyleItem si = item;
+                previewBmp = CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage));
                 CIMPointSymbol ps = (CIMPointSymbol)m_pSym;
                 CIMCharacterMarker charMarker = ps.SymbolLayers[0] as CIMCharacterMarker;
                 // Offsets are rounded to integers for positioning only; the symbol keeps its
                 // fractional values.
                 offsetX = Convert.ToInt32(charMarker.OffsetX);
                 offsetY = Convert.ToInt32(charMarker.OffsetY);
-                picPntPreview.Image = CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage));
             });
+            picPntPreview.Image = previewBmp;
             // The preview box moves by the marker offset in whole pixels. Y is subtracted because
             // screen Y grows downward; offset (5, 3) places the box at (14, 13).
             picPntPreview.Location = new Point(startX + offsetX, startY - offsetY);
@@ -340,6 +342,12 @@ namespace ZentaRio.HaMapSrv.Forms
             CHaStrHandle oStr = new CHaStrHandle();
             double haloSize = oStr.Str2Dbl(txtHaloSize.Text);
             CIMColor haloColor = ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(this.picHaloColor.BackColor);
+            CIMColor charColor = ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picCharColor.BackColor);
+            CIMColor outlineColor = ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picCharOutlineColor.BackColor);
+            double outlineWidth = oStr.Str2Dbl(txtCharOutlineWidth.Text);
+            double offsetX = oStr.Str2Dbl(txtCharOffsetX.Text);
+            double offsetY = oStr.Str2Dbl(txtCharOffsetY.Text);
+            bool updated = false;
             await QueuedTask.Run(async () =>
             {
                 if (m_pSym == null)
@@ -347,11 +355,11 @@ namespace ZentaRio.HaMapSrv.Forms
                     return;
                 }
                 Dictionary<string, object> values = new Dictionary<string, object>();
-                values.Add("Color", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picCharColor.BackColor));
-                values.Add("OutlineColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picCharOutlineColor.BackColor));
-                values.Add("OutlineWidth", oStr.Str2Dbl(txtCharOutlineWidth.Text));
-                values.Add("OffsetX", oStr.Str2Dbl(txtCharOffsetX.Text));
-                values.Add("OffsetY", oStr.Str2Dbl(txtCharOffsetY.Text));
+                values.Add("Color", charColor);
+                values.Add("OutlineColor", outlineColor);
+                values.Add("OutlineWidth", outlineWidth);
+                values.Add("OffsetX", offsetX);
+                values.Add("OffsetY", offsetY);
 
                 // The size read at Init is kept, so a grid symbol built at 36 does not replace the
                 // user's size.
@@ -362,9 +370,13 @@ namespace ZentaRio.HaMapSrv.Forms
                 // so both show the same state.
                 CIMSymbol aSym = await CHaRenderer.SetSymbol(m_pSym, values);
                 m_pSym = aSym;
-                _parent.Symbol = m_pSym;
+                updated = true;
                 
             });
+            if (updated)
+            {
+                _parent.Symbol = m_pSym;
+            }
 
             
         }
