@@ -41,8 +41,7 @@ namespace ZentaRio.HaMapSrv.Forms
             SetControlValues();
             // The flag stays false while the controls are being loaded, so the TextChanged and
             // SelectedIndexChanged handlers return early instead of writing half-loaded values
-            // back into the symbol.
-            _initialized = true;
+            // back into the symbol. SetControlValues sets the flag once the controls are loaded.
             await UpdatePreview();
             return true;
         }
@@ -53,6 +52,7 @@ namespace ZentaRio.HaMapSrv.Forms
             var yOffset = 0;
             const int startX = 9;
             const int startY = 16;
+            System.Drawing.Image previewImage = null;
             await QueuedTask.Run(() =>
             {
                 // The patch is 128 by 128, the same size as picPntPreview, which centres the
@@ -63,8 +63,9 @@ namespace ZentaRio.HaMapSrv.Forms
                 var pMarker = ((CIMPointSymbol)m_pSym).SymbolLayers[0] as CIMVectorMarker;
                 xOffset = Convert.ToInt32(pMarker.OffsetX);
                 yOffset = Convert.ToInt32(pMarker.OffsetY);
-                picPntPreview.Image = CHaRenderer.BitmapSourceToBitmap(ssi.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
+                previewImage = CHaRenderer.BitmapSourceToBitmap(ssi.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
             });
+            picPntPreview.Image = previewImage;
             // The preview box is moved from its designer position (9, 16) by the marker offset. Y
             // is subtracted because screen Y grows downward; for example, OffsetX 3 and OffsetY 2
             // put it at (12, 14).
@@ -78,6 +79,7 @@ namespace ZentaRio.HaMapSrv.Forms
             await CHaRenderer.SymbolLayerProperties(vecMarker);
             if (null == vecMarker)
             {
+                _initialized = true;
                 return;
             }
 
@@ -113,6 +115,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     Convert.ToInt32(htColor.Values[2]));
                 txtHaloSize.Text = CHaStrHandle.Obj2Str(pntSym.HaloSize);
             }
+            _initialized = true;
         }
 
         private async Task SetSymbol()
