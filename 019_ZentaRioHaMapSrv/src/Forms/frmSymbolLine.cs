@@ -138,6 +138,9 @@ namespace ZentaRio.HaMapSrv.Forms
         {
             // The symbol is changed on the ArcGIS worker thread and not awaited, so a preview
             // started right after may render before the change lands.
+            CHaStrHandle ho = new CHaStrHandle();
+            double dblWidth = ho.Str2Dbl(this.txtLineWidth.Text);
+            Color clrLine = this.picLineColor.BackColor;
             _ = QueuedTask.Run(() =>
             {
                 if (this.m_pSym == null)
@@ -150,17 +153,16 @@ namespace ZentaRio.HaMapSrv.Forms
                     return;
                 }
 
-                CHaStrHandle ho = new CHaStrHandle();
                 Dictionary<string, object> dic = new Dictionary<string, object>();
-                dic.Add("Width", ho.Str2Dbl(this.txtLineWidth.Text));
-                dic.Add("Color", ColorFactory.Instance.CreateColor(this.picLineColor.BackColor));
+                dic.Add("Width", dblWidth);
+                dic.Add("Color", ColorFactory.Instance.CreateColor(clrLine));
                 CHaRenderer.SetSymbol(this.m_pSym, dic);
             });
         }
 
-        private System.Threading.Tasks.Task UpdatePreview()
+        private async System.Threading.Tasks.Task UpdatePreview()
         {
-            return QueuedTask.Run(() =>
+            System.Drawing.Image img = await QueuedTask.Run(() =>
             {
                 try
                 {
@@ -168,21 +170,26 @@ namespace ZentaRio.HaMapSrv.Forms
                     SymbolStyleItem item = new SymbolStyleItem() { Symbol = this.m_pSym, PatchHeight = 96, PatchWidth = 96 };
                     if (item == null)
                     {
-                        return;
+                        return null;
                     }
 
                     if (item.PreviewImage == null)
                     {
-                        return;
+                        return null;
                     }
 
-                    this.picLinePreview.Image = (System.Drawing.Image)CHaRenderer.BitmapSourceToBitmap( item.PreviewImage as BitmapImage);
+                    return (System.Drawing.Image)CHaRenderer.BitmapSourceToBitmap( item.PreviewImage as BitmapImage);
                 }
                 catch (Exception)
                 {
-                    return;
+                    return null;
                 }
             });
+
+            if (img != null)
+            {
+                this.picLinePreview.Image = img;
+            }
         }
 
         private void SetControlValues()
