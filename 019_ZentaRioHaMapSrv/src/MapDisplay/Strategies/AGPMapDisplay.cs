@@ -54,7 +54,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
         public async Task<bool> RemoveDisplay(int elmType)
         {
-            var Map = MapView.Active.Map;
+            var Map = MapView.Active?.Map;
             if (Map == null) return false;
             // When called off the worker thread, the method re-enters itself on the QueuedTask
             // thread, because layer removal must run there.
@@ -94,6 +94,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                 // null.
                 ddui = new MapDisplayArcGISSubThemeView(int.Parse(this._settingDict["elementType"].ToString()));
             }            
+            if (ddui == null) return false;
             ddui.Owner = owner;
             var rv = ddui.ShowDialog();
             // The theme chosen in the dialog is stored under "addedSubTheme" even if the dialog
