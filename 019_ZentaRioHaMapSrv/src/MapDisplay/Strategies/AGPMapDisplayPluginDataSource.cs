@@ -129,7 +129,8 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                             // datastore's workspace factory CLSID; the literal CLSID is the
                             // fallback when the connection is not a standard data connection.
                             int fitstTableIndex = joinedTablesDict[subTheme.ElementType].FirstOrDefault();
-                            string newTableName = CHaModelBaseSrv.Instance.ElmProperties[subTheme.ElementType].TableName(fitstTableIndex);
+                            string newTableName = CHaModelBaseSrv.Instance.ElmProperties[subTheme.ElementType].TableName(fitstTableIndex + 1);
+                            if (fitstTableIndex == 0) newTableName += "_h";
                             using Table table = datastore.OpenTable(newTableName);
                             string clsId =  ArcGIS.Core.Data.CoreDataExtensions.GetDataConnection(
                                 table)is CIMStandardDataConnection db? db?.CustomWorkspaceFactoryCLSID: "{6AB30075-A4A7-4CEE-A188-20DBB70E74BE}";
