@@ -326,7 +326,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
         public async override Task RemoveAllDisplay()
         {
-            Map map = MapView.Active.Map ;
+            Map map = MapView.Active?.Map ;
             if (map is null)
                 return;
 
