@@ -149,7 +149,7 @@ public class CriticalityMapDisplayIsolationArea(IDictionary<string, object> sett
 	private async Task AddRenderer(FeatureLayer vlvFeatLayer, FeatureLayer pipeSegFeatLayer)
 	{
         //Step 2: Retrieve all possible critical isolation area field values
-        var values = await GetIsolationAreaArray();
+        var values = await GetIsolationAreaArray() ?? Array.Empty<string>();
 
         //Step 3: retrieve unique color array
         var clrs = new int[values.Length];
