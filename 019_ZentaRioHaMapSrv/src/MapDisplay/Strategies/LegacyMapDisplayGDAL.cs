@@ -214,7 +214,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                                                 // When the setting has no text symbol, a default
                                                 // text symbol is built so that labels can still be
                                                 // shown.
-                                                var textSymbol = layerSettingDict["textSymbol"] as CIMTextSymbol;
+                                                var textSymbol = layerSettingDict.ContainsKey("textSymbol") ? layerSettingDict["textSymbol"] as CIMTextSymbol : null;
                                                 if (textSymbol == null) textSymbol = SymbolFactory.Instance.ConstructTextSymbol();
                                                 bOK = await AddLabelNew(renderSetting, displayFeatureLayer, dataBreaker, textSymbol, joinedTableName);
                                             }
@@ -525,7 +525,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
                     lc.Expression = label;
                     lc.ExpressionEngine = LabelExpressionEngine.Python;
-                    var placementProperties = MapView.Active.Map.GetDefinition().GeneralPlacementProperties;
+                    var placementProperties = MapView.Active?.Map?.GetDefinition()?.GeneralPlacementProperties;
 
                     // Element type 5 and above is placed as a line, and all other types are placed
                     // as points.
