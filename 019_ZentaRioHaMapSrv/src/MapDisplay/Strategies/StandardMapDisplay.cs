@@ -1177,9 +1177,9 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                 breaks = new double[breakCount];
                 for(int n = 0; n < breakCount; n++)
                 {
-                    // Rounded to whole numbers with banker's rounding. Example: min 0, max 10, 4
-                    // breaks give 2, 5, 8, 10.
-                    breaks[n] = Math.Round((dblMin + ((n + 1) * (dblMax - dblMin) / breakCount)));
+                    // Rounded to the system decimal count with banker's rounding. Example: min 0,
+                    // max 10, 4 breaks, 0 decimals give 2, 5, 8, 10.
+                    breaks[n] = Math.Round((dblMin + ((n + 1) * (dblMax - dblMin) / breakCount)), nDot);
                 }
             }
             catch(Exception e)
@@ -1357,6 +1357,8 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                     bOK = await CHaProGeoDBSrv.AddAttributeIndex(WaterPipejoinedTableNamePathFileName, "ID");
                 }
 
+                if(flowDirectionLayer == null) return false;
+
                 await CHaProGeoDBSrv.JoinTable($"{displayGroupLayer.Name}\\{flowDirectionLayer.Name}", "MOID", WaterPipejoinedTableNamePathFileName, "ID", true);
 
                 // A non-positive arrow size uses the renderer's default arrow size.
@@ -1488,7 +1490,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
         /// </summary>
         public virtual async Task<bool> RemoveDisplay(int elmType)
         {
-            Map map = MapView.Active.Map;
+            Map map = MapView.Active?.Map;
             if(map == null) { return false; }
 
             return await QueuedTask.Run(() =>
@@ -1511,7 +1513,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
         public virtual async Task RemoveAllDisplay()
         {
-            Map map = MapView.Active.Map;
+            Map map = MapView.Active?.Map;
             if(map == null) { return; }
 
             await QueuedTask.Run(() =>
