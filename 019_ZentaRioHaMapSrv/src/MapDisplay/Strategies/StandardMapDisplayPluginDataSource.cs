@@ -276,7 +276,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
         protected override async Task<bool> UpdateFlowDiretionLayer(MapTheme theme, StandardSubTheme subTheme)
         {
-            var map = MapView.Active.Map;
+            var map = MapView.Active?.Map;
             if (map == null)
             {
                 return false;
