@@ -12,15 +12,17 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
 {
     /// <summary>
     /// View model for the point label placement dialog. It edits PointPlaceOption on the
-    /// LabelSetting it was given, so changes reach the caller even when the dialog is cancelled.
+    /// LabelSetting it was given, and restores the original value when the dialog is cancelled.
     /// </summary>
     public class MapDisplayLabelPointPlacementViewModel : ViewModelBase
     {
         private LabelSetting _originLabelSetting;
+        private int? _originPointPlaceOption;
 
         public MapDisplayLabelPointPlacementViewModel(LabelSetting labelSetting)
         {
             LabelSetting = labelSetting;
+            _originPointPlaceOption = labelSetting?.PointPlaceOption;
         }
 
         public LabelSetting LabelSetting
@@ -127,6 +129,8 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
         [Command]
         public void CancelPlacement(object parameter)
         {
+            if (_originPointPlaceOption.HasValue && LabelSetting != null)
+                LabelSetting.PointPlaceOption = _originPointPlaceOption.Value;
             ((Window)parameter).DialogResult = false;
             ((Window)parameter).Close();
         }
@@ -140,7 +144,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
             if (radioBtn.Tag == null) return;
 
             int placementCode = GetPlacementCodeFromDescription(radioBtn.Tag.ToString());
-            // This writes straight into the shared LabelSetting, and Cancel does not undo it.
+            // This writes straight into the shared LabelSetting; Cancel restores the original value.
             LabelSetting.PointPlaceOption = placementCode;
             PlacementText = "Place on " + radioBtn.Tag.ToString();
         }
