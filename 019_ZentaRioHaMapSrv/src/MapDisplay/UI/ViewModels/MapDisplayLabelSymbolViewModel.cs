@@ -218,6 +218,15 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
 
             var btn = ((DevExpress.Xpf.Core.SimpleButton)e.Source);
 
+            if (UseAdvancedTextSymbol == true && _activeTextSymbol != null)
+            {
+                string styleName = _activeTextSymbol.FontStyleName ?? string.Empty;
+                IsBoldChecked = styleName.Contains("Bold");
+                IsItalicChecked = styleName.Contains("Italic");
+                IsUnderlineChecked = _activeTextSymbol.Underline;
+                IsStrikethroughChecked = _activeTextSymbol.Strikethrough;
+            }
+
             // The button Tag is compared without regard to case. Any tag other than these four
             // leaves every flag unchanged.
             switch (btn.Tag.ToString().ToLower())
