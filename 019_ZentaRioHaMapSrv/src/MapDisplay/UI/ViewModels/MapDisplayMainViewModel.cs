@@ -2147,8 +2147,9 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Obvebex.Common.Core.CMsgSrv.SysMsg("Save sub-theme " + subThemeUI.SubTheme?.Name + " error: " + ex.Message, CHaMsgInfo.MsgType.Critical, CHaMsgInfo.MsgPlace.Self, MsgBoxStyle.Exclamation, false, true, "GarsaLor Pro");
             }
         }
 
