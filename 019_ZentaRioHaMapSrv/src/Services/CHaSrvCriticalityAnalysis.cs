@@ -67,8 +67,7 @@ namespace ZentaRio.HaMapSrv.Services
 
         /// <summary>
         /// Writes default schema files when missing and creates the four reference classes from
-        /// them, stopping at the first failure; as written it always returns false, even on
-        /// success.
+        /// them, stopping at the first failure; returns true once all four are created.
         /// </summary>
         public async Task<bool> InitializeReferenceGDB(string gdbPath, string gdbName, bool isOverWritten, SpatialReference spatialRef)
         {
@@ -192,7 +191,7 @@ namespace ZentaRio.HaMapSrv.Services
                 {
                     return false;
                 }
-                return false;
+                return true;
             }
             catch
             {
@@ -1663,7 +1662,7 @@ namespace ZentaRio.HaMapSrv.Services
             sFieldMapping = sFieldMapping + ";FromNodeID \"FromNodeID\" true true false 32 Text 0 0,First,#," + sJoinDataset + ",ExNodeID,0,31";
             string sJoinType = "CLOSEST";
             // Ends are matched to nodes within the node radius; an end with no node nearby leaves
-            // its ID empty and the trace will fail on that link.
+            // its ID empty and the trace skips that link.
             string sSearchRadius = radiusSystemValveToNode.ToString("0.000") + " Feet";
             string sJoinDistanceField = "Dist_To_Node";
             await CHaProGeoDBSrv.HnSpatialJoin(sInputDataset, sJoinDataset, sOutputDataset, sFieldMapping, sJoinType, sSearchRadius, sJoinDistanceField);
@@ -1773,11 +1772,13 @@ namespace ZentaRio.HaMapSrv.Services
                             {
                                 using (Row row = cursor.Current)
                                 {
-                                    // Every link endpoint must exist in dictNodes; a FromNodeID or
-                                    // ToNodeID with no matching NodeEx row throws
-                                    // KeyNotFoundException and aborts the whole load, so LinkEx
-                                    // must be built from the same NodeEx that is read here.
-                                    links.Add(new LinkInfo(Convert.ToString(row[sLinkIDField]), dictNodes[Convert.ToString(row[sFromNodeIDField])], dictNodes[Convert.ToString(row[sToNodeIDField])]));
+                                    // Every link endpoint must exist in dictNodes; a link whose
+                                    // FromNodeID or ToNodeID has no matching NodeEx row is skipped,
+                                    // so LinkEx must be built from the same NodeEx that is read here.
+                                    string sFrom = Convert.ToString(row[sFromNodeIDField]);
+                                    string sTo = Convert.ToString(row[sToNodeIDField]);
+                                    if (dictNodes.TryGetValue(sFrom, out int iFrom) && dictNodes.TryGetValue(sTo, out int iTo))
+                                        links.Add(new LinkInfo(Convert.ToString(row[sLinkIDField]), iFrom, iTo));
                                 }
                             }
                         }
@@ -1970,8 +1971,10 @@ namespace ZentaRio.HaMapSrv.Services
                                     string sID = feature[idIndex] as string;
                                     if (sID.Length == 0)
                                         continue;
+                                    if (!linkDict.ContainsKey(sID))
+                                        continue;
                                     context.Invalidate(feature);
-                                    // Every link is written, including untraced ones whose group
+                                    // Every loaded link is written, including untraced ones whose group
                                     // is 0, which stores "IA-0"; links are looked up by ExLinkID
                                     // and a duplicate ID would already have failed in
                                     // ToDictionary.
@@ -2173,7 +2176,7 @@ namespace ZentaRio.HaMapSrv.Services
             sExpressionType = "PYTHON3";
             sCodeBlock =
                 $@"def SetIsolationAreaUS(IsolationAreas):
-                                          if (',' in IsolationAreas):
+                                          if (IsolationAreas is not None and ',' in IsolationAreas):
                                               return IsolationAreas.split(',')[0]
                                           else:
                                               return IsolationAreas";
@@ -2184,7 +2187,7 @@ namespace ZentaRio.HaMapSrv.Services
             sExpressionType = "PYTHON3";
             sCodeBlock =
                 @"def SetIsolationAreaDS(IsolationAreas):
-                                          if (',' in IsolationAreas):
+                                          if (IsolationAreas is not None and ',' in IsolationAreas):
                                               return IsolationAreas.split(',')[1]
                                           else:
                                               return ''";
