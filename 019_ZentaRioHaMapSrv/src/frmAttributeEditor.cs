@@ -724,6 +724,7 @@ namespace ZentaRio.HaMapSrv
             HnField fld;
             int nFld;
             bool bOk = true;
+            bool bAllRowsOk = true;
 
             if (m_bTabDirty[nTabIndex])
             {
@@ -786,10 +787,9 @@ namespace ZentaRio.HaMapSrv
                                 {
                                     col = 1;
                                     sID = oSpread.ActiveSheet.Cells[r, col].Text.StrTrim();
-                                    // Once one seek or update fails, bOk stays false, and every
-                                    // later row on this tab is skipped for writing.
-                                    if (bOk)
-                                        bOk = pInfoTable.SeekRecord(sID, pInfoRec, XDBRecAccept.RecBufUpd, true);
+                                    // A failed seek or update skips only this row, which keeps
+                                    // its change flag.
+                                    bOk = pInfoTable.SeekRecord(sID, pInfoRec, XDBRecAccept.RecBufUpd, true);
 
                                     // Load Info field to the record from the Spread Sheet
                                     if (bOk)
@@ -878,6 +878,8 @@ namespace ZentaRio.HaMapSrv
                                         // Set the changed flag to normal
                                         oSpread.ActiveSheet.Cells[r, 0].Value = 0;
                                     }
+                                    else
+                                        bAllRowsOk = false;
                                 }
 
                                 if (CHaMapSrv.Instance.GetMapDisplayWorkflow() == MapDisplayWorkflowType.Geodatabase)
@@ -944,7 +946,7 @@ namespace ZentaRio.HaMapSrv
 
                     // The tab is marked clean even when the tables could not be opened, so a
                     // second save does not retry it.
-                    m_bTabDirty[nTabIndex] = false;
+                    m_bTabDirty[nTabIndex] = !bAllRowsOk;
                 }
                 finally
                 {
@@ -1035,8 +1037,10 @@ namespace ZentaRio.HaMapSrv
                         case DialogResult.No:
                             break;
                         case DialogResult.Yes:
+                            eventArgs.Cancel = true;
                             await SaveAllData();
-                            break;
+                            Close();
+                            return;
                         case DialogResult.Cancel:
                             Cancel = true;
                             break;
