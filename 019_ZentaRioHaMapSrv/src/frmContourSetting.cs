@@ -83,11 +83,21 @@ namespace ZentaRio.HaMapSrv
     }
 
     /// <summary>
-    /// Writes the control values back into ctInfo; double.Parse throws on empty or non-numeric
-    /// text, and nothing is validated first.
+    /// Writes the control values back into ctInfo; if any numeric text is empty or non-numeric,
+    /// ctInfo is left untouched and false is returned.
     /// </summary>
     private bool GetValue(CHaContourInfo ctInfo)
     {
+      double rLineWidth, rMaximum = double.MinValue, rMinimum = double.MaxValue, rStep, rOffset;
+      if (!double.TryParse(this.txtLineWidth.Text, out rLineWidth)
+        || (!this.ckAutoLevelSet.Checked
+            && (!double.TryParse(this.txtMaximum.Text, out rMaximum) || !double.TryParse(this.txtMinimum.Text, out rMinimum)))
+        || !double.TryParse(this.txtStep.Text, out rStep)
+        || !double.TryParse(this.txtOffset.Text.Trim(), out rOffset))
+      {
+        return false;
+      }
+
       ctInfo.m_nFromColor = m_nFromColor;
       ctInfo.m_nToColor = m_nToColor;
 
@@ -95,7 +105,7 @@ namespace ZentaRio.HaMapSrv
 
       ctInfo.m_bAutoLevel = this.ckAutoLevelSet.Checked;
       ctInfo.m_bApplyDomain = this.ckApplyDomain.Checked;
-      ctInfo.m_nLineWidth = double.Parse(this.txtLineWidth.Text);
+      ctInfo.m_nLineWidth = rLineWidth;
 
       // With automatic levels the range is inverted, maximum set to double.MinValue and minimum to
       // double.MaxValue, so the first real value found replaces both bounds.
@@ -106,15 +116,15 @@ namespace ZentaRio.HaMapSrv
       }
       else
       {
-        ctInfo.m_rMaximun = double.Parse(this.txtMaximum.Text);
-        ctInfo.m_rMinimun = double.Parse(this.txtMinimum.Text);
+        ctInfo.m_rMaximun = rMaximum;
+        ctInfo.m_rMinimun = rMinimum;
       }
 
-      ctInfo.m_rStep = double.Parse(this.txtStep.Text);
+      ctInfo.m_rStep = rStep;
 
       // The offset text is parsed as a double and then truncated toward zero, so "2.9" is stored
       // as 2.
-      ctInfo.m_nTime = (int)(double.Parse(this.txtOffset.Text.Trim()));
+      ctInfo.m_nTime = (int)(rOffset);
 
       return true;
     }
@@ -168,7 +178,10 @@ namespace ZentaRio.HaMapSrv
     /// </summary>
     private void cmdOK_Click(object sender, System.EventArgs e)
     {
-      GetValue(m_ctInfo);
+      if (!GetValue(m_ctInfo))
+      {
+        return;
+      }
       this.DialogResult = DialogResult.OK;
       this.Close();
     }
