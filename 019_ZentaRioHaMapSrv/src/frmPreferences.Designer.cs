@@ -87,17 +87,21 @@ namespace ZentaRio.HaMapSrv
                 {
                     ArcGIS.Core.CIM.CIMSymbol pDisplaySym = frmSymSel.Symbol;
                     System.Windows.Forms.PictureBox pb = GetDefaultSymbolPictureBoxByIndex(Index);
+                    int nPatchHeight = pb.Height;
+                    int nPatchWidth = pb.Width;
+                    System.Drawing.Image pPreview = null;
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                     {
                         ArcGIS.Desktop.Mapping.SymbolStyleItem si = new ArcGIS.Desktop.Mapping.SymbolStyleItem()
                         {
                             Symbol = pDisplaySym,
-                            PatchHeight = pb.Height,
-                            PatchWidth = pb.Width,
+                            PatchHeight = nPatchHeight,
+                            PatchWidth = nPatchWidth,
                         };
-                        pb.Image = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
+                        pPreview = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
                         m_pDefaultSymbol[Index] = pDisplaySym;
                     });
+                    pb.Image = pPreview;
                     lstSymSize[Index].Text = Obvebex.HaTools.CHaStrHandle.Obj2Str(ArcGIS.Desktop.Mapping.SymbolExtensionMethods.GetSize(pDisplaySym));
                     m_bResetDisplay = true;
                 }
