@@ -381,6 +381,8 @@ namespace ZentaRio.HaMapSrv;
 					else
 						j = 1;
 					nCheckType[j]++;
+					if (j != 0)
+						continue;
 					int i = nCheckType[j] - 1;
 					int nCol = 0;
 					spd.RowCount = nCheckType[j];
