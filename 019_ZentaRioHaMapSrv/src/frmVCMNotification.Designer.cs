@@ -190,7 +190,7 @@ namespace ZentaRio.HaMapSrv
 			cmbNotifyLayer.Items.Clear();
 			cmbNotifyLayer.Items.Add("<Select a notification layer>");
 
-			PopulateBackLyrCombo(cmbNotifyLayer, -1, false);
+			await PopulateBackLyrCombo(cmbNotifyLayer, -1, false);
 
 			cmbConnectionLayer.Items.Add("<Select a line layer>");
 			await CHaCommonMapUtl.PopulateBackLyrCombo(cmbConnectionLayer, ArcGIS.Core.CIM.esriGeometryType.esriGeometryPolyline, false, false);
@@ -221,7 +221,7 @@ namespace ZentaRio.HaMapSrv
 			return true;
 		}
 
-		private async void PopulateBackLyrCombo(System.Windows.Forms.ComboBox oCmbo, int nShapeType, bool bOnlyLayerName)
+		private async System.Threading.Tasks.Task PopulateBackLyrCombo(System.Windows.Forms.ComboBox oCmbo, int nShapeType, bool bOnlyLayerName)
 		{
 			var pMap = CHaMapSrv.Instance.GetAoFocusMap();
 			if (pMap == null) return;
