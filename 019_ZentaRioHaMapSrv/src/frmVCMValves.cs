@@ -154,12 +154,15 @@ namespace ZentaRio.HaMapSrv
 			CHaControl oControl = new CHaControl();
 
 			// populate hydrant data
+			cmbHydrantLayer.SelectedIndexChanged -= cmbHydrantLayer_SelectedIndexChanged;
 			oControl.SelectComboItem(cmbHydrantLayer, m_oVCMInfo.m_sVCMHydrantLayer);
+			cmbHydrantLayer.SelectedIndexChanged += cmbHydrantLayer_SelectedIndexChanged;
+			await ResetHydrantFields();
 			oControl.SelectComboItem(cmbHydrantIDFld, m_oVCMInfo.m_sVCMHydrantIDField);
 			oControl.SelectComboItem(cmbHydrantPipeIDFld, m_oVCMInfo.m_sVCMHydrantPipeIDField);
 
 			// populate valve data
-			optValveLayer[0].Checked = true;
+			optValveLayer[Convert.ToInt32(m_oVCMInfo.m_nVCMValveOption)].Checked = true;
 			// The valve fields are rebuilt for this layer before the stored field names are
 			// selected. In the other order the names would not be found in the list.
 			oControl.SelectComboItem(cmbValveLayer, m_oVCMInfo.m_sVCMValveLayer);
@@ -263,6 +266,11 @@ namespace ZentaRio.HaMapSrv
 		
 		//============================================================
 		private async void cmbHydrantLayer_SelectedIndexChanged(System.Object eventSender, System.EventArgs eventArgs)
+		{
+			await ResetHydrantFields();
+		}
+
+		private async Task ResetHydrantFields()
 		{
 			// Index 0 is the "<Select ...>" placeholder, so a count under 2 means there are no
 			// real layers.
@@ -502,7 +510,7 @@ namespace ZentaRio.HaMapSrv
 					return returnValue;
 				}
 
-				Selection pSelSet = pFeatureLayer.GetSelection();
+				Selection pSelSet = await QueuedTask.Run(() => pFeatureLayer.GetSelection());
 
 				returnValue = pSelSet;
 			}
@@ -603,7 +611,7 @@ namespace ZentaRio.HaMapSrv
 		} //cmdAutoAssociate_Click
 
 		//============================================================
-		private async void PopulateGISValves(string sLayer, string sValveIDFld, string ValvePipeIDField, string sQuery)
+		private async Task PopulateGISValves(string sLayer, string sValveIDFld, string ValvePipeIDField, string sQuery)
 		{
 			RowCursor pFeatureCursor = null;
 			RowCursor pSelFeatureCursor = null;
@@ -2568,11 +2576,11 @@ namespace ZentaRio.HaMapSrv
 				}
 				if (oInfo.m_nVCMValveOption == 0)
 				{
-					// The split must succeed first. PopulateGISValves is not awaited, so the
-					// completion message can appear before the valve tables are written.
+					// The split must succeed first. PopulateGISValves is awaited, so the
+					// completion message appears after the valve tables are written.
 					if (await this.SplitVCMPipe(oInfo.m_sVCMValveLayer, oInfo.m_sVCMValveIDField, oInfo.m_sVCMValvePipeIDField, 10d, false, sQuery))
 					{
-						this.PopulateGISValves(oInfo.m_sVCMValveLayer, oInfo.m_sVCMValveIDField, oInfo.m_sVCMValvePipeIDField, sQuery);
+						await this.PopulateGISValves(oInfo.m_sVCMValveLayer, oInfo.m_sVCMValveIDField, oInfo.m_sVCMValvePipeIDField, sQuery);
 					}
 					else
 					{
