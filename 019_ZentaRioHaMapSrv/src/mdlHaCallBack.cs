@@ -962,14 +962,21 @@ namespace ZentaRio.HaMapSrv
 		}
         public static bool ElmCommand(byte bytIsNode, string vaId, int nCmd, int nCmdData1, int nCmdData2)
         {
-			// Same pumping wait as AppCommand, but with no try/catch, so a fault in the task is
-			// thrown back to the native caller.
-			var task = ElmCommandAsync(bytIsNode, vaId, nCmd, nCmdData1, nCmdData2);
-			while (!task.Wait(100))
+			// Same pumping wait as AppCommand; a fault in the task is returned as false.
+			try
 			{
-				System.Windows.Forms.Application.DoEvents();
+				var task = ElmCommandAsync(bytIsNode, vaId, nCmd, nCmdData1, nCmdData2);
+				while (!task.Wait(100))
+				{
+					System.Windows.Forms.Application.DoEvents();
+				}
+				return task.Result;
 			}
-			return task.Result;
+			catch (Exception ex)
+			{
+				Trace.WriteLine(ex.ToString());
+				return false;
+			}
 		}
 		public static async Task<bool> ElmCommandAsync(byte bytIsNode, string vaId, int nCmd, int nCmdData1, int nCmdData2)
 		{
@@ -1185,9 +1192,9 @@ namespace ZentaRio.HaMapSrv
 			// buffer unchanged.
 			if (bRet)
 			{
-				// Because the length passed is regName.Length, the size check in WriteAnsiString
+				// Because the length passed is regName.Length + 1, the size check in WriteAnsiString
 				// always passes, so the buffer must hold the name plus its terminator.
-				WriteAnsiString(regName, vaRegKey,regName.Length);
+				WriteAnsiString(regName, vaRegKey,regName.Length + 1);
 			}
 			return bRet;
 		}
@@ -1423,7 +1430,7 @@ namespace ZentaRio.HaMapSrv
 			}
 
 			// The WKT comes from the layer for nData's element type, not from the map.
-			var spatialReferenceString = await QueuedTask.Run(() => pLayer.GetSpatialReference().Wkt);
+			var spatialReferenceString = await QueuedTask.Run(() => pLayer.GetSpatialReference().Wkt).ConfigureAwait(false);
 			if (string.IsNullOrWhiteSpace(spatialReferenceString))
 			{
 				return false;
@@ -1442,10 +1449,10 @@ namespace ZentaRio.HaMapSrv
 
 		private static void WriteAnsiString(string s, IntPtr ptrUnManaged, int ptrlen)
 		{
-			// Strings longer than the buffer are dropped silently rather than cut short. Example:
-			// a 10-character ID with ptrlen 10 passes this check but writes 11 bytes, so the
-			// caller's buffer needs one byte beyond ptrlen.
-			if (ptrlen < s.Length)
+			// Strings that do not fit in the buffer with their terminator are dropped silently
+			// rather than cut short. Example: a 10-character ID writes 11 bytes, so it needs a
+			// ptrlen of at least 11.
+			if (ptrlen <= s.Length)
 			{
 				return;
 			}
