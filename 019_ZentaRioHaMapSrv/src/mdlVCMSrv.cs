@@ -1036,7 +1036,7 @@ namespace ZentaRio.HaMapSrv
 				QueryFilter pQryFilter = new QueryFilter();
 				// Only points that Near matched to a pipe and that lie closer than the
 				// connectivity radius are considered.
-				pQryFilter.WhereClause = "NEAR_FID <> -1 AND NEAR_DIST < " + rMinConnDist.ToString();
+				pQryFilter.WhereClause = "NEAR_FID <> -1 AND NEAR_DIST < " + rMinConnDist.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				List<NearElemMapping?> nearMappings = new List<NearElemMapping?>();
 				IList<string> modelElemList = new List<string>();
 				IDictionary<string, int> pipeCountMapping = new Dictionary<string, int>();
@@ -1178,7 +1178,7 @@ namespace ZentaRio.HaMapSrv
 			QueryFilter pQryFilter = new QueryFilter();
 			// A point is flagged when its node joins more than two pipes and it sits within the
 			// minimum distance; the in-loop check also excludes a distance of exactly 0.
-			pQryFilter.WhereClause = "HX_PIPECNT > 2 AND HX_DIST2ND < " + rMinSearchDist.ToString();
+			pQryFilter.WhereClause = "HX_PIPECNT > 2 AND HX_DIST2ND < " + rMinSearchDist.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			IList<string> matchValves = new List<string>();
 			await QueuedTask.Run(() =>
 			{
