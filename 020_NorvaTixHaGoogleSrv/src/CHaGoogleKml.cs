@@ -350,7 +350,7 @@ namespace NorvaTix.HaGoogleSrv
 					// Layer symbology is used only when CheckLayer found a symbol field and the
 					// caller asked for it. Otherwise all features share the single style named
 					// after the layer.
-					if (strLayerSymbolField != "" && bUseLayerSymbology)
+					if (!string.IsNullOrEmpty(strLayerSymbolField) && bUseLayerSymbology && (pGFLayerRenderer is ArcGIS.Core.CIM.CIMUniqueValueRenderer || pGFLayerRenderer is ArcGIS.Core.CIM.CIMClassBreaksRenderer))
 					{
 						boolUseArcMapSymbology = true;
 					}
@@ -391,7 +391,7 @@ namespace NorvaTix.HaGoogleSrv
 							{
 								// Class break styles are matched by position.
 								// GetSymbolfromRenderer is given the list index, not this text.
-								strKMLStyles.Add(((object)pClassBreaksRenderer.Breaks[lngCount]).ToString());
+								strKMLStyles.Add(pClassBreaksRenderer.Breaks[lngCount].Label);
 								lngCount++;
 							}
 						}
@@ -624,7 +624,7 @@ namespace NorvaTix.HaGoogleSrv
 						{
 							// The sub-folder is opened lazily on the first written feature, so an
 							// empty pass leaves no empty folder behind.
-							if (!bHit && !bLabelOnly)
+							if (!bHit && !bLabelOnly && bSystemLayer)
 							{
 								Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <Folder>");
 								Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <name>" + sFolder + "</name>");
@@ -1000,6 +1000,22 @@ namespace NorvaTix.HaGoogleSrv
 				Microsoft.VisualBasic.FileSystem.PrintLine(1, "    </Folder>");
 			}
 
+			if (bCreateInfoPoints && strInfoPointNames.Count > 0)
+			{
+				Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <Folder>");
+				Microsoft.VisualBasic.FileSystem.PrintLine(1, "    <name>" + pFLayer.Name + " Information</name>");
+				Microsoft.VisualBasic.FileSystem.PrintLine(1, "    <open>0</open>");
+				lngCount = 0;
+				while (lngCount <= strInfoPointNames.Count - 1)
+				{
+					var infoName = strInfoPointNames[lngCount];
+					var infoDesc = strInfoPointDescriptions[lngCount];
+					WriteOutInfoPoints(ref infoName, ref infoDesc, strInfoPointXYZs[lngCount]);
+					lngCount++;
+				}
+				Microsoft.VisualBasic.FileSystem.PrintLine(1, "  </Folder>");
+			}
+
 			if (bHit == false)
 			{
 				return returnValue;
@@ -1084,7 +1100,7 @@ namespace NorvaTix.HaGoogleSrv
 				if (bUseDomain || bColorDomain)
 				{
 					// The polygon domain flag is read from the DOMAIN field instead of MOTYPE. A
-					// null value in that field makes Convert.ToInt16 throw.
+					// null value in that field counts as not domain.
 					intFieldIndex = pFeature.FindField("DOMAIN");
 				}
 
@@ -1094,7 +1110,7 @@ namespace NorvaTix.HaGoogleSrv
 				// Then don't pre-export it
 				if (boolExporttheFeature && intFieldIndex > -1)
 				{
-					boolExporttheFeature = (Convert.ToInt16(pFeature[intFieldIndex]) == 1);
+					boolExporttheFeature = !Information.IsDBNull(pFeature[intFieldIndex]) && (Convert.ToInt16(pFeature[intFieldIndex]) == 1);
 
 					// check bOnlyDomain
 					if (boolExporttheFeature && bOnlyDomain == false)
@@ -1118,10 +1134,15 @@ namespace NorvaTix.HaGoogleSrv
 							pGeometry = Obvebex.Common.Core.CHaGeometry.Project(pGeometry, pSpRefOutput);
 						}
 						pPolygon = pGeometry as ArcGIS.Core.Geometry.Polygon;
-						boolExporttheFeature = true;
 
 						if (boolExporttheFeature)
 						{
+							if (bNotSimple)
+							{
+								Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <Folder>");
+								Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <name>" + sFolder + "</name>");
+								bNotSimple = false;
+							}
 							WriteOutFeatures(pFLayer, pFeature, lngFeatCount);
 						}
 					}
@@ -1162,7 +1183,14 @@ namespace NorvaTix.HaGoogleSrv
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "       <Placemark>");
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <name>" + CleanXMLString(strFeatureName, false) + "</name>");
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <description>" + CleanXMLString(strFeatureDescription, true) + "</description>");
-							Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <styleUrl>#" + CleanXMLString(strStyleName, false) + "</styleUrl>");
+							if (bOnlyDomain)
+							{
+								Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <styleUrl>#" + CleanXMLString(strStyleName, false) + "_domain</styleUrl>");
+							}
+							else
+							{
+								Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <styleUrl>#" + CleanXMLString(strStyleName, false) + "</styleUrl>");
+							}
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "         <Polygon>");
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "           <extrude>" + intExtrusion + "</extrude>");
 							Microsoft.VisualBasic.FileSystem.PrintLine(1, "           <altitudeMode>" + strAltitudeMode + "</altitudeMode>");
@@ -1240,7 +1268,7 @@ namespace NorvaTix.HaGoogleSrv
 							// If the ring is interior then it's an 'innerBoundaryIs'
 							foreach (var geom in gList)
 							{
-								if (ArcGIS.Core.Geometry.GeometryEngine.Instance.Within(geom, poly))
+								if (!ReferenceEquals(geom, poly) && ArcGIS.Core.Geometry.GeometryEngine.Instance.Within(geom, poly))
 								{
 									Microsoft.VisualBasic.FileSystem.PrintLine(1, "           <innerBoundaryIs>");
 									Microsoft.VisualBasic.FileSystem.PrintLine(1, "           <LinearRing>");
@@ -1274,6 +1302,12 @@ namespace NorvaTix.HaGoogleSrv
 			{
 				Obvebex.Common.Core.CMsgSrv.SysMsg("Failed to export" + Strings.UCase(pFLayer.Name), Obvebex.Common.CHaMsgInfo.MsgType.sm_warning, Obvebex.Common.CHaMsgInfo.MsgPlace.sp_screen, Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal, false, true);
 				return returnValue;
+			}
+
+			// Closes the last group folder opened by WriteOutFeatures.
+			if (boolUseArcMapSymbology)
+			{
+				Microsoft.VisualBasic.FileSystem.PrintLine(1, "    </Folder>");
 			}
 
 			// write out the feature array and style array
@@ -1399,8 +1433,7 @@ namespace NorvaTix.HaGoogleSrv
 					{
 						dblZCoord = aSegmentCollection[lngCount].StartPoint.Z;
 					}
-					dblZCoord *= sglUnitConversion;
-					strZCoord = ReplaceNumericCommas(dblZCoord.ToString());
+					strZCoord = ReplaceNumericCommas((dblZCoord * sglUnitConversion).ToString());
 					kmlLine[kaboose] = strXCoord + "," + strYCoord + "," + strZCoord;
 					kaboose += 1;
 				}
@@ -1412,8 +1445,7 @@ namespace NorvaTix.HaGoogleSrv
 				{
 					dblZCoord = aSegmentCollection[lngCount].EndPoint.Z;
 				}
-				dblZCoord *= sglUnitConversion;
-				strZCoord = ReplaceNumericCommas(dblZCoord.ToString());
+				strZCoord = ReplaceNumericCommas((dblZCoord * sglUnitConversion).ToString());
 				kmlLine[kaboose] = strXCoord + "," + strYCoord + "," + strZCoord;
 				kaboose += 1;
 			}
@@ -2046,8 +2078,8 @@ namespace NorvaTix.HaGoogleSrv
 						{
 							bNullOutline = true;
 						}
-						sSymbolColor = ConvertRGBtoHex(pPolygonSymbol.GetColor(), strTransparency);
-						sOutlineColor = ConvertRGBtoHex(pPolygonSymbol.GetOutlineColor(), strTransparency);
+						sSymbolColor = bNullFill ? "" : ConvertRGBtoHex(pPolygonSymbol.GetColor(), strTransparency);
+						sOutlineColor = pPolygonSymbol.GetOutlineColor() == null ? sOutlineColor : ConvertRGBtoHex(pPolygonSymbol.GetOutlineColor(), strTransparency);
 						sLineWidth = pPolygonSymbol.GetSize().ToString();
 					}
 					else
