@@ -591,8 +591,8 @@ namespace NorvaTix.HaGoogleSrv
                 if (Interaction.MsgBox("Do you want to open the exported kml file?", MsgBoxStyle.YesNo, "NetVIEW") == MsgBoxResult.Yes)
                 {
                     const int SW_SHOW = 1;
-                    ShellExecute(Handle.ToInt32(), "open", Conversions.ToString(txtExportPath.Text), VariantType.Null.ToString(),
-                        VariantType.Null.ToString(), SW_SHOW);
+                    ShellExecute(Handle.ToInt32(), "open", Conversions.ToString(txtExportPath.Text), null,
+                        null, SW_SHOW);
                 }
             }
             catch (Exception ex)
