@@ -334,8 +334,8 @@ namespace NorvaTix.HaUDFPublisher
             m_rLegendSize = winAPI.GetIniDouble(fileName, sSection, "Legend_Size", 20, 2.00);
 
             m_nDateFormat = winAPI.GetIniLong(fileName, sSection, "Data_Format", 20, 0);
-            // Unlike every other key, this read passes 0 as the third argument.
-            m_rBorderWidth = winAPI.GetIniDouble(fileName, sSection, "Border_Width", 0, 0.0);
+            // Like the other double keys, this read passes 20 as the third argument.
+            m_rBorderWidth = winAPI.GetIniDouble(fileName, sSection, "Border_Width", 20, 0.0);
 
             // Style flags are built up per font and reset to 0 before the next font.
             System.Drawing.FontStyle fpFont = new System.Drawing.FontStyle();
