@@ -81,14 +81,14 @@ namespace NorvaTix.HaUDFPublisher.Designer
         private void wzrdReport_FinishClick(object sender, CancelEventArgs e)
         {
             // The last list item is always "Custom...", so this index test depends on it staying
-            // last; on that branch TemplatePath is whatever the browse dialog set, and stays null
-            // if no file was chosen.
+            // last; on that branch TemplatePath is taken from the path box.
             if (lstTemplate.SelectedIndex == (lstTemplate.ItemCount - 1))
             {
                 // User selected a custom report.
                 // Set the TemplatePath value to
                 // the selected item.
                 // No additional manipulation is required.
+                _templatePath = txtCustomTemplate.Text;
             }
             else
             {
