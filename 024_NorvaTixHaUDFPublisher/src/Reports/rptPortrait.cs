@@ -271,10 +271,10 @@ namespace NorvaTix.HaUDFPublisher.Reports
             if (i >= 0)
             {
                 // The cut points are worked out from one character before the marker. The left
-                // part is taken up to that index, and the right part starts three characters after
-                // it.
+                // part is taken up to and including that index, and the right part starts three
+                // characters after it.
                 i -= 1;
-                string sPart1 = (i > 0) ? inStr.Substring(0, i) : string.Empty;
+                string sPart1 = (i >= 0) ? inStr.Substring(0, i + 1) : string.Empty;
                 // When nothing follows the marker, the right part is empty instead of calling
                 // Substring past the end.
                 sPart2 = (inStr.Length - (i + 3)) > 0 ? inStr.Substring(i + 3) : string.Empty;
@@ -287,7 +287,7 @@ namespace NorvaTix.HaUDFPublisher.Reports
             if (i >= 0)
             {
                 i -= 1;
-                string sPart1 = (i > 0) ? inStr.Substring(0, i) : string.Empty;
+                string sPart1 = (i >= 0) ? inStr.Substring(0, i + 1) : string.Empty;
                 sPart2 = (inStr.Length - (i + 3)) > 0 ? inStr.Substring(i + 3) : string.Empty;
                 inStr = sPart1 + oInfo.Sequence + sPart2;
             }
