@@ -195,9 +195,9 @@ namespace NorvaTix.HaUDFPublisher
 
             // Landscape orientation for commonly API predefined paper kind
             paperInfo.Orientation = optLandscape.Checked ? UDFPaperOrientation.Landscape : UDFPaperOrientation.Portrait;
-            // The predefined sizes are stored portrait (width < height), so landscape swaps them.
-            // Letter becomes 1100 x 850.
-            if (paperInfo.Orientation == UDFPaperOrientation.Landscape)
+            // The item may already have been turned by an earlier selection, so the sizes are
+            // swapped only when they do not match the orientation. Letter becomes 1100 x 850.
+            if ((paperInfo.Orientation == UDFPaperOrientation.Landscape) == (paperInfo.Width < paperInfo.Height))
             {
                 float temp = paperInfo.Width;
                 paperInfo.Width = paperInfo.Height;
@@ -267,8 +267,8 @@ namespace NorvaTix.HaUDFPublisher
             CurPaperInfo.Width = CurPaperInfo.Height;
             CurPaperInfo.Height = tempWidth;
 
-            txtPaperWidth.Text = (CurPaperInfo.Width / 100f).ToString() + "\"";
-            txtPaperHeight.Text = (CurPaperInfo.Height / 100f).ToString() + "\"";
+            txtPaperWidth.Text = (CurPaperInfo.Width / 100f).ToString() + " \"";
+            txtPaperHeight.Text = (CurPaperInfo.Height / 100f).ToString() + " \"";
             CurPaperInfo.Orientation = optLandscape.Checked ? UDFPaperOrientation.Landscape : UDFPaperOrientation.Portrait;
 
             // Refresh Sequence and Preview
@@ -289,7 +289,7 @@ namespace NorvaTix.HaUDFPublisher
         }
 
         /// <summary>
-        /// Parses with the invariant culture and truncates to hundredths of an inch. For example,
+        /// Parses with the current culture and truncates to hundredths of an inch. For example,
         /// 0.456 becomes 45.
         /// </summary>
         private void txtFigure_Leave(object sender, EventArgs e)
@@ -298,7 +298,7 @@ namespace NorvaTix.HaUDFPublisher
 
             double figure = 0.0;
             // An invalid value keeps the focus in the box and leaves CurPaperInfo unchanged.
-            if (!double.TryParse(txt.Text.Trim(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out figure))
+            if (!double.TryParse(txt.Text.Trim(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture, out figure))
             {
                 CMsgSrv.SysMsg("The inputs for the paper are invalid. Please correct them in the before proceeding.", CHaMsgInfo.MsgType.Warning, CHaMsgInfo.MsgPlace.MsgBar, MsgBoxStyle.Information, false, true, "UDF Journal");
                 txt.Focus();
@@ -382,12 +382,16 @@ namespace NorvaTix.HaUDFPublisher
             }
             catch (Exception ex)
             {
+                this.Enabled = true;
                 // After a failure, margins fall back to 40 (0.4 inch), the same value as
                 // _defaultMargin.
-                CurPaperInfo.MarginLeft = 40;
-                CurPaperInfo.MarginRight = 40;
-                CurPaperInfo.MarginTop = 40;
-                CurPaperInfo.MarginBottom = 40;
+                if (CurPaperInfo != null)
+                {
+                    CurPaperInfo.MarginLeft = 40;
+                    CurPaperInfo.MarginRight = 40;
+                    CurPaperInfo.MarginTop = 40;
+                    CurPaperInfo.MarginBottom = 40;
+                }
                 CMsgSrv.SysMsg("Generate Sequence Map Error: " + ex.ToString(), CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.MsgBar, MsgBoxStyle.Information, false, true, "");
             }
         }
