@@ -96,8 +96,13 @@ namespace NorvaTix.HaAllocSrv
                 }
                 return rOnCmdMsg;
             }
-            catch
+            catch (Exception ex)
             {
+                if (nCmdMsg == CmdMsg.enumHaInitialize)
+                {
+                    CMsgSrv.SysMsg(Resources.STR_COULD_NOT_INITIALIZE_DEMAND + ex.Message, CHaMsgInfo.MsgType.haMsgError, CHaMsgInfo.MsgPlace.haMsgStatusBox,
+                       Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal, false, true);
+                }
             }
             // Once an exception is caught, the method returns true. A message is shown only when
             // the failing command was enumHaInitialize.
@@ -261,8 +266,9 @@ namespace NorvaTix.HaAllocSrv
                 }
                 return returnValue;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CMsgSrv.SysMsg("Computing Polygon: " + ex.Message, CHaMsgInfo.MsgType.haMsgError, CHaMsgInfo.MsgPlace.haMsgStatusBox, Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal, false, true);
             }
             if (Microsoft.VisualBasic.Information.Err().Number != 0)
             {
