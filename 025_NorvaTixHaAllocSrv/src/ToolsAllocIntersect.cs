@@ -129,7 +129,7 @@ internal class ToolsAllocIntersect : MapTool
                             await Task.Delay(100);
                             m_pExtent2 = geometry;
                             // Only a successful compute clears both areas and returns to the
-                            // first-pick prompt; otherwise both stay set.
+                            // first-pick prompt; otherwise only the second area is cleared.
                             if (await mdlPolygonEditing.ComputePoly(m_pExtent1, m_pExtent2, 3))
                             {
                                 m_pExtent1 = null;
@@ -138,6 +138,11 @@ internal class ToolsAllocIntersect : MapTool
                                 MapView.Active.Map.SetSelection(null);
                                 MapView.Active.Redraw(false);
                                 CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SELECT_POLYGON);
+                            }
+                            else
+                            {
+                                m_pExtent2 = null;
+                                CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SELECT_ANOTHER_POLYGON_TO);
                             }
                         }
                     }
