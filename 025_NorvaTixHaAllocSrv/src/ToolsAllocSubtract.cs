@@ -58,7 +58,7 @@ namespace NorvaTix.HaAllocSrv
                     // point is used instead.
                     if (geometry == null || geometry.IsEmpty)
                     {
-                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
 
                     }
                     else
@@ -66,7 +66,7 @@ namespace NorvaTix.HaAllocSrv
                         if (geometry is ArcGIS.Core.Geometry.Polygon &&
                             ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                         {
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
                         }
                     }
                     var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -113,8 +113,8 @@ namespace NorvaTix.HaAllocSrv
                                     await Task.Delay(100);
                                     m_pExtent2 = geometry;
                                     // Mode 2 subtracts; the second pick keeps the shape, the first
-                                    // is the cutter. On failure both picks remain stored and later
-                                    // picks are ignored.
+                                    // is the cutter. On failure the cutter pick is cleared so another
+                                    // can be chosen.
                                     if (await mdlPolygonEditing.ComputePoly(m_pExtent1, m_pExtent2, 2))
                                     {
                                         m_pExtent1 = null;
@@ -123,6 +123,10 @@ namespace NorvaTix.HaAllocSrv
                                         (ActiveMapView.Map).SetSelection(null);
                                         ActiveMapView.Redraw(false);
                                         CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_POLYGON, MsgType.Delimeter);
+                                    }
+                                    else
+                                    {
+                                        m_pExtent2 = null;
                                     }
                                 }
 
@@ -136,6 +140,13 @@ namespace NorvaTix.HaAllocSrv
                 }
                 return true;
             });
+        }
+
+        private double PixelsToMapDistance(double pixels)
+        {
+            var p0 = ActiveMapView.ClientToMap(new System.Windows.Point(0, 0));
+            var p1 = ActiveMapView.ClientToMap(new System.Windows.Point(pixels, 0));
+            return GeometryEngine.Instance.Distance(p0, p1);
         }
 
         /// <summary>
