@@ -64,14 +64,14 @@ namespace NorvaTix.HaAllocSrv
                     if (geometry == null ||
                         geometry.IsEmpty)
                     {
-                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
                     }
                     else
                     {
                         if (geometry is ArcGIS.Core.Geometry.Polygon &&
                             ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                         {
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
                         }
                     }
                     var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -102,9 +102,8 @@ namespace NorvaTix.HaAllocSrv
                     }
                     else
                     {
-                        // m_pExtent2 is cleared after success and stays set after a failed
-                        // ComputePoly. In that case later picks are ignored until the tool is
-                        // deactivated.
+                        // m_pExtent2 is cleared after success and after a failed ComputePoly,
+                        // so the second polygon can be picked again.
                         if (m_pExtent2 == null)
                         {
                             using (RowCursor pFeatCur = await CHaMapSelection.SpatialSearchFeaturesEx(pOutFC, geometry,
@@ -120,8 +119,8 @@ namespace NorvaTix.HaAllocSrv
                                     // before the edit runs.
                                     await Task.Delay(100);
                                     m_pExtent2 = geometry;
-                                    // Mode 1 means union here. On failure both picks remain
-                                    // stored.
+                                    // Mode 1 means union here. On failure only the first pick
+                                    // remains stored.
                                     if (await mdlPolygonEditing.ComputePoly(m_pExtent1, m_pExtent2, 1))
                                     {
                                         m_pExtent1 = null;
@@ -131,6 +130,10 @@ namespace NorvaTix.HaAllocSrv
                                         // Redraw so the merged shape shows at once.
                                         ActiveMapView.Redraw(false);
                                         CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_POLYGON, MsgType.Delimeter);
+                                    }
+                                    else
+                                    {
+                                        m_pExtent2 = null;
                                     }
                                 }
 
@@ -144,6 +147,19 @@ namespace NorvaTix.HaAllocSrv
                 }
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Converts a screen distance in pixels at the stored click point into map units.
+        /// </summary>
+        private double PixelsToMapDistance(double pixels)
+        {
+            var pPt = m_pUpPoint as MapPoint;
+            if (pPt == null)
+                return pixels;
+            var pClient = ActiveMapView.MapToClient(pPt);
+            var pOther = ActiveMapView.ClientToMap(new System.Windows.Point(pClient.X + pixels, pClient.Y));
+            return GeometryEngine.Instance.Distance(pPt, pOther);
         }
 
         /// <summary>
