@@ -162,7 +162,7 @@ namespace NorvaTix.HaAllocSrv
 			// Selection type 1 picks a junction ID; 32 is used for pipes.
 			short dwSelType = 1;
             string sJntID = CHaMapSelection.GetHotSelectID(dwSelType, Handle);
-            if (sJntID.Length < 0)
+            if (sJntID.Length < 1)
             {
                 return;
             }
@@ -250,7 +250,7 @@ namespace NorvaTix.HaAllocSrv
 			CMsgSrv.SysMsg(Resources.STR_PLEASE_SELECT_DESIRED_PIPE, CHaMsgInfo.MsgType.MSG_INFORM, CHaMsgInfo.MsgPlace.WM_MSG_BOX, MsgBoxStyle.ApplicationModal, false);
 			short dwSelType = 32;
 			string sPipeID = CHaMapSelection.GetHotSelectID(dwSelType, Handle);
-            if (sPipeID.Length < 0)
+            if (sPipeID.Length < 1)
             {
                 return;
             }
@@ -633,9 +633,9 @@ namespace NorvaTix.HaAllocSrv
                         // cleared so the previous meter's target is not reused.
                         if (pFeature[nLinkageFldIndex] != null && !(pFeature[nLinkageFldIndex] is System.DBNull))
                         {
-                            // The cast assumes the linkage field holds text. A non-string value
-                            // throws here inside the queued task.
-                            sObjID = (string)pFeature[nLinkageFldIndex];
+                            // The linkage value is converted to text, so numeric ID fields are
+                            // handled as well.
+                            sObjID = Convert.ToString(pFeature[nLinkageFldIndex], CultureInfo.InvariantCulture);
                             if (sObjID.Length > 0)
                             {
                                 if (bJunction == true)
