@@ -431,7 +431,7 @@ namespace NorvaTix.HaAllocSrv
             rVol = clsStr.Str2Dbl(spd.ActiveSheet.Cells[e.Row, 3].Text);
 
             spd.ActiveSheet.Cells[e.Row, 4].Text =
-                Convert.ToString(rDuty * rVol * m_oAllocInfo.m_rScaleFactor);
+                Convert.ToString(rDuty * rVol * clsStr.Str2Dbl(txtScalingFactor.Text));
 
             SetTotal();
         }
@@ -642,6 +642,7 @@ namespace NorvaTix.HaAllocSrv
             //
             resources.ApplyResources(this.txtScalingFactor, "txtScalingFactor");
             this.txtScalingFactor.Name = "txtScalingFactor";
+            this.txtScalingFactor.TextChanged += new System.EventHandler(this.txtScalingFactor_TextChanged);
             //
             // txtTotal
             //
