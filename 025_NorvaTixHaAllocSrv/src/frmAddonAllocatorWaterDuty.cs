@@ -329,6 +329,7 @@ namespace NorvaTix.HaAllocSrv
             try
             {
                 oControl = new CHaControl();
+                optDemandSourceMeter.Checked = m_oAllocInfo.m_nWDDemandSource == 1;
                 oControl.SelectComboItem(cmbMeterLayer, m_oAllocInfo.m_sWDMeterLyr);
                 oControl.SelectComboItem(cmbDmdFld, m_oAllocInfo.m_sWDDemandFld);
                 oControl.SelectComboItem(cmbLanduseLayer, m_oAllocInfo.m_sWDLanduseLyr);
@@ -654,7 +655,7 @@ namespace NorvaTix.HaAllocSrv
                     var oEditOp = new EditOperation();
                     // All attribute writes run inside one edit operation registered against the
                     // landuse class, so Execute applies them as a single operation.
-                    oEditOp.Callback(async context =>
+                    oEditOp.Callback(context =>
                     {
                         // Each landuse polygon gets the demand of the features that intersect it.
                         // A feature on a shared boundary therefore counts toward every polygon it
@@ -665,8 +666,8 @@ namespace NorvaTix.HaAllocSrv
                             oPoly = pLanduseFeature.GetShape();
                             if (oPoly is not null)
                             {
-                                pFeatureCursor = await CHaMapSelection.SpatialSearchFeaturesEx(pFeatureClass,
-                                    oPoly, ArcGIS.Core.Data.SpatialRelationship.Intersects);
+                                pFeatureCursor = CHaMapSelection.SpatialSearchFeaturesEx(pFeatureClass,
+                                    oPoly, ArcGIS.Core.Data.SpatialRelationship.Intersects).Result;
                                 if (pFeatureCursor is not null)
                                 {
                                     if (m_oAllocInfo.m_nWDDemandSource == 0)
@@ -716,6 +717,12 @@ namespace NorvaTix.HaAllocSrv
                         pLanduseFeatureClass.Dispose();
                     }
                     pLanduseFeatureClass = null;
+
+                    if (bResult == false)
+                    {
+                        CMsgSrv.SysMsg(bResultStr);
+                        return;
+                    }
 
                     // The edits are saved to the project only after the edit operation has run and
                     // the cursors and classes are disposed.
