@@ -91,6 +91,7 @@ namespace NorvaTix.HaAllocSrv
             
             // Reading the feature class definition has to run on the ArcGIS Pro worker thread, so
             // the shape check goes through QueuedTask.
+            bool bPolygonLayer = false;
             await QueuedTask.Run(async () =>
             {
                 Layer pLayer = pApp.SelectedLayer;
@@ -99,14 +100,17 @@ namespace NorvaTix.HaAllocSrv
                     if (pLayer is FeatureLayer)
                     {
                         FeatureClass pFeatureClass = await CHaLayerSrv.GetFeatureClass((FeatureLayer)pLayer);
-                        optBoundryBackLayer.Enabled = (pFeatureClass.GetDefinition().GetShapeType() == GeometryType.Polygon);
                         if (pFeatureClass != null)
+                        {
+                            bPolygonLayer = (pFeatureClass.GetDefinition().GetShapeType() == GeometryType.Polygon);
                             pFeatureClass.Dispose(); 
+                        }
                     }
                    
                 }
                 
             });
+            optBoundryBackLayer.Enabled = bPolygonLayer;
             cmbPolyLayer.Items.Clear();
             await CHaLayerSrv.PopulatePolyLyr(cmbPolyLayer, true);
 
