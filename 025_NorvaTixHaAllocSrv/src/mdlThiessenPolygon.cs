@@ -238,9 +238,10 @@ namespace NorvaTix.HaAllocSrv
                 CMsgSrv.SysMsg("Create Thiessen Polygon finished. Result saved to " + sShapeFile + ".shp", (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
                     MsgBoxStyle.ApplicationModal, false, true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Ignore
+                CMsgSrv.SysMsg("Create Thiessen: " + ex.Message, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                    MsgBoxStyle.ApplicationModal, false, true);
             }
 
             Cursor.Current = nMouse;
@@ -632,13 +633,13 @@ namespace NorvaTix.HaAllocSrv
 
                 var edit = new EditOperation();
                 edit.Callback(
-                    async (EditOperation.IEditContext context) =>
+                    (EditOperation.IEditContext context) =>
                     {
                         // Junction cells live in slots 3 to nJntCount + 2. Slots 0 to 2 are the
                         // triangle's own cells and are never written to the output.
                         for (int nJnt = 3; nJnt <= nJntCount + 2; nJnt++)
                         {
-                            var oPoly = (ArcGIS.Core.Geometry.Polygon)await pThiessenInfo.m_oThiessen[nJnt].GetPolygon(pThiessenInfo.m_oBoundary);
+                            var oPoly = (ArcGIS.Core.Geometry.Polygon)pThiessenInfo.m_oThiessen[nJnt].GetPolygon(pThiessenInfo.m_oBoundary).GetAwaiter().GetResult();
                             // A junction whose cell yields no polygon is skipped, and the
                             // remaining cells are still written.
                             if (oPoly == null) continue;
