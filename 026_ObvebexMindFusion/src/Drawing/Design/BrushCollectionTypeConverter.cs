@@ -77,9 +77,14 @@ namespace Obvebex.MindFusion.Drawing.Design
 		{
 			BrushCollection coll = value as BrushCollection;
 
-			// Contents are not written: every collection, and null, becomes the empty string.
+			// The brushes are written in their text form joined by commas, as the string
+			// constructor reads them; null becomes the empty string.
+			string[] reps = new string[coll != null ? coll.Count : 0];
+			for (int i = 0; i < reps.Length; ++i)
+				reps[i] = Brush.Serialize(coll[i]);
+
 			if (destinationType == typeof(string))
-				return "";
+				return string.Join(",", reps);
 
 			// A null value skips this and falls to the base, which throws NotSupportedException.
 			if (destinationType == typeof(InstanceDescriptor) && value != null)
@@ -89,9 +94,9 @@ namespace Obvebex.MindFusion.Drawing.Design
 
 				if (ci != null)
 				{
-					// The argument is always the empty string, so code built from this descriptor
-					// creates an empty collection.
-					return new InstanceDescriptor(ci, new object[] { "" });
+					// The argument is the text form of the brushes, so code built from this
+					// descriptor recreates its contents.
+					return new InstanceDescriptor(ci, new object[] { string.Join(",", reps) });
 				}
 			}
 
