@@ -122,13 +122,15 @@ namespace Obvebex.MindFusion.Drawing
 			int pos = 0;
 
 			string[] arr = image.Split(';');
-			// An empty first field means no image, and the index then stays 0.
+			// An empty first field means no image.
 			if (arr[pos].Length > 0)
 				_image = Convert.ToImage(arr[pos++]);
 			else
+			{
 				_image = null;
-			// When the image field was empty, the index is still 0 at this point, so the empty
-			// field is parsed as the wrap mode instead of the field after the ';'.
+				pos++;
+			}
+			// The index now points to the field after the ';', which holds the wrap mode.
 			_wrapMode = (WrapMode)Obvebex.MindFusion.Drawing.Convert.ToInt32(arr[pos++]);
 		}
 
