@@ -159,9 +159,9 @@ namespace Obvebex.MindFusion.Geometry.Geometry2D {
 			if (point.Equals (_a) || point.Equals (_b))
 				return true;
 
-			// RectangleF.Contains excludes the right and bottom edges. Endpoints are therefore
-			// handled by the exact checks above.
-			if (!Bounds.Contains (point))
+			// The range test is inclusive on both axes, so segments with zero width or height
+			// are covered. Endpoints are also handled by the exact checks above.
+			if (!Between (point.X, _a.X, _b.X, false) || !Between (point.Y, _a.Y, _b.Y, false))
 				return false;
 
 			if (_a.X == _b.X)
