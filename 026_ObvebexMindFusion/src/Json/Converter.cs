@@ -316,7 +316,9 @@ namespace Obvebex.MindFusion.Json {
 			var list = new List<System.Drawing.PointF>();
 
 			// An odd number of values makes coords[i + 1] throw IndexOutOfRangeException. An empty
-			// string gives one empty entry, which also throws.
+			// string gives an empty list.
+			if (s.Length == 0)
+				return list;
 			string[] coords = s.Split (',');
 			for (int i = 0; i < coords.Length; i += 2) {
 				string x = (string)coords [i];
