@@ -212,6 +212,9 @@ namespace Obvebex.MindFusion.Json
 		{
 			// Compares by reference (object ==), so two boxed equal numbers or two distinct equal
 			// strings are not equal.
+			JsonValue other = obj as JsonValue;
+			if ((object)other != null)
+				obj = other.Value;
 			return Value == obj;
 		}
 
