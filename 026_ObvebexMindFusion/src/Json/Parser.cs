@@ -68,8 +68,8 @@ namespace Obvebex.MindFusion.Json
 
 		private JsonObject ReadDictionary ()
 		{
-			// Stays null until a key is read, so "{}" returns null, not an empty JsonObject.
-			JsonObject jsonDictionary = null;
+			// Created up front so "{}" returns an empty JsonObject, not null.
+			JsonObject jsonDictionary = new JsonObject ();
 
 			while (pos < len) {
 				char? c = NextChar (true);
@@ -110,7 +110,7 @@ namespace Obvebex.MindFusion.Json
 
 			// Reads one character to check for an empty array, then PrevChar puts it back for
 			// ReadValues.
-			while (pos < len && NextChar () != ']') {
+			while (pos < len && NextChar (true) != ']') {
 				PrevChar ();
 
 				char? c;
