@@ -81,6 +81,11 @@ namespace Obvebex.MindFusion.Json
         sb.Append(Converter.FromInt32((Int32)value));
         return;
       }
+      if (value is Int64)
+      {
+        sb.Append(Converter.FromInt64((Int64)value));
+        return;
+      }
       if (value is Single)
       {
         sb.Append(Converter.FromSingle((Single)value));
