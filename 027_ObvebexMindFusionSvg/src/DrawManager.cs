@@ -244,7 +244,7 @@ namespace Obvebex.MindFusion.Svg
 
 			PathGradientBrush brush = new PathGradientBrush(gradPath);
 
-			brush.CenterPoint = center;
+			brush.CenterPoint = focus;
 
 			// The first stop is the centre colour. InterpolationColors, set below, replaces the
 			// centre and surround colours for the actual blend.
@@ -338,7 +338,7 @@ namespace Obvebex.MindFusion.Svg
 
 			PathGradientBrush brush = new PathGradientBrush(gradPath);
 
-			brush.CenterPoint = center;
+			brush.CenterPoint = focus;
 
 			brush.CenterColor = gradient.GradientColors[0];
 
@@ -465,7 +465,7 @@ namespace Obvebex.MindFusion.Svg
 
 				Array.Copy(colors, 0, newColors, 0, colors.Length);
 				Array.Reverse(colors);
-				Array.Copy(colors, 1, newColors, colors.Length, colors.Length - 2);
+				Array.Copy(colors, 1, newColors, colors.Length, colorLength - colors.Length);
 
 				// One mirrored period is longer than the base radius by the final cumulative
 				// position, so the repeat count below is taken from this longer length.
@@ -635,8 +635,8 @@ namespace Obvebex.MindFusion.Svg
 			switch (gradient.SpreadMethod)
 			{
 				case "reflect":
-					// Clamp is used for reflect.
-					brush.WrapMode = WrapMode.Clamp;					
+					// TileFlipX is used for reflect.
+					brush.WrapMode = WrapMode.TileFlipX;					
 					break;
 				case "repeat":
 					brush.WrapMode = WrapMode.Tile;
@@ -844,7 +844,7 @@ namespace Obvebex.MindFusion.Svg
 			switch (gradient.SpreadMethod)
 			{
 				case "reflect":
-					brush.WrapMode = WrapMode.Clamp;
+					brush.WrapMode = WrapMode.TileFlipX;
 					break;
 				case "repeat":
 					brush.WrapMode = WrapMode.Tile;
