@@ -32,7 +32,13 @@ namespace Obvebex.MindFusion.Svg
 			// start equals end, both are zero and the division below yields NaN.
 			double x1_ = cos(fi)*((x0-x1)/2)+sin(fi)*((y0-y1)/2);
 			double y1_ = -sin(fi)*((x0-x1)/2)+cos(fi)*((y0-y1)/2);
-			// Abs keeps the radicand non-negative when the radii are too small to span the chord,
+			double lambda = (x1_*x1_)/(rx*rx)+(y1_*y1_)/(ry*ry);
+			if (lambda > 1)
+			{
+				rx *= (float)Math.Sqrt(lambda);
+				ry *= (float)Math.Sqrt(lambda);
+			}
+			// Abs keeps the radicand non-negative against rounding once the radii span the chord,
 			// so a center is still produced.
 			double pow = Math.Sqrt(Math.Abs((rx*rx*ry*ry-rx*rx*y1_*y1_-ry*ry*x1_*x1_)/(rx*rx*y1_*y1_+ry*ry*x1_*x1_)));
 			// Picks one of the two candidate centers. fs only enters the result through this
@@ -135,16 +141,15 @@ namespace Obvebex.MindFusion.Svg
 			double dist3 = GetDistance(ptLeftBottom, center);
 			double dist4 = GetDistance(ptRightBottom, center);
 
-			// Keys are distances, so a corner equally far as an earlier one makes Add throw. The
-			// catch then skips that corner and all corners after it. The last index is the
-			// farthest corner among those added.
+			// Keys are distances, so a corner equally far as an earlier one replaces it. The last
+			// index is the farthest corner.
 			SortedList sort = new SortedList();
 			try
 			{
-				sort.Add(dist1, ptLeftTop);
-				sort.Add(dist2, ptRightTop);
-				sort.Add(dist3, ptLeftBottom);
-				sort.Add(dist4, ptRightBottom);
+				sort[dist1] = ptLeftTop;
+				sort[dist2] = ptRightTop;
+				sort[dist3] = ptLeftBottom;
+				sort[dist4] = ptRightBottom;
 			}
 			catch (Exception)
 			{
@@ -418,13 +423,13 @@ namespace Obvebex.MindFusion.Svg
                             PointF nextPt = PointF.Empty;
                             // A repeated neighbour is stepped over by one more index to find a
                             // distinct direction.
-                            if (((PathDecriptorData)points[i+1]).Point != pt)
+                            if (i + 2 >= points.Count || ((PathDecriptorData)points[i+1]).Point != pt)
                                 nextPt = ((PathDecriptorData)points[i+1]).Point;
                             else
                                 nextPt = ((PathDecriptorData)points[i+2]).Point;
 
                             PointF prevPt = PointF.Empty;
-                            if (((PathDecriptorData)points[i-1]).Point != pt)
+                            if (i < 2 || ((PathDecriptorData)points[i-1]).Point != pt)
                                 prevPt = ((PathDecriptorData)points[i-1]).Point;
                             else
                                 prevPt = ((PathDecriptorData)points[i-2]).Point;
@@ -443,6 +448,8 @@ namespace Obvebex.MindFusion.Svg
                                 // Bisects the incoming and outgoing directions. For example,
                                 // incoming 0 and outgoing 90 give 45.
                                 angle = (angle1 + angle2) / 2;
+                                if (Math.Abs(angle1 - angle2) > 180)
+                                    angle += 180;
                             }
                             else
                                 angle = SvgHelper.LengthToFloat(marker.Orient);
@@ -514,9 +521,11 @@ namespace Obvebex.MindFusion.Svg
                             }
                             else
                             {
-                                float angle1 = GetAngle(ptFirst, ptSecond);
-                                float angle2 = GetAngle(ptThird, ptFirst);
+                                float angle1 = markerType == "start" ? GetAngle(ptFirst, ptSecond) : GetAngle(ptSecond, ptFirst);
+                                float angle2 = markerType == "start" ? GetAngle(ptThird, ptFirst) : GetAngle(ptFirst, ptThird);
                                 angle = (angle1 + angle2) / 2;
+                                if (Math.Abs(angle1 - angle2) > 180)
+                                    angle += 180;
                             }
                         }
                         else
