@@ -23,6 +23,8 @@ namespace Obvebex.MindFusion.Svg
             for (int i = 0; i < commands.Length; i++)
             {
                 char command = commands[i][0];
+                if ("QqTtCcSs".IndexOf(command) < 0)
+                    ControlPoint = PointF.Empty;
                 switch (command)
                 {
                     case 'M':
@@ -123,11 +125,11 @@ namespace Obvebex.MindFusion.Svg
 
                     commandData = commandData.Replace(" ", ",");
                     // A minus sign also separates numbers, as in "10-5". The comma pushed in front
-                    // of it is removed again after an exponent by the "e," step. Only a lower-case
-                    // 'e' is handled here.
+                    // of it is removed again after an exponent by the "e," and "E," steps.
                     commandData = commandData.Replace("-", ",-");
                     commandData = commandData.Replace(",,", ",");
                     commandData = commandData.Replace("e,", "e");
+                    commandData = commandData.Replace("E,", "E");
 
                     // Removes the leading comma that appears when the values start with a minus
                     // sign.
@@ -315,6 +317,7 @@ namespace Obvebex.MindFusion.Svg
                 LastPoint = res;
             else
                 LastPoint = GetAbsPoint(res, LastPoint);
+            firstPoint = LastPoint;
             // Starts a new figure only when the path already has points, so a leading move does
             // not leave an empty figure.
             if (Path.PointCount != 0)
@@ -325,11 +328,12 @@ namespace Obvebex.MindFusion.Svg
         }
         private void ParseCloseCommand()
         {
-            // Close records the current point, then the first point, as a line back to the start.
-            // The path's own CloseFigure draws the matching segment.
+            // Close records the current point, then the subpath's first point, as a line back to
+            // the start. The path's own CloseFigure draws the matching segment.
             this.pathDescriptor.Add(new PathDecriptorData(this.LastPoint, (byte)PathPointType.Line));
             this.pathDescriptor.Add(new PathDecriptorData(firstPoint, (byte)PathPointType.Line));
             Path.CloseFigure();
+            LastPoint = firstPoint;
         }
         #region LinetoCommands
         private void ParseLineCommand(string command, bool abs)
@@ -340,8 +344,8 @@ namespace Obvebex.MindFusion.Svg
             string y = data[1];
             PointF point = abs ? NRoundPoint(x, y) : GetAbsPoint(NRoundPoint(x, y), LastPoint);
             Path.AddLine(LastPoint, point);
-            // firstPoint is set only by the first drawing command. Later moves do not reset it, so
-            // close always returns to that first point.
+            // firstPoint is set by each move, or by the first drawing command when no move came
+            // first, so close returns to the start of the current subpath.
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 
@@ -393,9 +397,9 @@ namespace Obvebex.MindFusion.Svg
             ControlPoint = abs ? NRoundPoint(x, y) : GetAbsPoint(NRoundPoint(x, y), LastPoint);
             string x1 = data[2];
             string y1 = data[3];
-            // The relative end point is added to the control point rather than to the current
-            // point. The quadratic curve is drawn as a cubic with both control points equal.
-            PointF nextPoint = abs ? NRoundPoint(x1, y1) : GetAbsPoint(NRoundPoint(x1, y1), ControlPoint);
+            // The relative end point is added to the current point. The quadratic curve is drawn
+            // as a cubic with both control points equal.
+            PointF nextPoint = abs ? NRoundPoint(x1, y1) : GetAbsPoint(NRoundPoint(x1, y1), LastPoint);
             Path.AddBezier(LastPoint, ControlPoint, ControlPoint, nextPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
@@ -421,7 +425,7 @@ namespace Obvebex.MindFusion.Svg
             if (ControlPoint.IsEmpty)
                 nextPoint = controlPoint;
             else
-                nextPoint = abs ? GetReflectedPoint() : GetAbsPoint(GetReflectedPoint(), controlPoint);
+                nextPoint = GetReflectedPoint();
             // Here controlPoint holds the end point and nextPoint holds the control point. The
             // curve ends at controlPoint, and LastPoint moves there.
             Path.AddBezier(LastPoint, nextPoint, nextPoint, controlPoint);
@@ -433,6 +437,7 @@ namespace Obvebex.MindFusion.Svg
             this.pathDescriptor.Add(new PathDecriptorData(nextPoint, (byte)PathPointType.Start));
             this.pathDescriptor.Add(new PathDecriptorData(controlPoint, (byte)PathPointType.Line));
 
+            ControlPoint = nextPoint;
             LastPoint = controlPoint;
         }
         private void ParseCubicBezierCommand(string command, bool abs)
@@ -504,17 +509,17 @@ namespace Obvebex.MindFusion.Svg
             // With fewer, the arc is dropped and LastPoint does not change.
             if (data.Length < 7)
                 return;
-            float rx = Convert.ToSingle(data[0]);
-            float ry = Convert.ToSingle(data[1]);
-            float x = Convert.ToSingle(data[5]);
-            float y = Convert.ToSingle(data[6]);
+            float rx = Convert.ToSingle(data[0], CultureInfo.InvariantCulture);
+            float ry = Convert.ToSingle(data[1], CultureInfo.InvariantCulture);
+            float x = Convert.ToSingle(data[5], CultureInfo.InvariantCulture);
+            float y = Convert.ToSingle(data[6], CultureInfo.InvariantCulture);
             if (!abs)
             {
                 PointF point = GetAbsPoint(NRoundPoint(x, y), LastPoint);
                 x = point.X;
                 y = point.Y;
             }
-            float angle = Convert.ToSingle(data[2]);
+            float angle = Convert.ToSingle(data[2], CultureInfo.InvariantCulture);
             // A flag counts as set only when its text is exactly "1". Any other text counts as 0.
             bool fa = data[3] == "1";
             bool fs = data[4] == "1";
@@ -663,12 +668,11 @@ namespace Obvebex.MindFusion.Svg
             return point;
         }
         /// <summary>
-        /// The parse uses the current culture, so a comma decimal separator would break the
-        /// comma-separated values.
+        /// The parse uses the invariant culture, so a dot is always the decimal separator.
         /// </summary>
         private PointF NRoundPoint(string x, string y)
         {
-            PointF point = new PointF((float)Convert.ToDouble(x), (float)Convert.ToDouble(y));
+            PointF point = new PointF((float)Convert.ToDouble(x, CultureInfo.InvariantCulture), (float)Convert.ToDouble(y, CultureInfo.InvariantCulture));
             return point;
         }
         private PointF NRoundPoint(float x, float y)
