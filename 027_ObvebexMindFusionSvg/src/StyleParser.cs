@@ -306,13 +306,15 @@ namespace Obvebex.MindFusion.Svg
 		{
 			if (style == null)
 				return;
-			// A declaration without ':' makes the [1] index throw, and a key repeated in one style
-			// string makes Hashtable.Add throw.
+			// A declaration without ':' is skipped, and a key repeated in one style string keeps
+			// its last value.
 			string[] styleparameters = style.Trim().Split(new char[]{';'}, StringSplitOptions.RemoveEmptyEntries);
 			System.Collections.Hashtable styleattributes = new System.Collections.Hashtable();
 			foreach (string styleparameter in styleparameters)
 			{
-				styleattributes.Add(styleparameter.Split(new char[]{':'})[0].Trim(), styleparameter.Split(new char[]{':'})[1].Trim());
+				if (styleparameter.IndexOf(':') < 0)
+					continue;
+				styleattributes[styleparameter.Split(new char[]{':'})[0].Trim()] = styleparameter.Split(new char[]{':'})[1].Trim();
 			}
 			foreach (string stylekey in styleattributes.Keys)
 			{
