@@ -71,10 +71,14 @@ namespace Obvebex.MindFusion.Svg
         /// <param name="graphics">The IGraphics object.</param>
 		public void Draw(IGraphics graphics, float width, float height)
 		{
-            // Placement always uses the stored width and height. The width and height parameters
-            // are not read by this overload.
+            // Placement uses the stored width and height. A missing stored size falls back to
+            // the width and height parameters.
             float saveWidth = this.width;
             float saveHeight = this.height;
+            if (saveWidth == 0)
+                saveWidth = width;
+            if (saveHeight == 0)
+                saveHeight = height;
                         
 			GraphicsState graphicsState = graphics.Save();
 
@@ -97,12 +101,12 @@ namespace Obvebex.MindFusion.Svg
                 // units and is not scaled.
                 switch (parAlign)
                 {
-                    // For "none", x and y are stretched on their own. The centering offset,
-                    // though, is computed from the uniform w and h.
+                    // For "none", x and y are stretched on their own. The centering offset
+                    // is computed from the stretched size.
                     case "none":
                         float sX = saveWidth / ViewBox.Width;
                         float sY = saveHeight / ViewBox.Height;
-                        m.Translate(saveWidth / 2 - w / 2, saveHeight / 2 - h / 2);
+                        m.Translate(saveWidth / 2 - ViewBox.Width * sX / 2, saveHeight / 2 - ViewBox.Height * sY / 2);
                         m.Scale(sX, sY);
                         m.Translate(-ViewBox.X, -ViewBox.Y);
                         break;
