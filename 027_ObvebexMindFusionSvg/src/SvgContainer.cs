@@ -56,8 +56,7 @@ namespace Obvebex.MindFusion.Svg
 		
 		
         /// <summary>
-        /// Copy on a container returns the same object, so nested containers are shared and are not
-        /// moved by this offset.
+        /// Copy on a container returns a new container, and nested containers are offset recursively.
         /// </summary>
         internal void Offset(float x, float y)
         {
@@ -70,9 +69,12 @@ namespace Obvebex.MindFusion.Svg
 						
 			foreach (SvgElement e in elements)
 			{
-				// Children without a Path are kept unmoved. For the others, the path is translated
-				// by x and y in place on whatever object Copy returned.
-				if (e.Path != null)
+				// Nested containers are offset recursively. Other children without a Path are kept
+				// unmoved. For the others, the path is translated by x and y in place on whatever
+				// object Copy returned.
+				if (e is SvgContainer)
+					(e as SvgContainer).Offset(x, y);
+				else if (e.Path != null)
 						e.Path.Transform(new Matrix(1, 0, 0, 1, x,y));					
 			}
 			Elements = elements;        
@@ -80,7 +82,9 @@ namespace Obvebex.MindFusion.Svg
 
         public override SvgElement Copy()
         {
-            return this;
+            SvgContainer element = (SvgContainer)this.MemberwiseClone();
+            element.Elements = new List<SvgElement>(this.Elements);
+            return element;
         }
 
         /// <summary>
