@@ -21,6 +21,7 @@ namespace Obvebex.MindFusion.Svg
         private List<string> ignoredElements;
         private List<SvgPage> pages;
         private Boolean topLevelGroupIsPage;
+        private bool retryingPending;
 
         #endregion
 
@@ -114,6 +115,11 @@ namespace Obvebex.MindFusion.Svg
             var graph = Graphics.FromImage(bitmap);
             IGraphics targetGraphics = new GdiGraphics(graph);
             targetGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            // Content left of or above the origin is moved into the bitmap, and the traced points
+            // are moved back afterwards.
+            float offsetX = rect.X < 0 ? -rect.X : 0;
+            float offsetY = rect.Y < 0 ? -rect.Y : 0;
+            targetGraphics.TranslateTransform(offsetX, offsetY);
             Draw(targetGraphics, rect);
 
             // The concave outline is traced from the drawn pixels, so it follows anti-aliased
@@ -123,7 +129,10 @@ namespace Obvebex.MindFusion.Svg
             graph.Dispose();
             targetGraphics.Dispose();
             bitmap.Dispose();
-            return result.ToArray();
+            var points = result.ToArray();
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new PointF(points[i].X - offsetX, points[i].Y - offsetY);
+            return points;
         }
 
         /// <summary>
@@ -376,9 +385,12 @@ namespace Obvebex.MindFusion.Svg
                     return;
 
             XmlNodeList elements;
-            if (element.Name == "use")
+            // A use without any reference names nothing to draw and is passed over.
+            if (element.Name == "use" && (element.GetAttribute("xlink:href") != "" || element.GetAttribute("href") != ""))
             {
                 string refElement = element.GetAttribute("xlink:href");
+                if (refElement == "")
+                    refElement = element.GetAttribute("href");
                 // Drops the first character of the reference, the leading '#' of a fragment link,
                 // to get the bare id.
                 string refElementId = refElement.Remove(0, 1);
@@ -486,11 +498,22 @@ namespace Obvebex.MindFusion.Svg
             }
             // Pending entries, such as use elements whose target was not yet loaded, are retried
             // after every element, so a reference can resolve as soon as its target appears. The
-            // element being parsed is skipped here to avoid parsing itself again.
-            if (reloadList.Count > 0)
+            // element being parsed is skipped here to avoid parsing itself again. No new retry
+            // starts while a retry is already running.
+            if (reloadList.Count > 0 && !retryingPending)
                 if (!reloadList.Contains(element))
-                    for (int j = 0; j < reloadList.Count; j++)
-                        ParseSvgElements(reloadList[j], svg, splitGroups);
+                {
+                    retryingPending = true;
+                    try
+                    {
+                        for (int j = 0; j < reloadList.Count; j++)
+                            ParseSvgElements(reloadList[j], svg, splitGroups);
+                    }
+                    finally
+                    {
+                        retryingPending = false;
+                    }
+                }
 
             elements = element.ChildNodes;
             if (!ignoredElements.Contains(element.Name))
@@ -611,6 +634,8 @@ namespace Obvebex.MindFusion.Svg
                         for (int i = 0; i < list.Count; i++)
                         {
                             string temp = list[i].ToString();
+                            while (temp.Contains("{") && !temp.Contains("}") && i + 1 < list.Count)
+                                temp += " " + list[++i].ToString();
                             char[] charSplitter = { '{' };
                             if (temp.Contains("{"))
                             {
@@ -641,6 +666,8 @@ namespace Obvebex.MindFusion.Svg
         /// <param name="splitGroups">if true then create a vectorImage for each g element</param>
         public void Parse(XmlNodeList xmlElements, bool splitGroups)
         {
+            if (splitGroups && pages == null)
+                pages = new List<SvgPage>();
             // SvgElement is always the first svg in the list, even when the list holds several.
             if (xmlElements.Count > 0)
                 svgElement = (XmlElement)xmlElements[0];
