@@ -29,7 +29,7 @@ namespace Obvebex.MindFusion.Svg
 		/// <summary>
 		/// Holder for source image
 		/// </summary>
-		static System.Drawing.Image m_InnerImage;
+		System.Drawing.Image m_InnerImage;
 
 		/// <summary>
 		/// Absolute auxillary matrix
@@ -249,7 +249,7 @@ namespace Obvebex.MindFusion.Svg
 			if (!rect.Location.Equals(Point.Empty))
 			{
 				this.auxilaryMatrix = new Matrix();
-				this.auxilaryMatrix.Translate(rect.X, rect.Y);
+				this.auxilaryMatrix.Translate(-rect.X, -rect.Y);
 			}
 		}
 
@@ -262,8 +262,7 @@ namespace Obvebex.MindFusion.Svg
 		/// <param name="gu"></param>
 		public SvgGraphics(Image img, string filePath, GraphicsUnit gu) : this(Graphics.FromImage(img), (SizeF) img.Size, filePath, gu)
 		{
-			// m_InnerImage is static, so this image is shared by every instance; cleanup in any
-			// instance disposes it for all.
+			// m_InnerImage belongs to this instance; cleanup of this instance disposes it.
 			m_InnerImage = img;
 		}
 
@@ -431,7 +430,7 @@ namespace Obvebex.MindFusion.Svg
 					// end point is written, because SVG arcs continue from the current point. The
 					// large-arc flag is 1 only for exactly 180 here, and the sweep flag is 1 for
 					// positive sweeps.
-					sRet = String.Format(UF, "A{2:U},{3:U} {4} {5},{6} {7:U},{8:U} ",
+					sRet = String.Format(UF, "A{2:U},{3:U} 0 {5},{6} {7:U},{8:U} ",
 						fStartX, fStartY, rx, ry, sweepAngle, sweepAngle < 180 ? 0 : 1, (sweepAngle > 0) ? 1 : 0, fEndX, fEndY);
 
 					// record first
@@ -1074,7 +1073,7 @@ namespace Obvebex.MindFusion.Svg
 							sHref = String.Format("{1}-Image{0}.jpg", iImageCount, FileTitle);
 
 							// IE6+ patched
-							SvgHelper.ClipImage(img, new RectangleF(x, y, width_, height_), graphics, UF.UnitScale, auxilaryMatrix).Save(sHref);
+							using (Image clipped = SvgHelper.ClipImage(img, new RectangleF(x, y, width_, height_), graphics, UF.UnitScale, auxilaryMatrix)) clipped.Save(sHref);
 
 							// The link is remembered so later draws of the same Image object reuse
 							// the file.
@@ -1084,13 +1083,16 @@ namespace Obvebex.MindFusion.Svg
 						{
 							// The data URI is labelled jpg, whatever encoding Image2String
 							// actually produces.
-							sHref = String.Format("data:image/jpg;base64,{0}", UnitFormatter.Image2String(SvgHelper.ClipImage(img, new RectangleF(x, y, width_, height_), graphics, UF.UnitScale, auxilaryMatrix)));
+							using (Image clipped = SvgHelper.ClipImage(img, new RectangleF(x, y, width_, height_), graphics, UF.UnitScale, auxilaryMatrix))
+								sHref = String.Format("data:image/jpg;base64,{0}", UnitFormatter.Image2String(clipped));
 						}
 					}
 					else
 					{
 						sHref = String.Format("{0}", sLink);
 					}
+
+					img.Dispose();
 
 					m_InnerNode.Attributes.Append(m_InnerDoc.CreateAttribute("href", "http://www.w3.org/1999/xlink"));
 					m_InnerNode.Attributes["href"].Value = sHref;
@@ -2148,7 +2150,10 @@ namespace Obvebex.MindFusion.Svg
 			{
 				// since we have aux matrix, transform points directly
 				if (NonZeroCS)
+				{
+					points = (PointF[]) points.Clone();
 					auxilaryMatrix.TransformPoints(points);
+				}
 
 				// create polyline string
 				string pathData = Polygon2String(points);
@@ -2447,9 +2452,8 @@ namespace Obvebex.MindFusion.Svg
 						AddTransform(Node, this.Transform);
 				}
 				
-				// fText.Y never changes inside the loop, so this test gives the same answer on
-				// every line.
-				if ((fText.Y + font.Size) > (rect.Bottom))
+				// Stop once the next line would fall below the layout box.
+				if ((fText.Y + fy + (float)UnitFormatter.Unit2Unit(font.Size, font.Unit, PageUnit, PageUnit) / (float) PageScale * (iStep + 1)) > (rect.Bottom))
 				{
 					return;
 				}
@@ -3433,83 +3437,83 @@ namespace Obvebex.MindFusion.Svg
 		
 		public void DrawImage(Image image, RectangleF destRect, RectangleF srcRect, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcRect, srcUnit);
-			// The source rectangle's corner is used as the position, with the destination size.
-			LastNode = AddImage(image, srcRect.X, srcRect.Y, destRect.Width, destRect.Height);
+			// The destination rectangle gives the position and the size.
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, Rectangle srcRect, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcRect, srcUnit);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y, destRect.Width, destRect.Height);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, PointF[] destPoints, RectangleF srcRect, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, PointF[] destPoints, RectangleF srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, PointF[] destPoints, RectangleF srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr, Graphics.DrawImageAbort callback) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr, callback);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, PointF[] destPoints, RectangleF srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr, Graphics.DrawImageAbort callback, int callbackData) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr, callback, callbackData);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, Point[] destPoints, Rectangle srcRect, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, Point[] destPoints, Rectangle srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, Point[] destPoints, Rectangle srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr, Graphics.DrawImageAbort callback) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr, callback);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, Point[] destPoints, Rectangle srcRect, GraphicsUnit srcUnit, ImageAttributes imageAttr, Graphics.DrawImageAbort callback, int callbackData) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destPoints, srcRect, srcUnit, imageAttr, callback, callbackData);
-			LastNode = AddImage(image, srcRect.X, srcRect.Y);
+			LastNode = AddImage(image, destPoints[0].X, destPoints[0].Y);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, float srcX, float srcY, float srcWidth, float srcHeight, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, float srcX, float srcY, float srcWidth, float srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttrs) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttrs);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, float srcX, float srcY, float srcWidth, float srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttrs, Graphics.DrawImageAbort callback) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttrs, callback);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, float srcX, float srcY, float srcWidth, float srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttrs, Graphics.DrawImageAbort callback, IntPtr callbackData) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttrs, callback, callbackData);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 
 		public void DrawImage(Image image, Rectangle destRect, int srcX, int srcY, int srcWidth, int srcHeight, GraphicsUnit srcUnit) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, int srcX, int srcY, int srcWidth, int srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttr) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttr);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 
 		public void SetClip(IGraphics g) {
@@ -3614,12 +3618,12 @@ namespace Obvebex.MindFusion.Svg
 
 		public void DrawImage(Image image, Rectangle destRect, int srcX, int srcY, int srcWidth, int srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttr, Graphics.DrawImageAbort callback) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttr, callback);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 		
 		public void DrawImage(Image image, Rectangle destRect, int srcX, int srcY, int srcWidth, int srcHeight, GraphicsUnit srcUnit, ImageAttributes imageAttrs, Graphics.DrawImageAbort callback, IntPtr callbackData) {
 			if (UseDefault) gdiGraphics.DrawImage(image, destRect, srcX, srcY, srcWidth, srcHeight, srcUnit, imageAttrs, callback, callbackData);
-			LastNode = AddImage(image, srcX, srcY, srcWidth, srcHeight);
+			LastNode = AddImage(image, destRect.X, destRect.Y, destRect.Width, destRect.Height);
 		}
 
 		public GraphicsState Save() {
@@ -3982,7 +3986,7 @@ namespace Obvebex.MindFusion.Svg
 
 					// IE6+ fix
 					if (!rect.IsEmpty) {
-						SvgHelper.ClipImage(img, new RectangleF(x, y, width, height), graphics, UF.UnitScale, auxilaryMatrix).Save(href);
+						using (Image clipped = SvgHelper.ClipImage(img, new RectangleF(x, y, width, height), graphics, UF.UnitScale, auxilaryMatrix)) clipped.Save(href);
 					} else {
 						// With no anchor rectangle, the image is saved whole, without clipping.
 						img.Save(href);
@@ -3994,7 +3998,9 @@ namespace Obvebex.MindFusion.Svg
 				}
 				else
 				{
-					href = String.Format("data:image/jpg;base64,{0}", UnitFormatter.Image2String(SvgHelper.ClipImage(img.Clone() as System.Drawing.Image, new RectangleF(x, y, width, height), graphics, UF.UnitScale, auxilaryMatrix)));
+					using (Image copy = img.Clone() as System.Drawing.Image)
+					using (Image clipped = SvgHelper.ClipImage(copy, new RectangleF(x, y, width, height), graphics, UF.UnitScale, auxilaryMatrix))
+						href = String.Format("data:image/jpg;base64,{0}", UnitFormatter.Image2String(clipped));
 				}
 			}
 			else
