@@ -67,44 +67,44 @@ namespace Obvebex.MindFusion.Svg
 			float mFactor = _dpi / 90f;
 
 			// Each branch cuts off the last one or two characters, so the unit must be at the very
-			// end of the string. Convert.ToSingle parses with the current culture and throws
+			// end of the string. Convert.ToSingle parses with the invariant culture and throws
 			// FormatException if the remaining text is not a number.
 			if (value.Contains("%")) {
 			    SLength = value.Substring(0, value.Length-1);
-			    Length = (Convert.ToSingle(SLength) / 100f);
+			    Length = (Convert.ToSingle(SLength, CultureInfo.InvariantCulture) / 100f);
             }
 			if (value.Contains("px")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength);
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
             }
 			if (value.Contains("pt")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength) * 1.25f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 1.25f * mFactor;
             }
 			if (value.Contains("pc")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength) * 15f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 15f * mFactor;
             }
 			if (value.Contains("mm")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength) * 3.543307f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 3.543307f * mFactor;
             }
 			if (value.Contains("cm")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength) * 35.43307f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 35.43307f * mFactor;
             }
 			if (value.Contains("in")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength) * 90f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 90f * mFactor;
             }
 			if (value.Contains("em")) {
 			    SLength = value.Substring(0, value.Length-2);
-			    Length = Convert.ToSingle(SLength);
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
             }
 
 			// No unit branch changed SLength, so the whole string is parsed as a plain number.
 			if (SLength == value) 
-				Length = Convert.ToSingle(SLength);
+				Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
 			return(Length);
 		} // LengthToFloat
         /// <summary>
@@ -129,39 +129,39 @@ namespace Obvebex.MindFusion.Svg
 
 			if (value.Contains("%")) {
 			    SLength = value.Substring(0, value.Length - 1);
-			    Length = (Convert.ToSingle(SLength) / 100f);
+			    Length = (Convert.ToSingle(SLength, CultureInfo.InvariantCulture) / 100f);
             }
 			if (value.Contains("px")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength);
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
             }
 			if (value.Contains("pt")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength) * 1.25f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 1.25f * mFactor;
             }
 			if (value.Contains("pc")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength) * 15f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 15f * mFactor;
             }
 			if (value.Contains("mm")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength) * 3.543307f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 3.543307f * mFactor;
             }
 			if (value.Contains("cm")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength) * 35.43307f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 35.43307f * mFactor;
             }
 			if (value.Contains("in")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength) * 90f * mFactor;
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture) * 90f * mFactor;
             }
 			if (value.Contains("em")) {
 			    SLength = value.Substring(0, value.Length - 2);
-			    Length = Convert.ToSingle(SLength);
+			    Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
             }
 
 			if (SLength == value) 
-				Length = Convert.ToSingle(SLength);
+				Length = Convert.ToSingle(SLength, CultureInfo.InvariantCulture);
 			return(Length);
 		} // LengthToFloat
 
@@ -1292,9 +1292,10 @@ namespace Obvebex.MindFusion.Svg
                 
             }
             
-            // Pixels outside the clip stay transparent black. MakeTransparent also clears every
-            // opaque black pixel from the source image.
-            bmp.MakeTransparent(Color.Black);
+            // Pixels outside the clip stay transparent black. Black keying is only needed for a
+            // bitmap without an alpha channel.
+            if (!Image.IsAlphaPixelFormat(bmp.PixelFormat))
+                bmp.MakeTransparent(Color.Black);
             
             return bmp;
         }		
