@@ -69,6 +69,7 @@ namespace Obvebex.MindFusion.Svg
          }
          // The path is cloned so the copy and the original never share one GraphicsPath.
          retValue.Path = (GraphicsPath)this.Path.Clone();
+         retValue.xml = this.xml;
          return retValue;
       }
 
