@@ -71,44 +71,44 @@ namespace Obvebex.MindFusion.Svg
                 {
                     SvgPath path=new SvgPath();
                     path.LoadFromXml((XmlElement)child);
-                    // Passing true joins each child's first figure to the path's last figure.
-                    Path.AddPath(path.Path, true);
+                    // Passing false keeps each child's first figure apart from the path's last figure.
+                    Path.AddPath(path.Path, false);
                 }
                 if(child.Name == "line")
                 {
                     SvgLine line=new SvgLine();
                     line.LoadFromXml((XmlElement)child);
-                    Path.AddPath(line.Path, true);
+                    Path.AddPath(line.Path, false);
                 }
                 if(child.Name == "rect")
                 {
                     SvgRect rect=new SvgRect();
                     rect.LoadFromXml((XmlElement)child);
-                    Path.AddPath(rect.Path, true);
+                    Path.AddPath(rect.Path, false);
                 }
                 if(child.Name == "circle")
                 {
                     SvgCircle circle=new SvgCircle();
                     circle.LoadFromXml((XmlElement)child);
-                    Path.AddPath(circle.Path, true);
+                    Path.AddPath(circle.Path, false);
                 }
                 if(child.Name == "ellipse")
                 {
                     SvgEllipse ellipse=new SvgEllipse();
                     ellipse.LoadFromXml((XmlElement)child);
-                    Path.AddPath(ellipse.Path, true);
+                    Path.AddPath(ellipse.Path, false);
                 }
                 if(child.Name == "polyline")
                 {
                     SvgPolyline polyline=new SvgPolyline();
                     polyline.LoadFromXml((XmlElement)child);
-                    Path.AddPath(polyline.Path, true);
+                    Path.AddPath(polyline.Path, false);
                 }
                 if(child.Name == "polygon")
                 {
                     SvgPolygon polygon=new SvgPolygon();
                     polygon.LoadFromXml((XmlElement)child);
-                    Path.AddPath(polygon.Path, true);
+                    Path.AddPath(polygon.Path, false);
                 }
             }
 
