@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -44,15 +45,15 @@ namespace Obvebex.MindFusion.Svg
             arrayXY[0] = tokens[j];
             arrayXY[1] = tokens[j + 1];
 
-            PointF point = new PointF(Convert.ToSingle(arrayXY[0]), Convert.ToSingle(arrayXY[1]));
+            PointF point = new PointF(Convert.ToSingle(arrayXY[0], CultureInfo.InvariantCulture), Convert.ToSingle(arrayXY[1], CultureInfo.InvariantCulture));
             points[i] = point;
             PathDescriptor.Add(new PathDecriptorData(point, 1));
          }
          // The first point is recorded again at the end, matching the closing edge.
          if (tokens.Length >= 2)
             PathDescriptor.Add(new PathDecriptorData(
-               new PointF(Convert.ToSingle(tokens[0]), //x
-                           Convert.ToSingle(tokens[1])), 1)); //y
+               new PointF(Convert.ToSingle(tokens[0], CultureInfo.InvariantCulture), //x
+                           Convert.ToSingle(tokens[1], CultureInfo.InvariantCulture)), 1)); //y
          // Fewer than three points add no figure, so the path stays empty.
          if(points.Length > 2)
             retValue.AddPolygon(points);
