@@ -50,8 +50,9 @@ namespace Obvebex.MindFusion.Svg
 
             j += 2;
          }
-         // Points are joined in order. An empty points list throws from AddLines.
-         retValue.AddLines(points);
+         // Points are joined in order. An empty points list is not passed to AddLines, which throws on it.
+         if (points.Length > 0)
+            retValue.AddLines(points);
          return retValue;
       }
 
