@@ -56,7 +56,7 @@ namespace Obvebex.MindFusion.Svg
 			else
 				currentTextPosition = new PointF(currentTextPosition.X, currentTextPosition.Y - dy);
 
-			if (svgText.Path != null && currentTextPathPosition.IsEmpty)
+			if (svgText.Path != null && svgText.Path.PointCount > 0 && currentTextPathPosition.IsEmpty)
 				currentTextPathPosition = svgText.Path.PathPoints[0];
 
 			Matrix elementTransform = TransformParser.GetTransform(element, true, false);
@@ -122,7 +122,7 @@ namespace Obvebex.MindFusion.Svg
 					{
 						// Text continuing on the curve is prefixed with two spaces to separate it
 						// from the previous run.
-						if (currentTextPathPosition != svgText.Path.PathPoints[0])
+						if (svgText.Path.PointCount > 0 && currentTextPathPosition != svgText.Path.PathPoints[0])
 							text = "  " + text;
 
 						currentTextPathPosition = SvgHelper.DrawTextOnPath(graphics, text, posElement, svgText.Font,
@@ -192,7 +192,11 @@ namespace Obvebex.MindFusion.Svg
 
 				if (spanElement is SvgText)
 				{
+					// A span's own transform holds only for the span, so later runs go back to
+					// this element's transform.
+					Matrix spanOwnerTransform = this.elementTransform;
 					this.PreDrawText(graphics, (SvgElement)spanElement);
+					this.elementTransform = spanOwnerTransform;
 				}
 			}
 		}
