@@ -305,9 +305,9 @@ namespace Obvebex.MindFusion.Svg
 			float x = Convert.ToSingle(values[0]);
 			float y = 0;
 
-			// A single value is used for y as well.
+			// A single value leaves y at zero.
 			if (values.Length == 1)
-				y = x;
+				y = 0;
 			else
 				y = Convert.ToSingle(values[1]);
 
