@@ -338,7 +338,7 @@ namespace Obvebex.MindFusion.Svg
                     path = string.Format(ic, "M 0 0 L {0} {0}", fPatternDim);
                     break;
                 case HatchStyle.BackwardDiagonal:
-                    path = string.Format(ic, "M {0} {0} L 0 0", fPatternDim);
+                    path = string.Format(ic, "M {0} 0 L 0 {0}", fPatternDim);
                     break;
                 case HatchStyle.ForwardDiagonal:
                     path = string.Format(ic, "M 0 0 L {0} {0}", fPatternDim);
