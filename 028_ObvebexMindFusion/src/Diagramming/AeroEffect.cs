@@ -137,7 +137,7 @@ namespace Obvebex.MindFusion.Diagramming
 						FieldInfo field = linearBrush.GetType().
 							GetField("_interpolationColorsWasSet", 
 							BindingFlags.NonPublic | BindingFlags.Instance);
-						bool interpolationSet = (bool)field.GetValue(linearBrush);
+						bool interpolationSet = field != null && (bool)field.GetValue(linearBrush);
 						if (interpolationSet)
 						{
 							ColorBlend original = linearBrush.InterpolationColors;
