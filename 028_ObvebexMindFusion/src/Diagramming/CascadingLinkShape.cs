@@ -109,8 +109,8 @@ namespace Obvebex.MindFusion.Diagramming
 					}
 					else if (adjustedIndex == points.Count - 2)
 					{
-						float prevX = points[points.Count - 2].X - points[points.Count - 1].X;
-						float prevY = points[points.Count - 2].Y - points[points.Count - 1].Y;
+						float prevX = points[points.Count - 3].X - points[points.Count - 2].X;
+						float prevY = points[points.Count - 3].Y - points[points.Count - 2].Y;
 
 						float newX = current.X - points[points.Count - 1].X;
 						float newY = current.Y - points[points.Count - 1].Y;
@@ -348,7 +348,7 @@ namespace Obvebex.MindFusion.Diagramming
 			PointCollection points = link.Points;
 
 			// need an odd number of segments
-			if (allowChangeSegments && (points.Count % 2 == 0))
+			if (allowChangeSegments && (points.Count % 2 == 1))
 				link.SetSegments(3);
 
 			RectangleF bounds = link.OriginConnection.GetNodeRect(true);
