@@ -17,8 +17,6 @@ namespace Obvebex.MindFusion.Diagramming.Commands
         internal void Execute()
         {
             group.Parent.UndoManager.ExecuteCommand(this);
-            // Raises ActionRedone even on the first execution.
-            Context.Document.RaiseActionRedone(this);
         }
 
 		protected internal override void Execute(bool undoEnabled)
