@@ -98,8 +98,8 @@ namespace Obvebex.MindFusion.Diagramming.Components
 		{
 			base.LoadFrom(reader, context);
 
-			// Only when SerializeSubcomponents returns true is the count read, so it must return
-			// the same value on save and on load or the stream falls out of step.
+			// The count is always present; when SerializeSubcomponents returns false it is read and
+			// discarded, so the stream stays in step.
 			if (SerializeSubcomponents())
 			{
 				// Clearing first detaches the existing children through the change handler before
@@ -115,6 +115,8 @@ namespace Obvebex.MindFusion.Diagramming.Components
 					this.components.Add(child);
 				}
 			}
+			else
+				reader.ReadInt32();
 		}
 
 
