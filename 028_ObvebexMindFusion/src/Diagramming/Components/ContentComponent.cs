@@ -73,9 +73,8 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			if(reader.ReadInt32() > 0)
 			{
 				string typeName = reader.ReadString();
-				// Unlike the JSON loader this resolves the name with Type.GetType, which for a
-				// bare full name searches only the calling assembly and the core library.
-				Type type = Type.GetType(typeName);
+				// Like the JSON loader this resolves the name among the loaded assemblies.
+				Type type = InternalUtils.GetLoadedType(typeName);
 				ComponentBase child = CreateComponent(type);
 				child.LoadFrom(reader, context);
 				// Assigned straight to the field, so the loaded child's Parent is not set here as
@@ -123,7 +122,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			if (xmlContentChild != null)
 			{
 				string typeName = xmlContentChild.GetAttribute("Type");
-				Type type = Type.GetType(typeName);
+				Type type = InternalUtils.GetLoadedType(typeName);
 				ComponentBase child = CreateComponent(type);
 				child.LoadFromXml(xmlContentChild, context);
 				this.content = child;
