@@ -1409,7 +1409,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 						// The first test matches a Delete press that removes the character right
 						// after the previous range. The second matches a Backspace press that
 						// removes the character right before it.
-						if (previousCommand.from + previousCommand.length == from ||
+						if (previousCommand.from == from ||
 							from + length == previousCommand.from)
 							return true;
 					}
@@ -1426,9 +1426,9 @@ namespace Obvebex.MindFusion.Diagramming.Components
 					{
 						// Forward delete: previous {from 5, length 1, "a"} merged with {from 5,
 						// length 1, "b"} becomes {from 5, length 2, "ab"}. After the first delete
-						// the next character has slid into index 5. Note that the first test is
-						// true here because from + length is 5 + 1 = 6, not 5.
-						if (previousCommand.from + previousCommand.length == from)
+						// the next character has slid into index 5, so both commands share the
+						// same from.
+						if (previousCommand.from == from)
 						{
 							previousCommand.length += length;
 							previousCommand.oldText += oldText;
