@@ -266,6 +266,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			}
 
 			// arrange child components
+			if (columns.Count == 0 || rows.Count == 0) return;
 			foreach (ComponentBase component in this.Components)
 			{
 				int column = Coerce(component.GridColumn, columns.Count);
@@ -350,6 +351,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			SizeF size = new SizeF(float.PositiveInfinity, float.PositiveInfinity);
 			foreach (ComponentBase component in this.Components)
 			{
+				if (columns.Count == 0 || rows.Count == 0) break;
 
 				int column = Coerce(component.GridColumn, columns.Count);
 				int row = Coerce(component.GridRow, rows.Count);
