@@ -1,5 +1,6 @@
 using System;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Obvebex.MindFusion.Drawing;
@@ -122,11 +123,17 @@ namespace Obvebex.MindFusion.Diagramming.Components
         /// <param name="keyChar">The typed character.</param>
         public override void OnKeyPress(char keyChar)
         {
-            // Only digits, '.', '-' and backspace (code 8) reach the base editor; any other
-            // character is swallowed without changing the text.
+            // Only digits, '.', the culture's decimal separator, '-' and backspace (code 8) reach
+            // the base editor, with '.' entered as the decimal separator; any other character is
+            // swallowed without changing the text.
+            string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             if (!char.IsNumber(keyChar) && keyChar != '.' &&
+                decimalSeparator.IndexOf(keyChar) < 0 &&
                 keyChar != 8 && keyChar != '-')
                 return;
+
+            if (keyChar == '.' && decimalSeparator.Length == 1)
+                keyChar = decimalSeparator[0];
 
             base.OnKeyPress(keyChar);
             inSync = false;
@@ -166,7 +173,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
             float newValue = 0;
             // Unparseable text, such as a lone "-" or ".", is reverted to the last accepted value
             // and raises no events.
-            if (!float.TryParse(Text, out newValue))
+            if (!float.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out newValue))
             {
                 Text = value.ToString();
                 return;
