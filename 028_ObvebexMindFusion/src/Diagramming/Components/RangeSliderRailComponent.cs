@@ -241,10 +241,10 @@ namespace Obvebex.MindFusion.Diagramming.Components
                 availableSpace.Y = 0;
                 availableSpace = GetAdjustedBounds(availableSpace);
 
-                // Position assumes minimum is 0: value 50 on 0..100 gives v = 0.5. With a nonzero
-                // minimum the offset is not subtracted, and equal minimum and maximum divide by
-                // zero.
-                float v = startValue / (maximum - minimum);
+                // Position is the fraction of the range: value 50 on 0..100 gives v = 0.5. Equal
+                // minimum and maximum place the thumbs at the start of the rail.
+                float range = maximum - minimum;
+                float v = range != 0 ? (startValue - minimum) / range : 0;
                 float thumbPos = availableSpace.X + availableSpace.Width * v;
 
                 // The start thumb sits left of its value point and the end thumb right of it, so
@@ -254,7 +254,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
                     startThumb.Width, startThumb.Height
                     );
 
-                v = endValue / (maximum - minimum);
+                v = range != 0 ? (endValue - minimum) / range : 0;
                 thumbPos = availableSpace.X + availableSpace.Width * v;
 
                 endThumb.Bounds = new RectangleF(
@@ -316,9 +316,9 @@ namespace Obvebex.MindFusion.Diagramming.Components
         {
             RectangleF adjustedBounds = GetAdjustedBounds();
             // The pixel delta is turned into a value delta: 10 units on a 100-wide rail over
-            // 0..100 adds 10, plus minimum.
+            // 0..100 adds 10.
             float v = e.Amount / adjustedBounds.Width;
-            thumbValue += minimum + (maximum - minimum) * v;
+            thumbValue += (maximum - minimum) * v;
 
             float oldValue = startValue;
             // Clamped against endValue so that dragging the start thumb cannot push the end thumb
@@ -331,7 +331,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
         {
             RectangleF adjustedBounds = GetAdjustedBounds();
             float v = e.Amount / adjustedBounds.Width;
-            thumbValue += minimum + (maximum - minimum) * v;
+            thumbValue += (maximum - minimum) * v;
 
             float oldValue = endValue;
             EndValue = Math.Max(thumbValue, startValue);
@@ -342,15 +342,15 @@ namespace Obvebex.MindFusion.Diagramming.Components
         {
             RectangleF adjustedBounds = GetAdjustedBounds();
             float v = e.Amount / adjustedBounds.Width;
-            thumbValue += minimum + (maximum - minimum) * v;
+            thumbValue += (maximum - minimum) * v;
 
             float oldStart = startValue;
             float oldEnd = endValue;
 
             // The distance recorded when the drag started is preserved, so the range moves as a
             // whole until it hits a limit.
-            StartValue = thumbValue;
-            EndValue = thumbValue + differenceValue;
+            StartValue = Math.Min(thumbValue, maximum - differenceValue);
+            EndValue = startValue + differenceValue;
 
             OnStartValueChanged(new ValueChangedEventArgs<float>(oldStart, startValue));
             OnEndValueChanged(new ValueChangedEventArgs<float>(oldEnd, endValue));
