@@ -184,10 +184,10 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			RailBrush = LoadObject<Obvebex.MindFusion.Drawing.Brush>(reader, context);
 			RailPen = LoadObject<Obvebex.MindFusion.Drawing.Pen>(reader, context);
 
-			// The field is assigned directly, so the Type setter's rail switching does not run
-			// here; the order of reads must match SaveTo exactly, since the binary stream carries
+			// The type is assigned through the Type property, so the rails are switched to match;
+			// the order of reads must match SaveTo exactly, since the binary stream carries
 			// no field names.
-			type = (SliderType)reader.ReadInt32();
+			Type = (SliderType)reader.ReadInt32();
 			Value = reader.ReadSingle();
 			StartValue = reader.ReadSingle();
 			EndValue = reader.ReadSingle();
@@ -252,9 +252,8 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			RailPen = context.ReadPen("RailPen", xmlElement);
 			
 			// The XML reader looks values up by name, so order does not affect decoding here. The
-			// field is set directly, so rail visibility is not switched as it is through the Type
-			// property.
-			type = (SliderType)context.ReadInt("Type", xmlElement);
+			// type is set through the Type property, so rail visibility is switched to match.
+			Type = (SliderType)context.ReadInt("Type", xmlElement);
 			Value = context.ReadFloat("Value", xmlElement);
 			StartValue = context.ReadFloat("StartValue", xmlElement);
 			EndValue = context.ReadFloat("EndValue", xmlElement);
