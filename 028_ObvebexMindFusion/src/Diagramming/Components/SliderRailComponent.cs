@@ -127,6 +127,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
         public override void OnMouseDown(PointF point)
         {
             base.OnMouseDown(point);
+            isMouseDown = true;
             if (isMouseDown)
             {
                 RectangleF rect = GetAdjustedBounds();
