@@ -545,8 +545,13 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 		public SizeF GetDesiredSize(IGraphics graphics, SizeF availableSize)
 		{
-			if (!isValid)
-				PerformLayout(graphics, new RectangleF(0, 0, availableSize.Width, availableSize.Height));
+			RectangleF desiredSpace = new RectangleF(0, 0, availableSize.Width, availableSize.Height);
+			if (layoutSpace != desiredSpace)
+			{
+				layoutSpace = desiredSpace;
+				isValid = false;
+			}
+			PerformLayout(graphics, desiredSpace);
 
 			float width = 0;
 			float height = 0;
