@@ -29,10 +29,18 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
             foreach(Assembly assembly in loadedAssemblies)
             {
-                Type[] types = assembly.GetTypes();
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
                 foreach(Type type in types)
                 {
-                    if (string.Compare(type.Name, name, StringComparison.InvariantCulture) == 0)
+                    if (type != null && string.Compare(type.Name, name, StringComparison.InvariantCulture) == 0)
                     {
                         cachedTypes.Add(name, type);
                         return type;
