@@ -495,7 +495,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			if (node is XmlComment)
 				return null;
 
-			if (node.ChildNodes.Count == 1)
+			if (node.ChildNodes.Count == 1 && PropertyFromName(node.Name) == null)
 			{
 				if (node.ChildNodes[0] is XmlText)
 					return ObjectFromNameAndValue(node.Name, node.ChildNodes[0].Value);
