@@ -323,6 +323,14 @@ namespace Obvebex.MindFusion.Diagramming
 				return base.GetRgnInRect(rc, inLocal);
 
 			GraphicsPath path = CreateOutlinePath(false);
+			if (!inLocal)
+			{
+				using (Matrix m = new Matrix())
+				{
+					m.Translate(Bounds.X, Bounds.Y);
+					path.Transform(m);
+				}
+			}
 			Region result = new Region(path);
 			// The Region holds its own copy of the geometry, so the path can be disposed here.
 			path.Dispose();
