@@ -10,13 +10,13 @@ namespace Obvebex.MindFusion.Diagramming
             OrientedMarkerPath marker = new OrientedMarkerPath(0.8f);
             GraphicsPath path = new GraphicsPath();
             // The tip is at the origin and the wings sit at (-size, ±size). The back point at
-            // -1.5*size (for example -9 for size 6) is the notch. The first point is repeated to
-            // close the outline.
+            // -0.8*size (for example -4.8 for size 6) is the notch, where the link line ends
+            // (LineEnd 0.8, as in Adjust). The first point is repeated to close the outline.
             path.AddPolygon(new PointF[] 
 			{
 				new PointF(0f, 0f),
 				new PointF(-size, -size), 
-				new PointF(-size - size / 2f, 0f),
+				new PointF(-size + size / 5f, 0f),
 				new PointF(-size, size),
 				new PointF(0f, 0f)
 			});
