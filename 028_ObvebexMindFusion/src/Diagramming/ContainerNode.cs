@@ -142,6 +142,7 @@ namespace Obvebex.MindFusion.Diagramming
 			autoGrow = prototype.autoGrow;
 			autoShrink = prototype.autoShrink;
 			foldedSize = prototype.FoldedSize;
+			unfoldedSize = prototype.unfoldedSize;
 			allowAddChildren = prototype.allowAddChildren;
 			allowRemoveChildren = prototype.allowRemoveChildren;
 			clipChildren = prototype.clipChildren;
