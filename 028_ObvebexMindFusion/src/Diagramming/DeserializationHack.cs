@@ -26,9 +26,9 @@ namespace Obvebex.MindFusion.Diagramming
 			if (loaded != null)
 			{
 				Type invokedType = loaded.GetType(typeName, false);
-				if (!invokedType.IsSerializable)
+				if (invokedType != null && !invokedType.IsSerializable)
 					return typeof(object);
-				else
+				else if (invokedType != null)
 					return invokedType;
 			}
 
