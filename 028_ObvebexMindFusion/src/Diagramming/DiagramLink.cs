@@ -5746,12 +5746,12 @@ namespace Obvebex.MindFusion.Diagramming
                 EndPoint = destConnectionPoint.GetInitialPoint();
                 if (!orgnConnectionPoint.NodesIntersect(destConnectionPoint))
                 {
-                    if (originAnchor != -1)
+                    if (originAnchor == -1)
                         StartPoint = orgnConnectionPoint.GetIntersection(StartPoint, EndPoint);
                     EndPoint = destConnectionPoint.GetIntersection(EndPoint, StartPoint);
                 }
                 int nearest = -1;
-                if (originAnchor != -1)
+                if (originAnchor == -1)
                 {
                     StartPoint = orgnConnectionPoint.NearestAnchorPoint(StartPoint, ref nearest);
                     SetOrgnAnchor(nearest);
