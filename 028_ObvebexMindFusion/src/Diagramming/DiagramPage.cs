@@ -54,7 +54,7 @@ namespace Obvebex.MindFusion.Diagramming
 			// Marker read back by LoadCustomProperties; the writes below must stay in this order
 			// to match the reads there.
 			writer.Write(12346);
-			writer.Write(title);
+			writer.Write(title ?? "");
 			context.SaveImage(icon);
 			context.SaveColor(titleColor);
 		}
