@@ -208,6 +208,13 @@ internal  class GeneratePathVisitor : Obvebex.MindFusion.Vsx.GeometryVisitor
         double dx = lastX - x1;
         double dy = lastY - y1;
         double d = angle1;
+        if (d == 0)
+        {
+            Path.AddLine(pt1, pt2);
+            lastX = x1;
+            lastY = y1;
+            return;
+        }
 
         double dd = Math.Sqrt(dx * dx + dy * dy);
         // This gives the radius from the chord length c and the bulge d: r = (4d² + c²) / 8|d|.
@@ -277,6 +284,9 @@ internal  class GeneratePathVisitor : Obvebex.MindFusion.Vsx.GeometryVisitor
         pts.Add(lastPt);
 
         Path.AddLines(pts.ToArray());
+
+        lastX = MeasureUnit.Inch.Convert(x, mu);
+        lastY = MeasureUnit.Inch.Convert(y, mu);
     }
 
     #endregion
