@@ -348,7 +348,8 @@ namespace Obvebex.MindFusion.Diagramming
 
 					// Scales by the ratio of the new to the old size. For example, an outline 40
 					// wide fitted to bounds 80 wide has its x coordinates doubled.
-					t.Scale(Bounds.Width / thisBounds.Width, Bounds.Height / thisBounds.Height);
+					t.Scale(thisBounds.Width > 0 ? Bounds.Width / thisBounds.Width : 1f,
+						thisBounds.Height > 0 ? Bounds.Height / thisBounds.Height : 1f);
 					t.TransformPoints(transformed);
 					// The outline is re-measured after scaling so the translation lines up its
 					// top-left corner with Bounds.
