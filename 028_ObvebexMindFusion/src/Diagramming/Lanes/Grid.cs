@@ -720,12 +720,16 @@ namespace Obvebex.MindFusion.Diagramming.Lanes
 					columnHeader.HeaderAdded += OnColumnHeaderAdded;
 					columnHeader.HeaderRemoved += OnColumnHeaderRemoved;
 					columnHeader.HeaderSizeChanged += OnHeaderSizeChanged;
+					columnHeader.HeaderWidthChanged += OnColumnHeaderWidthChanged;
+					columnHeader.HeaderHeightChanged += OnColumnHeaderHeightChanged;
 					break;
 				case 2:
 					rowHeader = obj as MasterHeader;
 					rowHeader.HeaderAdded += OnRowHeaderAdded;
 					rowHeader.HeaderRemoved += OnRowHeaderRemoved;
 					rowHeader.HeaderSizeChanged += OnHeaderSizeChanged;
+					rowHeader.HeaderWidthChanged += OnRowHeaderWidthChanged;
+					rowHeader.HeaderHeightChanged += OnRowHeaderHeightChanged;
 					break;
 				case 3:
 					cells = obj as CellMatrix;
