@@ -351,6 +351,7 @@ namespace Obvebex.MindFusion.Diagramming.Lanes
 							float width = subheader.Width - remains;
 							if(width < minWidth)
 								width = minWidth;
+							remains -= subheader.Width - width;
 							subheader.SetWidthNoNotify(width);
 						}
 					}
@@ -434,6 +435,7 @@ namespace Obvebex.MindFusion.Diagramming.Lanes
 							float height = subheader.Height - remains;
 							if(height < minHeight)
 								height = minHeight;
+							remains -= subheader.Height - height;
 							subheader.SetHeightNoNotify(height);
 						}
 					}
