@@ -208,28 +208,31 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Sync(asynchronous: false, options, animations: animations);
 
 				int animationsRunning = animations.Count;
+				System.Action partComplete = () =>
+				{
+					foreach (AbstractFCLink flink in subgraph.Links)
+					{
+						// Links are updated only after all node animations of the part
+						// complete, so they follow the final node positions.
+						flink.Update(dx, dy);
+					}
+
+					if (--subgraphsRunning == 0)
+					{
+						SyncDiagramFinalize();
+						// In the animated path EndArrange is called here rather than by
+						// the caller, because it must wait for the animations to end.
+						EndArrange();
+					}
+				};
+				// A part with no animations completes at once.
+				if (animationsRunning == 0)
+					partComplete();
 				animations.ForEach(a => {
 					a.AnimationComplete += (s, e) =>
 					{
-						// A part with no animations never counts down, so if any part yields no
-						// animations, finalization and EndArrange do not run.
 						if (--animationsRunning == 0)
-						{
-							foreach (AbstractFCLink flink in subgraph.Links)
-							{
-								// Links are updated only after all node animations of the part
-								// complete, so they follow the final node positions.
-								flink.Update(dx, dy);
-							}
-
-							if (--subgraphsRunning == 0)
-							{
-								SyncDiagramFinalize();
-								// In the animated path EndArrange is called here rather than by
-								// the caller, because it must wait for the animations to end.
-								EndArrange();
-							}
-						}
+							partComplete();
 					};
 					a.Start();
 				});
@@ -306,6 +309,12 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			StartLayout(diagram);
 			_graph = BuildGraph(_diagram, items);
 
+			if (!await Task.Run(() => BeginArrangeGraphs()))
+			{
+				EndLayout(_diagram);
+				return false;
+			}
+
 			await Task.Run(() => ArrangeGraphs());
 
 			SyncDiagram(dx, dy);
@@ -317,9 +326,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 		private void ArrangeGraphs()
         {
-			// The result of BeginArrangeGraphs is not checked on this path, so iterations run even
-			// if a part fails to begin.
-			BeginArrangeGraphs();
+			// The caller runs BeginArrangeGraphs and checks its result before this runs.
 			IterateGraphs(0, _info.IterationsPerStage * _info.Stages);
 		}
 
