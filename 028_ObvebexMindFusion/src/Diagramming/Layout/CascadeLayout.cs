@@ -197,8 +197,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
         /// <summary>
         /// Finalization waits for every animation of every part. The per-part counter fires the
         /// link update for that part, and the shared subgraphsRunning counter triggers
-        /// ArrangeDiagramFinalize once. A part whose Sync yields no animations never decrements
-        /// subgraphsRunning, so finalization would not run.
+        /// ArrangeDiagramFinalize once. A part whose Sync yields no animations updates its links
+        /// and decrements subgraphsRunning at once.
         /// </summary>
         internal override void ArrangeDiagramAnimated(Diagram diagram, FCGraph graph, IGraph[] subgraphs, AnimationOptions animationOptions, float dx, float dy)
         {
@@ -217,6 +217,15 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync(false, animationOptions, animations);
 
                 int animationsRunning = animations.Count;
+                if (animationsRunning == 0)
+                {
+                    foreach (AbstractFCLink link in subgraph.Links)
+                        link.Update(dx, dy);
+
+                    if (--subgraphsRunning == 0)
+                        ArrangeDiagramFinalize(diagram, graph, subgraphs);
+                    continue;
+                }
                 foreach (Animation animation in animations)
                 {
                     animation.AnimationComplete += new EventHandler((s, e) =>
@@ -236,6 +245,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                     animation.Start();
                 }
             }
+
+            if (subgraphs.Length == 0)
+                ArrangeDiagramFinalize(diagram, graph, subgraphs);
         }
 
         #endregion
