@@ -165,9 +165,11 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			IGraph[] subgraphs, AnimationOptions animationOptions,
 			float dx, float dy )
 		{
-			// Finalization waits for all subgraphs; a subgraph with no animations keeps this count
-			// from reaching zero.
+			// Finalization waits for all subgraphs; a subgraph with no animations counts as done
+			// at once.
 			int subgraphsRunning = subgraphs.Length;
+			if ( subgraphsRunning == 0 )
+				ArrangeDiagramFinalize( diagram, graph, subgraphs );
 			foreach ( FCGraph subgraph in subgraphs )
 			{
 				List<Animation> animations = new List<Animation>();
@@ -176,11 +178,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 				int animationsRunning = animations.Count;
 
-				foreach ( Animation animation in animations )
-				{
-					animation.AnimationComplete += ( s, e ) =>
-						{
-							if ( --animationsRunning == 0 )
+				System.Action subgraphDone = () =>
 							{
 								foreach ( AbstractFCLink link in subgraph.Links )
 								{
@@ -198,7 +196,17 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								{
 									ArrangeDiagramFinalize( diagram, graph, subgraphs );
 								}
-							}
+							};
+
+				if ( animationsRunning == 0 )
+					subgraphDone();
+
+				foreach ( Animation animation in animations )
+				{
+					animation.AnimationComplete += ( s, e ) =>
+						{
+							if ( --animationsRunning == 0 )
+								subgraphDone();
 						};
 					animation.Start();
         }
