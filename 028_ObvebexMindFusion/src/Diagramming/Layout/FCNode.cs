@@ -651,7 +651,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 		{
 			get
 			{
-				return _node.Frozen;
+				return _node != null && _node.Frozen;
 			}
 		}
 
