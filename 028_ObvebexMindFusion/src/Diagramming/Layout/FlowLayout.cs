@@ -240,7 +240,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 }
             }
 
-            if (ord_cnt < gra.Nodes.Count)
+            if (ord_cnt == 1 && ord_cnt < gra.Nodes.Count)
             {
                 foreach (FCNode node in gra.Nodes)
                 {
