@@ -129,7 +129,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                     PointCollection lcp = l.ControlPoints;
                     // Reads the last two control points, so the link must have at least two. A
                     // single-segment link already has exactly two.
-                    bool xEqual = lcp[lcp.Count - 1] == lcp[lcp.Count - 2];
+                    bool xEqual = Math.Abs(lcp[lcp.Count - 1].X - lcp[lcp.Count - 2].X) <= 0.00001;
 
                     UpdateLinkAnchoring(l, true, xEqual);
                     CascadingLinkShape.UpdateRelatedToEndPoints(l, yEqual);
@@ -373,11 +373,13 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
         internal override void ArrangeDiagramAnimated(Diagram diagram, FCGraph graph, Obvebex.MindFusion.Layout.IGraph[] subgraphs, AnimationOptions animationOptions, float dx, float dy)
         {
-            // Counts subgraphs still animating. Finalize runs only when the last one finishes. If
-            // there are no subgraphs, or a subgraph yields no animations, the count never reaches
-            // zero and the layout does not end.
+            // Counts subgraphs still animating. Finalize runs only when the last one finishes. A
+            // subgraph that yields no animations is completed at once, and with no subgraphs
+            // finalize runs immediately.
             int subgraphsRunning = subgraphs.Length;
             Dictionary<DiagramLink, bool> wasCascading = new Dictionary<DiagramLink, bool>();
+            if (subgraphsRunning == 0)
+                ArrangeDiagramFinalize(diagram, graph, subgraphs, wasCascading);
 
             foreach (FCGraph subgraph in subgraphs)
             {
@@ -388,15 +390,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
                 int animationsRunning = animations.Count;
 
-                foreach (Animation a in animations)
+                System.Action subgraphDone = () =>
                 {
-                    // The handler captures the per-subgraph counter and the shared dictionary. It
-                    // assumes completion events arrive one at a time, because the counters are
-                    // decremented without locking.
-                    a.AnimationComplete += (s, e) =>
-                    {
-                        if (--animationsRunning == 0)
-                        {
                             foreach (AbstractFCLink link in subgraph.Links)
                             {
                                 DiagramLink l = link.Owner as DiagramLink;
@@ -420,7 +415,20 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                             {
                                 ArrangeDiagramFinalize(diagram, graph, subgraphs, wasCascading);
                             }
-                        }
+                };
+
+                if (animationsRunning == 0)
+                    subgraphDone();
+
+                foreach (Animation a in animations)
+                {
+                    // The handler captures the per-subgraph counter and the shared dictionary. It
+                    // assumes completion events arrive one at a time, because the counters are
+                    // decremented without locking.
+                    a.AnimationComplete += (s, e) =>
+                    {
+                        if (--animationsRunning == 0)
+                            subgraphDone();
                     };
                     
                     a.Start();
