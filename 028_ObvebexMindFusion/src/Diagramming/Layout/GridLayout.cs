@@ -166,9 +166,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 													AnimationOptions animationOptions,
 													float dx, float dy)
 		{
-			// Counts down once per subgraph, when that subgraph's last animation finishes.
-			// Finalization runs when it reaches zero.
-			int subgraphsRunning = subgraphs.Length;
+			// Counts down once per subgraph, when that subgraph's last animation finishes, and
+			// once more after the loop. Finalization runs when it reaches zero.
+			int subgraphsRunning = subgraphs.Length + 1;
 			foreach (FCGraph subgraph in subgraphs)
 			{
 				List<Animation> animations = new List<Animation>();
@@ -176,8 +176,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, animations);
 
-				// If a subgraph produces no animations, its handler never fires, subgraphsRunning
-				// never reaches zero, and ArrangeDiagramFinalize is not called.
+				// A subgraph that produces no animations has no handler to fire, so it is
+				// counted down right after the loop below.
 				int animationsRunning = animations.Count;				
 				
 				foreach (var animation in animations)
@@ -203,6 +203,20 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 					animation.Start();
 				}
+
+				if (animations.Count == 0)
+				{
+					foreach (AbstractFCLink link in subgraph.Links)
+					{
+						link.Update(dx, dy);
+					}
+					--subgraphsRunning;
+				}
+			}
+
+			if (--subgraphsRunning == 0)
+			{
+				ArrangeDiagramFinalize(diagram, graph, subgraphs);
 			}
 		}
 
