@@ -931,8 +931,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 		/// <summary>
 		/// Copies results keyed by layout nodes and links onto their diagram owners; an item
-		/// missing from the source is left out. Dummy items have no owner and may be stored under a
-		/// null key.
+		/// missing from the source is left out. Dummy items have no owner and are left out as
+		/// well.
 		/// </summary>
 		internal void Add(
 			Obvebex.MindFusion.Layout.LayeredLayoutStatistics original,
@@ -940,6 +940,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 		{
 			foreach (AbstractFCNode fcNode in graph.Nodes)
 			{
+				if (fcNode.Owner as DiagramNode == null)
+					continue; // dummy node
 				if (original.NodeLayerIndices.ContainsKey(fcNode))
 					nodeLayerIndices[fcNode.Owner as DiagramNode] =
 						original.NodeLayerIndices[fcNode];
@@ -950,6 +952,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 			foreach (AbstractFCLink fcLink in graph.Links)
 			{
+				if (fcLink.Owner as DiagramLink == null)
+					continue; // dummy link
 				if (original.LinkLayerCount.ContainsKey(fcLink))
 					linkLayerCount[fcLink.Owner as DiagramLink] =
 						original.LinkLayerCount[fcLink];
