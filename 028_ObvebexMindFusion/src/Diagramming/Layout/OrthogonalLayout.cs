@@ -123,9 +123,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				// to the execution of ArrangeDiagramFinalize method.
 				int animationsRunning = tracking.Count;
 
-				foreach (Animation a in tracking)
-				{
-					a.AnimationComplete +=
+				EventHandler onComplete =
 						new EventHandler(
 							delegate(object s, EventArgs e)
 							{
@@ -152,9 +150,21 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								}
 							});
 
+				foreach (Animation a in tracking)
+				{
+					a.AnimationComplete += onComplete;
 					a.Start();
 				}
+
+				if (tracking.Count == 0)
+				{
+					animationsRunning = 1;
+					onComplete(null, EventArgs.Empty);
+				}
 			}
+
+			if (subgraphs.Length == 0)
+				ArrangeDiagramFinalize(diagram, graph, subgraphs);
 		}
 
 		private Obvebex.MindFusion.Layout.OrthogonalLayout CreateLayout()
