@@ -244,6 +244,11 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             // Counts the pending subgraphs; finalization runs once, after the last subgraph's
             // animations complete.
             int subgraphsRunning = rootMap.Keys.Count;
+            if ( subgraphsRunning == 0 )
+            {
+                ArrangeDiagramFinalize( diagram );
+                return;
+            }
 			foreach ( FCGraph subgraph in rootMap.Keys )
             {
                 List<Animation> animations = new List<Animation>();
@@ -253,6 +258,25 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync( false, animationOptions, animations );
 
                 int animationsRunning = animations.Count;
+
+                if ( animationsRunning == 0 )
+                {
+                    foreach ( AbstractFCLink link in subgraph.Links )
+                    {
+                        DiagramLink dLink = link.Owner as DiagramLink;
+                        if ( dLink != null )
+                        {
+                            dLink.Shape = LinkShape.Polyline;
+                            dLink.SegmentCount = 1;
+                        }
+                        link.Update( dx, dy );
+                    }
+                    if ( --subgraphsRunning == 0 )
+                    {
+                        ArrangeDiagramFinalize( diagram );
+                    }
+                    continue;
+                }
 
                 foreach ( Animation animation in animations )
                 {
@@ -272,8 +296,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                                 }
                                 link.Update( dx, dy );
                             }
-                            // If a subgraph produced no animations, its handler never runs, so
-                            // this counter never reaches zero and finalization never happens.
+                            // Finalization runs once the last pending subgraph has finished.
                             if ( --subgraphsRunning == 0 )
                             {
                                 ArrangeDiagramFinalize( diagram );
