@@ -292,9 +292,14 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
         private void SyncDiagramAnimated(AnimationOptions options, float dx, float dy)
         {
-            // Same countdown as in AnnealLayout. A part that produces no animations blocks
-            // finalization.
+            // Same countdown as in AnnealLayout. A part that produces no animations, or no part
+            // at all, finishes at once.
             int subgraphsRunning = _subgraphs.Length;
+            if (subgraphsRunning == 0)
+            {
+                SyncDiagramFinalize();
+                EndArrange();
+            }
             foreach (FCGraph subgraph in _subgraphs)
             {
                 var animations = new List<Animation>();
@@ -302,6 +307,17 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync(asynchronous: false, options, animations: animations);
 
                 int animationsRunning = animations.Count;
+                if (animationsRunning == 0)
+                {
+                    foreach (AbstractFCLink flink in subgraph.Links)
+                        flink.Update(dx, dy);
+                    if (--subgraphsRunning == 0)
+                    {
+                        SyncDiagramFinalize();
+                        EndArrange();
+                    }
+                    continue;
+                }
                 animations.ForEach(a => {
                     a.AnimationComplete += (s,e) =>
                     {
@@ -387,8 +403,14 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             StartLayout(_diagram);
             _graph = BuildGraph(_diagram, items);
 
-            // The result of BeginArrangeGraphs is not checked on this path.
-            await Task.Run(() => ArrangeGraphs());
+            // The layout stops here if any part fails to begin.
+            bool began = await Task.Run(() => BeginArrangeGraphs());
+            if (!began)
+            {
+                EndLayout(_diagram);
+                return false;
+            }
+            await Task.Run(() => IterateGraphs(1, _info.IterationCount));
 
             SyncDiagram(dx, dy);
 
