@@ -82,6 +82,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 		private void ArrangeDiagramFinalize(Diagram diagram, FCGraph graph)
 		{
+			// Apply any lane grid changes queued during an asynchronous run.
+			gridAdapter.ApplySize();
 			// Update the anchoring of the links after the nodes have been arranged. This will
 			// connect the links to the proper endpoints in the arranged diagram nodes.
 			foreach (AbstractFCLink l in graph.Links)
@@ -122,6 +124,13 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			// all animations in the collection must have stopped prior
 			// to the execution of ArrangeDiagramFinalize method.
 			int animationsRunning = tracking.Count;
+			if (animationsRunning == 0)
+			{
+				foreach (AbstractFCLink l in graph.Links)
+					l.Update(dx, dy);
+				ArrangeDiagramFinalize(diagram, graph);
+				return;
+			}
 
 			// All handlers share the captured counter. Only the handler that brings it to zero
 			// updates the links and finalizes, so finalization runs once, after the last
