@@ -90,8 +90,13 @@ namespace Obvebex.MindFusion.Diagramming.Layout
         internal override void ArrangeDiagramAnimated(Diagram diagram, FCGraph graph, Obvebex.MindFusion.Layout.IGraph[] subgraphs, AnimationOptions animationOptions, float dx, float dy)
         {
             // Counts subgraphs still animating. EndLayout runs only after the last subgraph's
-            // final animation. A subgraph with no animations leaves the layout unfinished.
+            // final animation. A subgraph with no animations finishes at once.
             int subgraphsRunning = subgraphs.Length;
+            if (subgraphsRunning == 0)
+            {
+                ProcessRegisteredObjects();
+                EndLayout(diagram);
+            }
 
             foreach (FCGraph subgraph in subgraphs)
             {
@@ -101,6 +106,34 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync(false, animationOptions, animations);
 
                 int animationsRunning = animations.Count;
+                System.Action subgraphComplete = () =>
+                {
+                    foreach (AbstractFCLink link in subgraph.Links)
+                    {
+                        DiagramLink l = link.Owner as DiagramLink;
+                        if (l != null && !l.IsReflexive())
+                        {
+                            // In the animated path only this subgraph's links are
+                            // reshaped, unlike the immediate path, which reshapes every
+                            // diagram link.
+                            l.AutoRoute = false;
+                            l.Shape = LinkShape.Bezier;
+                            l.SegmentCount = 1;
+                        }
+
+                        link.Update(dx, dy);
+                    }
+
+                    if (--subgraphsRunning == 0)
+                    {
+                        ProcessRegisteredObjects();
+                        EndLayout(diagram);
+                    }
+                };
+
+                if (animationsRunning == 0)
+                    subgraphComplete();
+
                 foreach (Animation a in animations)
                 {
                     // Counters are captured per subgraph and decremented without locking, so
@@ -108,29 +141,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                     a.AnimationComplete += (s, e) =>
                     {
                         if (--animationsRunning == 0)
-                        {
-                            foreach (AbstractFCLink link in subgraph.Links)
-                            {
-                                DiagramLink l = link.Owner as DiagramLink;
-                                if (l != null && !l.IsReflexive())
-                                {
-                                    // In the animated path only this subgraph's links are
-                                    // reshaped, unlike the immediate path, which reshapes every
-                                    // diagram link.
-                                    l.AutoRoute = false;
-                                    l.Shape = LinkShape.Bezier;
-                                    l.SegmentCount = 1;
-                                }
-
-                                link.Update(dx, dy);
-                            }
-
-                            if (--subgraphsRunning == 0)
-                            {
-                                ProcessRegisteredObjects();
-                                EndLayout(diagram);
-                            }
-                        }
+                            subgraphComplete();
                     };
                     
                     a.Start();
