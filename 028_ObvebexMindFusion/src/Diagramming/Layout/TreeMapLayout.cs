@@ -96,9 +96,27 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             graph.Offset = new PointF( dx, dy );
             graph.Sync( true, animationOptions, animations );
 
-                // Cleanup and EndLayout run only from the last animation's handler; if no
-                // animations are created, the layout is never ended.
+                // Cleanup and EndLayout run from the last animation's handler, or at once
+                // when no animations are created.
                 int animationsRunning = animations.Count;
+
+                if ( animationsRunning == 0 )
+                {
+                    foreach ( AbstractFCLink link in graph.Links )
+                    {
+                        link.Update( dx, dy );
+                    }
+
+                    foreach ( AbstractFCNode node in graph.Nodes )
+                    {
+                        if ( node.Owner is ContainerNode )
+                            node.Traits.Remove(TreeMapLayoutTraits.HeaderSize);
+                    }
+
+                    ProcessRegisteredObjects();
+
+                    EndLayout( diagram );
+                }
 
                 foreach ( Animation animation in animations )
                 {
