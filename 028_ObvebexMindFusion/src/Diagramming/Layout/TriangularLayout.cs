@@ -126,11 +126,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 				// all animations in the collection must have stopped prior
 				// to the execution of ArrangeDiagramFinalize method.
-				int animationsRunning = tracking.Count;
+				int animationsRunning = Math.Max(tracking.Count, 1);
 
-				foreach (Animation a in tracking)
-				{
-					a.AnimationComplete +=
+				EventHandler onComplete =
 						new EventHandler(
 							delegate(object s, EventArgs e)
 							{
@@ -159,9 +157,19 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								}
 							});
 
+				foreach (Animation a in tracking)
+				{
+					a.AnimationComplete += onComplete;
 					a.Start();
 				}
+
+				// A part without animations is completed at once.
+				if (tracking.Count == 0)
+					onComplete(this, EventArgs.Empty);
 			}
+
+			if (subgraphs.Length == 0)
+				ArrangeDiagramFinalize(diagram, graph, subgraphs);
 		}
 
 		private Obvebex.MindFusion.Layout.TriangularLayout CreateLayout()
