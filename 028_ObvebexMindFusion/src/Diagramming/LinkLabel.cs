@@ -214,9 +214,8 @@ namespace Obvebex.MindFusion.Diagramming
                 pos += segLen;
             }
 
-            // A factor of 1 or more, or a zero-length polyline, falls through to the first point
-            // rather than the last.
-            return segments[0];
+            // A factor of 1 or more, or a zero-length polyline, falls through to the last point.
+            return segments[segments.Count - 1];
         }
 
         private float Length(IList<PointF> segments)
