@@ -220,10 +220,10 @@ namespace Obvebex.MindFusion.Diagramming.Manipulators
 			{
 				if (this.item == null) return;
 				if (this.IsFocused == value) return;
-				// Focus changes are ignored for disabled or non-focusable manipulators, so
-				// removing focus then also does nothing.
-				if (!this.isEnabled) return;
-				if (!this.focusable) return;
+				// Focus cannot be given to disabled or non-focusable manipulators, but it can
+				// always be removed.
+				if (value && !this.isEnabled) return;
+				if (value && !this.focusable) return;
 
 				if (value) this.item.Parent.FocusedManipulator = this;
 				else this.item.Parent.FocusedManipulator = null;
@@ -241,8 +241,7 @@ namespace Obvebex.MindFusion.Diagramming.Manipulators
 			{
 				if (this.focusable == value) return;
 				this.focusable = value;
-				// Turning off Focusable does not clear existing focus, because the setter ignores
-				// changes once focusable is false.
+				// Turning off Focusable clears existing focus.
 				if (!this.focusable && this.IsFocused)
 					this.IsFocused = false;
 			}
