@@ -608,7 +608,8 @@ namespace Obvebex.MindFusion.Diagramming
             {
                 SolidBrush b = (currentBrush != null) ? currentBrush : new SolidBrush(currentFillColor);
                 Graphics.FillPolygon(b, pointsArray);
-                b.Dispose();
+                if (b != currentBrush)
+                    b.Dispose();
             }
         }
 
