@@ -53,6 +53,7 @@ namespace Obvebex.MindFusion.Diagramming
 			horizontalAlign = StringAlignment.Center;
 			verticalAlign = StringAlignment.Center;
 			relativeTo = RelativeToNode.Center;
+			index = 8;
 		}
 
 		/// <summary>
