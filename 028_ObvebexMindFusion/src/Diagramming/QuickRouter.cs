@@ -167,10 +167,12 @@ namespace Obvebex.MindFusion.Diagramming
                             double requiredInterval = Math.Min(interval, (neighbors.Count - 1) * 3 * mm);
                             double space = requiredInterval / (neighbors.Count - 1);
                             // The group stays centered on its old position when the first member
-                            // lands at least one space past the lane start. Otherwise it is
+                            // lands at least one space past the lane start and the last member at
+                            // least one space before the lane end. Otherwise it is
                             // centered in the lane; e.g. original 2 in the example above gives
                             // 15.5 to 24.5.
-                            double curPos = (originalPosition - requiredInterval / 2 >= start + space) ? 
+                            double curPos = (originalPosition - requiredInterval / 2 >= start + space &&
+                                    originalPosition + requiredInterval / 2 <= end - space) ? 
                                     originalPosition - requiredInterval / 2 :
                                     center - requiredInterval / 2;
                             foreach (Segment neighbor in neighbors)
