@@ -206,7 +206,7 @@ namespace Obvebex.MindFusion.Diagramming
 		/// with the diagram's BackColor.
 		/// </summary>
 		/// <value>A boolean value. Default value is true.</value>
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		[Description("Enables or disables filling the printed pages with the diagram's BackColor.")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool EnableBackground
@@ -226,7 +226,7 @@ namespace Obvebex.MindFusion.Diagramming
 		/// of the diagram will be printed.
 		/// </summary>
 		/// <value>A boolean value. Default value is true.</value>
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		[Description("Enables or disables printing the diagram background image.")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool EnableBackgroundImage
@@ -303,7 +303,7 @@ namespace Obvebex.MindFusion.Diagramming
 		/// Gets or sets a value that indicates whether Control Hosts will be printed.
 		/// </summary>
 		/// <value>A boolean value. Default value is false.</value>
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		[Description("Enables or disables the execution of custom painting code for ControlHost nodes when printing.")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool PaintControls
