@@ -169,13 +169,13 @@ namespace Obvebex.MindFusion.Diagramming
 		public Object Clone()
 		{
 			// Elements, brush and pen are each cloned, so the copy shares none of them with the
-			// original. This throws if elements, brush or pen is null.
+			// original. This throws if elements is null.
 			ElementTemplate[] cloneElements = new ElementTemplate[this.elements.Length];
 			for (int e = 0; e < elements.GetLength(0); e++)
 				cloneElements[e] = elements[e].Clone() as ElementTemplate;
 
-			MindFusion.Drawing.Brush cloneBrush   = brush.Clone() as MindFusion.Drawing.Brush;
-			MindFusion.Drawing.Pen   clonePen     = pen.Clone() as MindFusion.Drawing.Pen;
+			MindFusion.Drawing.Brush cloneBrush   = brush != null ? brush.Clone() as MindFusion.Drawing.Brush : null;
+			MindFusion.Drawing.Pen   clonePen     = pen != null ? pen.Clone() as MindFusion.Drawing.Pen : null;
 			ShapeDecoration cloned = new ShapeDecoration(cloneElements, cloneBrush, this.fillMode, clonePen);
 
             return cloned;
