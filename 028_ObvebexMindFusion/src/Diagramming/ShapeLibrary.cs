@@ -70,8 +70,8 @@ namespace Obvebex.MindFusion.Diagramming
 			// The format version is written as an attribute of the root shapes element.
 			shapes.SetAttribute("version", FileFormatVersion.ToString());
 
-			// This throws if the library was created with no shapes, because shapes is null.
-			foreach(Shape s in this.shapes)
+			// A library created with no shapes is saved with an empty shapes element.
+			foreach(Shape s in this.shapes ?? new Shape[0])
 			{
 				XmlElement e = ctx.AddChildElement("shape", shapes);
 				s.SaveToXml(e, ctx);
@@ -151,10 +151,13 @@ namespace Obvebex.MindFusion.Diagramming
 
             List<Shape> shapeList = new List<Shape>();
 
-			// Every child is cast to XmlElement. A comment or a text node between shape elements
-			// throws InvalidCastException.
-			foreach(XmlElement e in shapes.ChildNodes)
+			// Only element children are loaded. A comment or a text node between shape elements
+			// is skipped.
+			foreach(XmlNode n in shapes.ChildNodes)
 			{
+				XmlElement e = n as XmlElement;
+				if (e == null)
+					continue;
 				Shape s = new Shape(null, FillMode.Winding);
 				s.LoadFromXml(e, ctx);
 
