@@ -975,13 +975,13 @@ namespace Obvebex.MindFusion.Diagramming
                 PointF p1 = points[index + 1];
                 PointF p2 = points[index + 2];
 
-                Vector v1 = new Vector(p0, p1);
+                Vector v1 = new Vector(p1, p0);
                 if (v1.Length > 0)
                 {
                     v1.Normalize();
                     v1 *= cornerRadius;
                 }
-                Vector v2 = new Vector(p2, p1);
+                Vector v2 = new Vector(p1, p2);
                 if (v2.Length > 0)
                 {
                     v2.Normalize();
