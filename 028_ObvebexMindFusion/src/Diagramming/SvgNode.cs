@@ -141,7 +141,7 @@ namespace Obvebex.MindFusion.Diagramming
 			// Write order must match LoadFrom: svg, then alignment, then URL.
 			context.SaveSvg(content);
 			writer.Write((int)contentAlign);
-			writer.Write(svgUrl);
+			writer.Write(svgUrl ?? "");
 		}
 
 		/// <summary>
