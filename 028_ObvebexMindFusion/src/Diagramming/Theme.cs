@@ -265,10 +265,10 @@ namespace Obvebex.MindFusion.Diagramming
 				RegisterStyle(typeof(ContainerNode), containerStyle);
 			}
 
-			if (obj.GetValue("freeFormStyle") != null)
+			if (obj.GetValue("freeformStyle") != null)
 			{
 				FreeFormNodeStyle freeFormStyle = new FreeFormNodeStyle();
-				context.ReadStyle(obj["freeFormStyle"], freeFormStyle);
+				context.ReadStyle(obj["freeformStyle"], freeFormStyle);
 				RegisterStyle(typeof(FreeFormNode), freeFormStyle);
 			}
 
