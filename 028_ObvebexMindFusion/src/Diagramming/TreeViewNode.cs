@@ -84,9 +84,12 @@ namespace Obvebex.MindFusion.Diagramming
 				rootItems.Add(new TreeViewItem(i));
 
 			captionHeight = prototype.captionHeight;
-			Scrollable = prototype.Scrollable;
+			SetScrollable(prototype.Scrollable);
 			enableStyledText = prototype.enableStyledText;
 			shape = prototype.shape;
+			connectionStyle = prototype.connectionStyle;
+			image = prototype.image;
+			showLines = prototype.showLines;
 			txOptions = new Obvebex.MindFusion.Text.LayoutOptions();
 			textPadding = new Thickness(0);
 		}
