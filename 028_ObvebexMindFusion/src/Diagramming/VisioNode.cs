@@ -81,6 +81,7 @@ namespace Obvebex.MindFusion.Diagramming
 
 				// Visio shapes are drawn upside down and we have to adjust cache specifically each time.
 				float center = target.Y + target.Height / 2;
+				Drawing2D.GraphicsState flipState = graphics.Save();
 				// Flips about the horizontal center line: with Y = 10 and Height = 20, center = 20
 				// and a point at y = 15 maps to y = 25.
 				graphics.TranslateTransform(0, center);
@@ -92,6 +93,7 @@ namespace Obvebex.MindFusion.Diagramming
 				{
 					DrawShape(graphics, options, shape, target);
 				}
+				graphics.Restore(flipState);
 			}
 
 			// Text is drawn only when the scale is above 1.
