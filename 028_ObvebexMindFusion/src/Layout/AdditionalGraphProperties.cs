@@ -148,8 +148,8 @@ namespace Obvebex.MindFusion.Layout
 			_maxY = bounds.Bottom;
 			_minY = bounds.Y;
 
-			_commonHeight = 0;
-			_commonWidth = 0;
+			_commonHeight = bounds.Height;
+			_commonWidth = bounds.Width;
 			_minNodeDistance = 0d;
 			_objects = objects;
 
@@ -383,6 +383,7 @@ namespace Obvebex.MindFusion.Layout
 										continue;
 
 									ArrayList mdmEmptyList = (ArrayList)entry.Value;
+									bool entryReplaced = false;
 									if (mdmEmptyList.Contains(mdmBounds))
 									{
 										foreach (RectangleF newBounds in emptySpaces)
@@ -402,6 +403,7 @@ namespace Obvebex.MindFusion.Layout
 												{
 													mdmEmptyList.Add(newBounds);
 													needToDeleteEntry = true;
+													entryReplaced = true;
 													ArrayList ittemList;
 													if (shortHt.Contains(newBounds))
 														ittemList = (ArrayList)shortHt[newBounds];
@@ -419,7 +421,7 @@ namespace Obvebex.MindFusion.Layout
 										// The replaced rectangle is dropped from the shape's list
 										// only when at least one new strip took its place, so the
 										// list never loses coverage without a substitute.
-										if (needToDeleteEntry)
+										if (entryReplaced)
 										{
 											mdmEmptyList.Remove(mdmBounds);
 											if (itemList[h] is INode)
