@@ -275,7 +275,7 @@ namespace Obvebex.MindFusion.Layout
                         SetLinkProp(l, arr);
 
                         /* másodlagos törése */
-                        if ((_tensor.TakeCrrntXVctr(d, out arrAboveDst) && IsCrossed(l, arrAboveDst.NodeArray)))
+                        if (_tensor.TakeCrrntXVctr(d, out arrAboveDst))
                         {
                             INodeInfoArray arrDstBellowOrg;
                             if (IsCrossed(l, arrAboveDst.NodeArray)
@@ -384,7 +384,7 @@ namespace Obvebex.MindFusion.Layout
                                     fl = o.Bounds.Left;
                                 arr = new ArrayList();
                                 arr.Add(new PointF(fl, o.Center.Y));
-                                arr.Add(new PointF(o.Center.X, o.Center.Y));
+                                arr.Add(new PointF(d.Center.X, o.Center.Y));
                                 arr.Add(new PointF(d.Center.X, d.Bounds.Bottom));
                             }
                         }
@@ -417,7 +417,7 @@ namespace Obvebex.MindFusion.Layout
                                     fl = o.Bounds.Left;
                                 arr = new ArrayList();
                                 arr.Add(new PointF(fl, o.Center.Y));
-                                arr.Add(new PointF(o.Center.X, o.Center.Y));
+                                arr.Add(new PointF(d.Center.X, o.Center.Y));
                                 arr.Add(new PointF(d.Center.X, d.Bounds.Top));
                             }
                         }
@@ -1129,8 +1129,8 @@ namespace Obvebex.MindFusion.Layout
             else if (
                 (orderingRule == PreferredRules.ConnectorRules.ToString() && l.Traits.Contains(FlowLayoutTraits.LogicID) &&
                 flowRules.GetLayoutRule(l.Traits[FlowLayoutTraits.LogicID].ToString(), out ord) &&
-                (OrderDirection)ord == OrderDirection.Rightward) ||
-                (OrderDirection)ord == OrderDirection.Upward ||
+                ((OrderDirection)ord == OrderDirection.Rightward ||
+                (OrderDirection)ord == OrderDirection.Upward)) ||
                 (orderingRule != PreferredRules.ConnectorRules.ToString() || (orderingRule == PreferredRules.ConnectorRules.ToString() &&
                  l.Traits.Contains(FlowLayoutTraits.LogicID) && !flowRules.GetLayoutRule(l.Traits[FlowLayoutTraits.LogicID].ToString(), out ord))))
             {
@@ -1329,9 +1329,9 @@ namespace Obvebex.MindFusion.Layout
                 else
                     destination = d.Bounds.Right;
                 
-                // Offset is half the span from o's left to d's right, e.g. left 0, right 200 gives
-                // 100 from o's right edge.
-                float dX = (d.Bounds.Right - o.Bounds.Left) / 2;
+                // Offset is half the gap from o's right to d's left, e.g. right 100, left 160 gives
+                // 30 from o's right edge.
+                float dX = (d.Bounds.Left - o.Bounds.Right) / 2;
                 PointF Pt1 = new PointF(origin, origin1);
                 PointF Pt2 = new PointF(origin + dX, origin1);
                 PointF Pt3 = new PointF(origin + dX, destination1);
