@@ -192,9 +192,9 @@ namespace Obvebex.MindFusion.Layout
             // quarter of the node size so the loop has visible width.
             if (l.Origin == l.Destination && pt1 == pt7)
             {
-                // Top and bottom are compared here as strings; elsewhere the bottom side is named
+                // Top and bottom are compared here as strings; the bottom side is named
                 // "Down".
-                if (origPos == "Top" || origPos == "Bottom")
+                if (origPos == "Top" || origPos == "Down")
                 {
                     float offset = l.Origin.Bounds.Width / 4;
                     float minX = Math.Max(l.Origin.Bounds.Left, emptySpaceOrg.Left);
