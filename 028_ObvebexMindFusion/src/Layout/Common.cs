@@ -380,16 +380,17 @@ namespace Obvebex.MindFusion.Layout
 			{
 				obj_arr = obj as ArrayList;
 				// The node is expanded only when at least one LEVEL_NEXT node is not yet
-				// collected. Otherwise the recursion stops here, which keeps cycles from running
+				// collected and can be added. Otherwise the recursion stops here, which keeps cycles from running
 				// forever.
 				int c = obj_arr.Count;
 				foreach(INode nd in obj_arr)
-					if(allCnnctd.Contains( nd ) )
+					if(allCnnctd.Contains( nd ) || (obj = nd.Traits[FlowLayoutTraits.LogicID]) == null
+					   || BorderNodes.Contains( obj.ToString()) )
 						c--;
 				if(c == 0)
 					return allCnnctd;
-				// The count above also counts border nodes, so a root whose unseen next nodes are
-				// all border nodes still recurses into them without adding them.
+				// The count above skips border nodes and nodes with no LogicID, so a root whose
+				// unseen next nodes are all such nodes is not expanded.
 				foreach(INode nd in obj_arr)
 					if((obj = nd.Traits[FlowLayoutTraits.LogicID]) != null)
 						if( !BorderNodes.Contains( obj.ToString()) )
