@@ -25,8 +25,8 @@ namespace Obvebex.MindFusion.Layout
 		
 		/// <summary>
 		/// Shares its key with NodeRules.MainConnectorOrientation. The setter stores a
-		/// SimpleOrientation, not a bool, so the getter's bool test fails on those values and it
-		/// returns true.
+		/// SimpleOrientation, not a bool, so the getter maps LeftToRight back to false and
+		/// returns true otherwise.
 		/// </summary>
 		public bool HorizontalBendOrientation
 		{
@@ -38,6 +38,8 @@ namespace Obvebex.MindFusion.Layout
 				{
 					if (obj is bool)
 						return (bool)obj;
+					else if (obj is SimpleOrientation)
+						return (SimpleOrientation)obj != SimpleOrientation.LeftToRight;
 					else 
 						return true;
 				}
