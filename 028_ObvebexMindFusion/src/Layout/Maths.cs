@@ -454,7 +454,7 @@ namespace Obvebex.MindFusion.Layout
 
             else
             {
-                _x = (float)Math.Sqrt((double)(distance * distance / (lc + 1)));
+                _x = (float)Math.Sqrt((double)(distance * distance / (1 + lc * lc)));
                 _y = lc * _x; 
             }
 
