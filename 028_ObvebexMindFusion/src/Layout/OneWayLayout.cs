@@ -235,7 +235,7 @@ internal class OneWayLayout
           }
 
         // refine..
-        for (int i = 1; i < oj.Count - 1; i++)
+        for (int i = 1; i * 3 + 3 < oi.Count; i++)
           {
           int j = i * 3;
           PointF ppt = (PointF)oi[j - 3];
