@@ -857,7 +857,7 @@ namespace Obvebex.MindFusion.Layout
 			_strtSubGroupNodeType_ls = strtSubGroupNodeType_ls;
 			_endSubGroupNodeType_ls = endSubGroupNodeType_ls;
 			_mainConnector = mainConnector;
-			_mainCnnctrOrntn = mainConnectorOrdrDrctn;
+			MainConnectorOrientation = mainConnectorOrdrDrctn;
 			// The property setters are bypassed here, so the start, end and connector values set
 			// by these constructors are not entered as rules. Only the orientation and the
 			// defaults are added.
