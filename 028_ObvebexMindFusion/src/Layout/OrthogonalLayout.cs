@@ -67,7 +67,7 @@ internal class OrthogonalLayout
       Graphs.Point gridPt = grid.VertexPoints[vertex];
       Graphs.PointF pos = grid.GetPosition(gridPt);
       // Only the centre is moved; the node keeps its size.
-      node.Center = new PointF(pos.X, pos.Y);
+      node.Center = new PointF(pos.X + info.Margins.Width, pos.Y + info.Margins.Height);
       }
 
     foreach (Edge edge in graph.Edges)
@@ -84,7 +84,7 @@ internal class OrthogonalLayout
 
         // Repeated grid points are skipped so the link has no zero length segments.
         if (i == 0 || !pathPts[i].Equals(pathPts[i - 1]))
-          pathPts0.Add(new PointF(pt.X, pt.Y));
+          pathPts0.Add(new PointF(pt.X + info.Margins.Width, pt.Y + info.Margins.Height));
         }
 
       link.Points.Clear();
