@@ -29,13 +29,15 @@ namespace Obvebex.MindFusion.Common.WinForms
             using (System.IO.Stream stream = assembly.GetManifestResourceStream("Obvebex.MindFusion.Common.WinForms.FolderClosed24.png"))
             {
                 if (stream != null)
-                    this.closedFolderIcon = System.Drawing.Image.FromStream(stream);
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                        this.closedFolderIcon = new System.Drawing.Bitmap(image);
             }
 
             using (System.IO.Stream stream = assembly.GetManifestResourceStream("Obvebex.MindFusion.Common.WinForms.FolderOpen24.png"))
             {
                 if (stream != null)
-                    this.openFolderIcon = System.Drawing.Image.FromStream(stream);
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                        this.openFolderIcon = new System.Drawing.Bitmap(image);
             }
 
             // Populate has already given nodes ImageIndex 0 (closed) or 1 (open). These indexes
