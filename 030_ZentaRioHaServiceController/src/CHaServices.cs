@@ -254,17 +254,24 @@ namespace ZentaRio.HaServiceController
                     {
                         if (cWinAPI.FileExists(sHomeBinDir + "\\" + sDllFile))
                         {
-                            oSrv = (CHaSrv)GetAddOnSrv(sHomeBinDir + "\\" + sDllFile, sProgID);
+                            oSrv = GetAddOnSrv(sHomeBinDir + "\\" + sDllFile, sProgID) as CHaSrv;
                         }
                         else
                         {
                             Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
-                            oSrv = (CHaSrv)GetAddOnSrv(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) + "\\VALLEMEX Soft Shared\\ZentaRio\\" + sDllFile, sProgID);
+                            oSrv = GetAddOnSrv(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) + "\\VALLEMEX Soft Shared\\ZentaRio\\" + sDllFile, sProgID) as CHaSrv;
                         }
 
                         if (oSrv != null)
                         {
-                            bTmp = oSrv.Init(m_oSrvMgr);
+                            try
+                            {
+                                bTmp = oSrv.Init(m_oSrvMgr);
+                            }
+                            catch (Exception ex)
+                            {
+                                System.Diagnostics.Trace.WriteLine("Error initializing Add On: " + sProgID + " " + ex.ToString());
+                            }
                         }
 
                         // This also covers the case where the type could not be created and oSrv
