@@ -45,7 +45,7 @@ namespace ZentaRio.PluginDatasource {
 
     private static FieldType MapFieldType(string columnType)
     {
-      switch (columnType)
+      switch (columnType.StartsWith("DECIMAL") ? "DECIMAL" : columnType)
       {
         case "BOOLEAN":
         case "TINYINT":
@@ -127,7 +127,7 @@ namespace ZentaRio.PluginDatasource {
       }
       catch
       {
-        return null;
+        throw;
       }
     }
 
