@@ -16,8 +16,8 @@ namespace Obvebex.MindFusion.Vsx
         /// </summary>
         private IFormulaEvaluator evaluator;
         /// <summary>
-        /// Caches the evaluated Checked value; it stays set after InvalidateFormulas, which only
-        /// touches the raw formula.
+        /// Caches the evaluated Checked value; InvalidateFormulas clears it along with the raw
+        /// formula.
         /// </summary>
         private object @checked;
         private object invisible;
@@ -155,6 +155,8 @@ namespace Obvebex.MindFusion.Vsx
                 ((Formula)checkedRaw).Invalidate();
             if (invisibleRaw is Formula)
                 ((Formula)invisibleRaw).Invalidate();
+            @checked = null;
+            invisible = null;
         }
 
         /// <summary>
