@@ -49,8 +49,8 @@ namespace Obvebex.MindFusion.Vsx
                 return;
 
             B = Math.Sqrt(b);
-            // If B equals y1, then B²−y1² is zero in the next step.
-            if (Math.Abs(B - y1) < 1e-08)
+            // If B equals |y1|, then B²−y1² is zero in the next step.
+            if (Math.Abs(B - Math.Abs(y1)) < 1e-08)
             {
                 B = double.NaN;
                 return;
