@@ -66,12 +66,12 @@ namespace Obvebex.MindFusion.Vsx
 
 				// Two or fewer values means at most one point, so no scaling is applied.
 				if (this.coordinates.Length <= 2)
-					return;
+					goto visit;
 
 				int xType, yType;
 				if (!int.TryParse(arr[0], NumberStyles.Any, invariantCulture, out xType) ||
 					!int.TryParse(arr[1], NumberStyles.Any, invariantCulture, out yType))
-					return;
+					goto visit;
 
 				// A type of 0 means the axis is relative to the shape size, and any other value
 				// keeps it absolute. For example, with Width 2 and xType 0, an x of 0.5 becomes
@@ -98,6 +98,7 @@ namespace Obvebex.MindFusion.Vsx
 			}
 
 			// This is reached with null coordinates only when the cached array was never built.
+			visit:
 			geometryVisitor.PolylineTo(X, Y, this.coordinates);
 		}
 		
