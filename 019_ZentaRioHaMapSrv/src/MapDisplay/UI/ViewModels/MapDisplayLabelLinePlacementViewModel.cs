@@ -21,10 +21,14 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
     public class MapDisplayLabelLinePlacementViewModel : ViewModelBase
     {
         private LabelSetting _originLabelSetting;
+        private int? _originLinePlaceOption;
+        private double? _originYOffset;
 
         public MapDisplayLabelLinePlacementViewModel(LabelSetting labelSetting)
         {
             this.LabelSetting = labelSetting;
+            _originLinePlaceOption = labelSetting?.LinePlaceOption;
+            _originYOffset = labelSetting?.YOffset;
         }
 
         public LabelSetting LabelSetting
@@ -94,6 +98,11 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
         [Command]
         public void CancelPlacement(object parameter)
         {
+            if (_originLinePlaceOption.HasValue && LabelSetting != null)
+            {
+                LabelSetting.LinePlaceOption = _originLinePlaceOption.Value;
+                LabelSetting.YOffset = _originYOffset.Value;
+            }
             (parameter as Window).DialogResult = false;
             (parameter as Window).Close();
         }
