@@ -1296,7 +1296,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
         /// </summary>
         protected virtual async Task<bool> UpdateFlowDiretionLayer(MapTheme theme, StandardSubTheme subTheme)
         {
-            Map map = MapView.Active.Map;
+            Map map = MapView.Active?.Map;
             if(map == null) return false;
 
             if(CHaOutputControl.Instance.GetActiveOutputIndex() < 0 || CHaOutputControl.Instance.GetActiveTimeIndex() < 0) return false;
