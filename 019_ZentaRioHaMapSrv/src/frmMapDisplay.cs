@@ -1298,6 +1298,7 @@ namespace ZentaRio.HaMapSrv
                 if (null != pSym)
                 {
                     ArcGIS.Desktop.Mapping.SymbolStyleItem? si = null;
+                    System.Drawing.Bitmap bmp = null;
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                     {
                         si = new ArcGIS.Desktop.Mapping.SymbolStyleItem()
@@ -1307,8 +1308,9 @@ namespace ZentaRio.HaMapSrv
                             PatchWidth = picSymbol.Width
                         };
 
-                        picSymbol.Image = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
+                        bmp = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
                     });
+                    picSymbol.Image = bmp;
                 }
 
                 int[]? nPresetsColorresu = null;
@@ -2616,6 +2618,7 @@ namespace ZentaRio.HaMapSrv
             if (pSym != null)
             {
                 ArcGIS.Desktop.Mapping.SymbolStyleItem? si = null;
+                System.Drawing.Bitmap bmp = null;
                 await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                 {
                     si = new ArcGIS.Desktop.Mapping.SymbolStyleItem()
@@ -2625,8 +2628,9 @@ namespace ZentaRio.HaMapSrv
                         PatchWidth = picSymbol.Width
                     };
 
-                    picSymbol.Image = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
+                    bmp = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
                 });
+                picSymbol.Image = bmp;
             }
         }
 
