@@ -2865,7 +2865,7 @@ namespace ZentaRio.HaMapSrv
                     else
                     {
                         R = i - 1;
-                        dPriorValue = Convert.ToDouble(spd.Cells[R, C].Text);
+                        dPriorValue = oStrHandle.Str2Dbl(spd.Cells[R, C].Text);
                         R = i;
                         C = (int)SpreadFile.ColumnFile.Label;
                         if (R == rowEnd)
