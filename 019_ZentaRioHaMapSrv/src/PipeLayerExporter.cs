@@ -56,10 +56,9 @@ namespace ZentaRio.HaMapSrv
                 pLyr = CHaModelBaseSrv.Instance.GetLayerByElmType(MapView.Active.Map, (int)ObveBexDef.Hydraulic_Elements.ObvebexLIBLINK, string.Empty) as FeatureLayer;
                 return await QueuedTask.Run(async () =>
                 {
-                    // Reprojection is skipped when the layer is already in WGS84, but the cursor
-                    // still reads "Pipe_reproject" below, so that shapefile must already exist in
-                    // the export folder in that case.
-                    if (pLyr.GetSpatialReference() != null && pLyr.GetSpatialReference() != SpatialReferences.WGS84)
+                    // The layer is always projected to WGS84 into "Pipe_reproject", which the
+                    // cursor reads below, so that shapefile is current for this export.
+                    if (pLyr.GetSpatialReference() != null)
                     {
                         sLayerFile = CHaPrjSrv.GetPrjDBPath() + @"\Map\Map.gdb" + @"\Pipe";
                         sReprojectLayerName = Path.GetDirectoryName(exportFile) + @"\Pipe_reproject.shp";
