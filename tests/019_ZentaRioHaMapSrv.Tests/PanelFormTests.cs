@@ -131,6 +131,26 @@ public class PanelFormTests
     }
 
     [Fact]
+    public async Task TheReviewManagerListsTheRulesTheReviewRunsItself()
+    {
+        await MakeProject();
+        // The review rules in the field order the review manager reads (as AddInTestHost.MakeTables makes them): two that
+        // the review code runs itself (execution type 1) around one of another type.
+        Host.CreateTable(new Obvebex.DataAccess.HnTableInfo(), Host.Dir, "MRRULE.DBF", "ID:C:20,DESCRIPT:C:200,TURNOFF:L:1,EXECTYPE:N:4:0,WARNLEVEL:N:4:0,"
+            + string.Concat(Enumerable.Range(6, 9).Select(i => "RESERVED" + i + ":C:20,"))
+            + "EXLOWER:L:1,EXLOWERVAL:N:20:9,EXUPPER:L:1,EXUPPERVAL:N:20:9,EMITTEMPER:L:1,EMITTERVAL:N:20:9,PIPETEMPER:L:1,PIPEVAL:N:20:9,LANGCODE:N:4:0");
+        foreach (var (id, type) in new[] { ("ER-2001", 1), ("ER-3001", 2), ("ER-2112", 1) })
+            Host.AddRecord(Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(120), "ID", id, "DESCRIPT", "Rule " + id, "TURNOFF", false, "EXECTYPE", type,
+                "WARNLEVEL", 1, "EXLOWER", false, "EXUPPER", false, "EMITTEMPER", false, "PIPETEMPER", false, "LANGCODE", 0);
+
+        using var frm = new frmReviewManager();
+        Assert.True(frm.Init(0, CHaMapSrv.Instance.MapSettings), Host.Messages.Text);
+        var rules = Host.Find<FarPoint.Win.Spread.FpSpread>(Host.Show(frm), "fpSpd").ActiveSheet;
+        Assert.Equal(new[] { ("ER-2001", "Rule ER-2001"), ("ER-2112", "Rule ER-2112") },
+            Enumerable.Range(0, rules.RowCount).Select(r => (rules.Cells[r, 1].Text, rules.Cells[r, 2].Text)));
+    }
+
+    [Fact]
     public async Task SymbolFormsShowTheSymbolTheyAreGiven()
     {
         await MakeProject();
