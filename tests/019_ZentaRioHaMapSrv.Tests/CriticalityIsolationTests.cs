@@ -52,4 +52,32 @@ public class CriticalityIsolationTests
             Assert.Equal(new[] { "0", "1", "1", "1", "1", "0", "0" }, links.Select(x => l[x.Item1].boundary));
         }
     }
+
+    [Fact]
+    public async Task ALinkWithAnEndAtNoNodeDoesNotStopTheTrace()
+    {
+        await Host.Project();
+        var gdb = Path.Combine(Host.Dir, "Module", "Criticality", "Work.gdb");
+
+        // J1 -P1- V1 -P2- J2 -P3- (an end with no node nearby, whose node ID the spatial join leaves empty).
+        var nodes = new[] { ("J1", 0, "0"), ("V1", 100, "1"), ("J2", 200, "0") };
+        var links = new[] { ("P1", "J1", "V1", 0, 100), ("P2", "V1", "J2", 100, 200), ("P3", "J2", "", 200, 300) };
+        await Host.FeatureClass(gdb, "NodeEx", GeometryType.Point, new[] { "ExNodeID", "Boundary", "IsolationAreaID" },
+            nodes.Select(n => new object[] { Host.Pt(n.Item2, 0), n.Item1, n.Item3 }).ToArray());
+        await Host.FeatureClass(gdb, "LinkEx", GeometryType.Polyline, new[] { "ExLinkID", "FromNodeID", "ToNodeID", "Boundary", "IsolationAreaID" },
+            links.Select(l => new object[] { PolylineBuilderEx.CreatePolyline(new[] { Host.Pt(l.Item4, 0), Host.Pt(l.Item5, 0) }, Host.Sr), l.Item1, l.Item2, l.Item3 }).ToArray());
+
+        var srv = CHaSrvCriticalityAnalysis.Instance;
+        Assert.True(await srv.InitializeGeospatialAnalysis());
+        Assert.True(await srv.TraceIsolationArea(gdb, "NodeEx", "LinkEx"));
+
+        using (var g = await CHaProGeoDBSrv.GetGeodatabase(gdb))
+        {
+            // The valve still splits the pipe into two areas.
+            var n = Read(g, "NodeEx", "ExNodeID");
+            Assert.Equal(new[] { "IA-1", null, "IA-2" }, nodes.Select(x => n[x.Item1].area));
+            var l = Read(g, "LinkEx", "ExLinkID");
+            Assert.Equal(new[] { "IA-1", "IA-2" }, new[] { "P1", "P2" }.Select(id => l[id].area));
+        }
+    }
 }
