@@ -131,8 +131,10 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             }
 
             // Finalization runs once, when the last animation of the last part completes. A part
-            // with no animations would keep subgraphsRunning above zero.
+            // with no animations, or no part at all, finishes at once.
             int subgraphsRunning = subgraphs.Length;
+            if (subgraphsRunning == 0)
+                ArrangeDiagramFinalize(diagram, graph, subgraphs);
             foreach (FCGraph subgraph in subgraphs)
             {
                 List<Animation> animations = new List<Animation>();
@@ -140,6 +142,15 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync(false, animationOptions, animations);
 
                 int animationsRunning = animations.Count;
+                if (animationsRunning == 0)
+                {
+                    foreach (AbstractFCLink link in subgraph.Links)
+                        link.Update(dx, dy);
+
+                    if (--subgraphsRunning == 0)
+                        ArrangeDiagramFinalize(diagram, graph, subgraphs);
+                    continue;
+                }
                 foreach (Animation animation in animations)
                 {
                     animation.AnimationComplete += new EventHandler((s,e) =>
