@@ -280,6 +280,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             }
 
             int subgraphsRunning = subgraphs.Length;
+            if (subgraphsRunning == 0)
+                ArrangeDiagramFinalize(diagram, graph, subgraphs);
             foreach (FCGraph subgraph in subgraphs)
             {
                 List<Animation> animations = new List<Animation>();
@@ -287,6 +289,15 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Sync(false, animationOptions, animations);
 
                 int animationsRunning = animations.Count;
+                if (animationsRunning == 0)
+                {
+                    foreach (AbstractFCLink link in subgraph.Links)
+                        link.Update(dx, dy);
+
+                    if (--subgraphsRunning == 0)
+                        ArrangeDiagramFinalize(diagram, graph, subgraphs);
+                    continue;
+                }
                 foreach (Animation animation in animations)
                 {
                     animation.AnimationComplete += new EventHandler((s, e) =>
