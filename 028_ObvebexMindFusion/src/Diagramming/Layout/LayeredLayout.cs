@@ -226,6 +226,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			// use a two phase commit approach for the animation.
 
 			int subgraphsRunning = subgraphs.Length;
+			if (subgraphsRunning == 0)
+				ArrangeDiagramFinalize(diagram, graph, subgraphs);
 			foreach (FCGraph subgraph in subgraphs)
 			{
 				List<Animation> animations =
@@ -234,17 +236,10 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, animations);
 
-				// Counts the animations still running in this subgraph. If Sync returns no
-				// animations, no handler is attached and finalization never runs.
+				// Counts the animations still running in this subgraph. A subgraph with no
+				// animations is done at once.
 				int animationsRunning = animations.Count;
-				foreach (Animation animation in animations)
-				{
-					animation.AnimationComplete +=
-						(s, e) =>
-						{
-							// Only the last animation of a subgraph to finish sets that subgraph's
-							// link paths.
-							if (--animationsRunning == 0)
+				System.Action subgraphDone = () =>
 							{
 								foreach (AbstractFCLink fcLink in subgraph.Links)
 								{
@@ -265,7 +260,20 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								{
 									ArrangeDiagramFinalize(diagram, graph, subgraphs);
 								}
-							}
+							};
+
+				if (animationsRunning == 0)
+					subgraphDone();
+
+				foreach (Animation animation in animations)
+				{
+					animation.AnimationComplete +=
+						(s, e) =>
+						{
+							// Only the last animation of a subgraph to finish sets that subgraph's
+							// link paths.
+							if (--animationsRunning == 0)
+								subgraphDone();
 						};
 
 					animation.Start();
