@@ -185,6 +185,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             // Finalization covers all subgraphs together and only starts after the last one's
             // animations end.
             int subgraphsRunning = subgraphs.Length;
+            if ( subgraphsRunning == 0 )
+                ArrangeDiagramFinalize( diagram, graph, subgraphs );
             foreach ( FCGraph subgraph in subgraphs )
             {
                 List<Animation> animations = new List<Animation>();
@@ -193,13 +195,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
                 int animationsRunning = animations.Count;
 
-                foreach ( Animation animation in animations )
-                {
-                    animation.AnimationComplete += ( s, e ) =>
-                        {
-                            // Shape and Dynamic are reset only for this subgraph's links, and only
-                            // after all of its animations have completed.
-                            if ( --animationsRunning == 0 )
+                // Shape and Dynamic are reset only for this subgraph's links, and only after all
+                // of its animations have completed, or at once when it has none.
+                System.Action subgraphDone = () =>
                             {
                                 foreach ( AbstractFCLink link in subgraph.Links )
                                 {
@@ -216,7 +214,17 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                                 {
 									ArrangeDiagramFinalize( diagram, graph, subgraphs );
                                 }
-                            }
+                            };
+
+                if ( animationsRunning == 0 )
+                    subgraphDone();
+
+                foreach ( Animation animation in animations )
+                {
+                    animation.AnimationComplete += ( s, e ) =>
+                        {
+                            if ( --animationsRunning == 0 )
+                                subgraphDone();
                         };
                     animation.Start();
                 }
