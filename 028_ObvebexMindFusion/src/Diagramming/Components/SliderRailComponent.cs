@@ -88,9 +88,10 @@ namespace Obvebex.MindFusion.Diagramming.Components
             availableSpace.Y = 0;
             availableSpace = GetAdjustedBounds(availableSpace);
 
-            // Value is clamped into the range, so the fraction is 0..1 as long as maximum differs
-            // from minimum. With minimum 0, maximum 100 and value 25, the fraction is 0.25.
-            float percentage = (value - minimum) / (maximum - minimum);
+            // Value is clamped into the range, so the fraction is 0..1. With minimum 0, maximum 100
+            // and value 25, the fraction is 0.25. Equal minimum and maximum place the thumb at the
+            // start of the rail.
+            float percentage = maximum != minimum ? (value - minimum) / (maximum - minimum) : 0;
             
             float x = availableSpace.X + availableSpace.Width * percentage;
             thumb.Bounds = new RectangleF(x - thumb.Width / 2, availableSpace.Y + availableSpace.Height / 2- thumb.Height / 2, 
