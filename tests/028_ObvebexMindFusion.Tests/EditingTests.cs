@@ -32,5 +32,25 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             edit.OnKeyDown(Key.Z, Key.Control);
             Assert.Equal("abcd", edit.Text);
         }
+
+        [Fact]
+        public void NumericEditReadsATypedDotAsTheDecimalPointInAGermanCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var edit = Hosted(new NumericEditComponent());
+                edit.Text = "";
+                foreach (char c in "1.5")
+                    edit.OnKeyPress(c);
+                edit.OnKeyDown(Key.Enter, Key.None);
+                Assert.Equal(1.5f, edit.Value);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
