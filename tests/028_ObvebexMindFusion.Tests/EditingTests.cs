@@ -52,5 +52,24 @@ namespace Obvebex.MindFusion.Diagramming.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void NarrowedLaneColumnKeepsTheWidthAskedForAcrossFixedSubColumns()
+        {
+            var grid = new Diagram().LaneGrid;
+            var stage = new Lanes.Header("Stage");
+            grid.ColumnHeaders.Add(stage);
+            var plan = new Lanes.Header("Plan") { ResizeType = Lanes.ResizeType.Fixed };
+            var build = new Lanes.Header("Build") { ResizeType = Lanes.ResizeType.Fixed };
+            stage.SubHeaders.Add(plan);
+            stage.SubHeaders.Add(build);
+            plan.Width = 50;
+            build.Width = 50;
+
+            stage.Width = 80;
+
+            Assert.Equal(80, plan.Width + build.Width, 3);
+            Assert.Equal(50, plan.Width, 3);
+        }
     }
 }
