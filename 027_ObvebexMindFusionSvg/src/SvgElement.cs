@@ -1121,11 +1121,11 @@ namespace Obvebex.MindFusion.Svg
 
 			R = SvgHelper.LengthToFloat(xmlElement.GetAttribute("r") == string.Empty ? "50%" : xmlElement.GetAttribute("r"));
 
-			// A missing focal point falls back to the centre; the centre is written back as text
-			// and parsed again, so this assumes ToString output that LengthToFloat reads.
-			FX = SvgHelper.LengthToFloat(xmlElement.GetAttribute("fx") == string.Empty ? tempCx.ToString() : xmlElement.GetAttribute("fx"));
+			// A missing focal point falls back to the centre; the centre is written back as
+			// invariant text, which LengthToFloat reads.
+			FX = SvgHelper.LengthToFloat(xmlElement.GetAttribute("fx") == string.Empty ? tempCx.ToString(System.Globalization.CultureInfo.InvariantCulture) : xmlElement.GetAttribute("fx"));
 
-			FY = SvgHelper.LengthToFloat(xmlElement.GetAttribute("fy") == string.Empty ? tempCy.ToString() : xmlElement.GetAttribute("fy"));
+			FY = SvgHelper.LengthToFloat(xmlElement.GetAttribute("fy") == string.Empty ? tempCy.ToString(System.Globalization.CultureInfo.InvariantCulture) : xmlElement.GetAttribute("fy"));
 
 			// Unlike the base class, no default is applied here, so an absent attribute leaves
 			// GradientUnits empty.
