@@ -343,7 +343,7 @@ namespace Obvebex.MindFusion.Svg
                 }
                 else if (parent is SvgMarker)
                 {
-                    ((SvgMarker)parent).Path.AddPath(clone.Path, true);
+                    ((SvgMarker)parent).Path.AddPath(clone.Path, false);
                     if (!parent.Visible)
                         clone.Visible = false;
                 }
