@@ -64,6 +64,7 @@ namespace Obvebex.MindFusion.Svg
          }
          // The path is cloned so the copy does not share the original's GraphicsPath.
          retValue.Path = (GraphicsPath)this.Path.Clone();
+         retValue.xml = this.xml;
          return retValue;
       }
 

@@ -56,6 +56,7 @@ namespace Obvebex.MindFusion.Svg
          // copy does not carry the original's transforms.
          retValue.Path = (GraphicsPath)InitPath.Clone();
          retValue.TransformCommands = new ArrayList();
+         retValue.xml = this.xml;
          return retValue;
       }
 

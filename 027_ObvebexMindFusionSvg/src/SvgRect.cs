@@ -129,6 +129,7 @@ namespace Obvebex.MindFusion.Svg
             p.SetValue(retValue,p.GetValue(this,null),null);
          }
          retValue.Path = (GraphicsPath)this.Path.Clone();
+         retValue.xml = this.xml;
          return retValue;
       }
 
