@@ -997,7 +997,9 @@ namespace Obvebex.MindFusion.Svg
 
 				foreach (String s in propStrings)
 				{
-					styleValues.Add(s.Split(':')[0], s.Split(':')[1]);
+					if (s.IndexOf(':') < 0)
+						continue;
+					styleValues[s.Split(':')[0]] = s.Split(':')[1];
 				}
 
 				foreach (string key in styleValues.Keys)
