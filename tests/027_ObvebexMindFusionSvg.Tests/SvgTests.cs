@@ -62,5 +62,31 @@ namespace Obvebex.MindFusion.Svg.Tests
             Assert.InRange(hull.Min(p => p.Y), 29, 31);
             Assert.InRange(hull.Max(p => p.Y), 49, 51);
         }
+
+        [Fact]
+        public void StyleSheetRuleWrittenOverSeveralLinesIsApplied()
+        {
+            using (var bitmap = Render("<style>\n.pipe {\n  fill: #ff0000;\n}\n</style>" +
+                "<rect class=\"pipe\" x=\"20\" y=\"20\" width=\"40\" height=\"40\"/>"))
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
+        }
+
+        private static Bitmap Render(string body)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
+            File.WriteAllText(path, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100\" height=\"100\">" + body + "</svg>");
+            var content = new SvgContent();
+            content.Parse(path);
+            File.Delete(path);
+
+            var bitmap = new Bitmap(100, 100);
+            using (var g = Graphics.FromImage(bitmap))
+            using (IGraphics graphics = new GdiGraphics(g))
+            {
+                graphics.Clear(Color.White);
+                content.Draw(graphics, new RectangleF(0, 0, 100, 100));
+            }
+            return bitmap;
+        }
     }
 }
