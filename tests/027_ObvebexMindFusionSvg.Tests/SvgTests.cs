@@ -71,6 +71,20 @@ namespace Obvebex.MindFusion.Svg.Tests
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
         }
 
+        [Fact]
+        public void ReflectedLinearGradientIsPainted()
+        {
+            using (var bitmap = Render("<defs><linearGradient id=\"g\" x1=\"0\" y1=\"0\" x2=\"0.5\" y2=\"0\" spreadMethod=\"reflect\">" +
+                "<stop offset=\"0\" stop-color=\"#ff0000\"/><stop offset=\"1\" stop-color=\"#0000ff\"/></linearGradient></defs>" +
+                "<rect fill=\"url(#g)\" x=\"0\" y=\"0\" width=\"100\" height=\"100\"/>"))
+            {
+                // Red at both ends, blue in the middle where the gradient turns back.
+                Assert.True(bitmap.GetPixel(2, 50).R > 200);
+                Assert.True(bitmap.GetPixel(49, 50).B > 200);
+                Assert.True(bitmap.GetPixel(97, 50).R > 200);
+            }
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
