@@ -85,6 +85,14 @@ namespace Obvebex.MindFusion.Svg.Tests
             }
         }
 
+        [Fact]
+        public void SubpathAfterCloseStartsFromTheClosedSubpathsStart()
+        {
+            // After z the current point is back at 10,10, so m0,50 starts the second triangle at 10,60.
+            using (var bitmap = Render("<path d=\"M10,10 L90,10 L90,40 z m0,50 l80,0 l0,30 z\" fill=\"#000000\"/>"))
+                Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 70).ToArgb());
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
