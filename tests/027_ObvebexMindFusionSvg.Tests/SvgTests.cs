@@ -93,6 +93,20 @@ namespace Obvebex.MindFusion.Svg.Tests
                 Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 70).ToArgb());
         }
 
+        [Fact]
+        public void ImageDrawnFromASourceRectangleIsWrittenAtItsDestination()
+        {
+            using (var svg = new SvgGraphics(new SizeF(200, 100), GraphicsUnit.Pixel, 1))
+            using (var image = new Bitmap(20, 20))
+            {
+                svg.DrawImage(image, new RectangleF(100, 50, 40, 40), new RectangleF(0, 0, 20, 20), GraphicsUnit.Pixel);
+                var node = (XmlElement)svg.XmlDocument.GetElementsByTagName("image")[0];
+                Assert.Equal("100", node.GetAttribute("x"));
+                Assert.Equal("50", node.GetAttribute("y"));
+                Assert.Equal("40", node.GetAttribute("width"));
+            }
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
