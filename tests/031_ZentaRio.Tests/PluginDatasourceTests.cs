@@ -47,7 +47,7 @@ public class PluginDatasourceTests
 		Assert.True(cursor.MoveNext());
 		Assert.False(cursor.MoveNext());
 		Assert.Null(cursor.GetCurrentRow());
-		Assert.Null(table.Search(new QueryFilter { WhereClause = "NoSuchField = 1" }));
+		Assert.ThrowsAny<Exception>(() => table.Search(new QueryFilter { WhereClause = "NoSuchField = 1" }));
 		source.Close();
 	}
 }
