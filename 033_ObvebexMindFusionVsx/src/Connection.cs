@@ -126,7 +126,7 @@ namespace Obvebex.MindFusion.Vsx
             yLocal = null;
         }
         /// <summary>
-        /// The cached x and y fields are kept; only the raw formulas are invalidated.
+        /// Clears the cached x and y fields along with the raw formulas.
         /// </summary>
         internal void InvalidateFormulas()
         {
@@ -134,6 +134,8 @@ namespace Obvebex.MindFusion.Vsx
                 ((Formula)xRaw).Invalidate();
             if (yRaw is Formula)
                 ((Formula)yRaw).Invalidate();
+            x = null;
+            y = null;
         }
 
         /// <summary>

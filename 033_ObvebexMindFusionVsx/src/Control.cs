@@ -125,7 +125,7 @@ namespace Obvebex.MindFusion.Vsx
             yLocal = null;
         }
         /// <summary>
-        /// Cached evaluated values are not reset here.
+        /// Cached evaluated values are reset here along with the raw formulas.
         /// </summary>
         internal void InvalidateFormulas()
         {
@@ -133,6 +133,8 @@ namespace Obvebex.MindFusion.Vsx
                 ((Formula)xRaw).Invalidate();
             if (yRaw is Formula)
                 ((Formula)yRaw).Invalidate();
+            x = null;
+            y = null;
         }
 
         /// <summary>
