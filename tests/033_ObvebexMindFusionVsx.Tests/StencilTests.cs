@@ -42,6 +42,8 @@ namespace Obvebex.MindFusion.Vsx.Tests
    <LocPinX F='Width*0.5'>0</LocPinX><LocPinY F='Height*0.5'>0</LocPinY><Angle F='90 deg'>0</Angle></XForm>
   <Line><LinePattern F='THEMEVAL(""LinePattern"")'>2</LinePattern></Line>
   <User NameU='Size' ID='1'><Value F='12.7 mm'>0.5</Value></User>
+  <Connection ID='1'><X F='Width*0.5'>0</X><Y F='Height'>0</Y></Connection>
+  <Act NameU='Open' ID='1'><Checked F='IF(Width>1,1,0)'>0</Checked></Act>
   <Scratch IX='0'><X F='Width*0.25'>0</X><Y F='IF(Width>0.5,Height,0)'>0</Y></Scratch>
   <Geom IX='0'><NoFill>0</NoFill><NoLine>0</NoLine><NoShow>0</NoShow>
    <MoveTo IX='1'><X F='Width*0'>0</X><Y F='Height*0'>0</Y></MoveTo>
@@ -81,6 +83,21 @@ namespace Obvebex.MindFusion.Vsx.Tests
             Assert.Equal(2, shape.LinePattern);
             Assert.False(shape.Geometries[0].NoFill);
             Assert.Equal(new[] { "M 0 0", "L 1 0", "L 0.25 0.5", "L 0 0" }, Draw(shape));
+        }
+
+        [Fact]
+        public void ConnectionPointsAndActionsFollowAResizedShape()
+        {
+            var master = Load().MastersByName["Valve"];
+            var shape = master.Shapes[0];
+            Assert.Equal(0.5, Convert.ToDouble(shape.Connections[0].X), 6);
+            Assert.Equal(0.0, Convert.ToDouble(shape.Actions["Open"].Checked), 6);
+
+            shape.Width = 4;
+            master.Invalidate();
+
+            Assert.Equal(2.0, Convert.ToDouble(shape.Connections[0].X), 6);
+            Assert.Equal(1.0, Convert.ToDouble(shape.Actions["Open"].Checked), 6);
         }
 
         [Fact]
