@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Obvebex.MindFusion.Drawing;
@@ -8,6 +9,7 @@ using Pen = Obvebex.MindFusion.Drawing.Pen;
 using SolidBrush = Obvebex.MindFusion.Drawing.SolidBrush;
 using HatchBrush = Obvebex.MindFusion.Drawing.HatchBrush;
 using LinearGradientBrush = Obvebex.MindFusion.Drawing.LinearGradientBrush;
+using TextureBrush = Obvebex.MindFusion.Drawing.TextureBrush;
 
 namespace Obvebex.MindFusion.Tests
 {
@@ -92,6 +94,21 @@ namespace Obvebex.MindFusion.Tests
             Assert.Equal(new[] { 1f, 2.5f }, pens[1].DashPattern);
             Assert.Equal(gradient, brushes[0]);
             Assert.Equal(Color.White.ToArgb(), ((LinearGradientBrush)brushes[0]).InterpolationColors.Colors[1].ToArgb());
+        }
+
+        [Fact]
+        public void BrushListKeepsItsBrushesThroughItsTypeConverter()
+        {
+            var brushes = new BrushCollection();
+            brushes.Add(new SolidBrush(Color.Red));
+            brushes.Add(new TextureBrush(null, WrapMode.TileFlipX));
+            var converter = TypeDescriptor.GetConverter(typeof(BrushCollection));
+
+            var read = (BrushCollection)converter.ConvertFromInvariantString(converter.ConvertToInvariantString(brushes));
+
+            Assert.Equal(2, read.Count);
+            Assert.Equal(Color.Red.ToArgb(), ((SolidBrush)read[0]).Color.ToArgb());
+            Assert.Equal(WrapMode.TileFlipX, ((TextureBrush)read[1]).WrapMode);
         }
 
         [Fact]
