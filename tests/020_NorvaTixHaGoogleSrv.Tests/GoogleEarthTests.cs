@@ -58,7 +58,9 @@ public class GoogleEarthTests : AddInTestHost
         var text = File.ReadAllText(kmlFile);
         Assert.Contains("<kml", text);
         Assert.EndsWith("</kml>", text.Trim());
-        Assert.Equal(3, CountOf(text, "<Placemark>"));
+        // The three elements and the pipe's information point at its middle.
+        Assert.Equal(4, CountOf(text, "<Placemark>"));
+        Assert.Equal(1, CountOf(text, "<styleUrl>#INFO_POINTS</styleUrl>"));
         Assert.Contains(">J1<", text);
         Assert.Contains(">J2<", text);
         Assert.Contains(">P1<", text);
@@ -66,6 +68,7 @@ public class GoogleEarthTests : AddInTestHost
         // Longitude, latitude, altitude: the junctions as points, the pipe from one to the other.
         Assert.Contains("-122.25,37.5,0", text);
         Assert.Contains("-122.5,37.75,0", text);
+        Assert.Contains("-122.375,37.625,0", text);
     }
 
     static int CountOf(string text, string s) => (text.Length - text.Replace(s, "").Length) / s.Length;
