@@ -74,15 +74,15 @@ namespace NorvaTix.HaAllocSrv
                         if (geometry == null || geometry.IsEmpty)
                         {
                             // Buffer distance is the search tolerance, or 10 when no map app is
-                            // available. It is passed as a map distance, not pixels.
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                            // available, turned from pixels into a map distance.
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
                         }
                         else
                         {
                             if (geometry is ArcGIS.Core.Geometry.Polygon &&
                                 ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                             {
-                                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, (double)(pTool != null ? pTool.SearchTolerancePixels : 10));
+                                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
                             }
                         }
                         var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -144,6 +144,19 @@ namespace NorvaTix.HaAllocSrv
                 return true;
             });
             
+        }
+
+        /// <summary>
+        /// Converts a screen distance in pixels at the stored click point into map units.
+        /// </summary>
+        private double PixelsToMapDistance(double pixels)
+        {
+            var pPt = m_pUpPoint as MapPoint;
+            if (pPt == null)
+                return pixels;
+            var pClient = ActiveMapView.MapToClient(pPt);
+            var pOther = ActiveMapView.ClientToMap(new System.Windows.Point(pClient.X + pixels, pClient.Y));
+            return GeometryEngine.Instance.Distance(pPt, pOther);
         }
 
         /// <summary>
