@@ -48,4 +48,33 @@ public class ServicesTests
         Assert.Equal(10, CHaSrvMgr.Instance.Services.Count);
         Assert.Equal(new[] { "could not initialize AddOn module 'No.Such.Srv'.", "could not initialize AddOn module 'Missing'." }, shown);
     }
+
+    [Fact]
+    public void AnAddOnOfAnotherTypeIsReportedAndTheAddOnsAfterItStillLoad()
+    {
+        var srv = new CHaServices();
+        srv.SwitchContext();
+        var bin = AppDomain.CurrentDomain.BaseDirectory;
+        var ini = Path.Combine(Path.GetTempPath(), "AddOns" + Guid.NewGuid().ToString("N") + ".ini");
+        var dll = Path.GetFileName(typeof(TestAddOnSrv).Assembly.Location);
+        // The first section names a class that is no service.
+        File.WriteAllText(ini, "[Other]\nRUN=TRUE\nProg ID=ServicesTests\nASMDLL=" + dll + "\n[Test]\nRUN=TRUE\nProg ID=TestAddOnSrv\nASMDLL=" + dll + "\n");
+        var shown = new List<string>();
+        using (var answer = new System.Windows.Forms.Timer { Interval = 100 })
+        {
+            answer.Tick += (s, e) =>
+            {
+                foreach (var f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    shown.Add((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f));
+                    f.Close();
+                }
+            };
+            answer.Start();
+            Assert.True(srv.InitAddOnSrv(ini, bin.TrimEnd(Path.DirectorySeparatorChar)));
+        }
+
+        Assert.IsType<TestAddOnSrv>(CHaSrvMgr.Instance.GetSrv("Test Add-On"));
+        Assert.Equal(new[] { "could not initialize AddOn module 'Other'." }, shown);
+    }
 }
