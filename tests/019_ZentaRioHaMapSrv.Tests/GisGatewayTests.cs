@@ -157,4 +157,21 @@ public class GisGatewayTests
         Assert.Contains("OK to proceed?", Host.Click(main.cmdBatchImport).Single());
         Host.Until(() => Elevations() == (10.5, 20.0, 30.0), "the batch import");
     }
+
+    /// <summary>An exchange edited in its dialog and confirmed with Enter is saved.</summary>
+    [Fact]
+    public async Task AnExchangeEditedAndConfirmedWithEnterIsSaved()
+    {
+        await MakeProject();
+        using var main = new frmGISGatewayMain();
+        Assert.True(main.Init(CHaMapSrv.Instance.SrvRenderer));
+        main.Show();
+        Host.Dialog<frmGISGatewayAddFile>(main.cmdEdit.PerformClick, frm =>
+        {
+            frm.cmdUpdateDirection.SelectedIndex = 1;
+            // Enter, as the form takes it: its accept button is clicked.
+            frm.AcceptButton.PerformClick();
+        });
+        Assert.Equal(1.0, Host.Value(32, "SURVEY", "UPDATEDR"));
+    }
 }
