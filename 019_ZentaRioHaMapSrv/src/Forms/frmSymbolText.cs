@@ -83,32 +83,37 @@ namespace ZentaRio.HaMapSrv.Forms
 
         private System.Threading.Tasks.Task SetSymbol()
         {
+            double size = new CHaStrHandle().Str2Dbl(txtTextSize.Text);
+            Color color = picTextColor.BackColor;
             return QueuedTask.Run(() =>
             {
                 if (m_pSym == null || !m_SymbolSelectForm.Initialized) return;
                 var dic = new Dictionary<string, object>
                 {
-                    { "Size", new CHaStrHandle().Str2Dbl(txtTextSize.Text) },
-                    { "Color", ColorFactory.Instance.CreateColor(picTextColor.BackColor) }
+                    { "Size", size },
+                    { "Color", ColorFactory.Instance.CreateColor(color) }
                 };
                 CHaRenderer.SetSymbol(m_pSym, dic);
             });
         }
 
-        private System.Threading.Tasks.Task UpdatePreview()
+        private async System.Threading.Tasks.Task UpdatePreview()
         {
-            return QueuedTask.Run(() =>
+            Image img = await QueuedTask.Run(() =>
             {
                 try
                 {
                     var item = new SymbolStyleItem { Symbol = m_pSym, PatchHeight = 96, PatchWidth = 96 };
                     if (item.PreviewImage != null)
-                        picTextPreview.Image = CHaRenderer.BitmapSourceToBitmap(item.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
+                        return CHaRenderer.BitmapSourceToBitmap(item.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
                 }
                 catch (Exception)
                 {
                 }
+                return null;
             });
+            if (img != null)
+                picTextPreview.Image = img;
         }
 
         private void SetControlValues()
