@@ -189,6 +189,10 @@ namespace ZentaRio.HaMapSrv.Forms
 
         private void SetSymbol(bool changeSize = true)
         {
+            Obvebex.HaTools.CHaStrHandle oStr = new Obvebex.HaTools.CHaStrHandle();
+            double dblSize = oStr.Str2Dbl(txtPntSize.Text);
+            double dblAngle = oStr.Str2Dbl(txtPntAngle.Text);
+            Color clrPnt = picPntColor.BackColor;
             ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
             {
                 if (_pSym == null)
@@ -196,15 +200,13 @@ namespace ZentaRio.HaMapSrv.Forms
                 if (!_symbolSelectForm.Initialized)
                     return;
 
-                Obvebex.HaTools.CHaStrHandle oStr = new Obvebex.HaTools.CHaStrHandle();
-
-                if (oStr.Str2Dbl(txtPntSize.Text) <= 0)
+                if (dblSize <= 0)
                     return;
 
                 var property = new Dictionary<string, object>();
-                property.Add("Angle", oStr.Str2Dbl(txtPntAngle.Text));
-                if (changeSize) property.Add("Size", oStr.Str2Dbl(txtPntSize.Text));
-                property.Add("Color", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picPntColor.BackColor));
+                property.Add("Angle", dblAngle);
+                if (changeSize) property.Add("Size", dblSize);
+                property.Add("Color", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(clrPnt));
 
                 if (_pSym is ArcGIS.Core.CIM.CIMPointSymbol && (_pSym as ArcGIS.Core.CIM.CIMPointSymbol).SymbolLayers != null &&
                      (_pSym as ArcGIS.Core.CIM.CIMPointSymbol).SymbolLayers.Count() > 0)
@@ -216,14 +218,14 @@ namespace ZentaRio.HaMapSrv.Forms
                         ArcGIS.Core.CIM.CIMSymbolLayer layer = layers[i];
                         if (layer is ArcGIS.Core.CIM.CIMVectorMarker)
                         {
-                            if (!property.ContainsKey("VecOutlineColor")) property.Add("VecOutlineColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picPntColor.BackColor));
+                            if (!property.ContainsKey("VecOutlineColor")) property.Add("VecOutlineColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(clrPnt));
                             if (!property.ContainsKey("VecOutlineFillColor")) property.Add("VecOutlineFillColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.WhiteRGB);
                             if (!property.ContainsKey("VecOutlineWidth")) property.Add("VecOutlineWidth", 0.3);
                         }
 
                         if (layer is ArcGIS.Core.CIM.CIMCharacterMarker)
                         {
-                            if (!property.ContainsKey("CharColor")) property.Add("CharColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(picPntColor.BackColor));
+                            if (!property.ContainsKey("CharColor")) property.Add("CharColor", ArcGIS.Desktop.Mapping.ColorFactory.Instance.CreateColor(clrPnt));
                         }
                     }
 
@@ -236,16 +238,18 @@ namespace ZentaRio.HaMapSrv.Forms
             });
         }
 
-        private void UpdatePreview()
+        private async Task UpdatePreview()
         {
-            ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
+            Bitmap img = null;
+            await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
             {
                 ArcGIS.Desktop.Mapping.SymbolStyleItem si = new ArcGIS.Desktop.Mapping.SymbolStyleItem { Symbol = _pSym };
                 si.PatchHeight = 96;
                 si.PatchWidth = 96;
-                picPntPreview.Image = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage) as Bitmap;
+                img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage) as Bitmap;
                 return;
             });
+            picPntPreview.Image = img;
         }
 
         private async void cmdPntEditSym_Click(object sender, EventArgs e)
@@ -278,18 +282,20 @@ namespace ZentaRio.HaMapSrv.Forms
                     var pDisplaySym = frmSymEditor.Symbol;
 
                     ArcGIS.Desktop.Mapping.SymbolStyleItem si = null;
+                    Bitmap img = null;
 
                     await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
                     {
                         si = new ArcGIS.Desktop.Mapping.SymbolStyleItem { Symbol = pDisplaySym };
                         si.PatchHeight = 96;
                         si.PatchWidth = 96;
-                        picPntPreview.Image = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage) as Bitmap;
+                        img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage) as Bitmap;
 
                         _pSym = pDisplaySym;
                         _symbolSelectForm.Symbol = _pSym;
                         return;
                     });
+                    picPntPreview.Image = img;
 
                     await SetControlValues();
                 }
