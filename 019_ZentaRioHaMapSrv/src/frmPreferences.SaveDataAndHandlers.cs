@@ -438,7 +438,7 @@ namespace ZentaRio.HaMapSrv
 
                 if (pPolygon is not null && !pPolygon.IsEmpty)
                 {
-                    ArcGIS.Desktop.Mapping.Map pMap = ArcGIS.Desktop.Mapping.MapView.Active.Map;
+                    ArcGIS.Desktop.Mapping.Map pMap = ArcGIS.Desktop.Mapping.MapView.Active?.Map;
                     if (pMap is null)
                     {
                         return;

@@ -582,7 +582,7 @@ namespace ZentaRio.HaMapSrv.Services
 
         public async Task<bool> ZoomFeature(string id, string type)
         {
-            Map map = MapView.Active.Map;
+            Map map = MapView.Active?.Map;
             if (map == null)
                 return false;
             GroupLayer displayGroupLayer = CHaLayerSrv.GetGroupLayer(map, "Hydraulic Reference", 0, null, true);
