@@ -160,14 +160,12 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
         try
         {
             // Output table updates are suppressed while the run dialog may change the active
-            // output. The flag is cleared after the try block, so it is reset even when an
-            // exception is swallowed.
+            // output. The flag is cleared in the finally block, so it is reset on every exit.
             m_oSrvOutput.m_bSkipOutputTableUpdate = true;
             await conDocWin.Default.SaveChange();
             if (CHaPrjSrv.GetPrjKey() == "")
             {
                 System.Windows.MessageBox.Show(Resources.STR_SAVE_BEFORE_RUN);
-                m_oSrvOutput.m_bSkipOutputTableUpdate = false;
                 return;
             }
 
@@ -204,10 +202,12 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
         }
         catch
         {
-            //Always toggle this flag regardless
         }
-
-        m_oSrvOutput.m_bSkipOutputTableUpdate = false;
+        finally
+        {
+            //Always toggle this flag regardless
+            m_oSrvOutput.m_bSkipOutputTableUpdate = false;
+        }
     }
 
     /// <summary>
