@@ -75,7 +75,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                 LookUpEdit editor = (LookUpEdit)view.ActiveEditor;
                 // Only point layers classified as Asset are offered for a row's layer. Model
                 // layers are fixed by InitDataSource.
-                var layers = await GetTOCLayers(esriGeometryType.esriGeometryPoint) ?? new List<TOCLayerItem>();
+                var layers = await GetTOCLayers(esriGeometryType.esriGeometryPoint);
                 editor.Properties.DataSource = layers.Where(l => l.Type == UploadLayerType.Asset);
                 editor.Properties.DisplayMember = nameof(TOCLayerItem.Name);
                 editor.Properties.ValueMember = nameof(TOCLayerItem.FullPath);
@@ -156,17 +156,17 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
         /// <summary>
         /// Lists the feature layers in the active map that match the given geometry type. Each
         /// entry gets a FullPath of "file@name" and is typed Model when its name is one of the six
-        /// network layer names, otherwise Asset. Returns null when there is no active map, no
+        /// network layer names, otherwise Asset. Returns an empty list when there is no active map, no
         /// layers or no project database path.
         /// </summary>
         private async Task<List<TOCLayerItem>> GetTOCLayers(ArcGIS.Core.CIM.esriGeometryType nShapeType)
         {
-            if (MapView.Active == null || MapView.Active.Map == null) { return null; }
+            if (MapView.Active == null || MapView.Active.Map == null) { return new List<TOCLayerItem>(); }
             Map pMap = MapView.Active.Map;
             int nLayerCount = pMap.Layers.Count;
-            if (nLayerCount < 1) { return null; }
+            if (nLayerCount < 1) { return new List<TOCLayerItem>(); }
             string sDBPath = CHaPrjSrv.Instance.DBPath;
-            if (sDBPath.Length < 1) { return null; }
+            if (sDBPath.Length < 1) { return new List<TOCLayerItem>(); }
             CHaWinAPI hWin = new CHaWinAPI();
             sDBPath = sDBPath + "\\Map\\Map.gdb";
             sDBPath = sDBPath.ToUpper();
@@ -258,8 +258,8 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
         private async Task InitLookupItems()
         {
             List<TOCLayerItem> layers = new List<TOCLayerItem>();
-            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPoint) ?? new List<TOCLayerItem>());
-            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPolyline) ?? new List<TOCLayerItem>());
+            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPoint));
+            layers.AddRange(await GetTOCLayers(esriGeometryType.esriGeometryPolyline));
             List<IDField> fields = new List<IDField>();
             foreach (var layer in layers)
             {
