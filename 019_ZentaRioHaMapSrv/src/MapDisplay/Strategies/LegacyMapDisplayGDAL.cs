@@ -525,7 +525,6 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
 
                     lc.Expression = label;
                     lc.ExpressionEngine = LabelExpressionEngine.Python;
-                    var placementProperties = MapView.Active?.Map?.GetDefinition()?.GeneralPlacementProperties;
 
                     // Element type 5 and above is placed as a line, and all other types are placed
                     // as points.
