@@ -38,10 +38,11 @@ namespace ZentaRio.HaMapSrv.Forms
         {
             m_pSym = pSym;
             _parent = parent;
-            SetControlValues();
+            await SetControlValues();
             // The flag stays false while the controls are being loaded, so the TextChanged and
             // SelectedIndexChanged handlers return early instead of writing half-loaded values
-            // back into the symbol. SetControlValues sets the flag once the controls are loaded.
+            // back into the symbol.
+            _initialized = true;
             await UpdatePreview();
             return true;
         }
@@ -72,14 +73,13 @@ namespace ZentaRio.HaMapSrv.Forms
             picPntPreview.Location = new Point(startX + xOffset, startY - yOffset);
         }
 
-        private async void SetControlValues()
+        private async Task SetControlValues()
         {
             var pntSym = m_pSym as CIMPointSymbol;
             var vecMarker = pntSym.SymbolLayers[0] as CIMVectorMarker;
             await CHaRenderer.SymbolLayerProperties(vecMarker);
             if (null == vecMarker)
             {
-                _initialized = true;
                 return;
             }
 
@@ -115,7 +115,6 @@ namespace ZentaRio.HaMapSrv.Forms
                     Convert.ToInt32(htColor.Values[2]));
                 txtHaloSize.Text = CHaStrHandle.Obj2Str(pntSym.HaloSize);
             }
-            _initialized = true;
         }
 
         private async Task SetSymbol()
