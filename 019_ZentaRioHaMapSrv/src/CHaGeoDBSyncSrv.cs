@@ -420,6 +420,8 @@ namespace ZentaRio.HaMapSrv
             var isSuccess = true;
             using (var database = await GetDatabase(Path.GetDirectoryName(scenarioGdbPath), Path.GetFileName(scenarioGdbPath), GeodatabaseType.FileSystem))
             {
+                // Static input (dataType 0) is written to the table name with an "_h" suffix;
+                // dynamic input uses the bare name.
                 var existTableName = dataType == 0 ? gdbTableName + "_h" : gdbTableName;
                 var isTableExist = await CHaProGeoDBSrv.IsTableExists(scenarioGdbPath, existTableName);
 
@@ -430,17 +432,7 @@ namespace ZentaRio.HaMapSrv
                 }
 
                 // Export the data from dbf to gdb
-                string desTabPath = string.Empty;
-                if (dataType == 0)
-                {
-                    // Static input (dataType 0) is written to the table name with an "_h" suffix;
-                    // dynamic input uses the bare name.
-                    desTabPath = scenarioGdbPath + "\\" + gdbTableName + "_h";
-                }
-                else
-                {
-                    desTabPath = scenarioGdbPath + "\\" + gdbTableName;
-                }
+                string desTabPath = scenarioGdbPath + "\\" + existTableName;
                 var srcTabPath = CHaPrjSrv.GetPrjDBPath() + "\\" + dbfTableName + ".DBF";
                 var fieldMap = BuildFieldMap(
                     srcTabPath, fieldDict);
