@@ -216,10 +216,9 @@ namespace ZentaRio.HaMapSrv
 
                 bool bElementDeleted = false;
                 var editOperation = new EditOperation();
-                RowCursor featureCursor = await CHaMapSelection.SearchFeatures(pMapFeatureClass, sFilter, "", false);
                 editOperation.Callback(context =>
                 {
-                    using (RowCursor cursor = featureCursor)
+                    using (RowCursor cursor = CHaMapSelection.SearchRows(pMapFeatureClass, sFilter, false))
                     {
                         while (cursor.MoveNext())
                         {

@@ -97,7 +97,7 @@ namespace ZentaRio.HaMapSrv
                         // containing a single quote breaks the query.
                         string sSearchCondition = "MOID='" + sElmID + "'";
 
-                        using (RowCursor cur = pMapFeatureCursor = CHaMapSelection.SearchFeatures(pMapFeatureClass, sSearchCondition, "").GetAwaiter().GetResult())
+                        using (RowCursor cur = pMapFeatureCursor = CHaMapSelection.SearchRows(pMapFeatureClass, sSearchCondition, true))
                         {
                             if (pMapFeatureCursor.MoveNext())
                             {

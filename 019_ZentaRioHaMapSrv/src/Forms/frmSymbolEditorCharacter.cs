@@ -347,13 +347,12 @@ namespace ZentaRio.HaMapSrv.Forms
             double outlineWidth = oStr.Str2Dbl(txtCharOutlineWidth.Text);
             double offsetX = oStr.Str2Dbl(txtCharOffsetX.Text);
             double offsetY = oStr.Str2Dbl(txtCharOffsetY.Text);
-            bool updated = false;
+            if (m_pSym == null)
+            {
+                return;
+            }
             await QueuedTask.Run(async () =>
             {
-                if (m_pSym == null)
-                {
-                    return;
-                }
                 Dictionary<string, object> values = new Dictionary<string, object>();
                 values.Add("Color", charColor);
                 values.Add("OutlineColor", outlineColor);
@@ -370,13 +369,9 @@ namespace ZentaRio.HaMapSrv.Forms
                 // so both show the same state.
                 CIMSymbol aSym = await CHaRenderer.SetSymbol(m_pSym, values);
                 m_pSym = aSym;
-                updated = true;
                 
             });
-            if (updated)
-            {
-                _parent.Symbol = m_pSym;
-            }
+            _parent.Symbol = m_pSym;
 
             
         }
