@@ -207,8 +207,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				// are applied as the animations play.
 				subgraph.Sync(asynchronous: false, options, animations: animations);
 
-				int animationsRunning = animations.Count;
-				System.Action partComplete = () =>
+				StartAnimations(animations, () =>
 				{
 					foreach (AbstractFCLink flink in subgraph.Links)
 					{
@@ -224,17 +223,6 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 						// the caller, because it must wait for the animations to end.
 						EndArrange();
 					}
-				};
-				// A part with no animations completes at once.
-				if (animationsRunning == 0)
-					partComplete();
-				animations.ForEach(a => {
-					a.AnimationComplete += (s, e) =>
-					{
-						if (--animationsRunning == 0)
-							partComplete();
-					};
-					a.Start();
 				});
 			}
 		}
@@ -309,13 +297,11 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			StartLayout(diagram);
 			_graph = BuildGraph(_diagram, items);
 
-			if (!await Task.Run(() => BeginArrangeGraphs()))
+			if (!await Task.Run(() => ArrangeGraphs()))
 			{
 				EndLayout(_diagram);
 				return false;
 			}
-
-			await Task.Run(() => ArrangeGraphs());
 
 			SyncDiagram(dx, dy);
 
@@ -324,10 +310,12 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			return true;
 		}
 
-		private void ArrangeGraphs()
+		private bool ArrangeGraphs()
         {
-			// The caller runs BeginArrangeGraphs and checks its result before this runs.
+			if (!BeginArrangeGraphs())
+				return false;
 			IterateGraphs(0, _info.IterationsPerStage * _info.Stages);
+			return true;
 		}
 
 		private Obvebex.MindFusion.Layout.AnnealLayout CreateLayout()

@@ -141,34 +141,14 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF(dx, dy);
                 subgraph.Sync(false, animationOptions, animations);
 
-                int animationsRunning = animations.Count;
-                if (animationsRunning == 0)
+                StartAnimations(animations, () =>
                 {
                     foreach (AbstractFCLink link in subgraph.Links)
                         link.Update(dx, dy);
 
                     if (--subgraphsRunning == 0)
                         ArrangeDiagramFinalize(diagram, graph, subgraphs);
-                    continue;
-                }
-                foreach (Animation animation in animations)
-                {
-                    animation.AnimationComplete += new EventHandler((s,e) =>
-                    {
-                        if (--animationsRunning == 0)
-                        {
-                            foreach (AbstractFCLink link in subgraph.Links)
-                            {
-                                link.Update(dx, dy);
-                            }
-
-                            if (--subgraphsRunning == 0)
-                                ArrangeDiagramFinalize(diagram, graph, subgraphs);
-                        }
-                    });
-
-                    animation.Start();
-                }
+                });
             }
         }
 

@@ -176,9 +176,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF( dx, dy );
                 subgraph.Sync( false, animationOptions, animations );
 
-				int animationsRunning = animations.Count;
-
-				System.Action subgraphDone = () =>
+				StartAnimations(animations, () =>
 							{
 								foreach ( AbstractFCLink link in subgraph.Links )
 								{
@@ -196,20 +194,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								{
 									ArrangeDiagramFinalize( diagram, graph, subgraphs );
 								}
-							};
-
-				if ( animationsRunning == 0 )
-					subgraphDone();
-
-				foreach ( Animation animation in animations )
-				{
-					animation.AnimationComplete += ( s, e ) =>
-						{
-							if ( --animationsRunning == 0 )
-								subgraphDone();
-						};
-					animation.Start();
-        }
+							});
 			}
         }
 

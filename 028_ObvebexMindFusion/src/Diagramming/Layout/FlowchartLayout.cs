@@ -388,9 +388,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF(dx, dy);
                 subgraph.Sync(false, animationOptions, animations);
 
-                int animationsRunning = animations.Count;
-
-                System.Action subgraphDone = () =>
+                StartAnimations(animations, () =>
                 {
                             foreach (AbstractFCLink link in subgraph.Links)
                             {
@@ -415,24 +413,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                             {
                                 ArrangeDiagramFinalize(diagram, graph, subgraphs, wasCascading);
                             }
-                };
-
-                if (animationsRunning == 0)
-                    subgraphDone();
-
-                foreach (Animation a in animations)
-                {
-                    // The handler captures the per-subgraph counter and the shared dictionary. It
-                    // assumes completion events arrive one at a time, because the counters are
-                    // decremented without locking.
-                    a.AnimationComplete += (s, e) =>
-                    {
-                        if (--animationsRunning == 0)
-                            subgraphDone();
-                    };
-                    
-                    a.Start();
-                }
+                });
             }
         }
 

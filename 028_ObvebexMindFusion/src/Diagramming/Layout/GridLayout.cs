@@ -166,9 +166,11 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 													AnimationOptions animationOptions,
 													float dx, float dy)
 		{
-			// Counts down once per subgraph, when that subgraph's last animation finishes, and
-			// once more after the loop. Finalization runs when it reaches zero.
-			int subgraphsRunning = subgraphs.Length + 1;
+			// Counts down once per subgraph, when that subgraph's last animation finishes.
+			// Finalization runs when it reaches zero, or at once when there are no subgraphs.
+			int subgraphsRunning = subgraphs.Length;
+			if (subgraphsRunning == 0)
+				ArrangeDiagramFinalize(diagram, graph, subgraphs);
 			foreach (FCGraph subgraph in subgraphs)
 			{
 				List<Animation> animations = new List<Animation>();
@@ -176,47 +178,18 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, animations);
 
-				// A subgraph that produces no animations has no handler to fire, so it is
-				// counted down right after the loop below.
-				int animationsRunning = animations.Count;				
-				
-				foreach (var animation in animations)
-				{
-					animation.AnimationComplete += (s, e) =>
-					  {
-						// Each lambda captures its own subgraph's counter, so only the last
-						// animation of that subgraph updates its links.
-						if (--animationsRunning == 0)
-						{
-							foreach (AbstractFCLink link in subgraph.Links)
-							{
-								link.Update(dx, dy);
-							}
-
-							
-							if(--subgraphsRunning == 0)
-							{
-								ArrangeDiagramFinalize(diagram, graph, subgraphs);
-							}
-						}
-					};
-
-					animation.Start();
-				}
-
-				if (animations.Count == 0)
+				StartAnimations(animations, () =>
 				{
 					foreach (AbstractFCLink link in subgraph.Links)
 					{
 						link.Update(dx, dy);
 					}
-					--subgraphsRunning;
-				}
-			}
 
-			if (--subgraphsRunning == 0)
-			{
-				ArrangeDiagramFinalize(diagram, graph, subgraphs);
+					if (--subgraphsRunning == 0)
+					{
+						ArrangeDiagramFinalize(diagram, graph, subgraphs);
+					}
+				});
 			}
 		}
 

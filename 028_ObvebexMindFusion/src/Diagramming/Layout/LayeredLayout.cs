@@ -238,8 +238,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 				// Counts the animations still running in this subgraph. A subgraph with no
 				// animations is done at once.
-				int animationsRunning = animations.Count;
-				System.Action subgraphDone = () =>
+				StartAnimations(animations, () =>
 							{
 								foreach (AbstractFCLink fcLink in subgraph.Links)
 								{
@@ -260,24 +259,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 								{
 									ArrangeDiagramFinalize(diagram, graph, subgraphs);
 								}
-							};
-
-				if (animationsRunning == 0)
-					subgraphDone();
-
-				foreach (Animation animation in animations)
-				{
-					animation.AnimationComplete +=
-						(s, e) =>
-						{
-							// Only the last animation of a subgraph to finish sets that subgraph's
-							// link paths.
-							if (--animationsRunning == 0)
-								subgraphDone();
-						};
-
-					animation.Start();
-				}
+							});
 			}
 		}
 

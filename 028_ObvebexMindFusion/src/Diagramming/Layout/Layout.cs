@@ -214,6 +214,25 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             ArrangeDiagram(diagram, graph, subgraphs, dx, dy);
         }
 
+        /// <summary>
+        /// Starts the animations and calls done once, after the last of them completes, or at
+        /// once when there are none.
+        /// </summary>
+        internal static void StartAnimations(List<Animation> animations, System.Action done)
+        {
+            int running = animations.Count;
+            if (running == 0)
+            {
+                done();
+                return;
+            }
+            foreach (Animation a in animations)
+            {
+                a.AnimationComplete += (s, e) => { if (--running == 0) done(); };
+                a.Start();
+            }
+        }
+
         internal virtual void StartLayout(Diagram diagram)
         {
             // Runtime indices are refreshed before the graph is built from the diagram.

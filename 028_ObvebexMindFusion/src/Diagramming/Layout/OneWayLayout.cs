@@ -193,11 +193,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF( dx, dy );
                 subgraph.Sync( false, animationOptions, animations );
 
-                int animationsRunning = animations.Count;
-
                 // Shape and Dynamic are reset only for this subgraph's links, and only after all
                 // of its animations have completed, or at once when it has none.
-                System.Action subgraphDone = () =>
+                StartAnimations(animations, () =>
                             {
                                 foreach ( AbstractFCLink link in subgraph.Links )
                                 {
@@ -214,20 +212,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                                 {
 									ArrangeDiagramFinalize( diagram, graph, subgraphs );
                                 }
-                            };
-
-                if ( animationsRunning == 0 )
-                    subgraphDone();
-
-                foreach ( Animation animation in animations )
-                {
-                    animation.AnimationComplete += ( s, e ) =>
-                        {
-                            if ( --animationsRunning == 0 )
-                                subgraphDone();
-                        };
-                    animation.Start();
-                }
+                            });
             }
         }
 

@@ -119,48 +119,26 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, tracking);
 
-				// all animations in the collection must have stopped prior
-				// to the execution of ArrangeDiagramFinalize method.
-				int animationsRunning = tracking.Count;
-
-				EventHandler onComplete =
-						new EventHandler(
-							delegate(object s, EventArgs e)
-							{
-								animationsRunning--;
-								if (animationsRunning == 0)
-								{
-									foreach (AbstractFCLink l in subgraph.Links)
-									{
-										DiagramLink dl = l.Owner as DiagramLink;
-										if (dl != null)
-										{
-											dl.Shape = LinkShape.Polyline;
-											dl.Dynamic = false;
-										}
-
-										l.Update(dx, dy);
-									}
-
-									subgraphsRunning--;
-									if (subgraphsRunning == 0)
-									{
-										ArrangeDiagramFinalize(diagram, graph, subgraphs);
-									}
-								}
-							});
-
-				foreach (Animation a in tracking)
+				StartAnimations(tracking, () =>
 				{
-					a.AnimationComplete += onComplete;
-					a.Start();
-				}
+					foreach (AbstractFCLink l in subgraph.Links)
+					{
+						DiagramLink dl = l.Owner as DiagramLink;
+						if (dl != null)
+						{
+							dl.Shape = LinkShape.Polyline;
+							dl.Dynamic = false;
+						}
 
-				if (tracking.Count == 0)
-				{
-					animationsRunning = 1;
-					onComplete(null, EventArgs.Empty);
-				}
+						l.Update(dx, dy);
+					}
+
+					subgraphsRunning--;
+					if (subgraphsRunning == 0)
+					{
+						ArrangeDiagramFinalize(diagram, graph, subgraphs);
+					}
+				});
 			}
 
 			if (subgraphs.Length == 0)

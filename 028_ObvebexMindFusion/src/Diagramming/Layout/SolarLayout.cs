@@ -257,9 +257,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 // animation is started below.
                 subgraph.Sync( false, animationOptions, animations );
 
-                int animationsRunning = animations.Count;
-
-                if ( animationsRunning == 0 )
+                // Link cleanup for a subgraph waits until all of its animations have finished,
+                // so links follow the nodes' final positions.
+                StartAnimations( animations, () =>
                 {
                     foreach ( AbstractFCLink link in subgraph.Links )
                     {
@@ -271,40 +271,12 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                         }
                         link.Update( dx, dy );
                     }
+                    // Finalization runs once the last pending subgraph has finished.
                     if ( --subgraphsRunning == 0 )
                     {
                         ArrangeDiagramFinalize( diagram );
                     }
-                    continue;
-                }
-
-                foreach ( Animation animation in animations )
-                {
-                    animation.AnimationComplete += ( s, e ) =>
-                    {
-                        // Link cleanup for a subgraph waits until all of its animations have
-                        // finished, so links follow the nodes' final positions.
-                        if ( --animationsRunning == 0 )
-                        {
-                            foreach ( AbstractFCLink link in subgraph.Links )
-                            {
-                                DiagramLink dLink = link.Owner as DiagramLink;
-                                if ( dLink != null )
-                                {
-                                    dLink.Shape = LinkShape.Polyline;
-                                    dLink.SegmentCount = 1;
-                                }
-                                link.Update( dx, dy );
-                            }
-                            // Finalization runs once the last pending subgraph has finished.
-                            if ( --subgraphsRunning == 0 )
-                            {
-                                ArrangeDiagramFinalize( diagram );
-                            }
-                        }
-                    };
-                    animation.Start();
-                }
+                } );
             }
         }
 

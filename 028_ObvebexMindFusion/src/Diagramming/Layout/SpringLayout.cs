@@ -306,8 +306,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF(dx, dy);
                 subgraph.Sync(asynchronous: false, options, animations: animations);
 
-                int animationsRunning = animations.Count;
-                if (animationsRunning == 0)
+                StartAnimations(animations, () =>
                 {
                     foreach (AbstractFCLink flink in subgraph.Links)
                         flink.Update(dx, dy);
@@ -316,25 +315,6 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                         SyncDiagramFinalize();
                         EndArrange();
                     }
-                    continue;
-                }
-                animations.ForEach(a => {
-                    a.AnimationComplete += (s,e) =>
-                    {
-                        if (--animationsRunning == 0)
-                        {
-                            foreach (AbstractFCLink flink in subgraph.Links)
-                            {
-                                flink.Update(dx, dy);
-                            }
-                            if (--subgraphsRunning == 0)
-                            {
-                                SyncDiagramFinalize();
-                                EndArrange();
-                            }
-                        }
-                    };
-                    a.Start();
                 });
             }
         }
@@ -404,13 +384,11 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             _graph = BuildGraph(_diagram, items);
 
             // The layout stops here if any part fails to begin.
-            bool began = await Task.Run(() => BeginArrangeGraphs());
-            if (!began)
+            if (!await Task.Run(() => ArrangeGraphs()))
             {
                 EndLayout(_diagram);
                 return false;
             }
-            await Task.Run(() => IterateGraphs(1, _info.IterationCount));
 
             SyncDiagram(dx, dy);
 
@@ -419,10 +397,12 @@ namespace Obvebex.MindFusion.Diagramming.Layout
             return true;
         }
 
-        private void ArrangeGraphs()
+        private bool ArrangeGraphs()
         {
-            BeginArrangeGraphs();
+            if (!BeginArrangeGraphs())
+                return false;
             IterateGraphs(1, _info.IterationCount);
+            return true;
         }
 
         private Obvebex.MindFusion.Layout.SpringLayout CreateLayout()

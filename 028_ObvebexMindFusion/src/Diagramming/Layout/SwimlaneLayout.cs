@@ -123,38 +123,15 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
 			// all animations in the collection must have stopped prior
 			// to the execution of ArrangeDiagramFinalize method.
-			int animationsRunning = tracking.Count;
-			if (animationsRunning == 0)
+			StartAnimations(tracking, () =>
 			{
+				// Links are updated with the same dx and dy offset as the nodes before
+				// anchoring and routing.
 				foreach (AbstractFCLink l in graph.Links)
 					l.Update(dx, dy);
+
 				ArrangeDiagramFinalize(diagram, graph);
-				return;
-			}
-
-			// All handlers share the captured counter. Only the handler that brings it to zero
-			// updates the links and finalizes, so finalization runs once, after the last
-			// animation. Each handler is attached before its animation is started.
-			foreach (Animation a in tracking)
-			{
-				a.AnimationComplete +=
-					new EventHandler(
-						delegate(object s, EventArgs e)
-						{
-							animationsRunning--;
-							if (animationsRunning == 0)
-							{
-								// Links are updated with the same dx and dy offset as the nodes
-								// before anchoring and routing.
-								foreach (AbstractFCLink l in graph.Links)
-									l.Update(dx, dy);
-
-								ArrangeDiagramFinalize(diagram, graph);
-							}
-						});
-
-				a.Start();
-			}
+			});
 		}
 
 		private Obvebex.MindFusion.Layout.SwimlaneLayout CreateLayout()

@@ -105,8 +105,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                 subgraph.Offset = new PointF(dx, dy);
                 subgraph.Sync(false, animationOptions, animations);
 
-                int animationsRunning = animations.Count;
-                System.Action subgraphComplete = () =>
+                StartAnimations(animations, () =>
                 {
                     foreach (AbstractFCLink link in subgraph.Links)
                     {
@@ -129,23 +128,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                         ProcessRegisteredObjects();
                         EndLayout(diagram);
                     }
-                };
-
-                if (animationsRunning == 0)
-                    subgraphComplete();
-
-                foreach (Animation a in animations)
-                {
-                    // Counters are captured per subgraph and decremented without locking, so
-                    // completion events are expected one at a time.
-                    a.AnimationComplete += (s, e) =>
-                    {
-                        if (--animationsRunning == 0)
-                            subgraphComplete();
-                    };
-                    
-                    a.Start();
-                }
+                });
             }
         }
 

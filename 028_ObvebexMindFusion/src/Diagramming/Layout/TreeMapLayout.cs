@@ -98,9 +98,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 
                 // Cleanup and EndLayout run from the last animation's handler, or at once
                 // when no animations are created.
-                int animationsRunning = animations.Count;
-
-                if ( animationsRunning == 0 )
+                StartAnimations( animations, () =>
                 {
                     foreach ( AbstractFCLink link in graph.Links )
                     {
@@ -116,32 +114,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                     ProcessRegisteredObjects();
 
                     EndLayout( diagram );
-                }
-
-                foreach ( Animation animation in animations )
-                {
-                    animation.AnimationComplete += ( s, e ) =>
-                    {
-                        if ( --animationsRunning == 0 )
-                        {
-						foreach ( AbstractFCLink link in graph.Links )
-						{
-							link.Update( dx, dy );
-						}
-
-                        foreach ( AbstractFCNode node in graph.Nodes )
-                        {
-                            if ( node.Owner is ContainerNode )
-                                node.Traits.Remove(TreeMapLayoutTraits.HeaderSize);
-                        }
-
-                        ProcessRegisteredObjects();
-
-                        EndLayout( diagram );
-                    }
-					};
-                    animation.Start();
-                }
+                } );
         }
 
         Obvebex.MindFusion.Layout.TreeMapLayout CreateLayout()

@@ -124,48 +124,28 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, tracking);
 
-				// all animations in the collection must have stopped prior
-				// to the execution of ArrangeDiagramFinalize method.
-				int animationsRunning = Math.Max(tracking.Count, 1);
-
-				EventHandler onComplete =
-						new EventHandler(
-							delegate(object s, EventArgs e)
-							{
-								animationsRunning--;
-								if (animationsRunning == 0)
-								{
-									// The links are made polylines and set non-dynamic before
-									// updating, as ArrangeDiagram does for the non-animated path.
-									foreach (AbstractFCLink l in subgraph.Links)
-									{
-										DiagramLink dl = l.Owner as DiagramLink;
-										if (dl != null)
-										{
-											dl.Shape = LinkShape.Polyline;
-											dl.Dynamic = false;
-										}
-
-										l.Update(dx, dy);
-									}
-
-									subgraphsRunning--;
-									if (subgraphsRunning == 0)
-									{
-										ArrangeDiagramFinalize(diagram, graph, subgraphs);
-									}
-								}
-							});
-
-				foreach (Animation a in tracking)
+				StartAnimations(tracking, () =>
 				{
-					a.AnimationComplete += onComplete;
-					a.Start();
-				}
+					// The links are made polylines and set non-dynamic before
+					// updating, as ArrangeDiagram does for the non-animated path.
+					foreach (AbstractFCLink l in subgraph.Links)
+					{
+						DiagramLink dl = l.Owner as DiagramLink;
+						if (dl != null)
+						{
+							dl.Shape = LinkShape.Polyline;
+							dl.Dynamic = false;
+						}
 
-				// A part without animations is completed at once.
-				if (tracking.Count == 0)
-					onComplete(this, EventArgs.Empty);
+						l.Update(dx, dy);
+					}
+
+					subgraphsRunning--;
+					if (subgraphsRunning == 0)
+					{
+						ArrangeDiagramFinalize(diagram, graph, subgraphs);
+					}
+				});
 			}
 
 			if (subgraphs.Length == 0)
