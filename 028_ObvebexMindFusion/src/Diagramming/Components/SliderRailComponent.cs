@@ -128,25 +128,21 @@ namespace Obvebex.MindFusion.Diagramming.Components
         public override void OnMouseDown(PointF point)
         {
             base.OnMouseDown(point);
-            isMouseDown = true;
-            if (isMouseDown)
-            {
-                RectangleF rect = GetAdjustedBounds();
+            RectangleF rect = GetAdjustedBounds();
 
-                // Takes off half the thumb width and the left border so that 0 is where the
-                // adjusted rail starts. Then it divides by the rail width, and the next line
-                // clamps the result to 0..1.
-                float percentage = (ToLocal(point).X - thumb.Width / 2 - GetThickness().Left) / rect.Width;
-                percentage = Math.Max(0, Math.Min(1, percentage));
+            // Takes off half the thumb width and the left border so that 0 is where the
+            // adjusted rail starts. Then it divides by the rail width, and the next line
+            // clamps the result to 0..1.
+            float percentage = (ToLocal(point).X - thumb.Width / 2 - GetThickness().Left) / rect.Width;
+            percentage = Math.Max(0, Math.Min(1, percentage));
 
-                float oldValue = value;
+            float oldValue = value;
 
-                Value = minimum + (maximum - minimum) * percentage;
+            Value = minimum + (maximum - minimum) * percentage;
 
-                // The old value is taken before the clamping setter, so listeners see the real
-                // before and after.
-                OnValueChanged(new ValueChangedEventArgs<float>(oldValue, value));
-            }
+            // The old value is taken before the clamping setter, so listeners see the real
+            // before and after.
+            OnValueChanged(new ValueChangedEventArgs<float>(oldValue, value));
         }
 
         public override void OnMouseMove(PointF point)
@@ -157,8 +153,6 @@ namespace Obvebex.MindFusion.Diagramming.Components
         public override void OnMouseUp(PointF point)
         {
             base.OnMouseUp(point);
-            if (isMouseDown)
-                isMouseDown = false;
         }
 
         private void OnThumbDragged(object sender, ThumbDragEventArgs e)
@@ -286,7 +280,6 @@ namespace Obvebex.MindFusion.Diagramming.Components
 		float maximum;
 		float value;
         float thumbValue;
-        bool isMouseDown;
 
         SizeF thumbSize;
         float tickSize;

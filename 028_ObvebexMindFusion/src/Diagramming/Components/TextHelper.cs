@@ -522,13 +522,6 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			if (measurementGraphics == null)
 				throw new InvalidOperationException("The layout needs to be set up first by calling Setup.");
 
-			// A new rectangle invalidates the layout, because wrapping depends on the width.
-			if (layoutSpace != bounds)
-			{
-				layoutSpace = bounds;
-				isValid = false;
-			}
-
 			PerformLayout(measurementGraphics, bounds);
 			return bounds;
 		}
@@ -545,13 +538,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 		public SizeF GetDesiredSize(IGraphics graphics, SizeF availableSize)
 		{
-			RectangleF desiredSpace = new RectangleF(0, 0, availableSize.Width, availableSize.Height);
-			if (layoutSpace != desiredSpace)
-			{
-				layoutSpace = desiredSpace;
-				isValid = false;
-			}
-			PerformLayout(graphics, desiredSpace);
+			PerformLayout(graphics, new RectangleF(0, 0, availableSize.Width, availableSize.Height));
 
 			float width = 0;
 			float height = 0;
@@ -571,6 +558,13 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 		private void PerformLayout(IGraphics graphics, RectangleF bounds)
 		{
+			// A new rectangle invalidates the layout, because wrapping depends on the width.
+			if (layoutSpace != bounds)
+			{
+				layoutSpace = bounds;
+				isValid = false;
+			}
+
 			if (isValid)
 				return;
 
