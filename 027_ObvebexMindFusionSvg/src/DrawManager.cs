@@ -189,7 +189,6 @@ namespace Obvebex.MindFusion.Svg
 			gradientMatrix.Multiply(elementMatrix, MatrixOrder.Append);
 			
 			//find gradient's rectangle and apply transform
-			PointF center = new PointF(gradient.CX, gradient.CY);
 			PointF focus = new PointF(gradient.FX, gradient.FY);
 
 			PointF topLeftPoint = new PointF(gradient.CX - gradient.R, gradient.CY - gradient.R);
@@ -198,11 +197,10 @@ namespace Obvebex.MindFusion.Svg
 			GraphicsPath gradPath = new GraphicsPath();
 			gradPath.AddEllipse(gradientPath);
 
-			PointF[] points = { focus,center };
+			PointF[] points = { focus };
 			gradientMatrix.TransformPoints(points);
 
 			focus = points[0];
-			center = points[1];
 			
 			gradPath.Transform(gradientMatrix);
 			gradientMatrix.Dispose();
@@ -290,7 +288,6 @@ namespace Obvebex.MindFusion.Svg
 			
 			//find gradient's rectangle and apply transform
 			PointF focus = new PointF(gradient.FX, gradient.FY);
-			PointF center = new PointF(gradient.CX, gradient.CY);
 
 			PointF topLeftPoint = new PointF(gradient.CX - gradient.R, gradient.CY - gradient.R);
 			PointF bottomRightPoint = new PointF(gradient.CX + gradient.R, gradient.CY + gradient.R);
@@ -298,11 +295,10 @@ namespace Obvebex.MindFusion.Svg
 			GraphicsPath gradPath = new GraphicsPath();
 			gradPath.AddEllipse(gradientPath);
 
-			PointF[] points = { focus, center };
+			PointF[] points = { focus };
 			gradientMatrix.TransformPoints(points);
 
 			focus = points[0];
-			center = points[1];
 
 			gradPath.Transform(gradientMatrix);
 			gradientMatrix.Dispose();

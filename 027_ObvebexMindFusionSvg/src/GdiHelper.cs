@@ -144,16 +144,10 @@ namespace Obvebex.MindFusion.Svg
 			// Keys are distances, so a corner equally far as an earlier one replaces it. The last
 			// index is the farthest corner.
 			SortedList sort = new SortedList();
-			try
-			{
-				sort[dist1] = ptLeftTop;
-				sort[dist2] = ptRightTop;
-				sort[dist3] = ptLeftBottom;
-				sort[dist4] = ptRightBottom;
-			}
-			catch (Exception)
-			{
-			}
+			sort[dist1] = ptLeftTop;
+			sort[dist2] = ptRightTop;
+			sort[dist3] = ptLeftBottom;
+			sort[dist4] = ptRightBottom;
 
 			PointF rightBottom = (PointF)sort.GetByIndex(sort.Count - 1);
 			PointF pt = PointF.Empty;

@@ -1292,10 +1292,7 @@ namespace Obvebex.MindFusion.Svg
                 
             }
             
-            // Pixels outside the clip stay transparent black. Black keying is only needed for a
-            // bitmap without an alpha channel.
-            if (!Image.IsAlphaPixelFormat(bmp.PixelFormat))
-                bmp.MakeTransparent(Color.Black);
+            // Pixels outside the clip stay transparent black.
             
             return bmp;
         }		

@@ -51,9 +51,7 @@ namespace Obvebex.MindFusion.Svg
          }
          // The first point is recorded again at the end, matching the closing edge.
          if (tokens.Length >= 2)
-            PathDescriptor.Add(new PathDecriptorData(
-               new PointF(Convert.ToSingle(tokens[0], CultureInfo.InvariantCulture), //x
-                           Convert.ToSingle(tokens[1], CultureInfo.InvariantCulture)), 1)); //y
+            PathDescriptor.Add(new PathDecriptorData(points[0], 1));
          // Fewer than three points add no figure, so the path stays empty.
          if(points.Length > 2)
             retValue.AddPolygon(points);

@@ -85,9 +85,6 @@ namespace Obvebex.MindFusion.Json
 					c = NextChar (true);
 				}
 
-				if (jsonDictionary == null)
-					jsonDictionary = new JsonObject ();
-
 				object obj = ReadValues ();
 
 				// A repeated key overwrites the earlier value through the indexer instead of
