@@ -55,9 +55,9 @@ internal class ToolsAllocDeletePolygon : MapTool
             // A click gives an empty or zero-area rectangle, so the search uses a buffer around
             // the mouse-up point, with a radius of 10 when no application object exists.
             if (geometry == null || geometry.IsEmpty)
-                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
             else if (geometry is Polygon && ((Polygon)geometry).Area == 0)
-                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
 
             // DeletePolygon decides which polygons go, based on this area. The map is redrawn only
             // when it reports success.
@@ -66,14 +66,6 @@ internal class ToolsAllocDeletePolygon : MapTool
 
             return true;
         });
-    }
-
-    // Converts a distance in screen pixels at the given map point into map units.
-    private static double PixelsToMapDistance(MapPoint pCenter, double dPixels)
-    {
-        var pClient = MapView.Active.MapToClient(pCenter);
-        var pOther = MapView.Active.ClientToMap(new System.Windows.Point(pClient.X + dPixels, pClient.Y));
-        return GeometryEngine.Instance.Distance(pCenter, pOther);
     }
 
     // 當滑鼠按鈕放開(2023.01.06 避免doEvent)

@@ -88,9 +88,9 @@ internal class ToolsAllocIntersect : MapTool
             // around the mouse-up point instead. The radius is 10 when no application object
             // exists.
             if (geometry == null || geometry.IsEmpty)
-                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
             else if (geometry is Polygon && ((Polygon)geometry).Area == 0)
-                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
 
             // 取得已設定時的多邊形圖層
             var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -155,13 +155,6 @@ internal class ToolsAllocIntersect : MapTool
         });
     }
 
-    // Converts a distance in screen pixels at the given map point into map units.
-    private static double PixelsToMapDistance(MapPoint pCenter, double dPixels)
-    {
-        var pClient = MapView.Active.MapToClient(pCenter);
-        var pOther = MapView.Active.ClientToMap(new System.Windows.Point(pClient.X + dPixels, pClient.Y));
-        return GeometryEngine.Instance.Distance(pCenter, pOther);
-    }
 
     // 當滑鼠按鈕放開 HaAllocSrv(2023.01.06 避免doEvent)
     protected override async void OnToolMouseUp(MapViewMouseButtonEventArgs e)

@@ -78,9 +78,9 @@ internal class ToolsAllocMovePolygon : MapTool
             if (SketchType == SketchGeometryType.Rectangle)
             {
                 if (geometry == null || geometry.IsEmpty)
-                    geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                    geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
                 else if (geometry is Polygon && ((Polygon)geometry).Area == 0)
-                    geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((MapPoint)m_pUpPoint, pHaApp?.SearchTolerancePixels ?? 10));
+                    geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pHaApp?.SearchTolerancePixels ?? 10));
 
                 // 取得已設定時的多邊形圖層
                 var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -132,14 +132,6 @@ internal class ToolsAllocMovePolygon : MapTool
 
             return true;
         });
-    }
-
-    // Converts a distance in screen pixels at the given map point into map units.
-    private static double PixelsToMapDistance(MapPoint pCenter, double dPixels)
-    {
-        var pClient = MapView.Active.MapToClient(pCenter);
-        var pOther = MapView.Active.ClientToMap(new System.Windows.Point(pClient.X + dPixels, pClient.Y));
-        return GeometryEngine.Instance.Distance(pCenter, pOther);
     }
 
     // 當滑鼠按鈕放開(2023.01.06 避免doEvent)

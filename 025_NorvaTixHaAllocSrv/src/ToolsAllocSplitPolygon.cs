@@ -75,14 +75,14 @@ namespace NorvaTix.HaAllocSrv
                         {
                             // Buffer distance is the search tolerance, or 10 when no map app is
                             // available, turned from pixels into a map distance.
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
                         }
                         else
                         {
                             if (geometry is ArcGIS.Core.Geometry.Polygon &&
                                 ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                             {
-                                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                                geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
                             }
                         }
                         var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -144,19 +144,6 @@ namespace NorvaTix.HaAllocSrv
                 return true;
             });
             
-        }
-
-        /// <summary>
-        /// Converts a screen distance in pixels at the stored click point into map units.
-        /// </summary>
-        private double PixelsToMapDistance(double pixels)
-        {
-            var pPt = m_pUpPoint as MapPoint;
-            if (pPt == null)
-                return pixels;
-            var pClient = ActiveMapView.MapToClient(pPt);
-            var pOther = ActiveMapView.ClientToMap(new System.Windows.Point(pClient.X + pixels, pClient.Y));
-            return GeometryEngine.Instance.Distance(pPt, pOther);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace NorvaTix.HaAllocSrv
                     // point is used instead.
                     if (geometry == null || geometry.IsEmpty)
                     {
-                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
 
                     }
                     else
@@ -66,7 +66,7 @@ namespace NorvaTix.HaAllocSrv
                         if (geometry is ArcGIS.Core.Geometry.Polygon &&
                             ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                         {
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
                         }
                     }
                     var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -140,13 +140,6 @@ namespace NorvaTix.HaAllocSrv
                 }
                 return true;
             });
-        }
-
-        private double PixelsToMapDistance(double pixels)
-        {
-            var p0 = ActiveMapView.ClientToMap(new System.Windows.Point(0, 0));
-            var p1 = ActiveMapView.ClientToMap(new System.Windows.Point(pixels, 0));
-            return GeometryEngine.Instance.Distance(p0, p1);
         }
 
         /// <summary>

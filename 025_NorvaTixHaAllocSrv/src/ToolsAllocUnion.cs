@@ -64,14 +64,14 @@ namespace NorvaTix.HaAllocSrv
                     if (geometry == null ||
                         geometry.IsEmpty)
                     {
-                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                        geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
                     }
                     else
                     {
                         if (geometry is ArcGIS.Core.Geometry.Polygon &&
                             ((ArcGIS.Core.Geometry.Polygon)geometry).Area == 0)
                         {
-                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, PixelsToMapDistance((double)(pTool != null ? pTool.SearchTolerancePixels : 10)));
+                            geometry = GeometryEngine.Instance.Buffer(m_pUpPoint, CHaCommonMapUtl.PixelToRealWorld(pTool != null ? pTool.SearchTolerancePixels : 10));
                         }
                     }
                     var pFeatLyr = await mdlHaAllocSrv.GetActivePolyLayer();
@@ -149,18 +149,6 @@ namespace NorvaTix.HaAllocSrv
             });
         }
 
-        /// <summary>
-        /// Converts a screen distance in pixels at the stored click point into map units.
-        /// </summary>
-        private double PixelsToMapDistance(double pixels)
-        {
-            var pPt = m_pUpPoint as MapPoint;
-            if (pPt == null)
-                return pixels;
-            var pClient = ActiveMapView.MapToClient(pPt);
-            var pOther = ActiveMapView.ClientToMap(new System.Windows.Point(pClient.X + pixels, pClient.Y));
-            return GeometryEngine.Instance.Distance(pPt, pOther);
-        }
 
         /// <summary>
         /// Every mouse release ends the sketch. The stored point is what a click-only pick buffers.
