@@ -794,7 +794,6 @@ namespace Obvebex.Common.Core
                     FeatureLayer pFeatureLayer = (FeatureLayer)CHaBase.ModelSrv.GetLayerByElmType(pMap, i, "");
                     if (pFeatureLayer != null)
                     {
-                        await QueuedTask.Run(() => pFeatureLayer.GetFeatureClass()); // The result of this query is subsequently redundant
                         pFeatureCursor = await CHaMapSelection.SearchFeatures(pFeatureLayer, sFilter);
                         if (CHaDataExchangeBase.Instance.UpdateLinksGeo(pFeatureCursor, i == 5))
                         {
