@@ -1159,14 +1159,8 @@ namespace NorvaTix.HaGoogleSrv
 
 				if (boolExporttheFeature)
 				{
-					// write the actual syntaxt of the feature
-					if (bNotSimple)
-					{
-						Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <Folder>");
-						Microsoft.VisualBasic.FileSystem.PrintLine(1, "  <name>" + sFolder + "</name>");
-						bNotSimple = false;
-					}
-
+					// write the actual syntaxt of the feature; its folder was opened before
+					// WriteOutFeatures above.
 					// Simplifying first gives rings a consistent orientation, so the area sign
 					// checked below is meaningful.
 					pPolygon = ArcGIS.Core.Geometry.GeometryEngine.Instance.SimplifyAsFeature(pPolygon, true) as ArcGIS.Core.Geometry.Polygon;
