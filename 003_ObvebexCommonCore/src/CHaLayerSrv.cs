@@ -812,7 +812,7 @@ namespace Obvebex.Common.Core
             });
 
         public static Task LabelField(FeatureLayer pFeatureLayer, string sLabelField)
-        => QueuedTask.Run(async () =>
+        => QueuedTask.Run(() =>
             {
                 if (pFeatureLayer is null)
                     return;
