@@ -101,12 +101,11 @@ namespace Obvebex.MindFusion.Svg
                 // units and is not scaled.
                 switch (parAlign)
                 {
-                    // For "none", x and y are stretched on their own. The centering offset
-                    // is computed from the stretched size.
+                    // For "none", x and y are stretched on their own to fill the viewport, so
+                    // there is no centering offset.
                     case "none":
                         float sX = saveWidth / ViewBox.Width;
                         float sY = saveHeight / ViewBox.Height;
-                        m.Translate(saveWidth / 2 - ViewBox.Width * sX / 2, saveHeight / 2 - ViewBox.Height * sY / 2);
                         m.Scale(sX, sY);
                         m.Translate(-ViewBox.X, -ViewBox.Y);
                         break;
