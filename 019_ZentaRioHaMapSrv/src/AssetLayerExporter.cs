@@ -326,7 +326,7 @@ namespace ZentaRio.HaMapSrv
 
                 // Opens the shapefile just written, by folder and name without extension, so the
                 // name must stay in step with sReprojectFilePath.
-                var pTable = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(sExportFile), Path.GetFileNameWithoutExtension(sExportFile) + "_reproject", "Shapefile Feature Class", true) as Table;
+                var pTable = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(sExportFile), Path.GetFileNameWithoutExtension(sExportFile) + "_reproject", "Shapefile Feature Class", true);
                 pFeatCls = pTable as FeatureClass;
             }
             else

@@ -133,7 +133,7 @@ namespace ZentaRio.HaMapSrv
             options["notitle"] = "true";
 
             CHaWinAPI cWin = new CHaWinAPI();
-            string sIniFile = (string)(System.IO.Path.Combine(CHaAppSrv.GetAppIniFolder(), "INFOWRPR.ini"));
+            string sIniFile = System.IO.Path.Combine(CHaAppSrv.GetAppIniFolder(), "INFOWRPR.ini");
             string sStage = cWin.GetIniStr(sIniFile, "General", "Stage", 1024, "prod");
 
             // Any stage other than prod, case-insensitive, routes the panel to the staging

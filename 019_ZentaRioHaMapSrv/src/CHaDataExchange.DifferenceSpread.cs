@@ -288,7 +288,7 @@ namespace ZentaRio.HaMapSrv
                         var spdActiveSheet = spd;
                         // Column pairs sit after the ID column. With i = 1 the pair is columns 1
                         // and 2, and with i = 3 it is columns 5 and 6.
-                        int nCol = (int)(i * 2 - 1);
+                        int nCol = i * 2 - 1;
                         // Booleans are shown as "Yes"/"No" to match the combo items set up in
                         // SetFieldMappingSpdHeader. The cast relies on DBFieldValueChanged having
                         // already converted vaValue to bool.
@@ -320,7 +320,7 @@ namespace ZentaRio.HaMapSrv
                         }
 
                         spdActiveSheet.ActiveSheet.Cells[nRow, nCol].Value = CHaStrHandle.StrTrim(vaOldValue);
-                        nCol = (int)(i * 2);
+                        nCol = i * 2;
                         spdActiveSheet.ActiveSheet.Cells[nRow, nCol].Value = CHaStrHandle.StrTrim(vaValue);
                         if (bDataChanged)
                         {

@@ -58,7 +58,7 @@ namespace ZentaRio.HaMapSrv
                     return returnValue;
 
                 int nGISIDField;
-                nGISIDField = (int)pTable.GetDefinition().FindField(sIDField);
+                nGISIDField = pTable.GetDefinition().FindField(sIDField);
                 if (nGISIDField < 0)
                     return returnValue;
 
@@ -317,7 +317,7 @@ namespace ZentaRio.HaMapSrv
                     return returnValue;
 
                 int nGISIDFld;
-                nGISIDFld = (int)pTable.GetDefinition().FindField(sIDField);
+                nGISIDFld = pTable.GetDefinition().FindField(sIDField);
                 if (nGISIDFld < 0)
                     return returnValue;
 

@@ -659,7 +659,7 @@ namespace ZentaRio.HaMapSrv
                                             // query returns is taken.
                                             if (nTopoType == 2)
                                                 pFeature =
-                                                    CHaMapSelection.GetClosestFeature (pFeatureCursor as RowCursor,
+                                                    CHaMapSelection.GetClosestFeature (pFeatureCursor,
                                                         pMapFeature.GetShape ());
                                             else
                                             {

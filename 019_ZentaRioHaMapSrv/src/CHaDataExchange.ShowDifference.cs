@@ -221,7 +221,7 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
             //
             //Set the selection symbol
             //
-            CIMBasicFeatureLayer basicLayer = ((FeatureLayer)pFeatureLayer).GetDefinition() as CIMBasicFeatureLayer;
+            CIMBasicFeatureLayer basicLayer = pFeatureLayer.GetDefinition() as CIMBasicFeatureLayer;
            // The selection is drawn with SelectionColor instead of a symbol. SetDefinition must be
            // called afterwards, because editing the CIM definition has no effect on its own.
            basicLayer.UseSelectionSymbol = false;
@@ -229,7 +229,7 @@ internal sealed partial class CHaDataExchange : CHaDataExchangeBase,Obvebex.Comm
             CIMColor CIMRGBColorRef = ColorFactory.Instance.CreateColor(lColorRef);
             basicLayer.SelectionColor = CIMRGBColorRef;
             //apply the changes
-            ((FeatureLayer)pFeatureLayer).SetDefinition(basicLayer);
+            pFeatureLayer.SetDefinition(basicLayer);
             //
             returnValue = true;
         }

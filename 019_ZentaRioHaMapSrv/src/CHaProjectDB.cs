@@ -130,7 +130,7 @@ namespace ZentaRio.HaMapSrv
                 // shift the indexes still to be visited.
                 for (int i = cnt - 1; i >= 0; i--)
                 {
-                    pLayer = pMap.Layers[i] as Layer;
+                    pLayer = pMap.Layers[i];
                     if (pLayer == null)
                         continue;
                     if (!(pLayer is ArcGIS.Desktop.Mapping.FeatureLayer))

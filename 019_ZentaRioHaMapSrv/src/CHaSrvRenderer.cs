@@ -334,15 +334,15 @@ namespace ZentaRio.HaMapSrv
             {
                 // Each step reads the token before the first "|" and then drops it, so the order
                 // of the tokens must match SaveData exactly.
-                m_nElmType = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
+                m_nElmType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nSrcType = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
+                m_nSrcType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nRendererMethod = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
+                m_nRendererMethod = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nFromColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
+                m_nFromColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nToColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
+                m_nToColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_rFromSymSize = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_rFromSymSize);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
@@ -354,13 +354,13 @@ namespace ZentaRio.HaMapSrv
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_bShowLabel = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bShowLabel);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nLinePlaceOption = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
+                m_nLinePlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nPointPlaceOption = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
+                m_nPointPlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_nYOffSet = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_nYOffSet);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nClass = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
+                m_nClass = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
                 // NEW - TO ADD ITEMS - DO NOT DELETE THIS COMMENT
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 this.m_sContourID = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), "");
@@ -377,11 +377,11 @@ namespace ZentaRio.HaMapSrv
                 // m_nDomainColor is assigned without the (int) cast that the other colours use.
                 m_nDomainColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nDomainColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nHighlightColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nHighlightColor);
+                m_nHighlightColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nHighlightColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nInactiveColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nInactiveColor);
+                m_nInactiveColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nInactiveColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nPointHighlightingColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointHighlightingColor);
+                m_nPointHighlightingColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointHighlightingColor);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_rPointHighlightingSize = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_rPointHighlightingSize);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
@@ -393,13 +393,13 @@ namespace ZentaRio.HaMapSrv
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_bHighLighInactive = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bHighLighInactive);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nPointHighlightingSymbol = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointHighlightingSymbol);
+                m_nPointHighlightingSymbol = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointHighlightingSymbol);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_bRenderDomainOnly = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bRenderDomainOnly);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_bShowStatusSymbol = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bShowStatusSymbol);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                m_nStatusColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nStatusColor);
+                m_nStatusColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nStatusColor);
             }
 
             // Load Symbol Size
@@ -448,27 +448,27 @@ namespace ZentaRio.HaMapSrv
 
                     // Missing tokens in a per-layer line take the matching value from the main Map
                     // Display settings loaded above, not the setting's own default.
-                    bHensionRenderSetting.m_nElmType = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
+                    bHensionRenderSetting.m_nElmType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nSrcType = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
+                    bHensionRenderSetting.m_nSrcType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nRendererMethod = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
+                    bHensionRenderSetting.m_nRendererMethod = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nFromColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
+                    bHensionRenderSetting.m_nFromColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nToColor = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
+                    bHensionRenderSetting.m_nToColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
                     bHensionRenderSetting.m_sField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sField);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
                     bHensionRenderSetting.m_bShowLabel = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bShowLabel);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nLinePlaceOption = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
+                    bHensionRenderSetting.m_nLinePlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nPointPlaceOption = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
+                    bHensionRenderSetting.m_nPointPlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
                     bHensionRenderSetting.m_nYOffSet = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_nYOffSet);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nClass = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
+                    bHensionRenderSetting.m_nClass = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
                 }
 
                 pDataBag = CHaXDBSrv.Instance.DataBag(i);
@@ -488,7 +488,7 @@ namespace ZentaRio.HaMapSrv
             sTemp = pWAPI.GetIniStr(sIniFile, SECTION_NAME, "VCM Settings", 1024, "");
             if (Strings.Len(sTemp) > 0)
             {
-                m_nVCMValveOption = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nVCMValveOption);
+                m_nVCMValveOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nVCMValveOption);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 m_sVCMValveIDField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sVCMValveIDField);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
@@ -531,7 +531,7 @@ namespace ZentaRio.HaMapSrv
                 FlowAniOn = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), FlowAniOn);
                 sTemp = pStrH.AfterFirstToken(sTemp, "|");
                 // A missing or non-positive count sends the load to the 3-break default below.
-                FlowAniBreakCount = (int)pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), 0);
+                FlowAniBreakCount = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), 0);
                 if (FlowAniBreakCount > 0)
                 {
                     FlowAniCutOffFlow = new double[FlowAniBreakCount];
@@ -559,7 +559,7 @@ namespace ZentaRio.HaMapSrv
 
                         if (Strings.Len(sColor) > 0)
                         {
-                            FlowAniColor[i] = (int)pStrH.GetLong(pStrH.GetFirstToken(sColor, "|"), 0);
+                            FlowAniColor[i] = pStrH.GetLong(pStrH.GetFirstToken(sColor, "|"), 0);
                             sColor = pStrH.AfterFirstToken(sColor, "|");
                         }
                     }
@@ -860,7 +860,7 @@ namespace ZentaRio.HaMapSrv
                                 pUniqueValue.Groups = new ArcGIS.Core.CIM.CIMUniqueValueGroup[] { pUVGroup };
 
                                 // render valves and pumps with dynamic rotation
-                                if (i == (int)CHaModelBaseSrv.glBaseValveElm || i == (int)CHaModelBaseSrv.glBasePumpElm)
+                                if (i == CHaModelBaseSrv.glBaseValveElm || i == CHaModelBaseSrv.glBasePumpElm)
                                 {
                                     // The "Dynamic Rotation" flag defaults to true when it has
                                     // never been stored. ResetDefaultSymbolToSystemDefined sets it
@@ -1104,7 +1104,7 @@ namespace ZentaRio.HaMapSrv
                     // Alpha is on a 0 to 100 scale here, so 100 is fully opaque.
                     var pColor = ArcGIS.Core.CIM.CIMColor.CreateRGBColor(146, 212, 0, 100);
                     var pSym = SymbolFactory.Instance.ConstructPointSymbol(pColor, 4.0, SimpleMarkerStyle.Circle);
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBaseJctElm] = pSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBaseJctElm] = pSym;
                 }
 
                 #endregion
@@ -1161,7 +1161,7 @@ namespace ZentaRio.HaMapSrv
                     pTankCharSym.SymbolLayers = new ArcGIS.Core.CIM.CIMSymbolLayer[] { pTankCharSym.SymbolLayers[0], pLookupMarker.SymbolLayers[0] };
 
                     // Assign the new symbol to the map
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBaseTankElm] = pTankCharSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBaseTankElm] = pTankCharSym;
                 }
 
                 #endregion
@@ -1213,7 +1213,7 @@ namespace ZentaRio.HaMapSrv
                     pReservoirCharSym.SymbolLayers = new ArcGIS.Core.CIM.CIMSymbolLayer[] { pReservoirCharSym.SymbolLayers[0], pLookupMarker.SymbolLayers[0] };
 
                     // Assign the new symbol to the map
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBaseReservoirElm] = pReservoirCharSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBaseReservoirElm] = pReservoirCharSym;
                 }
 
                 #endregion
@@ -1297,7 +1297,7 @@ namespace ZentaRio.HaMapSrv
                                                                                     pLookupMarker.SymbolLayers[0],
                                                                                     pLookupCharacterSymbol.SymbolLayers[0] };
                     // Assign the new symbol to the map
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBasePumpElm] = pPumpCharSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBasePumpElm] = pPumpCharSym;
                     // The pump symbol gets rotation turned back on, so a later
                     // ResetDefaultRenderers rotates it again.
                     ZentaRio.Common.HxDll.Hx_DataBagSaveBool(0, "General", "Dynamic Rotation " + CHaModelBaseSrv.glBasePumpElm.ToString(), true);
@@ -1382,7 +1382,7 @@ namespace ZentaRio.HaMapSrv
                                                                                      pCharMarkerSym.SymbolLayers[0] };
 
                     // Assign the new symbol to the map
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBaseValveElm] = pValveCharSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBaseValveElm] = pValveCharSym;
                     // As with pumps, rebuilding the valve symbol restores dynamic rotation to on.
                     ZentaRio.Common.HxDll.Hx_DataBagSaveBool(0, "General", "Dynamic Rotation " + CHaModelBaseSrv.glBaseValveElm.ToString(), true);
                 }
@@ -1399,7 +1399,7 @@ namespace ZentaRio.HaMapSrv
                     var pSym = SymbolFactory.Instance.ConstructLineSymbol(pColor, 1, SimpleLineStyle.Solid);
 
                     // Assign the new symbol to the map
-                    m_pDefaultSymbol[(int)CHaModelBaseSrv.glBasePipeElm] = pSym;
+                    m_pDefaultSymbol[CHaModelBaseSrv.glBasePipeElm] = pSym;
                 }
 
                 #endregion

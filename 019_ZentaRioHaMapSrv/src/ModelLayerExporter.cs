@@ -288,7 +288,7 @@ namespace ZentaRio.HaMapSrv
                     return pFeatCls;
                 }
 
-                var pTable = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(sExportFile), Path.GetFileNameWithoutExtension(sExportFile) + "_reproject", "Shapefile Feature Class", true) as Table;
+                var pTable = await CHaCommonMapUtl.GetITable(Path.GetDirectoryName(sExportFile), Path.GetFileNameWithoutExtension(sExportFile) + "_reproject", "Shapefile Feature Class", true);
                 pFeatCls = pTable as FeatureClass;
             }
             else

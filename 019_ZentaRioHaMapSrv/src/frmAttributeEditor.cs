@@ -187,7 +187,7 @@ namespace ZentaRio.HaMapSrv
                 oSpd.SuspendLayout();
                 oSpd.VerticalScrollBarPolicy = FarPoint.Win.Spread.ScrollBarPolicy.Never;
                 oSpd.HorizontalScrollBarPolicy = FarPoint.Win.Spread.ScrollBarPolicy.AsNeeded;
-                oSpd.ActiveSheet.GrayAreaBackColor = (Color)Color.LightGray;
+                oSpd.ActiveSheet.GrayAreaBackColor = Color.LightGray;
                 // Keeps the change-flag and ID columns in view while scrolling horizontally.
                 oSpd.ActiveSheet.FrozenColumnCount = 2;
                 oSpd.ResumeLayout();

@@ -1379,7 +1379,7 @@ namespace ZentaRio.HaMapSrv
 
                 rBreaks = new double[nBreakCount];
                 for (int i = 1; i <= nBreakCount; i++)
-                    rBreaks[i - 1] = (double)(min + i * (max - min) / nBreakCount);
+                    rBreaks[i - 1] = min + i * (max - min) / nBreakCount;
             }
             catch (Exception ex)
             {
@@ -1444,7 +1444,7 @@ namespace ZentaRio.HaMapSrv
                 rBreaks = new double[nBreakCount];
 
                 for (var i = 1; i <= nBreakCount; i++)
-                    rBreaks[i - 1] = (double)(min + i * (max - min) / nBreakCount);
+                    rBreaks[i - 1] = min + i * (max - min) / nBreakCount;
                 returnValue = true;
             }
             catch (Exception ex)
@@ -1519,7 +1519,7 @@ namespace ZentaRio.HaMapSrv
             rBreaks = new double[nBreakCount];
 
             for (int i = 1; i <= nBreakCount; i++)
-                rBreaks[i - 1] = (double)(min + i * (max - min) / nBreakCount);
+                rBreaks[i - 1] = min + i * (max - min) / nBreakCount;
 
             return rBreaks;
         }

@@ -444,7 +444,7 @@ namespace ZentaRio.HaMapSrv
 			}
 
 			int nValue = 0;
-			nValue = (int)Hx_DataBagGetLong(1, "General", "Google Maps Link", nValue);
+			nValue = Hx_DataBagGetLong(1, "General", "Google Maps Link", nValue);
 			// The stored value is used directly as an index into the three items added in
 			// InitControl. It must be 0 to 2, because an index outside the item range throws on
 			// SelectedIndex.

@@ -1308,15 +1308,15 @@ namespace ZentaRio.HaMapSrv
 											// An inner segment starts at the valve nearest its
 											// start point, leaving out valves that carry the
 											// pipe's own end IDs.
-											double rYxDist = this.GetABSDistance((MapPoint)pVCMValve[1].pPt, pFrom);
+											double rYxDist = this.GetABSDistance(pVCMValve[1].pPt, pFrom);
 											sNewFrom = pVCMValve[1].sID;
 
 											for (int i = 2; i <= nValveCount; i++)
 											{
-												if (!(pVCMValve[i].sID == sTo | pVCMValve[i].sID == sFrom) && this.GetABSDistance((MapPoint)pVCMValve[i].pPt, pFrom) < rYxDist)
+												if (!(pVCMValve[i].sID == sTo | pVCMValve[i].sID == sFrom) && this.GetABSDistance(pVCMValve[i].pPt, pFrom) < rYxDist)
 												{
 													sNewFrom = pVCMValve[i].sID;
-													rYxDist = this.GetABSDistance((MapPoint)pVCMValve[i].pPt, pFrom);
+													rYxDist = this.GetABSDistance(pVCMValve[i].pPt, pFrom);
 												}
 											}
 										}
@@ -1330,20 +1330,20 @@ namespace ZentaRio.HaMapSrv
 											// The nearest valve to the segment end, leaving out
 											// the one already used as sNewFrom, so a segment never
 											// runs from a valve to itself.
-											double rYxDist = this.GetABSDistance((MapPoint)pVCMValve[1].pPt, pTo);
+											double rYxDist = this.GetABSDistance(pVCMValve[1].pPt, pTo);
 											sNewTo = pVCMValve[1].sID;
 											if (sNewTo == sNewFrom)
 											{
 												sNewTo = pVCMValve[2].sID;
-												rYxDist = this.GetABSDistance((MapPoint)pVCMValve[2].pPt, pTo);
+												rYxDist = this.GetABSDistance(pVCMValve[2].pPt, pTo);
 											}
 
 											for (int i = 2; i <= nValveCount; i++)
 											{
-												if (pVCMValve[i].sID != sTo && pVCMValve[i].sID != sFrom && pVCMValve[i].sID != sNewFrom && this.GetABSDistance((MapPoint)pVCMValve[i].pPt, pTo) < rYxDist)
+												if (pVCMValve[i].sID != sTo && pVCMValve[i].sID != sFrom && pVCMValve[i].sID != sNewFrom && this.GetABSDistance(pVCMValve[i].pPt, pTo) < rYxDist)
 												{
 													sNewTo = pVCMValve[i].sID;
-													rYxDist = this.GetABSDistance((MapPoint)pVCMValve[i].pPt, pTo);
+													rYxDist = this.GetABSDistance(pVCMValve[i].pPt, pTo);
 												}
 											}
 										}

@@ -1319,7 +1319,7 @@ namespace ZentaRio.HaMapSrv
 					{
 						if (nElmType > -1 & nElmType <= 4)
 						{
-							CHaFeatureTblSrv.ResetTableJoinEx((int)nElmType, false);
+							CHaFeatureTblSrv.ResetTableJoinEx(nElmType, false);
 						  
 						}
 						else if (nElmType > 4)

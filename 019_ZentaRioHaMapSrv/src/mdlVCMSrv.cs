@@ -998,7 +998,7 @@ namespace ZentaRio.HaMapSrv
 						RowCursor pTblFeaCursor2 = pPipeFeatCls.Search(pTblQryFilter2, true);
 						if (pTblFeaCursor2.MoveNext())
 						{
-							var pipeRow = (ArcGIS.Core.Data.Row)pTblFeaCursor2.Current;
+							var pipeRow = pTblFeaCursor2.Current;
 							pPntRow["HX_DIST2PI"] = dist;
 							pPntRow.Store();
 						}

@@ -47,7 +47,7 @@ namespace ZentaRio.HaMapSrv.Controls
 
             nColumn = e.Column;
             nRow = e.Row;
-            nIndex = (int)spdEdit.IndexOf(((FarPoint.Win.Spread.FpSpread)sender));
+            nIndex = spdEdit.IndexOf(((FarPoint.Win.Spread.FpSpread)sender));
 
             int NewColumn = e.NewColumn;
             int NewRow = e.NewRow;
@@ -182,7 +182,7 @@ namespace ZentaRio.HaMapSrv.Controls
             {
                 return;
             }
-            spdEdit[5].ActiveSheet.Cells[(int)m_nRowPipeLength, 1].Text = rLen.ToString();
+            spdEdit[5].ActiveSheet.Cells[m_nRowPipeLength, 1].Text = rLen.ToString();
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace ZentaRio.HaMapSrv.Controls
 		}
 		public async void cmbHistory_KeyPress(System.Object eventSender, System.Windows.Forms.KeyPressEventArgs eventArgs)
 		{
-			int KeyAscii = (int)Microsoft.VisualBasic.Strings.Asc(eventArgs.KeyChar);
+			int KeyAscii = Microsoft.VisualBasic.Strings.Asc(eventArgs.KeyChar);
 			// Enter with an empty box selects the first history entry. Otherwise the typed ID is
 			// looked up.
 			if (KeyAscii == 13)
@@ -578,7 +578,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			j = 2;
 			for (; oInfo != null && j <= oInfo.m_nTotalFields; j++)
 			{
-				oField = (HnField)oInfo.field(j, 1);
+				oField = oInfo.field(j, 1);
 				oFieldInfo = oInfo.ItemEx(j);
 				nCol = (int)SpdConstAttr.SpdItemColumn.COLUMN_FIELD;
 				nRow = m_nSectionStartIndex[nIndex, 1] + j - 1;
@@ -704,7 +704,7 @@ namespace ZentaRio.HaMapSrv.Controls
 			j = 3;
 			for (; oInfo != null && j <= oInfo.m_nTotalFields; j++)
 			{
-				oField = (HnField)oInfo.field(j, 1);
+				oField = oInfo.field(j, 1);
 				oFieldInfo = oInfo.ItemEx(j);
 				nCol = (int)SpdConstAttr.SpdItemColumn.COLUMN_FIELD;
 				nRow = m_nSectionStartIndex[nIndex, 2] + j - 2;
@@ -768,7 +768,7 @@ namespace ZentaRio.HaMapSrv.Controls
 						{
 							FarPoint.Win.Spread.CellType.TextCellType oText = new FarPoint.Win.Spread.CellType.TextCellType();
 							oText.Static = false;
-							oText.MaxLength = (int)oField.m_nLength;
+							oText.MaxLength = oField.m_nLength;
 							spdEdit_Section.ActiveSheet.Cells[nRow, nCol].CellType = oText;
 						}
 						else if (oField.m_nType == DBConst.XDBFieldType.eDate)

@@ -134,7 +134,7 @@ namespace ZentaRio.HaMapSrv.Controls
             nClientWidth = tabDocWin.Width - 4 * sysMetrics.nXFixedFrame - 10;
             if (nClientWidth < 0)
                 nClientWidth = 0;
-            nClientHeight = tabDocWin.Height - (int)tabDocWin.ItemSize.Height - 2 * sysMetrics.nYFixedFrame;
+            nClientHeight = tabDocWin.Height - tabDocWin.ItemSize.Height - 2 * sysMetrics.nYFixedFrame;
             if (nClientHeight < 0)
                 nClientHeight = 0;
 

@@ -456,8 +456,8 @@ namespace ZentaRio.HaMapSrv.Controls
                 frmSuggestion.ShowDialog();
                 if (frmSuggestion.m_bOK)
                 {
-                    sID = (string)frmSuggestion.m_sID;
-                    sDescript = (string)frmSuggestion.m_sDescript;
+                    sID = frmSuggestion.m_sID;
+                    sDescript = frmSuggestion.m_sDescript;
                 }
                 else
                 {
@@ -495,7 +495,7 @@ namespace ZentaRio.HaMapSrv.Controls
             {
                 // Node text is "ID" or "ID, description", which matches the format GetFirstToken
                 // splits on.
-                string sText = (string)(sID + (sDescript.Length > 0 ? ", " + sDescript : ""));
+                string sText = sID + (sDescript.Length > 0 ? ", " + sDescript : "");
                 AddGraphicChild(sID, sText);
                 await DoTask("Edit");
             }
@@ -607,8 +607,8 @@ namespace ZentaRio.HaMapSrv.Controls
                 frm.ShowDialog();
                 if (frm.m_bOK)
                 {
-                    sNewID = (string)frm.m_sID;
-                    sDescript = (string)frm.m_sDescript;
+                    sNewID = frm.m_sID;
+                    sDescript = frm.m_sDescript;
                 }
                 else
                 {
@@ -844,7 +844,7 @@ namespace ZentaRio.HaMapSrv.Controls
             if (m_oActiveNode.Parent is null)
                 return;
             int nType = GetParentType(m_oActiveNode);
-            string sID = (string)oStrHandle.GetFirstToken(m_oActiveNode.Text, ",");
+            string sID = oStrHandle.GetFirstToken(m_oActiveNode.Text, ",");
             // The BASE report, options and time records are never deleted from here.
             if (nType == ID_TYPE_REPORT || nType == ID_TYPE_SIMULATION_OPTIONS || nType == ID_TYPE_SIMULATION_TIME)
             {
@@ -904,18 +904,18 @@ namespace ZentaRio.HaMapSrv.Controls
             if (m_oActiveNode.Parent is null)
                 return;
             nType = GetParentType(m_oActiveNode);
-            sID = (string)oStrHandle.GetFirstToken(m_oActiveNode.Text, ",");
+            sID = oStrHandle.GetFirstToken(m_oActiveNode.Text, ",");
             var frm = new Obvebex.Common.Core.Forms.frmIDSuggestion();
             frm.m_nIDType = nType;
             frm.m_nIDType2 = -1;
             frm.m_bGetDescription = true;
-            frm.m_sDescript = (string)oStrHandle.AfterFirstToken(m_oActiveNode.Text, ",");
+            frm.m_sDescript = oStrHandle.AfterFirstToken(m_oActiveNode.Text, ",");
             if (frm.Init())
             {
                 frm.ShowDialog();
                 if (frm.m_bOK)
                 {
-                    sDescript = (string)frm.m_sDescript;
+                    sDescript = frm.m_sDescript;
                 }
                 else
                 {
@@ -968,7 +968,7 @@ namespace ZentaRio.HaMapSrv.Controls
                 return;
             if (GetTreeParentKey(m_oActiveNode) != "QuerySet")
                 return;
-            string sID = (string)new CHaStrHandle().GetFirstToken(m_oActiveNode.Text, ",");
+            string sID = new CHaStrHandle().GetFirstToken(m_oActiveNode.Text, ",");
             if (sID.Length < 1)
                 return;
             await ApplyQuerySet(sID);
@@ -1349,7 +1349,7 @@ namespace ZentaRio.HaMapSrv.Controls
                 bExpanded = Tree.Nodes[sCatName].IsExpanded;
                 if (Tree.SelectedNode is not null)
                 {
-                    sActiveName = (string)oStrHandle.GetFirstToken(Tree.SelectedNode.Text, ",");
+                    sActiveName = oStrHandle.GetFirstToken(Tree.SelectedNode.Text, ",");
                 }
                 else
                 {
@@ -2005,7 +2005,7 @@ namespace ZentaRio.HaMapSrv.Controls
                 return;
             if (GetTreeParentKey(m_oActiveNode) != "MapDisplay")
                 return;
-            string sID = (string)new CHaStrHandle().GetFirstToken(m_oActiveNode.Text, ",");
+            string sID = new CHaStrHandle().GetFirstToken(m_oActiveNode.Text, ",");
             if (sID.Length < 1)
                 return;
             var theme = CHaSrvMapDisplay.Instance.ReadMapThemeByName(sID);

@@ -226,7 +226,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     Symbol = m_pSym,
                 };
                 SymbolStyleItem si = item;
-                previewBmp = CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage));
+                previewBmp = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
                 CIMPointSymbol ps = (CIMPointSymbol)m_pSym;
                 CIMCharacterMarker charMarker = ps.SymbolLayers[0] as CIMCharacterMarker;
                 // Offsets are rounded to integers for positioning only; the symbol keeps its

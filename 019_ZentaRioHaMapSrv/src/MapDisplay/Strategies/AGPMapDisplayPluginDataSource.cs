@@ -319,7 +319,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                 JToken connectionToken = json.SelectToken("..dataConnection");
                 if (connectionToken is JObject dbOne) 
                 {
-                    for (JObject node = dbOne as JObject;
+                    for (JObject node = dbOne;
                         node != null && node.ContainsKey("sourceTable"); node = node["sourceTable"] as JObject)
                     {
                         string outputTableName = node["destinationTable"]?["dataset"]?.ToString();

@@ -99,7 +99,7 @@ public class LegacyMapDisplayGeoProcessing : LegacyMapDisplay
                     }
 
                     FeatureLayer pGeoFeatureLayer = null;
-                    CHaDataBreaker oDataBreaker = (CHaDataBreaker)datBag.Item((string)oRenderSetting.m_sField);
+                    CHaDataBreaker oDataBreaker = (CHaDataBreaker)datBag.Item(oRenderSetting.m_sField);
                     if (oDataBreaker == null)
                     {
                         continue;
@@ -237,7 +237,7 @@ public class LegacyMapDisplayGeoProcessing : LegacyMapDisplay
             }
 
             XDBFieldType nDataType = (XDBFieldType)oDataBreaker.DataType;
-            var pSym = CHaMapSrv.Instance.SrvRenderer.DefaultSymbol(nElmType) as CIMSymbol;
+            var pSym = CHaMapSrv.Instance.SrvRenderer.DefaultSymbol(nElmType);
             if (pSym == null)
             {
                 return returnValue;
