@@ -535,180 +535,180 @@ namespace ZentaRio.HaMapSrv
             XDBTable xDBTable = null;
             try
             {
-                bool flag = false;
+                bool bOk = false;
                 HnRecord hnRecord = new HnRecord();
-                string text = "";
+                string sID = "";
                 xDBTable = CHaXDBSrv.Instance.OpenTableEx(nXngTable);
-                flag = xDBTable != null;
-                if (flag)
+                bOk = xDBTable != null;
+                if (bOk)
                 {
-                    flag = xDBTable.RecTop(1);
+                    bOk = xDBTable.RecTop(1);
                 }
                 // An empty change table, or one that cannot be opened, gives false without
                 // touching the map.
-                if (!flag)
+                if (!bOk)
                 {
                     return returnValue;
                 }
-                int num = oTableNode.FindField("X");
-                int num2 = oTableNode.FindField("Y");
+                int nFldX = oTableNode.FindField("X");
+                int nFldY = oTableNode.FindField("Y");
                 Map activeMap = CHaMapSrv.Instance.GetAoFocusMap();
                 if (activeMap == null)
                 {
                     return returnValue;
                 }
-                FeatureLayer[] array = new FeatureLayer[5];
-                FeatureClass[] array2 = new FeatureClass[5];
-                RowBuffer[] array3 = new RowBuffer[5];
-                RowCursor[] array4 = new RowCursor[5];
-                int num3 = -1;
+                FeatureLayer[] pFeatureLayers = new FeatureLayer[5];
+                FeatureClass[] pFeatureClasses = new FeatureClass[5];
+                RowBuffer[] pRowBuffers = new RowBuffer[5];
+                RowCursor[] pCursors = new RowCursor[5];
+                int nElmIndex = -1;
                 string tmpPrjMapDBPath = CHaPrjSrv.GetPrjDBPath() + "\\Map\\Map.gdb";
                 CHaWinAPI cHaWinAPI = new CHaWinAPI();
-                flag = cHaWinAPI.FileExists(tmpPrjMapDBPath);
-                IDictionary<int, IList<string>> dictionary = new Dictionary<int, IList<string>>();
-                // Layer index i must equal the element type index, because num3 below selects both
+                bOk = cHaWinAPI.FileExists(tmpPrjMapDBPath);
+                IDictionary<int, IList<string>> retryIDs = new Dictionary<int, IList<string>>();
+                // Layer index i must equal the element type index, because nElmIndex below selects both
                 // the layer and its row buffer.
                 for (int i = 0; i <= 4; i++)
                 {
-                    array[i] = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(activeMap, i);
+                    pFeatureLayers[i] = (FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(activeMap, i);
                     // Waits on the feature class task synchronously, which relies on this method
                     // running on the queued task thread.
-                    array2[i] = CHaLayerSrv.GetFeatureClass(array[i]).Result;
-                    dictionary.Add(i, new List<string>());
-                    array3[i] = array2[i].CreateRowBuffer();
+                    pFeatureClasses[i] = CHaLayerSrv.GetFeatureClass(pFeatureLayers[i]).Result;
+                    retryIDs.Add(i, new List<string>());
+                    pRowBuffers[i] = pFeatureClasses[i].CreateRowBuffer();
                 }
-                int num4 = xDBTable.RecCount();
-                int num5 = 0;
-                CHaProgressBarSrv.Instance.InitProBar(Resources.STR_ADDING_NEW_NODES, 0, num4, 0, 0, 100, null, 1);
+                int nRecCount = xDBTable.RecCount();
+                int nCount = 0;
+                CHaProgressBarSrv.Instance.InitProBar(Resources.STR_ADDING_NEW_NODES, 0, nRecCount, 0, 0, 100, null, 1);
                 do
                 {
-                    flag = xDBTable.FetchRecord(hnRecord);
-                    if (flag)
+                    bOk = xDBTable.FetchRecord(hnRecord);
+                    if (bOk)
                     {
                         // Field 2 of a change record holds the reason and field 1 holds the
                         // element ID.
-                        flag = (XngReason)hnRecord.Item(2).Value == XngReason.Letev;
+                        bOk = (XngReason)hnRecord.Item(2).Value == XngReason.Letev;
                     }
-                    if (flag)
+                    if (bOk)
                     {
-                        text = CHaStrHandle.StrTrim(hnRecord.Item(1).Value);
-                        flag = text.Length > 0;
+                        sID = CHaStrHandle.StrTrim(hnRecord.Item(1).Value);
+                        bOk = sID.Length > 0;
                     }
-                    if (flag)
+                    if (bOk)
                     {
                         // The seek order decides the type: an ID found in several tables is
                         // treated as a junction first, then tank, reservoir, pump and valve.
-                        if (oTableJunction.RecSeek(text))
+                        if (oTableJunction.RecSeek(sID))
                         {
-                            num3 = 0;
+                            nElmIndex = 0;
                         }
-                        else if (oTableTank.RecSeek(text))
+                        else if (oTableTank.RecSeek(sID))
                         {
-                            num3 = 1;
+                            nElmIndex = 1;
                         }
-                        else if (oTableRes.RecSeek(text))
+                        else if (oTableRes.RecSeek(sID))
                         {
-                            num3 = 2;
+                            nElmIndex = 2;
                         }
-                        else if (oTablePump.RecSeek(text))
+                        else if (oTablePump.RecSeek(sID))
                         {
-                            num3 = 3;
+                            nElmIndex = 3;
                         }
-                        else if (oTableValve.RecSeek(text))
+                        else if (oTableValve.RecSeek(sID))
                         {
-                            num3 = 4;
+                            nElmIndex = 4;
                         }
                         else
                         {
-                            flag = false;
+                            bOk = false;
                         }
                     }
-                    if (flag)
+                    if (bOk)
                     {
                         // One row buffer per layer is reused, so every field for each new row must
                         // be written here.
-                        flag = UpdateNodeFromDBEx(text, array3[num3], oTableNode, num, num2);
+                        bOk = UpdateNodeFromDBEx(sID, pRowBuffers[nElmIndex], oTableNode, nFldX, nFldY);
                     }
-                    if (flag)
+                    if (bOk)
                     {
                         try
                         {
-                            array2[num3].CreateRow(array3[num3]).Store();
+                            pFeatureClasses[nElmIndex].CreateRow(pRowBuffers[nElmIndex]).Store();
                         }
                         catch (Exception)
                         {
                             // Rows that fail to store are kept for a retry pass instead of
                             // stopping the loop.
-                            dictionary[num3].Add(text);
+                            retryIDs[nElmIndex].Add(sID);
                         }
                     }
-                    if (flag)
+                    if (bOk)
                     {
                         // Keeps the first type seen and drops to -1 on any other type. For example
                         // junction, junction, tank gives 0, 0, -1. A later junction then sets it
                         // to 0 again, because -1 counts as unset.
                         if (nElmType < 0)
                         {
-                            nElmType = num3;
+                            nElmType = nElmIndex;
                         }
-                        if (nElmType != num3)
+                        if (nElmType != nElmIndex)
                         {
                             nElmType = -1;
                         }
                     }
-                    num5++;
-                    CHaProgressBarSrv.Instance.StepProBar(num5);
+                    nCount++;
+                    CHaProgressBarSrv.Instance.StepProBar(nCount);
                 }
                 while (xDBTable.RecSkip());
                 for (int i = 0; i <= 4; i++)
                 {
-                    int num6 = 0;
+                    int nTableCount = 0;
                     switch (i)
                     {
                         case 0:
-                            num6 = oTableJunction.RecCount();
+                            nTableCount = oTableJunction.RecCount();
                             break;
                         case 1:
-                            num6 = oTableTank.RecCount();
+                            nTableCount = oTableTank.RecCount();
                             break;
                         case 2:
-                            num6 = oTableRes.RecCount();
+                            nTableCount = oTableRes.RecCount();
                             break;
                         case 3:
-                            num6 = oTablePump.RecCount();
+                            nTableCount = oTablePump.RecCount();
                             break;
                         case 4:
-                            num6 = oTableValve.RecCount();
+                            nTableCount = oTableValve.RecCount();
                             break;
                     }
                     // Retries only layers whose feature count differs from the model table count.
-                    if (num6 != array2[i].GetCount())
+                    if (nTableCount != pFeatureClasses[i].GetCount())
                     {
                         MapView.Active.DrawingPaused = true;
                         try
                         {
-                        IReadOnlyList<string> parameters = Geoprocessing.MakeValueArray(array2[i]);
+                        IReadOnlyList<string> parameters = Geoprocessing.MakeValueArray(pFeatureClasses[i]);
                         CancellationTokenSource cancelationTokenSource = new CancellationTokenSource();
                         // The spatial index is removed before the retried inserts and added again
                         // afterwards; neither tool call is awaited.
                         Geoprocessing.ExecuteToolAsync("management.RemoveSpatialIndex", parameters, null, cancelationTokenSource.Token, delegate
                         {
                         });
-                        foreach (string item in dictionary[i])
+                        foreach (string item in retryIDs[i])
                         {
-                            using (RowBuffer rowBuffer = array2[i].CreateRowBuffer())
+                            using (RowBuffer rowBuffer = pFeatureClasses[i].CreateRowBuffer())
                             {
-                                flag = UpdateNodeFromDBEx(item, rowBuffer, oTableNode, num, num2);
-                                if (flag)
+                                bOk = UpdateNodeFromDBEx(item, rowBuffer, oTableNode, nFldX, nFldY);
+                                if (bOk)
                                 {
-                                    array2[i].CreateRow(rowBuffer).Store();
+                                    pFeatureClasses[i].CreateRow(rowBuffer).Store();
                                 }
                             }
                         }
                         }
                         finally
                         {
-                            Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", Geoprocessing.MakeValueArray(array2[i]), null, new CancellationTokenSource().Token, delegate
+                            Geoprocessing.ExecuteToolAsync("management.AddSpatialIndex", Geoprocessing.MakeValueArray(pFeatureClasses[i]), null, new CancellationTokenSource().Token, delegate
                             {
                             });
                             MapView.Active.DrawingPaused = false;
@@ -719,12 +719,12 @@ namespace ZentaRio.HaMapSrv
                 // never used.
                 for (int i = 0; i <= 4; i++)
                 {
-                    array4[i]?.Dispose();
-                    array4[i] = null;
-                    array3[i]?.Dispose();
-                    array3[i] = null;
-                    array2[i]?.Dispose();
-                    array2[i] = null;
+                    pCursors[i]?.Dispose();
+                    pCursors[i] = null;
+                    pRowBuffers[i]?.Dispose();
+                    pRowBuffers[i] = null;
+                    pFeatureClasses[i]?.Dispose();
+                    pFeatureClasses[i] = null;
                 }
                 returnValue = true;
             }
