@@ -225,8 +225,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     PatchWidth = 128,
                     Symbol = m_pSym,
                 };
-                SymbolStyleItem si = item;
-                previewBmp = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
+                previewBmp = CHaRenderer.BitmapSourceToBitmap(item.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
                 CIMPointSymbol ps = (CIMPointSymbol)m_pSym;
                 CIMCharacterMarker charMarker = ps.SymbolLayers[0] as CIMCharacterMarker;
                 // Offsets are rounded to integers for positioning only; the symbol keeps its
@@ -367,8 +366,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 values.Add("HaloColor", haloColor);
                 // The returned symbol replaces the current one and is pushed to the parent editor
                 // so both show the same state.
-                CIMSymbol aSym = await CHaRenderer.SetSymbol(m_pSym, values);
-                m_pSym = aSym;
+                m_pSym = await CHaRenderer.SetSymbol(m_pSym, values);
                 
             });
             _parent.Symbol = m_pSym;
