@@ -372,7 +372,6 @@ namespace ZentaRio.HaMapSrv
         {
             CHaMapSrv oMapSrv = CHaMapSrv.Instance;
             if (oMapSrv == null) return;
-            var tOutputSrv = oMapSrv.OutputSrv;
             if (oMapSrv.OutputSrv.m_nActiveOutputIndex == (int)EOutputType.E_SCADAOUTPUT)
                 return;
 
