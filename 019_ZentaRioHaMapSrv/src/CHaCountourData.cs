@@ -19,7 +19,7 @@ namespace ZentaRio.HaMapSrv
         {
             CHaContourInfo pContour = new CHaContourInfo();
 
-            XDBTable tabHydGate = OpenTableEx(9);
+            XDBTable tabHydGate = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
             if (tabHydGate == null)
                 return null;
 
@@ -189,7 +189,7 @@ namespace ZentaRio.HaMapSrv
         {
             // The cast throws InvalidCastException if the argument is not a CHaContourInfo.
             CHaContourInfo pContour = (CHaContourInfo)pDataInfo;
-            XDBTable tabHydGate = OpenTableEx(9);
+            XDBTable tabHydGate = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
             if (tabHydGate == null)
                 return false;
 

@@ -104,7 +104,7 @@ namespace ZentaRio.HaMapSrv
 			try
 			{
 				returnValue = false;
-                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(9, -999, -999);
+                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoContour, -999, -999);
                 int nFldIndex;
 				bool bOk = tabContourIDs != null;
 				if (bOk)
@@ -284,7 +284,7 @@ namespace ZentaRio.HaMapSrv
             try
             {
                 returnValue = false;
-                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(9, -999, -999);
+                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoContour, -999, -999);
                 int nFldIndex;
                 bool bOk = tabContourIDs != null;
                 if (bOk)
@@ -419,7 +419,7 @@ namespace ZentaRio.HaMapSrv
 				// contour engine and returns false.
 				if (m_nTotalLevels < 1)
 					return returnValue;
-				tableInfoGrid = CHaXDBSrv.Instance.TableInfo(34);
+				tableInfoGrid = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoGrid);
 				tableInfoGrid.m_sName = Path.GetTempFileName();
 				// GetTempFileName creates an empty ".tmp" file; the last four characters are
 				// removed so the DBF table is created under the same base name. For example,
@@ -428,7 +428,7 @@ namespace ZentaRio.HaMapSrv
 				if (!CHaXDBSrv.Instance.CreateDBFTable(tableInfoGrid, "", ""))
 					return returnValue;
 
-				tableInfoLevel = CHaXDBSrv.Instance.TableInfo(38);
+				tableInfoLevel = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoLevel);
 				tableInfoLevel.m_sName = Path.GetTempFileName();
 				tableInfoLevel.m_sName = tableInfoLevel.m_sName.Remove(tableInfoLevel.m_sName.Length - 4, 4);
 				if (!CHaXDBSrv.Instance.CreateDBFTable(tableInfoLevel, "", ""))
@@ -607,7 +607,7 @@ namespace ZentaRio.HaMapSrv
 				}
 				if (bOk)
 				{
-					tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(12, -999, -999);
+					tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCtrData, -999, -999);
 					bOk = tabContourLevelSet != null;
 				}
 				if (bOk)
@@ -741,11 +741,11 @@ namespace ZentaRio.HaMapSrv
 			}
 			else
 			{
-				String sDBFPath = CHaXDBSrv.Instance.GetTablePath(16);
+				String sDBFPath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDemand);
 				// use data from junction table
 				if (!m_sFieldTag.ToUpper().StartsWith("DEMAND", StringComparison.Ordinal))
 				{
-					sDBFPath = CHaXDBSrv.Instance.GetTablePath(35);
+					sDBFPath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoJunction);
 				}
 				if (sDBFPath.Length < 1)
 					return returnValue;
@@ -848,7 +848,7 @@ namespace ZentaRio.HaMapSrv
                 tabContourLevel = CHaXDBSrv.Instance.OpenTable(sLevelTable, -999, -999);
 				bool bOk = tabContourLevel != null;
 				if (bOk)
-                    tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(12, -999, -999);
+                    tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCtrData, -999, -999);
 				bOk = tabContourLevelSet != null;
 				if (bOk)
                     bOk = tabContourLevel.BlankRecord(oRecLevel);
@@ -919,7 +919,7 @@ namespace ZentaRio.HaMapSrv
 					try
 					{
 						returnValue = false;
-                        tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(12, -999, -999);
+                        tabContourLevelSet = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCtrData, -999, -999);
 						int i, nRecCount;
 						bool bOk = tabContourLevelSet != null;
 						if (!bOk)
@@ -1076,7 +1076,7 @@ namespace ZentaRio.HaMapSrv
             returnValue = false;
 			try
 			{
-                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(9, -999, -999);
+                tabContourIDs = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoContour, -999, -999);
 				if (tabContourIDs == null)
 					return returnValue;
 				oComboBox.Items.Clear();

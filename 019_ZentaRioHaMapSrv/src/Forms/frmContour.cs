@@ -1416,7 +1416,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 bool bAppended = false;
                 SaveLevelData = false;
                 //--- Open table
-                oTable = CHaXDBSrv.Instance.OpenTableEx(12, -999, -999);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCtrData, -999, -999);
                 bOK = oTable != null;
                 //--- Create blank record
                 if (bOK)
@@ -1771,7 +1771,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 {      // DB Facility attribute
 
                     lstField.Items.Clear();
-                    Obvebex.DataAccess.HnTableInfo oTable = CHaXDBSrv.Instance.TableInfo(16);
+                    Obvebex.DataAccess.HnTableInfo oTable = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoDemand);
                     // Field 1 is skipped. Only integer and real fields from tables 16 and 35 are
                     // listed, because the contour needs numeric values.
                     for (i = 2; i <= oTable.m_nTotalFields; i++)
@@ -1783,7 +1783,7 @@ namespace ZentaRio.HaMapSrv.Forms
                             lstField.Items.Add(NM);
                         }
                     }
-                    oTable = CHaXDBSrv.Instance.TableInfo(35);
+                    oTable = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoJunction);
                     for (i = 2; i <= oTable.m_nTotalFields; i++)
                     {
                          var oF = oTable.@field(i, 1);
@@ -1971,7 +1971,7 @@ namespace ZentaRio.HaMapSrv.Forms
             bool bOK = false;
             int nCount = 0;
             Obvebex.DataAccess.HnRecSet oSet = new Obvebex.DataAccess.HnRecSet();
-            oTable = CHaXDBSrv.Instance.OpenTableEx(12, -999, -999);
+            oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCtrData, -999, -999);
             bOK = !(oTable == null);
             if (bOK)
             {
