@@ -19,15 +19,15 @@ namespace ZentaRio.HaMapSrv
         {
             CHaContourInfo pContour = new CHaContourInfo();
 
-            XDBTable tabHydGate = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
-            if (tabHydGate == null)
+            XDBTable tabContour = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
+            if (tabContour == null)
                 return null;
 
             HnRecord recData = new HnRecord();
             // When the seek fails, the ID is set and a message box is shown, but the method still
             // returns a contour rather than null. Every field keeps the default of a new
             // CHaContourInfo unless a column lookup below succeeds on the unfilled record.
-            if (!tabHydGate.SeekRecord(sID, recData, DBConst.XDBRecAccept.rcaTrim, true))
+            if (!tabContour.SeekRecord(sID, recData, DBConst.XDBRecAccept.rcaTrim, true))
             {
                 pContour.ID = sID;
                 CMsgSrv.SysMsg("Could not locate contour in database.", CHaMsgInfo.MsgType.Fail, CHaMsgInfo.MsgPlace.MessageBox);
@@ -189,19 +189,19 @@ namespace ZentaRio.HaMapSrv
         {
             // The cast throws InvalidCastException if the argument is not a CHaContourInfo.
             CHaContourInfo pContour = (CHaContourInfo)pDataInfo;
-            XDBTable tabHydGate = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
-            if (tabHydGate == null)
+            XDBTable tabContour = OpenTableEx(GlobalEnum.TableInfo.TableInfoContour);
+            if (tabContour == null)
                 return false;
 
             HnRecord recData = new HnRecord();
             bool bNewRecord = false;
             // The seek uses the same trim mode as ReadData, so an ID that reads back a record also
             // finds it here for update.
-            if (!tabHydGate.SeekRecord(pContour.ID, recData, DBConst.XDBRecAccept.rcaTrim, true))
+            if (!tabContour.SeekRecord(pContour.ID, recData, DBConst.XDBRecAccept.rcaTrim, true))
             {
                 // A blank record starts from the table's empty values. Columns with no matching
                 // setting below then keep those values.
-                tabHydGate.BlankRecord(recData);
+                tabContour.BlankRecord(recData);
                 // Column 1 is taken to be the key column, and the ID is written there only for new
                 // records. An existing record keeps its stored key.
                 recData.Item(1).Value = pDataInfo.ID;
@@ -343,9 +343,9 @@ namespace ZentaRio.HaMapSrv
             // The choice between append and update depends on the earlier seek alone. Nothing here
             // guards against another writer adding the same ID in between.
             if (bNewRecord)
-                tabHydGate.AppendRecord(recData, true, true);
+                tabContour.AppendRecord(recData, true, true);
             else
-                tabHydGate.UpdateRecord(recData, true, false, false);
+                tabContour.UpdateRecord(recData, true, false, false);
 
             // True is returned without checking the result of AppendRecord or UpdateRecord.
             return true;
