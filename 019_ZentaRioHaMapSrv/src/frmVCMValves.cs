@@ -162,7 +162,7 @@ namespace ZentaRio.HaMapSrv
 			oControl.SelectComboItem(cmbHydrantPipeIDFld, m_oVCMInfo.m_sVCMHydrantPipeIDField);
 
 			// populate valve data
-			optValveLayer[Convert.ToInt32(m_oVCMInfo.m_nVCMValveOption)].Checked = true;
+			optValveLayer[m_oVCMInfo.m_nVCMValveOption].Checked = true;
 			// The valve fields are rebuilt for this layer before the stored field names are
 			// selected. In the other order the names would not be found in the list.
 			oControl.SelectComboItem(cmbValveLayer, m_oVCMInfo.m_sVCMValveLayer);
