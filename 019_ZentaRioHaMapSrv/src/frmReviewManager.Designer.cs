@@ -645,10 +645,10 @@ namespace ZentaRio.HaMapSrv;
 			H = this.ClientRectangle.Height;
 			S0 = tbar.Left;
 			S1 = tbar.Top;
-			int tmpWidth = (int)(W - 2 * fpSpd.Left);
+			int tmpWidth = W - 2 * fpSpd.Left;
 			if (tmpWidth < 20)
 				tmpWidth = 20;
-			int tmpHeight = (int)(H - fpSpd.Top - 4 * S1 - picButton.Height - tbar.Height);
+			int tmpHeight = H - fpSpd.Top - 4 * S1 - picButton.Height - tbar.Height;
 			if (tmpHeight < 20)
 				tmpHeight = 20;
 			int ttmpWidth, ttmpHeight;

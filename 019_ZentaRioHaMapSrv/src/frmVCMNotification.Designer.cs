@@ -623,7 +623,7 @@ namespace ZentaRio.HaMapSrv
 
 		private void frmNotification_Resize(object sender, System.EventArgs e)
 		{
-			cmbNotifyLayer.Width = ClientSize.Width - cmbNotifyLayer.Left - 2 * (int)Margin.Right;
+			cmbNotifyLayer.Width = ClientSize.Width - cmbNotifyLayer.Left - 2 * Margin.Right;
 		}
 
 	}

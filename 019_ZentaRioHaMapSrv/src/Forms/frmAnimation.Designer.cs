@@ -167,7 +167,7 @@ namespace ZentaRio.HaMapSrv.Forms {
         }
 
         public void frmAnimation_KeyUp(object eventSender, System.Windows.Forms.KeyEventArgs eventArgs) {
-            System.Windows.Forms.Keys KeyCode = ((System.Windows.Forms.Keys)(eventArgs.KeyCode));
+            System.Windows.Forms.Keys KeyCode = eventArgs.KeyCode;
             if ((KeyCode == System.Windows.Forms.Keys.F1)) {
                 ZentaRio.Common.HxDll.Hx_RunHelp(this.Handle, 15, 209);
             }

@@ -851,7 +851,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     PatchHeight = picPreview.Height,
                     PatchWidth = picPreview.Width
                 };
-                img = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource) as Bitmap;
+                img = CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapSource);
             });
             picPreview.Image = img;
         }

@@ -246,7 +246,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 ArcGIS.Desktop.Mapping.SymbolStyleItem si = new ArcGIS.Desktop.Mapping.SymbolStyleItem { Symbol = _pSym };
                 si.PatchHeight = 96;
                 si.PatchWidth = 96;
-                img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage) as Bitmap;
+                img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap(si.PreviewImage as System.Windows.Media.Imaging.BitmapImage);
                 return;
             });
             picPntPreview.Image = img;
@@ -289,7 +289,7 @@ namespace ZentaRio.HaMapSrv.Forms
                         si = new ArcGIS.Desktop.Mapping.SymbolStyleItem { Symbol = pDisplaySym };
                         si.PatchHeight = 96;
                         si.PatchWidth = 96;
-                        img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage) as Bitmap;
+                        img = Obvebex.Common.Core.CHaRenderer.BitmapSourceToBitmap((System.Windows.Media.Imaging.BitmapSource)si.PreviewImage);
 
                         _pSym = pDisplaySym;
                         _symbolSelectForm.Symbol = _pSym;
