@@ -961,17 +961,17 @@ public class frmPolylineConversion : Form
 			}
 			for (pFeature = (Feature)pFeatureCursor.Current; pFeature != null; pFeature = (Feature)pFeatureCursor.Current)
 			{
-				double num = GeometryEngine.Instance.Distance(pProximityShape, pFeature.GetShape());
-				if (num < rDist1)
+				double rDist = GeometryEngine.Instance.Distance(pProximityShape, pFeature.GetShape());
+				if (rDist < rDist1)
 				{
 					rDist2 = rDist1;
 					pFeature2 = pFeature1;
-					rDist1 = num;
+					rDist1 = rDist;
 					pFeature1 = pFeature;
 				}
-				else if (num < rDist2)
+				else if (rDist < rDist2)
 				{
-					rDist2 = num;
+					rDist2 = rDist;
 					pFeature2 = pFeature;
 				}
 				pFeatureCursor.MoveNext();
