@@ -184,8 +184,8 @@ namespace Obvebex.MindFusion
 				CoordinateSpace.World, points);
 			
 			// return
-			return Rectangle.FromLTRB((int)points[0].X, (int)points[0].Y, 
-				(int)points[2].X, (int)points[2].Y);
+			return Rectangle.FromLTRB(points[0].X, points[0].Y, 
+				points[2].X, points[2].Y);
 		}
 
 		/// <summary>

@@ -56,7 +56,7 @@ namespace Obvebex.MindFusion.Drawing
         /// </summary>
         internal HatchBrush(SerializationInfo info, StreamingContext context)
         {
-            Restore((string)info.GetString("representation"));
+            Restore(info.GetString("representation"));
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace Obvebex.MindFusion.Drawing
 
         internal PathGradientBrush(SerializationInfo info, StreamingContext context)
         {
-            Restore((string)info.GetString("representation"));
+            Restore(info.GetString("representation"));
         }
 
         /// <summary>

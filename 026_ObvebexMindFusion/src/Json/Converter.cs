@@ -321,8 +321,8 @@ namespace Obvebex.MindFusion.Json {
 				return list;
 			string[] coords = s.Split (',');
 			for (int i = 0; i < coords.Length; i += 2) {
-				string x = (string)coords [i];
-				string y = (string)coords [i + 1];
+				string x = coords [i];
+				string y = coords [i + 1];
 				var p = new System.Drawing.PointF (ToSingle (x), ToSingle (y));
 				list.Add (p);
 			}

@@ -67,7 +67,7 @@ namespace Obvebex.MindFusion.Json
     public float[] ReadFloatArray(JsonValue value)
     {
       if (value == null) return null;
-      System.Collections.ArrayList floatValues = (System.Collections.ArrayList)value.ToArrayList();
+      System.Collections.ArrayList floatValues = value.ToArrayList();
       float[] array = new float[floatValues.Count];
       for (int i = 0; i < floatValues.Count; i++)
         array[i] = Converter.ToSingle(floatValues[i].ToString());
@@ -177,7 +177,7 @@ namespace Obvebex.MindFusion.Json
       if (brushes.Count <= num)
         return defaultValue;
 
-      return (Brush)brushes[num];
+      return brushes[num];
     }
 
     /// <summary>
