@@ -404,7 +404,7 @@ namespace Obvebex.MindFusion.Diagramming
                 qrCorrectionLevel = (CorrectionLevel)context.ReadEnum(obj["qrCorrectionLevel"]);
 
             if (obj.GetValue("barColor") != null)
-                barColor = (Color)context.ReadColor(obj["barColor"]);
+                barColor = context.ReadColor(obj["barColor"]);
         }
 
         #endregion

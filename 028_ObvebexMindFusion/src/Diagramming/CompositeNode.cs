@@ -233,9 +233,8 @@ namespace Obvebex.MindFusion.Diagramming
 				return;
 
 			JsonPersistContext context = new JsonPersistContext(Parent, 1);
-			// The loaded object is appended to the root's children. The cast throws if it is not a
-			// ComponentBase.
-			this.Components.Add((ComponentBase)JsonLoader.Load(template, context));
+			// The loaded object is appended to the root's children.
+			this.Components.Add(JsonLoader.Load(template, context));
 			InvalidateLayout();
 		}
 

@@ -1889,7 +1889,7 @@ namespace Obvebex.MindFusion.Diagramming
 			if (scrollContent)
 			{
 				// scroll contents - like API-issued scroll
-				Scrollable cont = (Scrollable)this;
+				Scrollable cont = this;
 
 				Command cmd = cont.CreateScrollCommand();
 
@@ -1913,7 +1913,7 @@ namespace Obvebex.MindFusion.Diagramming
 			if (scrollContent)
 			{
 				// scroll contents - like API-issued scroll
-				Scrollable cont = (Scrollable)this;
+				Scrollable cont = this;
 
 				Command cmd = cont.CreateScrollCommand();
 

@@ -103,7 +103,7 @@ namespace Obvebex.MindFusion.Diagramming
 				return null;
 			InstantiateItemEventArgs args = new InstantiateItemEventArgs(itemClass);
 			RaiseInstantiateItem(args);
-			return args.Item as IPersists;
+			return args.Item;
 		}
 
 		/// <summary>

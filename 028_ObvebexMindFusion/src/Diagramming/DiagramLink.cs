@@ -370,7 +370,7 @@ namespace Obvebex.MindFusion.Diagramming
         {
             // Both ends become dummy connections, which is why a copy is always free of nodes
             // until it is connected.
-            return new DiagramLink(this, (DiagramNode)GetDummyNode(), (DiagramNode)GetDummyNode());
+            return new DiagramLink(this, GetDummyNode(), GetDummyNode());
         }
 
         #region IPersists Members
@@ -939,9 +939,9 @@ namespace Obvebex.MindFusion.Diagramming
             baseShape = context.ReadShape(obj.GetValue("baseShape"));
             headShape = context.ReadShape(obj.GetValue("headShape"));
             if (obj.GetValue("headShapeSize") != null)
-                headShapeSize = (float)(float)obj["headShapeSize"];
+                headShapeSize = (float)obj["headShapeSize"];
             if (obj.GetValue("baseShapeSize") != null)
-                baseShapeSize = (float)(float)obj["baseShapeSize"];
+                baseShapeSize = (float)obj["baseShapeSize"];
             IntermediateShape = context.ReadShape(obj.GetValue("intermediateShape"));
             if (obj.GetValue("intermediateShapeSize") != null)
                 IntermediateShapeSize = (float)obj["intermediateShapeSize"];
@@ -3188,7 +3188,7 @@ namespace Obvebex.MindFusion.Diagramming
                 index -= 1;
                 while (index > 0)
                 {
-                    Point pt = (Point)routePoints[index];
+                    Point pt = routePoints[index];
                     PointF pNew = new PointF(0, 0);
                     // Each grid cell is turned back into model coordinates at the cell centre,
                     // which is why half a grid cell is added.

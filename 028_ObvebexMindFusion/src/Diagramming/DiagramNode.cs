@@ -4460,7 +4460,7 @@ namespace Obvebex.MindFusion.Diagramming
 				// in their boxes do not count.
 				if (reg1.IsEmpty(graphics))
 					result = false;
-				((IDisposable)measureGraphics).Dispose();
+				measureGraphics.Dispose();
 			}
 			else
 			{

@@ -1689,7 +1689,7 @@ namespace Obvebex.MindFusion.Diagramming
 			int d_x = point1.X - point2.X;
 			int d_y = point1.Y - point2.Y;
 
-			return (int)Math.Sqrt((double) (d_x*d_x + d_y*d_y));
+			return (int)Math.Sqrt(d_x*d_x + d_y*d_y);
 		}
 #pragma warning restore 419
 

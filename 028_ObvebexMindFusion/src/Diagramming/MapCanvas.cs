@@ -54,7 +54,7 @@ namespace Obvebex.MindFusion.Diagramming
                 b = TransformBox(Graphics, bounds);
 
             GraphicsState state = Graphics.Save();
-            GraphicsUnit unit = (GraphicsUnit)Graphics.PageUnit;
+            GraphicsUnit unit = Graphics.PageUnit;
             Graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
             // Pixel units with no world transform make DrawString place text at device
             // coordinates. Restore undoes the transform, and PageUnit is reset explicitly

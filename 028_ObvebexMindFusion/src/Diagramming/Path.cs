@@ -21,11 +21,11 @@ namespace Obvebex.MindFusion.Diagramming
 
 			// Unwraps the layout wrappers into diagram nodes, keeping the layout path's order.
 			foreach (Layout.FCNode item in path.Nodes)
-				nodes.Add((item as Layout.FCNode).Node);
+				nodes.Add(item.Node);
 
 			// Unwraps the layout wrappers into diagram links, keeping the layout path's order.
 			foreach (Layout.FCLink item in path.Links)
-				links.Add((item as Layout.FCLink).Link);
+				links.Add(item.Link);
 
 			// Mixed list: anything that is not an FCLink is treated as an FCNode.
 			foreach (object item in path.Items)

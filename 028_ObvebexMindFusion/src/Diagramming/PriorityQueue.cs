@@ -106,8 +106,8 @@ namespace Obvebex.MindFusion.Diagramming
 		{
 			while(k > 1 && More(k/2, k))
 			{
-				Swap(k, (int)k/2);
-				k = (int)k/2;
+				Swap(k, k/2);
+				k = k/2;
 			}
 		}
 		

@@ -633,7 +633,7 @@ namespace Obvebex.MindFusion.Diagramming
 
 							while (redundantItems.Count > 0)
 							{
-								PathElement parent = redundantItems.Pop() as PathElement;
+								PathElement parent = redundantItems.Pop();
 								childrenCount = parent.Children.Count;
 								for (int index = 0; index < childrenCount; index++)
 								{

@@ -180,7 +180,7 @@ namespace Obvebex.MindFusion.Diagramming
 
 			this.contentAlign = (ImageAlign)context.ReadEnum("ContentAlign", xmlElement);
 			// Assigns through the Content property, which only stores the value.
-			this.Content = (SvgContent)context.ReadSvg("Content", xmlElement);
+			this.Content = context.ReadSvg("Content", xmlElement);
 			this.svgUrl = context.ReadString("SvgUrl", xmlElement);
 		}
 

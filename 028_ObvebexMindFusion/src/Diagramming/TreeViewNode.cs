@@ -1186,7 +1186,7 @@ namespace Obvebex.MindFusion.Diagramming
 
 			if (obj.GetValue("items") != null)
 			{
-				var itemsList = ((JsonValue)obj["items"]).ToArrayList();
+				var itemsList = obj["items"].ToArrayList();
 				ReadTreeViewItems(itemsList, context);
 			}
 		}

@@ -2224,7 +2224,7 @@ namespace Obvebex.MindFusion.Layout
                 {
                     try
                     {
-                        string logicGrp = (string)lnk.Traits[FlowLayoutTraits.LogicID].ToString();
+                        string logicGrp = lnk.Traits[FlowLayoutTraits.LogicID].ToString();
                         DataOperations.Get(lnk.Destination, "main_group", out obj);
                         Group _lnkGroup = (Group)obj;
                         if (logicGrp == mainCntrlPthLogicID && (_lnkGroup == mGroup || mGroup.StartGroupNode == lnk.Origin))
@@ -2267,7 +2267,7 @@ namespace Obvebex.MindFusion.Layout
                 {
                     try
                     {
-                        string logicGrp = (string)lnk.Traits[FlowLayoutTraits.LogicID].ToString();
+                        string logicGrp = lnk.Traits[FlowLayoutTraits.LogicID].ToString();
                         if (logicGrp == mainCntrlPthLogicID )
                         {
                             intrn = true;
@@ -3278,12 +3278,12 @@ namespace Obvebex.MindFusion.Layout
             if (!(iNodeCnnct is INode))
                 if (InNode.InLinks.Count > 0)
                 {
-                    ILink linr = (ILink)InNode.InLinks[0];
+                    ILink linr = InNode.InLinks[0];
                     anotherNode = linr.Origin;
                 }
                 else if (InNode.OutLinks.Count > 0)
                 {
-                    ILink linr = (ILink)InNode.OutLinks[0];
+                    ILink linr = InNode.OutLinks[0];
                     anotherNode = linr.Destination;
                 }
                 else
@@ -3894,8 +3894,8 @@ namespace Obvebex.MindFusion.Layout
                         {
                             try
                             {
-                                min = (Group)link.Origin.RuntimeData["main_group"] as Group;
-                                max = (Group)link.Destination.RuntimeData["main_group"] as Group;
+                                min = (Group)link.Origin.RuntimeData["main_group"];
+                                max = (Group)link.Destination.RuntimeData["main_group"];
                             }
                             catch
                             {
@@ -4009,8 +4009,8 @@ namespace Obvebex.MindFusion.Layout
                         {
                             try
                             {
-                                min = (Group)link.Origin.RuntimeData["main_group"] as Group;
-                                max = (Group)link.Destination.RuntimeData["main_group"] as Group;
+                                min = (Group)link.Origin.RuntimeData["main_group"];
+                                max = (Group)link.Destination.RuntimeData["main_group"];
                             }
                             catch
                             {
@@ -4022,8 +4022,8 @@ namespace Obvebex.MindFusion.Layout
                         {
                             try
                             {
-                                min = (Group)link.Destination.RuntimeData["main_group"] as Group;
-                                max = (Group)link.Origin.RuntimeData["main_group"] as Group;
+                                min = (Group)link.Destination.RuntimeData["main_group"];
+                                max = (Group)link.Origin.RuntimeData["main_group"];
                             }
                             catch
                             {
@@ -4847,7 +4847,7 @@ namespace Obvebex.MindFusion.Layout
                     for (int k = 0; k < inIa.NodeArray.Count; k++)
                     {
                         INode nd = inIa.NodeArray[k] as INode;
-                        dltrel = sign2 * (Math.Abs(((PointF)nd.Center).X - tempo) + nd.Bounds.Width / 2);
+                        dltrel = sign2 * (Math.Abs(nd.Center.X - tempo) + nd.Bounds.Width / 2);
                         RectangleF temp = nd.Bounds;
                         temp.Offset(dltrel, 0f);
                         nd.Bounds = temp;
@@ -4957,7 +4957,7 @@ namespace Obvebex.MindFusion.Layout
                     for (int k = 0; k < inIa.NodeArray.Count; k++)
                     {
                         INode nd = inIa.NodeArray[k] as INode;
-                        dltrel = sign2 * (Math.Abs(((PointF)nd.Center).Y - tempo) + nd.Bounds.Height / 2);
+                        dltrel = sign2 * (Math.Abs(nd.Center.Y - tempo) + nd.Bounds.Height / 2);
                         RectangleF temp = nd.Bounds;
                         temp.Offset(0f, dltrel);
                         nd.Bounds = temp;
@@ -5285,7 +5285,7 @@ namespace Obvebex.MindFusion.Layout
                         // Nodes join the same row when their centres lie within twice Constants.E
                         // of the row's first node. This relies on the list having been sorted by Y
                         // centre just above, so a row ends at the first node outside that band.
-                        if (Math.Abs(((INode)next).Center.Y - cur) <= 2 * Constants.E)
+                        if (Math.Abs(next.Center.Y - cur) <= 2 * Constants.E)
                         {
                             iNd.NodeArray.Add(next);
                             i++;
@@ -5308,7 +5308,7 @@ namespace Obvebex.MindFusion.Layout
                     {
                         next = (INode)Nodes[j];
                         RectangleF rt = new RectangleF(nd.Bounds.X, next.Bounds.Y, nd.Bounds.Width, nd.Bounds.Height);
-                        if (Math.Abs(((INode)next).Center.X - cur) <= 2 * Constants.E)
+                        if (Math.Abs(next.Center.X - cur) <= 2 * Constants.E)
                         {
                             iNd.NodeArray.Add(next);
                             i++;

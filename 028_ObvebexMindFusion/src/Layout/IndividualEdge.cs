@@ -1138,7 +1138,7 @@ namespace Obvebex.MindFusion.Layout
 						// every path in the list will be used, we would add at most
 						//size * links.length() pathes -> (size - 1 - i) + size * links.length()
 
-						tempPath = (Path)tempCol.Dequeue();
+						tempPath = tempCol.Dequeue();
 
 						INode lastNode = tempPath.Nodes[tempPath.Nodes.Count - 1];
 						LinkCollection links = lastNode.OutLinks;

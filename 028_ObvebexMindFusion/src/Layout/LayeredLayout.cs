@@ -62,8 +62,8 @@ namespace Obvebex.MindFusion.Layout {
 		/// _UniqueGlobalIndex decides when stable is set.
 		/// </summary>
 		public int Compare(GraphNode x, GraphNode y) {
-			GraphNode n1 = (GraphNode) x;
-			GraphNode n2 = (GraphNode) y;
+			GraphNode n1 = x;
+			GraphNode n2 = y;
 			
 			double n1b = LayeredLayout.CalcBaryCenter(n1);
 			double n2b = LayeredLayout.CalcBaryCenter(n2);

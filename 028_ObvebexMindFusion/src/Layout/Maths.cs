@@ -249,11 +249,11 @@ namespace Obvebex.MindFusion.Layout
             int i;
             for (int j = 0; j < arry.Count; j++)
             {
-                i = arrayNew.IndexOf((object)arry[j]);
+                i = arrayNew.IndexOf(arry[j]);
                 if (i >= 0)
                     continue;
 
-                arrayNew.Add((object)arry[j]);
+                arrayNew.Add(arry[j]);
             }
             
             return arrayNew;
@@ -277,7 +277,7 @@ namespace Obvebex.MindFusion.Layout
                 // Remove drops the first match, which sits at index i, so inserting at i keeps the
                 // new value in the old position. Only the first occurrence is replaced.
                 temparry.Remove(old);
-                temparry.Insert(i, (object)newObj);
+                temparry.Insert(i, newObj);
             }
             return temparry;
         }

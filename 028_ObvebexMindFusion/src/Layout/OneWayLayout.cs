@@ -238,15 +238,15 @@ internal class OneWayLayout
         for (int i = 1; i * 3 + 3 < oi.Count; i++)
           {
           int j = i * 3;
-          PointF ppt = (PointF)oi[j - 3];
-          PointF cpt = (PointF)oi[j];
-          PointF npt = (PointF)oi[j + 3];
+          PointF ppt = oi[j - 3];
+          PointF cpt = oi[j];
+          PointF npt = oi[j + 3];
           // A negative product means the path passes straight through, so the point is pulled to
           // the midpoint of its neighbours to smooth the curve.
           if ((info.Orientation == Orientation.Vertical) ?
             ((cpt.Y - ppt.Y) * (cpt.Y - npt.Y) < 0) :
             ((cpt.X - ppt.X) * (cpt.X - npt.X) < 0))
-            oi[j] = MidPoint((PointF)oi[j - 1], (PointF)oi[j + 1]);
+            oi[j] = MidPoint(oi[j - 1], oi[j + 1]);
           }
         }
 

@@ -380,7 +380,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
             }
 
             if (obj.GetValue("type") != null)
-                type = (ButtonType)(object)context.ReadEnum(obj["type"]);
+                type = (ButtonType)context.ReadEnum(obj["type"]);
         }
 
         #endregion

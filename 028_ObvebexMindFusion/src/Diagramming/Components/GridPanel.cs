@@ -189,7 +189,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 			if (obj.GetValue("rows") != null)
 			{
-				ArrayList rowsArr = ((JsonValue)obj["rows"]).ToArrayList();
+				ArrayList rowsArr = obj["rows"].ToArrayList();
 				for (int i = 0; i < rowsArr.Count; i++)
 				{
 					JsonObject rowObj = (JsonObject)rowsArr[i];
@@ -199,7 +199,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 					// with weight 1.
 					if (rowObj.GetValue("height") != null)
 					{ 
-						string height = (string)((JsonValue)rowObj["height"]);
+						string height = (string)rowObj["height"];
 						row.Height = (Length)lc.ConvertFromString(height);
 					}
 
@@ -209,7 +209,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 			if (obj.GetValue("columns") != null)
 			{
-				ArrayList columnsArr = ((JsonValue)obj["columns"]).ToArrayList();
+				ArrayList columnsArr = obj["columns"].ToArrayList();
 				for (int i = 0; i < columnsArr.Count; i++)
 				{
 					JsonObject columnObj = (JsonObject)columnsArr[i];
@@ -217,7 +217,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 					if (columnObj.GetValue("width") != null)
 					{
-						string width = (string)((JsonValue)columnObj["width"]);
+						string width = (string)columnObj["width"];
 						column.Width = (Length)lc.ConvertFromString(width);
 					}
 

@@ -104,10 +104,10 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			// Missing keys leave the current image and alignment unchanged, so older JSON without
 			// them still loads.
 			if (obj.GetValue("image") != null)
-				image = context.ReadImage((JsonValue)obj["image"]);
+				image = context.ReadImage(obj["image"]);
 
 			if (obj.GetValue("imageAlign") != null)
-				imageAlign = (ImageAlign)(object)context.ReadEnum((JsonValue)obj["imageAlign"]);
+				imageAlign = (ImageAlign)context.ReadEnum(obj["imageAlign"]);
 		}
 
 		/// <summary>

@@ -612,7 +612,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 			if (parts.Length != 2)
 				return null;
 
-			Type type = TypeFromName(parts[0]) as Type;
+			Type type = TypeFromName(parts[0]);
 			if (type == null)
 				throw new Obvebex.MindFusion.Diagramming.Components.XmlLoaderException(string.Format("The specified name was not recognized as a component: {0}.", name));
 

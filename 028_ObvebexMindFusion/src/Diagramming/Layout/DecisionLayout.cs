@@ -64,7 +64,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				if ( StartNode != null )
 					info.StartNode = FindNode( g, StartNode );
 
-				layout.Arrange( (IGraph)g, info, p );
+				layout.Arrange( g, info, p );
 			}
             
             foreach ( FCGraph g in subgraphs )

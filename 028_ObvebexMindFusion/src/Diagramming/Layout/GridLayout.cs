@@ -103,7 +103,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 					mInfo.EndNode = null;
 				}
 
-				mLayout.Arrange((Obvebex.MindFusion.Layout.IGraph)fGraph, mInfo, del);
+				mLayout.Arrange(fGraph, mInfo, del);
 			}
 
 			// Runs only after every subgraph is arranged, so the subgraphs are moved and packed

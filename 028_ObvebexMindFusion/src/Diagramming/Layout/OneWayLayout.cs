@@ -63,7 +63,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			OneWayLayoutInfo info = CreateLayoutInfo();
 			Obvebex.MindFusion.Layout.LayoutProgress p = CreateProgressDelegate();
             foreach ( FCGraph g in subgraphs )
-				layout.Arrange( (IGraph)g, info, p );
+				layout.Arrange( g, info, p );
             
 			foreach ( FCGraph g in subgraphs )
 				MoveGraph( g, true );

@@ -58,7 +58,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 			TreeMapLayoutInfo info = CreateLayoutInfo( diagram );
 			Obvebex.MindFusion.Layout.LayoutProgress p = CreateProgressDelegate();
 
-			layout.Arrange( (IGraph)graph, info, p );
+			layout.Arrange( graph, info, p );
 
 			MoveGraph( graph, true );
             // Returns null because no subgraphs exist; the ArrangeDiagram overloads here never

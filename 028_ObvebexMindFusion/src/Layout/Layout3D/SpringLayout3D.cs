@@ -272,13 +272,13 @@ namespace Obvebex.MindFusion.Layout.Layout3D
 				step = (int)System.Math.Floor(npf);
 				nodeCount = nodeCount/step + 1;
 			}
-			if (_progress != null) _progress((int)0, (int)nodeCount);
+			if (_progress != null) _progress(0, nodeCount);
 
 			for (int iteration = iterationFrom; iteration <= iterationTo; iteration++)
 			{
 				// Update progress
 				if (_progress != null && iteration%step == 0)
-					_progress((int)iteration / step, (int)nodeCount);
+					_progress(iteration / step, nodeCount);
 
 				foreach (GraphNode vertex in _graph.Nodes)
 				{
@@ -446,7 +446,7 @@ namespace Obvebex.MindFusion.Layout.Layout3D
 				n.Node.Traits[View3D.Position] = new Point3D(n.Center.X, n.Center.Y, n.Z);
 			}
 			if (_progress != null)
-				_progress((int)nodeCount, (int)nodeCount);
+				_progress(nodeCount, nodeCount);
 		}
 
 		/// <summary>
