@@ -173,7 +173,7 @@ namespace Obvebex.MindFusion.Vsx
 				throw new InvalidOperationException("The structure of this object has changed.");
 
 			for (int i = 0; i < count; i++)
-				((Shape<TColor, TImage>)Shapes[i]).LoadLocalState(reader, verstion);
+				Shapes[i].LoadLocalState(reader, verstion);
 		}
 
 		/// <summary>

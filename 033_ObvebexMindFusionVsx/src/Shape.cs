@@ -1531,7 +1531,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (lineColorTransparency == null)
 				{
 					object rawValue = lineColorTransparencyRaw ?? LineStyleSheet.LineColorTransparencyRaw;
-					lineColorTransparency = (double?)EvaluateFormulaToDouble(rawValue);
+					lineColorTransparency = EvaluateFormulaToDouble(rawValue);
 				}
 
 				if (lineColorTransparency == null)
@@ -1554,7 +1554,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (lineWeight == null)
 				{
 					var rawValue = lineWeightRaw ?? LineStyleSheet.LineWeightRaw;
-					lineWeight = (double?)EvaluateFormulaToDouble(rawValue);
+					lineWeight = EvaluateFormulaToDouble(rawValue);
 				}
 
 				if (lineWeight == null)
@@ -1577,7 +1577,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (linePattern == null)
 				{
 					object rawValue = linePatternRaw ?? LineStyleSheet.LinePatternRaw;
-					linePattern = (int?)EvaluateFormulaToInt(rawValue);
+					linePattern = EvaluateFormulaToInt(rawValue);
 				}
 
 				if (linePattern == null)
@@ -1600,7 +1600,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (lineRounding == null)
 				{
 					object rawValue = lineRoundingRaw ?? LineStyleSheet.LineRoundingRaw;
-					lineRounding = (double?)EvaluateFormulaToDouble(rawValue);
+					lineRounding = EvaluateFormulaToDouble(rawValue);
 				}
 
 				if (lineRounding == null)
@@ -1623,7 +1623,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (lineBeginArrow == null)
 				{
 					object rawValue = lineBeginArrowRaw ?? LineStyleSheet.LineBeginArrowRaw;
-					lineBeginArrow = (int?)EvaluateFormulaToInt(rawValue);
+					lineBeginArrow = EvaluateFormulaToInt(rawValue);
 				}
 
 				if (lineBeginArrow == null)
@@ -1646,7 +1646,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (lineEndArrow == null)
 				{
 					object rawValue = lineEndArrowRaw ?? LineStyleSheet.LineEndArrowRaw;
-					lineEndArrow = (int?)EvaluateFormulaToInt(rawValue);
+					lineEndArrow = EvaluateFormulaToInt(rawValue);
 				}
 
 				if (lineEndArrow == null)
@@ -1667,7 +1667,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (widthLocal != null)
 					return widthLocal.Value;
 				if (width == null)
-					width = (double?)EvaluateFormulaToDouble(widthRaw);
+					width = EvaluateFormulaToDouble(widthRaw);
 				return width.Value;
 			}
 			// Unlike most cell properties, Width and Height have public setters, which store local
@@ -1696,7 +1696,7 @@ namespace Obvebex.MindFusion.Vsx
 				// The cached height is cleared only by Invalidate. Setting Height does not reset
 				// it.
 				if (height == null)
-					height = (double?)EvaluateFormulaToDouble(heightRaw);
+					height = EvaluateFormulaToDouble(heightRaw);
 				return height.Value;
 			}
 			set { heightLocal = value; }
@@ -1712,7 +1712,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (pinXLocal != null)
 					return pinXLocal.Value;
 				if (pinX == null)
-					pinX = (double?)EvaluateFormulaToDouble(pinXRaw);
+					pinX = EvaluateFormulaToDouble(pinXRaw);
 				return pinX.Value;
 			}
             private set { pinXLocal = value; }
@@ -1728,7 +1728,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (pinYLocal != null)
 					return pinYLocal.Value;
 				if (pinY == null)
-					pinY = (double?)EvaluateFormulaToDouble(pinYRaw);
+					pinY = EvaluateFormulaToDouble(pinYRaw);
 				return pinY.Value;
 			}
             private set { pinYLocal = value; }
@@ -1744,7 +1744,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (locPinXLocal != null)
 					return locPinXLocal.Value;
 				if (locPinX == null)
-					locPinX = (double?)EvaluateFormulaToDouble(locPinXRaw);
+					locPinX = EvaluateFormulaToDouble(locPinXRaw);
 				return locPinX.Value;
 			}
             private set { locPinXLocal = value; }
@@ -1760,7 +1760,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (locPinYLocal != null)
 					return locPinYLocal.Value;
 				if (locPinY == null)
-					locPinY = (double?)EvaluateFormulaToDouble(locPinYRaw);
+					locPinY = EvaluateFormulaToDouble(locPinYRaw);
 				return locPinY.Value;
 			}
             private set { locPinYLocal = value; }
@@ -1776,7 +1776,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (angleLocal != null)
 					return angleLocal.Value;
 				if (angle == null)
-					angle = (double?)EvaluateFormulaToDouble(angleRaw);
+					angle = EvaluateFormulaToDouble(angleRaw);
 				return angle.Value;
 			}
             private set { this.angleLocal = value; }
@@ -1792,7 +1792,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (flipXLocal != null)
 					return flipXLocal.Value;
 				if (flipX == null)
-					flipX = (bool?)EvaluateFormulaToBool(flipXRaw);
+					flipX = EvaluateFormulaToBool(flipXRaw);
 				return flipX.Value;
 			}
             private set { flipXLocal = value; }
@@ -1808,7 +1808,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (flipYLocal != null)
 					return flipYLocal.Value;
 				if (flipY == null)
-					flipY = (bool?)EvaluateFormulaToBool(flipYRaw);
+					flipY = EvaluateFormulaToBool(flipYRaw);
 				return flipY.Value;
 
 			}
@@ -1856,7 +1856,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (backgroundColorTransparency == null)
 				{
 					object rawValue = backgroundColorTransparencyRaw ?? FillStyleSheet.BackgroundColorTransparencyRaw;
-					backgroundColorTransparency = (double?)EvaluateFormulaToDouble(rawValue);
+					backgroundColorTransparency = EvaluateFormulaToDouble(rawValue);
 				}
 
 				if (backgroundColorTransparency == null)
@@ -1907,7 +1907,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (foregroundColorTransparency == null)
 				{
 					object rawValue = foregroundColorTransparencyRaw ?? FillStyleSheet.ForegroundColorTransparencyRaw;
-					foregroundColorTransparency = (double?)EvaluateFormulaToDouble(rawValue);
+					foregroundColorTransparency = EvaluateFormulaToDouble(rawValue);
 				}
 
 				if (foregroundColorTransparency == null)
@@ -1952,7 +1952,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (beginXLocal != null)
 					return beginXLocal.Value;
 				if (beginX == null)
-					beginX = (double?)EvaluateFormulaToDouble(beginXRaw);
+					beginX = EvaluateFormulaToDouble(beginXRaw);
 				
 				if (beginX == null)
 					beginX = 0;
@@ -1969,7 +1969,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (beginYLocal != null)
 					return beginYLocal.Value;
 				if (beginY == null)
-					beginY = (double?)EvaluateFormulaToDouble(beginYRaw);
+					beginY = EvaluateFormulaToDouble(beginYRaw);
 				
 				if (beginY == null)
 					beginY = 0;
@@ -1986,7 +1986,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (endXLocal != null)
 					return endXLocal.Value;
 				if (endX == null)
-					endX = (double?)EvaluateFormulaToDouble(endXRaw);
+					endX = EvaluateFormulaToDouble(endXRaw);
 				
 				if (endX == null)
 					endX = 0;
@@ -2003,7 +2003,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (endYLocal != null)
 					return endYLocal.Value;
 				if (endY == null)
-					endY = (double?)EvaluateFormulaToDouble(endYRaw);
+					endY = EvaluateFormulaToDouble(endYRaw);
 				
 				if (endY == null)
 					endY = 0;
@@ -2031,7 +2031,7 @@ namespace Obvebex.MindFusion.Vsx
 				// Image cells are evaluated only when a raw value exists. With no Foreign cell,
 				// the getter returns 0 without caching anything.
 				if (imageOffsetX == null && imageOffsetXRaw != null)
-					imageOffsetX = (double?)EvaluateFormulaToDouble(imageOffsetXRaw);
+					imageOffsetX = EvaluateFormulaToDouble(imageOffsetXRaw);
 
 				if (imageOffsetX == null)
 					return 0;
@@ -2048,7 +2048,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (imageOffsetYLocal != null)
 					return imageOffsetYLocal.Value;
 				if (imageOffsetY == null && imageOffsetYRaw != null)
-					imageOffsetY = (double?)EvaluateFormulaToDouble(imageOffsetYRaw);
+					imageOffsetY = EvaluateFormulaToDouble(imageOffsetYRaw);
 
 				if (imageOffsetY == null)
 					return 0;
@@ -2065,7 +2065,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (imageWidthLocal != null)
 					return imageWidthLocal.Value;
 				if (imageWidth == null && imageWidthRaw != null)
-					imageWidth = (double?)EvaluateFormulaToDouble(imageWidthRaw);
+					imageWidth = EvaluateFormulaToDouble(imageWidthRaw);
 
 				if (imageWidth == null)
 					return 0;
@@ -2082,7 +2082,7 @@ namespace Obvebex.MindFusion.Vsx
 				if (imageHeightLocal != null)
 					return imageHeightLocal.Value;
 				if (imageHeight == null && imageHeightRaw != null)
-					imageHeight = (double?)EvaluateFormulaToDouble(imageHeightRaw);
+					imageHeight = EvaluateFormulaToDouble(imageHeightRaw);
 
 				if (imageHeight == null)
 					return 0;
