@@ -897,7 +897,7 @@ namespace Obvebex.MindFusion.Common.WinForms
         {
             SolidBrush sb = brush as SolidBrush;
             // Only works for a SolidBrush; any other brush makes sb null and this line throws.
-            SolidBrush nb = new SolidBrush(Color.FromArgb(alpha, (int)sb.Color.R, (int)sb.Color.G, (int)sb.Color.B));
+            SolidBrush nb = new SolidBrush(Color.FromArgb(alpha, sb.Color.R, sb.Color.G, sb.Color.B));
             return nb;
         }
 
