@@ -3659,10 +3659,9 @@ namespace Obvebex.MindFusion.Layout
                     otherGroups.Add(ordGrs[i]);
             }
 
-            foreach (ILink links in _graph.Links)
+            foreach (ILink link in _graph.Links)
             {
                 ArrayList points = new ArrayList();
-                ILink link = (ILink)links;
                 points.Add(new PointF(link.Origin.Center.X, link.Origin.Center.Y));
                 points.Add(new PointF(link.Destination.Center.X, link.Destination.Center.Y));
                 link.SetPoints(points);
