@@ -165,7 +165,7 @@ namespace Obvebex.MindFusion.Vsx
 		/// <param name="reader">The <see cref="BinaryReader"/> for loading the state.</param>
 		public void LoadLocalState(BinaryReader reader)
 		{
-			int verstion = reader.ReadInt32();
+			int version = reader.ReadInt32();
 			int count = reader.ReadInt32();
 			// Local state is matched to shapes by position only, so a different shape count means
 			// the stream cannot be applied.
@@ -173,7 +173,7 @@ namespace Obvebex.MindFusion.Vsx
 				throw new InvalidOperationException("The structure of this object has changed.");
 
 			for (int i = 0; i < count; i++)
-				Shapes[i].LoadLocalState(reader, verstion);
+				Shapes[i].LoadLocalState(reader, version);
 		}
 
 		/// <summary>
