@@ -858,9 +858,9 @@ namespace Obvebex.MindFusion.Layout
 			_endSubGroupNodeType_ls = endSubGroupNodeType_ls;
 			_mainConnector = mainConnector;
 			MainConnectorOrientation = mainConnectorOrdrDrctn;
-			// The property setters are bypassed here, so the start, end and connector values set
-			// by these constructors are not entered as rules. Only the orientation and the
-			// defaults are added.
+			// The start, end and connector values are set on the fields, bypassing their property
+			// setters, so they are not entered as rules. Only the orientation and the defaults are
+			// added.
 			DefaultLayoutRules(); //add the rest
 		}
 		/// <summary>

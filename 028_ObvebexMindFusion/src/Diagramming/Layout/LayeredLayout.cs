@@ -236,8 +236,8 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 				subgraph.Offset = new PointF(dx, dy);
 				subgraph.Sync(false, animationOptions, animations);
 
-				// Counts the animations still running in this subgraph. A subgraph with no
-				// animations is done at once.
+				// The subgraph's link paths are set after its last animation finishes. A subgraph
+				// with no animations is done at once.
 				StartAnimations(animations, () =>
 							{
 								foreach (AbstractFCLink fcLink in subgraph.Links)
