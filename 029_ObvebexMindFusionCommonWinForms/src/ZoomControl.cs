@@ -897,8 +897,7 @@ namespace Obvebex.MindFusion.Common.WinForms
         {
             SolidBrush sb = brush as SolidBrush;
             // Only works for a SolidBrush; any other brush makes sb null and this line throws.
-            SolidBrush nb = new SolidBrush(Color.FromArgb(alpha, sb.Color.R, sb.Color.G, sb.Color.B));
-            return nb;
+            return new SolidBrush(Color.FromArgb(alpha, sb.Color.R, sb.Color.G, sb.Color.B));
         }
 
         // Returns the vertical space in pixels needed to render the

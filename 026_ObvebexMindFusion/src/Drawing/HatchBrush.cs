@@ -115,8 +115,7 @@ namespace Obvebex.MindFusion.Drawing
         /// </summary>
         public override SysDrawing.Brush CreateGdiBrush(SysDrawing.RectangleF rc)
         {
-            Drawing2D.HatchBrush brush = new Drawing2D.HatchBrush(_hatchStyle, _foreColor, _backColor);
-            return brush;
+            return new Drawing2D.HatchBrush(_hatchStyle, _foreColor, _backColor);
         }
         #endregion
 

@@ -353,8 +353,7 @@ namespace Obvebex.MindFusion.Json
     // Encode object to JSON string.
     public JsonValue WriteObject(object o)
     {
-      JsonValue val = new JsonValue(o);
-      return val;
+      return new JsonValue(o);
     }
 
     // Encode PointF to JSON object

@@ -17,8 +17,7 @@ namespace Obvebex.MindFusion.Diagramming
 		/// </summary>
 		public override object Clone()
 		{
-			EmbossEffect effect = new EmbossEffect();
-			return effect;
+			return new EmbossEffect();
 		}
 
 		internal override void Prepare(DiagramNode node)

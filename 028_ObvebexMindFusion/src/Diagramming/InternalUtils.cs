@@ -2412,8 +2412,7 @@ namespace Obvebex.MindFusion.Diagramming
 			if (brush is MindFusion.Drawing.SolidBrush)
 			{
 				MindFusion.Drawing.SolidBrush sb1 = brush as MindFusion.Drawing.SolidBrush;
-				MindFusion.Drawing.SolidBrush sb2 = new MindFusion.Drawing.SolidBrush(System.Drawing.Color.FromArgb(alpha, sb1.Color.R, sb1.Color.G, sb1.Color.B));
-				return sb2;
+				return new MindFusion.Drawing.SolidBrush(System.Drawing.Color.FromArgb(alpha, sb1.Color.R, sb1.Color.G, sb1.Color.B));
 			}
 			if (brush is MindFusion.Drawing.LinearGradientBrush)
 			{

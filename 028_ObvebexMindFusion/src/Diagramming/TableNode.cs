@@ -282,8 +282,7 @@ namespace Obvebex.MindFusion.Diagramming
 
 			internal Row Clone()
 			{
-				Row row = (Row)MemberwiseClone();
-				return row;
+				return (Row)MemberwiseClone();
 			}
 
 			/// <summary>

@@ -965,8 +965,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 
 		ComponentBase ComponentFromName(string name)
 		{
-			ComponentBase component = ObjectFromName(name) as ComponentBase;
-			return component;
+			return ObjectFromName(name) as ComponentBase;
 		}
 	}
 }
