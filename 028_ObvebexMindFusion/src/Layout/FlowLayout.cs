@@ -1273,12 +1273,12 @@ namespace Obvebex.MindFusion.Layout
                                 }
                                 foreach (INode n in grpFr.EndGroupNodes)
                                     segNds.Remove(n);
-                                RectangleF rrr = Common.OccupiedArea(segNds);
+                                RectangleF occupiedArea = Common.OccupiedArea(segNds);
 
                                 if (mcOrnttn == SimpleOrientation.None || mcOrnttn == SimpleOrientation.RightToLeft)
-                                    prvPos = rrr.Bottom + _fInfo.VerticalGroupOffset;
+                                    prvPos = occupiedArea.Bottom + _fInfo.VerticalGroupOffset;
                                 else if (mcOrnttn == SimpleOrientation.TopToBottom || mcOrnttn == SimpleOrientation.BottomToTop)
-                                    prvPos = rrr.Right + _fInfo.HorizontalGroupOffset;
+                                    prvPos = occupiedArea.Right + _fInfo.HorizontalGroupOffset;
                             }
                         }
                         for (int i = 1; i < ord.Count; i++)
@@ -1312,12 +1312,12 @@ namespace Obvebex.MindFusion.Layout
                                         crrGrpNods.Remove(n);
                                 foreach (INode node in crrGrpNods)
                                 {
-                                    RectangleF rrr = node.Bounds;
+                                    RectangleF bounds = node.Bounds;
                                     if (mcOrnttn == SimpleOrientation.None || mcOrnttn == SimpleOrientation.RightToLeft)
-                                        rrr.Offset(0, delta);
+                                        bounds.Offset(0, delta);
                                     else if (mcOrnttn == SimpleOrientation.TopToBottom || mcOrnttn == SimpleOrientation.BottomToTop)
-                                        rrr.Offset(delta, 0);
-                                    node.Bounds = rrr;
+                                        bounds.Offset(delta, 0);
+                                    node.Bounds = bounds;
                                 }
                             }
                             foreach (INode n in group.EndGroupNodes)
@@ -2000,7 +2000,7 @@ namespace Obvebex.MindFusion.Layout
                         OrderSubNodes(strtOrdrNode, nodesToOrdr, new ArrayList(), sign);
                         INodeInfoArray prcssedArr = new INodeInfoArray();
                         prcssedArr.NodeArray = (ArrayList)nodesToOrdr.Clone();
-                        RectangleF rrr = prcssedArr.Bounds;
+                        RectangleF bounds = prcssedArr.Bounds;
                         FlowLayout.EnlargeGraph enGraph = new FlowLayout.EnlargeGraph(ordrd, mainConnector, mcOrnttn);
                         if (nod == OrderDirection.NotSpecified || nod == OrderDirection.Rightward)
                             enGraph.RearrangeInXDrctn(_fInfo.HorizontalGroupOffset, prcssedArr, nod);
@@ -3542,11 +3542,11 @@ namespace Obvebex.MindFusion.Layout
                             }
                             foreach (INode n in grpFr.EndGroupNodes)
                                 segNds.Remove(n);
-                            RectangleF rrr = Common.OccupiedArea(segNds);
+                            RectangleF occupiedArea = Common.OccupiedArea(segNds);
                             if (mcOrnttn == SimpleOrientation.None || mcOrnttn == SimpleOrientation.RightToLeft)
-                                prvPos = rrr.Bottom + _fInfo.VerticalGroupOffset;
+                                prvPos = occupiedArea.Bottom + _fInfo.VerticalGroupOffset;
                             else if (mcOrnttn == SimpleOrientation.TopToBottom || mcOrnttn == SimpleOrientation.BottomToTop)
-                                prvPos = rrr.Right + _fInfo.HorizontalGroupOffset;
+                                prvPos = occupiedArea.Right + _fInfo.HorizontalGroupOffset;
                         }
                     }
                     for (int i = 1; i < ord.Count; i++)
@@ -3577,12 +3577,12 @@ namespace Obvebex.MindFusion.Layout
                             foreach (INode node in crrGrpNods)
                             {
                                 string aNodeLogicID = node.Traits[FlowLayoutTraits.LogicID].ToString();
-                                RectangleF rrr = node.Bounds;
+                                RectangleF bounds = node.Bounds;
                                 if (mcOrnttn == SimpleOrientation.None || mcOrnttn == SimpleOrientation.RightToLeft)
-                                    rrr.Offset(0, delta);
+                                    bounds.Offset(0, delta);
                                 else if (mcOrnttn == SimpleOrientation.TopToBottom || mcOrnttn == SimpleOrientation.BottomToTop)
-                                    rrr.Offset(delta, 0);
-                                node.Bounds = rrr;
+                                    bounds.Offset(delta, 0);
+                                node.Bounds = bounds;
                             }
                         }
                         foreach (INode n in group.EndGroupNodes)
@@ -3759,8 +3759,8 @@ namespace Obvebex.MindFusion.Layout
                 if (n.Bounds.Top < minV)
                     minV = n.Bounds.Top;
             }
-            RectangleF rrr = new RectangleF(min - _fInfo.LevelOffset, minV - _fInfo.LevelOffset, Math.Abs(max - min) + (2 * _fInfo.LevelOffset), Math.Abs(maxV - minV) + (2 * _fInfo.LevelOffset));
-            l.Bounds = rrr;
+            RectangleF bounds = new RectangleF(min - _fInfo.LevelOffset, minV - _fInfo.LevelOffset, Math.Abs(max - min) + (2 * _fInfo.LevelOffset), Math.Abs(maxV - minV) + (2 * _fInfo.LevelOffset));
+            l.Bounds = bounds;
         }
 
         #region Properties
