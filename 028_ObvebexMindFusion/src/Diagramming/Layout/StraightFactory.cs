@@ -214,24 +214,24 @@ namespace Obvebex.MindFusion.Diagramming.Layout
 					FCNode bVirtual = CreateNode();
 					bVirtual.Create(diagLink, 2);
 
-					FCLink temp1 = CreateLink();
-					temp1.Create(
+					FCLink firstSegment = CreateLink();
+					firstSegment.Create(
 						diagLink, 0, link.Weight / 3.0F, link.Origin as FCNode, aVirtual);
 
-					FCLink temp2 = CreateLink();
-					temp2.Create(
+					FCLink middleSegment = CreateLink();
+					middleSegment.Create(
 						diagLink, 1, link.Weight / 3.0F, aVirtual, bVirtual);
 
-					FCLink temp3 = CreateLink();
-					temp3.Create(
+					FCLink lastSegment = CreateLink();
+					lastSegment.Create(
 						diagLink, 2, link.Weight / 3.0F, bVirtual, link.Destination as FCNode);
 
 					_orderedNodes.Add(aVirtual);
 					_orderedNodes.Add(bVirtual);
 
-					_orderedLinks.Add(temp1);
-					_orderedLinks.Add(temp2);
-					_orderedLinks.Add(temp3);
+					_orderedLinks.Add(firstSegment);
+					_orderedLinks.Add(middleSegment);
+					_orderedLinks.Add(lastSegment);
 
 					// The original link leaves the ordered list and its end nodes, but it stays in
 					// _links and the map keys.
