@@ -72,8 +72,8 @@ namespace Obvebex.MindFusion.Svg
 				// Nested containers are offset recursively. Other children without a Path are kept
 				// unmoved. For the others, the path is translated by x and y in place on whatever
 				// object Copy returned.
-				if (e is SvgContainer)
-					(e as SvgContainer).Offset(x, y);
+				if (e is SvgContainer container)
+					container.Offset(x, y);
 				else if (e.Path != null)
 						e.Path.Transform(new Matrix(1, 0, 0, 1, x,y));					
 			}

@@ -1159,7 +1159,7 @@ namespace Obvebex.MindFusion.Svg
 				// update forecolor
 				ShapeNode.Attributes.Append(m_InnerDoc.CreateAttribute("stroke-opacity"));
 				// Alpha is written as a fraction. For example, A = 128 gives 0.5019608.
-				ShapeNode.Attributes["stroke-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)penColor.A/(float)255);
+				ShapeNode.Attributes["stroke-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)penColor.A/255);
 
 				bRet = true;
 			}
@@ -1193,7 +1193,7 @@ namespace Obvebex.MindFusion.Svg
 
 				// update forecolor
 				ShapeNode.Attributes.Append(m_InnerDoc.CreateAttribute("fill-opacity"));
-				ShapeNode.Attributes["fill-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)penColor.A/(float)255);
+				ShapeNode.Attributes["fill-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)penColor.A/255);
 
 				bRet = true;
 			}
@@ -1490,7 +1490,7 @@ namespace Obvebex.MindFusion.Svg
 						Node.Attributes["stop-color"].Value = String.Format(UF, "{0:CLR}", colors[i]);
 
 						Node.Attributes.Append(m_InnerDoc.CreateAttribute("stop-opacity"));
-						Node.Attributes["stop-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)colors[i].A/(float)255);
+						Node.Attributes["stop-opacity"].Value = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (float)colors[i].A/255);
 					}
 				} else {
 					Node = GradientNode.InsertAfter(m_InnerDoc.CreateNode(XmlNodeType.Element, "stop", m_NsDefault), GradientNode.LastChild);
@@ -2432,7 +2432,7 @@ namespace Obvebex.MindFusion.Svg
 					string s = sStr.Substring(0, idxow);
 
 					// get em size
-					float em = (float)UnitFormatter.Unit2Unit(font.Size, font.Unit, PageUnit, PageUnit) / (float) PageScale;
+					float em = (float)UnitFormatter.Unit2Unit(font.Size, font.Unit, PageUnit, PageUnit) / PageScale;
 
 					// advance steps
 					iStep++;
@@ -2453,7 +2453,7 @@ namespace Obvebex.MindFusion.Svg
 				}
 				
 				// Stop once the next line would fall below the layout box.
-				if ((fText.Y + fy + (float)UnitFormatter.Unit2Unit(font.Size, font.Unit, PageUnit, PageUnit) / (float) PageScale * (iStep + 1)) > (rect.Bottom))
+				if ((fText.Y + fy + (float)UnitFormatter.Unit2Unit(font.Size, font.Unit, PageUnit, PageUnit) / PageScale * (iStep + 1)) > (rect.Bottom))
 				{
 					return;
 				}

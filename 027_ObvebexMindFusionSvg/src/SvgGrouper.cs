@@ -96,7 +96,7 @@ namespace Obvebex.MindFusion.Svg
             // check for transparent paths that don't represent a node (like small information sign)
             if (Container.Elements.Count == 1)
             {
-                SvgElement firstElement = ((SvgElement)Container.Elements[0]);
+                SvgElement firstElement = Container.Elements[0];
                 if (firstElement is SvgPath)
                 {
                     if (firstElement.Fill is System.Drawing.Color)

@@ -1319,7 +1319,7 @@ namespace Obvebex.MindFusion.Svg
                     {
                         using (FileStream fs = File.OpenRead(InputFile))
                         {
-                            using (BinaryReader reader = new BinaryReader(fs as Stream))
+                            using (BinaryReader reader = new BinaryReader(fs))
                             {
                                 GZipStream.Write(reader.ReadBytes((int)fs.Length), 0, (int)fs.Length);
                                 GZipStream.Flush();

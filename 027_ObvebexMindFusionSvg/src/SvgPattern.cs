@@ -75,7 +75,7 @@ namespace Obvebex.MindFusion.Svg
             {
                 // Drops the leading character of the reference, expecting "#id".
                 string id = XLink.Remove(0, 1);
-                SvgElement element = (SvgElement)Parent.GetElementById(id);
+                SvgElement element = Parent.GetElementById(id);
                 if (element == null)
                 {
                     return false;

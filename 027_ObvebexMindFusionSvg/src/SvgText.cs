@@ -235,7 +235,7 @@ namespace Obvebex.MindFusion.Svg
 			{
 				// Drops the leading '#' of the reference.
 				string refId = XLink.Remove(0, 1);
-				SvgElement el = (SvgElement)Parent.GetElementById(refId);
+				SvgElement el = Parent.GetElementById(refId);
 				if (el == null)
 					return false;
 				else
@@ -267,7 +267,7 @@ namespace Obvebex.MindFusion.Svg
 			if (XLink != "")
 			{
 				string refId = XLink.Remove(0, 1);
-				SvgElement el = (SvgElement)Parent.GetElementById(refId);
+				SvgElement el = Parent.GetElementById(refId);
 				if (el != null)
 				{
 					return el.Path;

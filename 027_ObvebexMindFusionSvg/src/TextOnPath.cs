@@ -229,12 +229,12 @@ namespace Obvebex.MindFusion.Svg
 				// position.
 				if (!(pntPos + charLen / 2 < 0 | pntPos + charLen >= maxPoints))
 				{
-					pntPos += (int)charLen;
+					pntPos += charLen;
 					// выбираем центральную точку в буквы
 					PointF pnt1 = points[pntPos];
 					// The glyph is centred at the midpoint of the span it covers, and angled along
 					// the chord.
-					PointF pnt1m = points[pntPos - (int)charLen / 2];
+					PointF pnt1m = points[pntPos - charLen / 2];
 
 					//find character angle and character vertical positioning based on current position
 					angle = GetAngle(pnt0, pnt1);
@@ -243,7 +243,7 @@ namespace Obvebex.MindFusion.Svg
 				}
 				else
 				{
-					pntPos += (int)charLen;
+					pntPos += charLen;
 				}
 
 				i += 1;

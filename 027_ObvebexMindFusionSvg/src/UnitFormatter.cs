@@ -835,7 +835,7 @@ namespace Obvebex.MindFusion.Svg
         /// the last subpath's closure counts.
         /// </summary>
         public static bool IsPathClosed(GraphicsPath g) {
-            return ((int)g.PathTypes[g.PathTypes.Length - 1] & (int)PathPointType.CloseSubpath) != 0;
+            return (g.PathTypes[g.PathTypes.Length - 1] & (int)PathPointType.CloseSubpath) != 0;
         }
     }
 }
