@@ -200,7 +200,7 @@ namespace Obvebex.MindFusion.Graphs
             // h levels span a diameter of h * levelDistance, so the top and bottom vertices land
             // on the circle's poles at x = 0.
             int h = layers.Count - 1;
-            double radius = (double)h * levelDistance / 2;
+            double radius = h * levelDistance / 2;
 
             // Left path
             foreach (Vertex p in face.leftPath)

@@ -2544,7 +2544,7 @@ public class PQTree<T>
             get
             {
                 if (index < nodes.Count)
-                    return (Node)nodes[index];
+                    return nodes[index];
                 else
                     return null;
             }

@@ -26,6 +26,6 @@ internal class Utilities
 				if(v1 == v2)
 					return v1;
 
-		return (T)null;
+		return null;
 	}
 }
