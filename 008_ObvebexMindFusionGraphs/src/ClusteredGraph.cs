@@ -410,8 +410,7 @@ namespace Obvebex.MindFusion.Graphs {
             // The copy is contracted and restored during the computation, so this graph and its
             // inclusion tree are left unchanged.
             ClusteredGraph copy = new ClusteredGraph(this);
-            ClusteredEmbedding embedding = copy.DoGetEmbedding();               // we tell the copy to do get the embedding
-            return embedding;
+            return copy.DoGetEmbedding();               // we tell the copy to do get the embedding
         }
 
         private ClusteredEmbedding DoGetEmbedding() {
