@@ -142,7 +142,7 @@ namespace Obvebex.MindFusion.Mapping {
 
 			// if the descompostion of the polygons is too detailed,
 			// we get the points that are inside this bounding box
-			long size = (long)points1.Count * (long)points2.Count;
+			long size = (long)points1.Count * points2.Count;
 			// Both point lists are first trimmed to the overlap of the two bounding boxes.
 			if (size > cmpMax || size < 0) {
 				points1 = PointsInRect(points1, box);
@@ -160,7 +160,7 @@ namespace Obvebex.MindFusion.Mapping {
 			IList<Point> points1, IList<Point> points2) {
 			// if the polygons are defined with too many points
 			// we divide the bounding box in four rects and check each
-			long size = (long)points1.Count * (long)points2.Count;
+			long size = (long)points1.Count * points2.Count;
 			if (size > cmpMax || size < 0) {
 				// Recurses into sub-rectangles until the count product is at most cmpMax. It
 				// returns on the first region where adjacency is found.

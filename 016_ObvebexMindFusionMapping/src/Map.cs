@@ -461,14 +461,14 @@ namespace Obvebex.MindFusion.Mapping
             writer.Write(fileCode);
 
             for (int i = 0; i < 5; i++)
-                writer.Write((int)0);
+                writer.Write(0);
 
             long lengthStart = writer.BaseStream.Position;
 
             int length = 0;
             writer.Write(length);
 
-            writer.Write((int)1000);
+            writer.Write(1000);
 
             writer.Write((int)ShapeType);
             boundingBox.SaveTo(writer);
