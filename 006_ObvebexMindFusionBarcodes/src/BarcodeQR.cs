@@ -1206,7 +1206,7 @@ namespace Obvebex.MindFusion.Barcodes {
 
             // dark percent
             int totalModules = matrix.Rows * matrix.Columns;
-            double per = (double)count / (double)totalModules;
+            double per = (double)count / totalModules;
             // The penalty rises by one step for every full 5% the dark share is away from 50%. For
             // example, 58% dark gives (int)(8 / 5) = 1, times N4 = 10.
             int p = (int)(Math.Abs(per - 0.5) * 100.0 / 5);
