@@ -104,9 +104,7 @@ namespace Obvebex.MindFusion.Svg
                     // For "none", x and y are stretched on their own to fill the viewport, so
                     // there is no centering offset.
                     case "none":
-                        float sX = saveWidth / ViewBox.Width;
-                        float sY = saveHeight / ViewBox.Height;
-                        m.Scale(sX, sY);
+                        m.Scale(scaleX, scaleY);
                         m.Translate(-ViewBox.X, -ViewBox.Y);
                         break;
                     case "xMinYMin":
