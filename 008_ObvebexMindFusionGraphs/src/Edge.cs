@@ -210,19 +210,19 @@ namespace Obvebex.MindFusion.Graphs
             /// </summary> 
             public void Reverse()
             {
-                  Vertex tmp = origin;
-                  Vertex tmp2 = destination;
+                  Vertex oldOrigin = origin;
+                  Vertex oldDestination = destination;
 
                   // switch origin and destination
-                  origin = tmp2;
+                  origin = oldDestination;
 
-                  tmp.OutEdges.Remove(this);
+                  oldOrigin.OutEdges.Remove(this);
                   origin.OutEdges.Add(this);
 
                   // switch origin and destination
-                  destination = tmp;
+                  destination = oldOrigin;
 
-                  tmp2.InEdges.Remove(this);
+                  oldDestination.InEdges.Remove(this);
                   destination.InEdges.Add(this);
             }
 
