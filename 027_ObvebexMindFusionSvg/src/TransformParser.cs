@@ -289,8 +289,8 @@ namespace Obvebex.MindFusion.Svg
 			command = command.Trim(new char[]{' ', ','});
 			// Substring(7, Length-8) drops "matrix(" and the closing ')'; Trim first removes
 			// spaces and commas at both ends so that ')' is the last character.
-			string m1 = PathParser.Normalize(command.Substring(7, command.Length - 8));
-			string[] values = m1.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
+			string arguments = PathParser.Normalize(command.Substring(7, command.Length - 8));
+			string[] values = arguments.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
 			Matrix m = new Matrix(Convert.ToSingle(values[0]), Convert.ToSingle(values[1]), Convert.ToSingle(values[2]),
 				Convert.ToSingle(values[3]), Convert.ToSingle(values[4]), Convert.ToSingle(values[5]));
 			return m;
@@ -300,8 +300,8 @@ namespace Obvebex.MindFusion.Svg
 		{
 			command = command.Trim(new char[]{' ', ','});
 			// Ten characters cover "translate(".
-			string m1 = PathParser.Normalize(command.Substring(10, command.Length - 11));
-			string[] values = m1.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
+			string arguments = PathParser.Normalize(command.Substring(10, command.Length - 11));
+			string[] values = arguments.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
 			float x = Convert.ToSingle(values[0]);
 			float y = 0;
 
@@ -318,8 +318,8 @@ namespace Obvebex.MindFusion.Svg
 		private float[] ParseScaleCommand(string command) //scale(.5)
 		{
 			command = command.Trim(new char[]{' ', ','});
-			string m1 = PathParser.Normalize(command.Substring(6, command.Length - 7));
-			string[] values = m1.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
+			string arguments = PathParser.Normalize(command.Substring(6, command.Length - 7));
+			string[] values = arguments.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
 			float x = Convert.ToSingle(values[0]);
 			float y = 0;
 
@@ -336,8 +336,8 @@ namespace Obvebex.MindFusion.Svg
 		private float[] ParseRotateCommand(string command) //rotate(45 5 5) 
 		{
 			command = command.Trim(new char[]{' ', ','});
-			string m1 = PathParser.Normalize(command.Substring(7, command.Length - 8));
-			string[] values = m1.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
+			string arguments = PathParser.Normalize(command.Substring(7, command.Length - 8));
+			string[] values = arguments.Split(new char[]{',',}, StringSplitOptions.RemoveEmptyEntries);
 			// The array length follows the value count; a count of 2 makes the index 2 below go
 			// out of range.
 			float[] angleXY = new float[values.Length];
@@ -356,16 +356,16 @@ namespace Obvebex.MindFusion.Svg
 		{
 			command = command.Trim(new char[]{' ', ','});
 			// Six characters cover "skewX(", and also "skewY(" below.
-			string m1 = PathParser.Normalize(command.Substring(6, command.Length - 7));
-			float angle = Convert.ToSingle(m1);
+			string arguments = PathParser.Normalize(command.Substring(6, command.Length - 7));
+			float angle = Convert.ToSingle(arguments);
 			return angle;
 		}
 
 		private float ParseSkewYCommand(string command) //skewY(30)
 		{
 			command = command.Trim(new char[]{' ', ','});
-			string m1 = PathParser.Normalize(command.Substring(6, command.Length - 7));
-			float angle = Convert.ToSingle(m1);
+			string arguments = PathParser.Normalize(command.Substring(6, command.Length - 7));
+			float angle = Convert.ToSingle(arguments);
 			return angle;
 		}
 	}
