@@ -418,27 +418,26 @@ namespace Obvebex.MindFusion.Svg
             string x = command.Split(',')[0];
             string y = command.Split(',')[1];
 
-            PointF controlPoint = abs ? NRoundPoint(x, y) : GetAbsPoint(NRoundPoint(x, y), LastPoint);
-            PointF nextPoint;
+            PointF endPoint = abs ? NRoundPoint(x, y) : GetAbsPoint(NRoundPoint(x, y), LastPoint);
+            PointF controlPoint;
             // With no earlier control point, the smooth quadratic uses its end point as the
             // control point.
             if (ControlPoint.IsEmpty)
-                nextPoint = controlPoint;
+                controlPoint = endPoint;
             else
-                nextPoint = GetReflectedPoint();
-            // Here controlPoint holds the end point and nextPoint holds the control point. The
-            // curve ends at controlPoint, and LastPoint moves there.
-            Path.AddBezier(LastPoint, nextPoint, nextPoint, controlPoint);
+                controlPoint = GetReflectedPoint();
+            // The curve ends at endPoint, and LastPoint moves there.
+            Path.AddBezier(LastPoint, controlPoint, controlPoint, endPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 
             this.pathDescriptor.Add(new PathDecriptorData(this.LastPoint, (byte)PathPointType.Line));
 
-            this.pathDescriptor.Add(new PathDecriptorData(nextPoint, (byte)PathPointType.Start));
-            this.pathDescriptor.Add(new PathDecriptorData(controlPoint, (byte)PathPointType.Line));
+            this.pathDescriptor.Add(new PathDecriptorData(controlPoint, (byte)PathPointType.Start));
+            this.pathDescriptor.Add(new PathDecriptorData(endPoint, (byte)PathPointType.Line));
 
-            ControlPoint = nextPoint;
-            LastPoint = controlPoint;
+            ControlPoint = controlPoint;
+            LastPoint = endPoint;
         }
         private void ParseCubicBezierCommand(string command, bool abs)
         {
