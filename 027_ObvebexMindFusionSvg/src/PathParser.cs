@@ -663,21 +663,18 @@ namespace Obvebex.MindFusion.Svg
         {
             // The reflection of ControlPoint through LastPoint: 2*Last - Control. With Last
             // (10,10) and Control (6,8), the result is (14,12).
-            PointF point = new PointF(LastPoint.X + (LastPoint.X - ControlPoint.X), LastPoint.Y + (LastPoint.Y - ControlPoint.Y));
-            return point;
+            return new PointF(LastPoint.X + (LastPoint.X - ControlPoint.X), LastPoint.Y + (LastPoint.Y - ControlPoint.Y));
         }
         /// <summary>
         /// The parse uses the invariant culture, so a dot is always the decimal separator.
         /// </summary>
         private PointF NRoundPoint(string x, string y)
         {
-            PointF point = new PointF((float)Convert.ToDouble(x, CultureInfo.InvariantCulture), (float)Convert.ToDouble(y, CultureInfo.InvariantCulture));
-            return point;
+            return new PointF((float)Convert.ToDouble(x, CultureInfo.InvariantCulture), (float)Convert.ToDouble(y, CultureInfo.InvariantCulture));
         }
         private PointF NRoundPoint(float x, float y)
         {
-            PointF point = new PointF(x, y);
-            return point;
+            return new PointF(x, y);
         }
 
         //Accessors:

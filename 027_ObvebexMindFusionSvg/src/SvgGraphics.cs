@@ -3627,8 +3627,7 @@ namespace Obvebex.MindFusion.Svg
 		}
 
 		public GraphicsState Save() {
-			GraphicsState gstate = gdiGraphics.Save();
-			return gstate;
+			return gdiGraphics.Save();
 		}
 		
 		public void Restore(GraphicsState gstate){
