@@ -122,8 +122,8 @@ namespace Obvebex.MindFusion.Svg
 				{
 					// Nested containers are flattened, so the result holds only leaf elements. A
 					// hidden container hides its whole subtree.
-					if (element is SvgContainer)
-						list.AddRange((element as SvgContainer).GetVisibleElements());
+					if (element is SvgContainer container)
+						list.AddRange(container.GetVisibleElements());
 					else
 						list.Add(element);
 				}

@@ -505,9 +505,9 @@ namespace Obvebex.MindFusion.Svg
 
                 if (formatString.Trim() == "PCLR")
                 {
-                    if (argToBeFormatted is Pen)
+                    if (argToBeFormatted is Pen pen)
                     {
-                        var a = Color2Str(ColorFromPen(argToBeFormatted as Pen));
+                        var a = Color2Str(ColorFromPen(pen));
                         return $"{a}";
                     }
                     else
@@ -808,23 +808,23 @@ namespace Obvebex.MindFusion.Svg
         public static Color ColorFromBrush(Brush brush) {
             Color ret = new Color();
 
-            if (brush is SolidBrush) ret = (brush as SolidBrush).Color;
-            else if (brush is LinearGradientBrush) {
+            if (brush is SolidBrush solidBrush) ret = solidBrush.Color;
+            else if (brush is LinearGradientBrush linearBrush) {
                 bool bHasColors = false;
                 try {
                     // Reading InterpolationColors on a brush that has none can throw, so a throw
                     // is treated as having no colours.
-                    bHasColors = ((LinearGradientBrush)brush).InterpolationColors != null;
+                    bHasColors = linearBrush.InterpolationColors != null;
 
                 } catch (Exception) {
                     bHasColors = false;
                 }
                 if (bHasColors)
-                    ret = (brush as LinearGradientBrush).InterpolationColors.Colors[0];
+                    ret = linearBrush.InterpolationColors.Colors[0];
                 else
-                    ret = (brush as LinearGradientBrush).LinearColors[0];
-            } else if (brush is HatchBrush) ret = (brush as HatchBrush).BackgroundColor;
-            else if (brush is PathGradientBrush) ret = (brush as PathGradientBrush).CenterColor;
+                    ret = linearBrush.LinearColors[0];
+            } else if (brush is HatchBrush hatchBrush) ret = hatchBrush.BackgroundColor;
+            else if (brush is PathGradientBrush gradientBrush) ret = gradientBrush.CenterColor;
             else if (brush is TextureBrush) ret = Color.White;
             else throw (new ArgumentException("Incorrect brush reference type"));
             return ret;
