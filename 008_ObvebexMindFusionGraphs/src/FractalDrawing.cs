@@ -351,7 +351,7 @@ namespace Obvebex.MindFusion.Graphs
                         ((-(x0 - (x2 + x3) / 2) / m2) + (y2 + y3) / 2);
 
             double dx = x0 - x1, dy = y0 - y1;
-            double r = (double)Math.Sqrt(dx * dx + dy * dy);
+            double r = Math.Sqrt(dx * dx + dy * dy);
             return new Circle(x0, y0, r);
         }
 
