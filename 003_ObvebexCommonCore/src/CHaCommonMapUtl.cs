@@ -416,7 +416,7 @@ namespace Obvebex.Common.Core
                         if (bFeatureLayerOnly) isOk = oTmpLayer is ArcGIS.Desktop.Mapping.FeatureLayer;
                         else if (oTmpLayer is ArcGIS.Desktop.Mapping.RasterLayer)
                         {
-                            oCmbo.Items.Add(((ArcGIS.Desktop.Mapping.MapMember)oTmpLayer).Name);
+                            oCmbo.Items.Add(oTmpLayer.Name);
                             isOk = false;
                         }
 
@@ -552,7 +552,7 @@ namespace Obvebex.Common.Core
             {
                 if (pLayer is ArcGIS.Desktop.Mapping.RasterLayer || pLayer is ArcGIS.Desktop.Mapping.BasicRasterLayer)
                 {
-                    oCmbo.Items.Add(((ArcGIS.Desktop.Mapping.MapMember)pLayer).Name);
+                    oCmbo.Items.Add(pLayer.Name);
                 }
             }
 

@@ -75,7 +75,7 @@ namespace Obvebex.Common.Core
             return await QueuedTask.Run(async () =>
             {
                 bool returnValue = false;
-                ArcGIS.Core.Data.Table pTable = pFLayer.GetFeatureClass() as ArcGIS.Core.Data.Table;
+                ArcGIS.Core.Data.Table pTable = pFLayer.GetFeatureClass();
                 try
                 {
                     // When the layer has no feature class, its joins are cleared by name before

@@ -176,7 +176,7 @@ namespace Obvebex.Common.Core
                                                             var oStrHandle = new CHaStrHandle();
                                                             // Logical fields are turned from text into bool. A
                                                             // null value is stored as null.
-                                                            row[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : (object)oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
+                                                            row[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
                                                         }
                                                         else
                                                             row[iRowFieldIndex] = oRecord.Item(i).Value;
@@ -200,7 +200,7 @@ namespace Obvebex.Common.Core
                                                         if (oTableInfo.field(i).m_nType == DBConst.XDBFieldType.XDBFieldTypeBoolean)
                                                         {
                                                             var oStrHandle = new CHaStrHandle();
-                                                            rowBuffer[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : (object)oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
+                                                            rowBuffer[iRowFieldIndex] = oRecord.Item(i).Value == null ? null : oStrHandle.Str2Bool(oRecord.Item(i).Value.ToString().ToUpper());
                                                         }
                                                         else
                                                             rowBuffer[iRowFieldIndex] = oRecord.Item(i).Value;

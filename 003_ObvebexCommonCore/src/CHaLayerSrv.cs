@@ -126,7 +126,7 @@ namespace Obvebex.Common.Core
                     {
                         // The title is compared without regard to case, and the first match in
                         // container order wins.
-                        if (((MapMember)pLayer).Name.ToUpper() == sLayerTitle.ToUpper())
+                        if (pLayer.Name.ToUpper() == sLayerTitle.ToUpper())
                         {
                             return pFeatureLayer;
                         }

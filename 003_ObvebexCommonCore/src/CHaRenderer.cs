@@ -130,13 +130,13 @@ namespace Obvebex.Common.Core
 
       if (pSymbol is CIMPointSymbol)
       {
-        CIMPointSymbol pNewSym = (CIMPointSymbol)( CopySimpleMarkerSymbol((CIMPointSymbol)pSymbol));
+        CIMPointSymbol pNewSym = CopySimpleMarkerSymbol((CIMPointSymbol)pSymbol);
         pNewSym.SetColor(pColor);
         pSym = pNewSym;
       }
       else if (pSymbol is CIMLineSymbol)
       {
-        CIMLineSymbol pNewSym = CopySimpleLineSymbol((CIMLineSymbol)((CIMLineSymbol)pSymbol));
+        CIMLineSymbol pNewSym = CopySimpleLineSymbol((CIMLineSymbol)pSymbol);
         pNewSym.SetColor(pColor);
         pSym = pNewSym;
       }
@@ -285,7 +285,7 @@ namespace Obvebex.Common.Core
 
         if (pSymbol is CIMPointSymbol)
         {
-          CIMPointSymbol pNewSym = (CIMPointSymbol)(CopySimpleMarkerSymbol((CIMPointSymbol)pSymbol));
+          CIMPointSymbol pNewSym = CopySimpleMarkerSymbol((CIMPointSymbol)pSymbol);
           pNewSym.SetSize(rSize);
           pSym = pNewSym;
         }

@@ -340,7 +340,7 @@ namespace Obvebex.Common.Core
                 var test = pGeoLayer.GetDefinition() as CIMFeatureLayer;
                 // Only the first label class is read. A layer without label classes yields null
                 // here.
-                List<CIMLabelClass> labelClasses = (test as CIMGeoFeatureLayerBase).LabelClasses.ToList();
+                List<CIMLabelClass> labelClasses = test.LabelClasses.ToList();
                 // Find a valid label class
                 CIMLabelClass dd = labelClasses.FirstOrDefault();
                 var cc = dd.TextSymbol.Symbol;
@@ -409,7 +409,7 @@ namespace Obvebex.Common.Core
 
                 // Get all the label classes from the layer definition.
                 // A feature can have more than one label class 
-                List<CIMLabelClass> labelClasses = (pGeoFeatureLayerDef as CIMGeoFeatureLayerBase).LabelClasses.ToList();
+                List<CIMLabelClass> labelClasses = pGeoFeatureLayerDef.LabelClasses.ToList();
                 // Find a valid label class
                 CIMLabelClass pLabelClass = labelClasses.FirstOrDefault();
 
@@ -1354,7 +1354,7 @@ namespace Obvebex.Common.Core
 
                     CIMFeatureLayer oFeatureLayer = oGeoFeatureLayer.GetDefinition() as CIMFeatureLayer;
 
-                    List<CIMLabelClass> labelClasses = (oFeatureLayer as CIMGeoFeatureLayerBase).LabelClasses.ToList();
+                    List<CIMLabelClass> labelClasses = oFeatureLayer.LabelClasses.ToList();
                     // Find a valid label class
                     CIMLabelClass pLabelClass = labelClasses.FirstOrDefault();
 

@@ -103,7 +103,7 @@ namespace Obvebex.HaSrvReg
 
                 if (m_oSrvMgr != null)
                 {
-                    ((CHaSrvMgr)m_oSrvMgr).RemoveSrv(this);
+                    m_oSrvMgr.RemoveSrv(this);
                 }
 
                 m_oSrvMgr = null;

@@ -245,22 +245,22 @@ namespace Obvebex.Common.Core.Classes
 		{
 			if (Col == -1)
 				for (int i = 0; i < fpspd.ActiveSheet.ColumnCount; i++)
-					fpspd.ActiveSheet.Columns[i].Width = (float)((int)ColWidth);
+					fpspd.ActiveSheet.Columns[i].Width = (int)ColWidth;
 			else if (Col == 0)
-				fpspd.ActiveSheet.RowHeader.Columns[0].Width = (float)((int)ColWidth);
+				fpspd.ActiveSheet.RowHeader.Columns[0].Width = (int)ColWidth;
 			else
-				fpspd.ActiveSheet.Columns[Col - 1].Width = (float)((int)ColWidth);
+				fpspd.ActiveSheet.Columns[Col - 1].Width = (int)ColWidth;
 		}
 
 		public void set_RowHeight(int Row, double RowHeight)
 		{
 			if (Row == -1)
 				for (int i = 0; i < fpspd.ActiveSheet.RowCount; i++)
-					fpspd.ActiveSheet.Rows[i].Height = (float)((int)RowHeight);
+					fpspd.ActiveSheet.Rows[i].Height = (int)RowHeight;
 			else if (Row == 0)
-				fpspd.ActiveSheet.ColumnHeader.Rows[0].Height = (float)((int)RowHeight);
+				fpspd.ActiveSheet.ColumnHeader.Rows[0].Height = (int)RowHeight;
 			else
-				fpspd.ActiveSheet.Rows[Row - 1].Height = (float)((int)RowHeight);
+				fpspd.ActiveSheet.Rows[Row - 1].Height = (int)RowHeight;
 		}
 
 		public double get_RowHeight(int Row)
