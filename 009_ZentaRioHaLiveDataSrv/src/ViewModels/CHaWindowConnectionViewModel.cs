@@ -278,7 +278,7 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
                     // login_failed.
                     if (!ValidateConnInfoChange())
                     {
-                        ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).CurrentConnectionInfo = ConnInfo;
+                        ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).CurrentConnectionInfo = ConnInfo;
                         ((Window)parameter).Close();
                         // This runs after Close, so the window is already shut when the message
                         // goes out.
@@ -301,8 +301,8 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
                     ConnInfo.Id = Id;
                     CMsgSrv.SysMsg("Successfully updated connection.", MsgType.MSG_TYPE_INFORMATION);
                     ((Window)parameter).Close();
-                    ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).ConnMode = LiveDataConnectionMode.Database;
-                    ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).CurrentConnectionInfo = ConnInfo;
+                    ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).ConnMode = LiveDataConnectionMode.Database;
+                    ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).CurrentConnectionInfo = ConnInfo;
                     message.Add("LoginStatus", "login");
                     string json2 = JsonConvert.SerializeObject(message);
                     mapService.OnCmdMsg(CmdMsg.CMD_DB_QUERY_RESULT, "Map Service", json2);
@@ -315,13 +315,13 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
                     // owner is reset to None with no connection.
                     if (CHaSrvMgr.Instance.GetSrv("Map Service").OnCmdMsg(CmdMsg.CMD_INFO360_LOGIN_STATUS, "Map Service").Result)
                     {
-                        ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).ConnMode = LiveDataConnectionMode.Info360;
-                        ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).CurrentConnectionInfo = CHaLiveDataSrv.Instance.LoadLoginInfoFromFile();
+                        ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).ConnMode = LiveDataConnectionMode.Info360;
+                        ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).CurrentConnectionInfo = CHaLiveDataSrv.Instance.LoadLoginInfoFromFile();
                     }
                     else
                     {
-                        ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).ConnMode = LiveDataConnectionMode.None;
-                        ((CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext).CurrentConnectionInfo = null;
+                        ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).ConnMode = LiveDataConnectionMode.None;
+                        ((CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext).CurrentConnectionInfo = null;
                     }
                 }
             }

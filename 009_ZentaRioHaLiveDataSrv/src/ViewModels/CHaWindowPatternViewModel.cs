@@ -172,7 +172,7 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels
             {
                 // The owner window's DataContext is cast straight to the sensor list view model,
                 // so this window must only be opened with that window as its owner.
-                CHaWindowSensorListViewModel parentVM = (CHaWindowSensorListViewModel)((FrameworkElement)((Window)parameter).Owner).DataContext;
+                CHaWindowSensorListViewModel parentVM = (CHaWindowSensorListViewModel)((Window)parameter).Owner.DataContext;
                 parentVM.ConnMode = Utils.LiveDataConnectionMode.Info360;
                 parentVM.CurrentConnectionInfo = srv.GetLoginSrv().ConnInfo;
             }

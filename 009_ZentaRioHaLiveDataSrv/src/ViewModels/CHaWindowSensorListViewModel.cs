@@ -59,7 +59,7 @@ namespace ZentaRio.HaLiveDataSrv.ViewModels {
 					}
 					break;
 				case LiveDataConnectionMode.Info360:
-					CurrentConnectionInfo = liveDataSrv.GetLoginSrv().ConnInfo as CHaLiveDataConnectionInfo;
+					CurrentConnectionInfo = liveDataSrv.GetLoginSrv().ConnInfo;
 					// With no Info360 login info, ConnectionsList stays null rather than empty.
 					if (CurrentConnectionInfo != null) {
 						ConnectionsList = new ObservableCollection<CHaLiveDataConnectionInfo>(new List<CHaLiveDataConnectionInfo> { CurrentConnectionInfo });

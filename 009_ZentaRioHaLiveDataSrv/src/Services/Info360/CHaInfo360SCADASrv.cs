@@ -397,7 +397,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.Info360
                             $"\"limit\":{{\"from\":\"start\",\"amount\":{10000}}}," +
                             $"\"timeSelection\":{{\"type\":\"range\",\"start\":{startDateUtcMilliseconds},\"end\":{endDateUtcMilliseconds}}}}}";
 
-                        var jsonObject = (await CHaHttpHelper.PostAsync(requestUrl, (IDictionary<string, string>)null, payload)) as JObject;
+                        var jsonObject = (await CHaHttpHelper.PostAsync(requestUrl, null, payload)) as JObject;
 
                         var timestamps = new List<long>();
                         var timestamp = startDate;

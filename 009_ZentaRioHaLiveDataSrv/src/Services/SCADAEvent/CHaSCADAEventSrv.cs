@@ -304,12 +304,12 @@ namespace ZentaRio.HaLiveDataSrv.Services.SCADAEvent
                     var tableSchemas = new List<IDictionary<string, object>>();
                     foreach (var aggreateToken in aggregates)
                     {
-                        var dateTime = Convert.ToDateTime((object)aggreateToken[(object)"timestamp"]);
+                        var dateTime = Convert.ToDateTime(aggreateToken["timestamp"]);
                         // Stored times are shifted back by the tenant offset from the last
                         // conversion, so rows are saved in the tenant's local time rather than
                         // UTC. Example: an offset of -5 hours adds 5 hours to each timestamp.
                         dateTime = dateTime.AddHours(offset.TotalHours * -1);
-                        var value = CHaStrHandle.Obj2Dbl(aggreateToken[(object)"value"][(object)"average"]);
+                        var value = CHaStrHandle.Obj2Dbl(aggreateToken["value"]["average"]);
                         // The raw average is scaled linearly per sensor. Example: factor 2 and
                         // offset 1 turn an average of 3.5 into 8.
                         value = sensor.Factor * value + sensor.Offset;
