@@ -33,7 +33,7 @@ namespace NorvaTix.HaDMASrv
         {
             var frm = new frmDemandMapping();
             if (await frm.Init(oAllocInfo))
-                frm.ShowDialog((IWin32Window)CHaMapSrv.Instance.GetAttrBrowserForm());
+                frm.ShowDialog(CHaMapSrv.Instance.GetAttrBrowserForm());
         }
 
         public XDBTable OpenDMATable(EMDMATableType nTableType, int nAccessMode = -999, int nAutoOpen = -999)

@@ -17,7 +17,7 @@ namespace NorvaTix.HaGUI {
 			IsChecked = true;
 
 			// Set the global variable
-			((Obvebex.Common.Core.CHaMapBaseSrv)CHaMapSrv.Instance).SelectShape = 1;
+			CHaMapSrv.Instance.SelectShape = 1;
 
 			// Change the sketch type for the collecting tool
 			ToolsDomainFacility_Common p_oSelTool = FrameworkApplication.ActiveTool as ToolsDomainFacility_Common;

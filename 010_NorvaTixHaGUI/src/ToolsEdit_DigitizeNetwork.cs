@@ -189,7 +189,7 @@ namespace NorvaTix.HaGUI
                         }
 
                         {
-                            var pNodeFeatClass = pNodeFeatLyr.GetFeatureClass() as ArcGIS.Core.Data.FeatureClass;
+                            var pNodeFeatClass = pNodeFeatLyr.GetFeatureClass();
                             // The node ID is read before the edit so the same ID is stored in the
                             // point list when the node is created.
                             sNodeID = g_oSrv.DigiLinkNextNodeID;
@@ -252,7 +252,7 @@ namespace NorvaTix.HaGUI
                 {
                     return;
                 }
-                var PipesFeat = pPipeFeatLyr.GetFeatureClass() as ArcGIS.Core.Data.FeatureClass;
+                var PipesFeat = pPipeFeatLyr.GetFeatureClass();
                 // The double-click location decides the end node: an existing node is reused,
                 // otherwise a new one is created at the last recorded point.
                 Feature? pFeat = await Obvebex.Common.Core.CHaMapSelection.SelectElement(31, pClickPnt, true, false);
@@ -299,7 +299,7 @@ namespace NorvaTix.HaGUI
                     }
 
                     {
-                        var pNodeFeatClass = pNodeFeatLyr.GetFeatureClass() as ArcGIS.Core.Data.FeatureClass;
+                        var pNodeFeatClass = pNodeFeatLyr.GetFeatureClass();
                         // The new end node goes at the last buffered point, not at the
                         // double-click location.
                         MapPoint pLastPnt = g_oSrv.DigiLinkGetLastPoint;

@@ -373,9 +373,9 @@ namespace ZentaRio.HaServices
                                 int nDecPlace = oRecord.Item(jcnt).m_nDecimal;
                                 // Added fields get an input flag and category of -1, are hidden in
                                 // simulation and have empty default and extra text.
-                                short nInputFlag = (short)(-1);
+                                short nInputFlag = -1;
                                 bool nSimuVisible = false;
-                                short nCategory = (short)(-1);
+                                short nCategory = -1;
 #pragma warning disable CS0618 // Type or member is obsolete
                                 TableInfo(sElmTblID).Add(sName, sFormName, nDataType, nLength, nDecPlace, string.Empty, nInputFlag, nSimuVisible, string.Empty, nCategory, 0);
 #pragma warning restore CS0618 // Type or member is obsolete

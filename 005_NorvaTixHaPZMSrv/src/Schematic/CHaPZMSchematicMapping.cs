@@ -192,7 +192,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
                             {
                                 // The colour is set inside the loop, yet every match gets the same
                                 // pen colour.
-                                pSym.SetColor(CHaRenderer.GetCIMColor(((DiagramItem)deviceUI.DeviceNode).Pen.Color.ToArgb(), 255));
+                                pSym.SetColor(CHaRenderer.GetCIMColor(deviceUI.DeviceNode.Pen.Color.ToArgb(), 255));
 
                                 if (bFlash)
                                 {
