@@ -76,7 +76,7 @@ namespace ArcGIS.Core.Data.PluginDatastore
             if (t == null) return null;
             var shape = t.GetShapeType();
             var fields = t.GetFields().Select(f => new Field { Name = f.Name, AliasName = f.AliasName, FieldType = f.FieldType, Length = f.Length }).ToList();
-            var data = new TableData(GdbStore.Transient(_path.Folder), t.GetName(), fields, shape == GeometryType.Unknown ? (GeometryType?)null : shape, t.GetExtent()?.SpatialReference, false);
+            var data = new TableData(GdbStore.Transient(_path.Folder), t.GetName(), fields, shape == GeometryType.Unknown ? null : shape, t.GetExtent()?.SpatialReference, false);
             if (data.OidIndex < 0) data.Fields.Insert(0, new Field { Name = "OBJECTID", AliasName = "OBJECTID", FieldType = FieldType.OID, IsNullable = false });
             var map = t.GetFields().Select(f => data.FindField(f.Name)).ToArray();
             var c = t.Search(new QueryFilter());

@@ -117,7 +117,7 @@ namespace ArcGIS.Core.Data
             if (t == "") throw new Exceptions.GeodatabaseException("An invalid SQL statement was used: unexpected end.");
             _pos++;
             if (t == "(") { var e = Or(); Expect(")"); return e; }
-            if (t == "-") { var e = Term(); return r => e(r) == null ? null : (object)-Num(e(r)); }
+            if (t == "-") { var e = Term(); return r => e(r) == null ? null : -Num(e(r)); }
             if (t.StartsWith("'")) { var s = t.Substring(1, t.Length - 2).Replace("''", "'"); return r => s; }
             if (char.IsDigit(t[0])) { var d = double.Parse(t, CultureInfo.InvariantCulture); return r => d; }
             if (t.Equals("NULL", StringComparison.OrdinalIgnoreCase)) return r => null;
@@ -131,8 +131,8 @@ namespace ArcGIS.Core.Data
                     case "UPPER": case "UCASE": return r => (arg(r) as string)?.ToUpperInvariant() ?? arg(r);
                     case "LOWER": case "LCASE": return r => (arg(r) as string)?.ToLowerInvariant() ?? arg(r);
                     case "TRIM": return r => (arg(r) as string)?.Trim() ?? arg(r);
-                    case "CHAR_LENGTH": case "LEN": case "LENGTH": return r => arg(r) == null ? null : (object)(double)Convert.ToString(arg(r), CultureInfo.InvariantCulture).Length;
-                    case "ABS": return r => arg(r) == null ? null : (object)Math.Abs(Num(arg(r)));
+                    case "CHAR_LENGTH": case "LEN": case "LENGTH": return r => arg(r) == null ? null : (double)Convert.ToString(arg(r), CultureInfo.InvariantCulture).Length;
+                    case "ABS": return r => arg(r) == null ? null : Math.Abs(Num(arg(r)));
                 }
                 throw new Exceptions.GeodatabaseException("An invalid SQL statement was used: function " + t + ".");
             }

@@ -617,7 +617,7 @@ namespace ArcGIS.Core.Data
                 Length = (int?)f["length"] ?? 0, IsNullable = (bool?)f["nullable"] ?? true,
             }).ToList();
             if (!fields.Any(f => f.FieldType == FieldType.OID)) fields.Insert(0, new Field { Name = "OBJECTID", AliasName = "OBJECTID", FieldType = FieldType.OID, IsNullable = false });
-            GeometryType? shape = gt != null && Shapes.TryGetValue(gt, out var s) ? s : (GeometryType?)null;
+            GeometryType? shape = gt != null && Shapes.TryGetValue(gt, out var s) ? s : null;
             if (shape != null && !fields.Any(f => f.FieldType == FieldType.Geometry)) fields.Insert(1, new Field { Name = "SHAPE", AliasName = "SHAPE", FieldType = FieldType.Geometry });
             var t = new TableData(store, System.IO.Path.GetFileNameWithoutExtension(file), fields, shape, SpatialReference.FromJObject(j["spatialReference"]), (bool?)j["hasZ"] ?? false) { AliasName = (string)j["alias"] };
             foreach (var feat in (JArray)j["features"] ?? new JArray())

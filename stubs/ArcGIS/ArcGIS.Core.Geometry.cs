@@ -495,7 +495,7 @@ namespace ArcGIS.Core.Geometry
         public MapPoint CreatePoint(Coordinate2D c) => c.ToMapPoint();
         public Geometry ReverseOrientation(Multipart g) => g is Polygon
             ? new Polygon(g._parts.Select(p => Enumerable.Reverse(p).ToList()).ToList(), g.SpatialReference)
-            : (Geometry)new Polyline(g._parts.Select(p => Enumerable.Reverse(p).ToList()).Reverse().ToList(), g.SpatialReference);
+            : new Polyline(g._parts.Select(p => Enumerable.Reverse(p).ToList()).Reverse().ToList(), g.SpatialReference);
         /// <summary>Rotates a segment about origin by angle (radians) and scales it by sx, sy from origin.</summary>
         public Geometry RotateAt(Segment s, MapPoint origin, double angle, double sx, double sy, bool unused)
         {
@@ -582,7 +582,7 @@ namespace ArcGIS.Core.Geometry
             else if (Distance(at, part[k]) != 0 || !createPart) { part.Insert(k + 1, at); k++; if (createPart) { parts.Insert(r.PartIndex.Value + 1, part.Skip(k).ToList()); part.RemoveRange(k + 1, part.Count - k - 1); } }
             else { parts.Insert(r.PartIndex.Value + 1, part.Skip(k).ToList()); part.RemoveRange(k + 1, part.Count - k - 1); }
             partIndex = createPart ? r.PartIndex.Value + 1 : r.PartIndex.Value; segmentIndex = createPart ? 0 : k;
-            return g is Polygon ? new Polygon(parts, g.SpatialReference) : (Multipart)new Polyline(parts, g.SpatialReference);
+            return g is Polygon ? new Polygon(parts, g.SpatialReference) : new Polyline(parts, g.SpatialReference);
         }
         /// <summary>Cuts a polygon with a line: the pieces of the polygon on either side of it.</summary>
         public IReadOnlyList<Geometry> Cut(Multipart g, Polyline cutter)

@@ -170,7 +170,7 @@ namespace ArcGIS.Desktop.Framework
     {
         readonly Action<object> _run;
         readonly Func<object, bool> _can;
-        public RelayCommand(Action action, Func<bool> canExecute = null, bool useCommandManager = true, bool disableOnExecute = false) : this(o => action(), canExecute == null ? (Func<object, bool>)null : o => canExecute()) { }
+        public RelayCommand(Action action, Func<bool> canExecute = null, bool useCommandManager = true, bool disableOnExecute = false) : this(o => action(), canExecute == null ? null : o => canExecute()) { }
         public RelayCommand(Action<object> action, Func<object, bool> canExecute = null, bool useCommandManager = true, bool disableOnExecute = false) { _run = action; _can = canExecute; }
         public event EventHandler CanExecuteChanged { add => CommandManager.RequerySuggested += value; remove => CommandManager.RequerySuggested -= value; }
         public bool CanExecute(object parameter) => _can?.Invoke(parameter) ?? true;

@@ -69,7 +69,7 @@ namespace CodeBase
 			while (Peek == "+" || Peek == "-")
 			{
 				var op = Next(); var a = l; var b = Mul();
-				l = () => { object x = a(), y = b(); return x is double dx && y is double dy ? (op == "+" ? dx + dy : dx - dy) : (object)(Convert.ToString(x) + Convert.ToString(y)); };
+				l = () => { object x = a(), y = b(); return x is double dx && y is double dy ? (op == "+" ? dx + dy : dx - dy) : Convert.ToString(x) + Convert.ToString(y); };
 			}
 			return l;
 		}
@@ -80,7 +80,7 @@ namespace CodeBase
 			while (Peek == "*" || Peek == "/")
 			{
 				var op = Next(); var a = l; var b = Unary();
-				l = () => op == "*" ? (double)a() * (double)b() : (object)((double)a() / (double)b());
+				l = () => op == "*" ? (double)a() * (double)b() : (double)a() / (double)b();
 			}
 			return l;
 		}

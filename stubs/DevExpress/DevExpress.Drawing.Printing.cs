@@ -14,7 +14,7 @@ namespace DevExpress.Drawing.Printing
             DXPaperKind.A3 => new Size(1169, 1654),
             DXPaperKind.A4 => new Size(827, 1169),
             DXPaperKind.A5 => new Size(583, 827),
-            _ => (Size?)null
+            _ => null
         };
     }
 }

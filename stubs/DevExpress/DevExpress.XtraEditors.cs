@@ -129,7 +129,7 @@ namespace DevExpress.XtraEditors
             Properties.Changed += () => DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
         }
         public RepositoryItemComboBox Properties { get; } = new RepositoryItemComboBox();
-        public object EditValue { get => SelectedItem ?? (object)Text; set { SelectedItem = value; if (SelectedItem == null) Text = Convert.ToString(value); } }
+        public object EditValue { get => SelectedItem ?? Text; set { SelectedItem = value; if (SelectedItem == null) Text = Convert.ToString(value); } }
         public event EventHandler EditValueChanged;
         protected override void OnSelectedIndexChanged(EventArgs e) { base.OnSelectedIndexChanged(e); EditValueChanged?.Invoke(this, e); }
         protected override void OnKeyPress(KeyPressEventArgs e) { e.Handled = !Properties.Mask.Accepts(e.KeyChar); base.OnKeyPress(e); }

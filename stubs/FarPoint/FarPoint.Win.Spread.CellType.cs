@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread.CellType
         public DateTimeFormat DateTimeFormat { get; set; }
 
         public override string Format(object value) => value is DateTime t ? t.ToString("d", CultureInfo.CurrentCulture) : base.Format(value);
-        public override object Parse(string text) => DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out var t) ? t : (object)null;
+        public override object Parse(string text) => DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out var t) ? t : null;
     }
 
     /// <summary>A check box: the value is a bool (true/false, 1/0, "True"/"False" are all read).</summary>
@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread.CellType
             return int.TryParse(Convert.ToString(value), out var i) && i >= 0 && i < Items.Length ? Items[i] : "";
         }
 
-        public override object Parse(string text) => EditorValue == EditorValue.Index ? Array.IndexOf(Items, text) : (object)text;
+        public override object Parse(string text) => EditorValue == EditorValue.Index ? Array.IndexOf(Items, text) : text;
 
         public override DataGridViewCell CreateViewCell()
         {
