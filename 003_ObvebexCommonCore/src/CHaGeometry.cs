@@ -40,8 +40,7 @@ namespace Obvebex.Common.Core
 
         public static Polyline CreatePolyline(MapPoint pPt1, MapPoint pPt2)
         {
-            Polyline newLine = PolylineBuilderEx.CreatePolyline(new[] { pPt1, pPt2 });
-            return newLine;
+            return PolylineBuilderEx.CreatePolyline(new[] { pPt1, pPt2 });
         }
         // 座標轉換 pGeometryPrj:pGeometry
         public static Geometry Project(Geometry pGeometry1, SpatialReference pSpatRef)
@@ -61,8 +60,7 @@ namespace Obvebex.Common.Core
             {
                 if (!pSpatRef.IsUnknown)
                 {
-                    Geometry resultGeometry = GeometryEngine.Instance.Project(pGeometry1, pSpatRef);
-                    return resultGeometry;
+                    return GeometryEngine.Instance.Project(pGeometry1, pSpatRef);
                 }
             }
             catch
@@ -487,8 +485,7 @@ namespace Obvebex.Common.Core
         {
             return await QueuedTask.Run(() =>
             {
-                var pPolygon = PolygonBuilderEx.CreatePolygon(pEnv);
-                return pPolygon;
+                return PolygonBuilderEx.CreatePolygon(pEnv);
             });
         }
         public static ReadOnlyPointCollection SegCol2Points(Polyline pSegCol, bool bIncludeLastPt = true)
@@ -504,9 +501,7 @@ namespace Obvebex.Common.Core
         {
             // Move shifts by offsets, so pNewLoc's X and Y are treated as deltas, not as a target
             // location.
-            Geometry pMoved = GeometryEngine.Instance.Move(pPoly, pNewLoc.X, pNewLoc.Y);
-
-            return pMoved;
+            return GeometryEngine.Instance.Move(pPoly, pNewLoc.X, pNewLoc.Y);
         }
         public static Geometry GetMovePoly(Polygon pPoly, Map pMap)
         {

@@ -343,8 +343,7 @@ namespace Obvebex.Common.Core
                 List<CIMLabelClass> labelClasses = test.LabelClasses.ToList();
                 // Find a valid label class
                 CIMLabelClass dd = labelClasses.FirstOrDefault();
-                var cc = dd.TextSymbol.Symbol;
-                return cc;
+                return dd.TextSymbol.Symbol;
             });
 
 
@@ -597,22 +596,19 @@ namespace Obvebex.Common.Core
         public static string GetNumericField(FeatureLayer featureLayer)
         {
             //get the numeric field names
-            var fldName = featureLayer.GetFieldDescriptions().FirstOrDefault(f => IsNumericFieldType(f.Type) && f.IsVisible)?.Name;
-            return fldName;
+            return featureLayer.GetFieldDescriptions().FirstOrDefault(f => IsNumericFieldType(f.Type) && f.IsVisible)?.Name;
         }
         public static string GetDisplayField(FeatureLayer featureLayer)
         {
             var def = featureLayer.GetDefinition() as CIMBasicFeatureLayer;
             var displayTable = def.FeatureTable;
-            var displayField = displayTable.DisplayField;
-            return displayField;
+            return displayTable.DisplayField;
         }
         public static string GetDefinitionExpression(FeatureLayer featureLayer)
         {
             var def = featureLayer.GetDefinition() as CIMBasicFeatureLayer;
             var displayTable = def.FeatureTable;
-            var defnExpr = displayTable.DefinitionExpression;
-            return defnExpr;
+            return displayTable.DefinitionExpression;
         }
         public static bool IsNumericFieldType(FieldType type) =>
             type == FieldType.Double ||

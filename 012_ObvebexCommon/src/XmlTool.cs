@@ -24,8 +24,7 @@ namespace Obvebex.Common
                 StringWriter aSw = new StringWriter(new StringBuilder());
                 XmlSerializer xz = new XmlSerializer(typeof(T));
                 xz.Serialize(aSw, obj);
-                string mystr = aSw.ToString();
-                return mystr;
+                return aSw.ToString();
             }
             catch (Exception ex)
             {
