@@ -136,8 +136,7 @@ namespace NorvaTix.HaGUI
                     // selected pipe's outline stays on the map.
                     ResetSettings();
 
-                    IDisposable ctrlLineGraphic = await AddOverlayAsync(pLinkFea.GetShape(), m_ctrlLineSym.MakeSymbolReference());
-                    m_ctrlLineGraphic = ctrlLineGraphic;
+                    m_ctrlLineGraphic = await AddOverlayAsync(pLinkFea.GetShape(), m_ctrlLineSym.MakeSymbolReference());
                     await MapView.Active.ClearSketchAsync();
                 }
                 else
@@ -193,8 +192,7 @@ namespace NorvaTix.HaGUI
                             UpdateOverlay(m_ctrlLineGraphic, pNewLine, m_ctrlLineSym.MakeSymbolReference());
                             if (m_ctrlVertexGraphic == null)
                             {
-                                IDisposable ctrlPntGraphic = await AddOverlayAsync(pUpPoint, m_ctrlPntSym.MakeSymbolReference());
-                                m_ctrlVertexGraphic = ctrlPntGraphic;
+                                m_ctrlVertexGraphic = await AddOverlayAsync(pUpPoint, m_ctrlPntSym.MakeSymbolReference());
                             }
                             else
                             {
@@ -234,8 +232,7 @@ namespace NorvaTix.HaGUI
                                 UpdateOverlay(m_ctrlLineGraphic, pNewLine, m_ctrlLineSym.MakeSymbolReference());
                                 if (m_ctrlVertexGraphic == null)
                                 {
-                                    IDisposable ctrlPntGraphic = await AddOverlayAsync(pAddVertex, m_ctrlPntSym.MakeSymbolReference());
-                                    m_ctrlVertexGraphic = ctrlPntGraphic;
+                                    m_ctrlVertexGraphic = await AddOverlayAsync(pAddVertex, m_ctrlPntSym.MakeSymbolReference());
                                 }
                                 else
                                 {
@@ -302,8 +299,7 @@ namespace NorvaTix.HaGUI
             {
                 ResetSettings();
 
-                IDisposable ctrlLineGraphic = await AddOverlayAsync(pNewLine, m_ctrlLineSym.MakeSymbolReference());
-                m_ctrlLineGraphic = ctrlLineGraphic;
+                m_ctrlLineGraphic = await AddOverlayAsync(pNewLine, m_ctrlLineSym.MakeSymbolReference());
 
                 // After removal, the vertex before the deleted one becomes active; e.g. deleting
                 // index 2 makes index 1 active.
@@ -314,8 +310,7 @@ namespace NorvaTix.HaGUI
                 if (m_iActiveIdx > 0)
                 {
                     activePnt = pNewLine.Points[m_iActiveIdx];
-                    IDisposable ctrlPntGraphic = await AddOverlayAsync(activePnt, m_ctrlPntSym.MakeSymbolReference());
-                    m_ctrlVertexGraphic = ctrlPntGraphic;
+                    m_ctrlVertexGraphic = await AddOverlayAsync(activePnt, m_ctrlPntSym.MakeSymbolReference());
                 }
                 else
                 {
@@ -324,8 +319,7 @@ namespace NorvaTix.HaGUI
                     if (pNewLine.PointCount > 2)
                     {
                         activePnt = pNewLine.Points[1];
-                        IDisposable ctrlPntGraphic = await AddOverlayAsync(activePnt, m_ctrlPntSym.MakeSymbolReference());
-                        m_ctrlVertexGraphic = ctrlPntGraphic;
+                        m_ctrlVertexGraphic = await AddOverlayAsync(activePnt, m_ctrlPntSym.MakeSymbolReference());
                         m_iActiveIdx = 1;
                     }
                     else

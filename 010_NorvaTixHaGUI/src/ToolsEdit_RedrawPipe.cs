@@ -106,8 +106,7 @@ namespace NorvaTix.HaGUI
                     
                     m_sEndID = (string)pNodeFeat[2];
                     _lineSymbol ??= SymbolFactory.Instance.ConstructLineSymbol(ColorFactory.Instance.RedRGB);
-                    System.IDisposable _graphicTemp = await AddOverlayAsync(pNewPolyline, _lineSymbol.MakeSymbolReference());
-                    _graphic = _graphicTemp;
+                    _graphic = await AddOverlayAsync(pNewPolyline, _lineSymbol.MakeSymbolReference());
                     FeatureLayer? pFLayer = MapView.Active.Map.FindLayers("Pipe", true).FirstOrDefault() as FeatureLayer;
                     // Sends the new geometry and both junction IDs to the service; the preview
                     // graphic is disposed whether or not the call succeeds.

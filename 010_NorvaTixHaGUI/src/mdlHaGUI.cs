@@ -628,8 +628,7 @@ namespace NorvaTix.HaGUI
             double bufferDistance = Math.Abs(mapUpper.X - mapZero.X);
 
             // 주어진 점에 버퍼 적용
-            Geometry bufferedGeometry = GeometryEngine.Instance.Buffer(clickPoint, bufferDistance);
-            return bufferedGeometry;
+            return GeometryEngine.Instance.Buffer(clickPoint, bufferDistance);
         }
 
 
