@@ -500,8 +500,7 @@ namespace ArcGIS.Core.Data
         {
             if (name == null) return -1;
             name = name.Trim().Trim('"', '[', ']');
-            var i = Fields.FindIndex(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
-            return i;
+            return Fields.FindIndex(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
         internal Row MakeRow(Table t, long oid)
