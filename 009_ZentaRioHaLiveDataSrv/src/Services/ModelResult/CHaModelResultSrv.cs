@@ -126,7 +126,6 @@ namespace ZentaRio.HaLiveDataSrv.Services.ModelResult
                 {
                     blnRet = oMappingTable.UpdateRecord(oMappingRec, true, false, false);
                 }
-                // blnRet holds the result of AppendRecord or UpdateRecord.
 
             }
             catch (Exception ex)
