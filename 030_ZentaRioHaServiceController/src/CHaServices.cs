@@ -258,7 +258,6 @@ namespace ZentaRio.HaServiceController
                         }
                         else
                         {
-                            Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
                             oSrv = GetAddOnSrv(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) + "\\VALLEMEX Soft Shared\\ZentaRio\\" + sDllFile, sProgID) as CHaSrv;
                         }
 
