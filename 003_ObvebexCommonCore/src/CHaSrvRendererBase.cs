@@ -337,13 +337,13 @@ namespace Obvebex.Common.Core
 
             return await QueuedTask.Run(() =>
             {
-                var test = pGeoLayer.GetDefinition() as CIMFeatureLayer;
+                var layerDefinition = pGeoLayer.GetDefinition() as CIMFeatureLayer;
                 // Only the first label class is read. A layer without label classes yields null
                 // here.
-                List<CIMLabelClass> labelClasses = test.LabelClasses.ToList();
+                List<CIMLabelClass> labelClasses = layerDefinition.LabelClasses.ToList();
                 // Find a valid label class
-                CIMLabelClass dd = labelClasses.FirstOrDefault();
-                return dd.TextSymbol.Symbol;
+                CIMLabelClass labelClass = labelClasses.FirstOrDefault();
+                return labelClass.TextSymbol.Symbol;
             });
 
 
@@ -1308,13 +1308,13 @@ namespace Obvebex.Common.Core
 
                 if (!(oGeoFeatureLayer.GetRenderer() is CIMUniqueValueRenderer)) return false;
 
-                var testrrr = oGeoFeatureLayer.GetRenderer() as CIMUniqueValueRenderer;
+                var uniqueValueRenderer = oGeoFeatureLayer.GetRenderer() as CIMUniqueValueRenderer;
 
                 // A unique-value renderer without a group or classes does not count as the default
                 // renderer.
-                if (testrrr.Groups is null || testrrr.Groups.Length == 0) return false;
+                if (uniqueValueRenderer.Groups is null || uniqueValueRenderer.Groups.Length == 0) return false;
 
-                var classes = testrrr.Groups[0].Classes;
+                var classes = uniqueValueRenderer.Groups[0].Classes;
 
                 if (classes is null || classes.Length == 0) return false;
 
