@@ -209,10 +209,9 @@ namespace Obvebex.Common.Core
             {
                 bAppend = true;
             }
-            HnRecord ar1 = oRec;
-            ar1.Item(1).Value = sID;
-            ar1.Item(nFldX).Value = (pPt.X);
-            ar1.Item(nFldY).Value = (pPt.Y);
+            oRec.Item(1).Value = sID;
+            oRec.Item(nFldX).Value = (pPt.X);
+            oRec.Item(nFldY).Value = (pPt.Y);
             // bAppend tells UpdateRec whether to add a new row or overwrite the current one.
             return CHaXDBSrv.Instance.UpdateRec(oTable, oRec, bAppend);
         }
@@ -284,10 +283,10 @@ namespace Obvebex.Common.Core
             if (nFldX < 1) nFldX = oRec.FindField("X", 1);
             if (nFldY < 1) nFldY = oRec.FindField("Y", 1);
             // Blocks on the queued task until the point has been built.
-            var tup1 = GetDBPointEx(oRec, nFldX, nFldY).Result;
-            nFldX = tup1.Item2;
-            nFldY = tup1.Item3;
-            return tup1.Item1;
+            var pointAndFields = GetDBPointEx(oRec, nFldX, nFldY).Result;
+            nFldX = pointAndFields.Item2;
+            nFldY = pointAndFields.Item3;
+            return pointAndFields.Item1;
         }
         /// <summary>
         /// Builds the point on the MCT thread through QueuedTask, because ArcGIS geometry builders
@@ -2402,12 +2401,12 @@ namespace Obvebex.Common.Core
         {
 
             string sFn = System.IO.Path.GetTempFileName();
-            System.IO.FileInfo fn1 = new FileInfo(sFn);
+            System.IO.FileInfo tempFile = new FileInfo(sFn);
 
             // Drops the last four characters of the temporary file name (its .tmp extension) so
             // the table can be created under the same base name.
-            sFn = fn1.Name.Remove(fn1.Name.Length - 4, 4);
-            string sDir = fn1.Directory.FullName;
+            sFn = tempFile.Name.Remove(tempFile.Name.Length - 4, 4);
+            string sDir = tempFile.Directory.FullName;
             HnTableInfo oTblInf = new HnTableInfo();
             oTblInf.m_nTotalFields = 3;
             oTblInf.m_nReservedFields = 3;
