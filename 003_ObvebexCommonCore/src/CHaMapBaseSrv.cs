@@ -1221,11 +1221,11 @@ namespace Obvebex.Common.Core
 
                     // Execute the tool. The name of the tool is <toolbox>.<tool name>
                     var cts = new CancellationTokenSource();
-                    var returnType = await Geoprocessing.ExecuteToolAsync("management.CreateFileGDB", toolParams, null, cts.Token, (eventName, o) =>
+                    var gpResult = await Geoprocessing.ExecuteToolAsync("management.CreateFileGDB", toolParams, null, cts.Token, (eventName, o) =>
                     {
                     }, GPExecuteToolFlags.AddOutputsToMap | GPExecuteToolFlags.RefreshProjectItems);
 
-                    return !returnType.IsFailed;
+                    return !gpResult.IsFailed;
                 });
             }
             catch (Exception e)
