@@ -24,7 +24,6 @@ namespace ZentaRio.HaMapSrv
     internal sealed partial class CHaDataExchange : CHaDataExchangeBase, IHaDataExchange 
     {
         // state UpdateFromDB shares with the loading run (the locals of GIS2H2OMAP)
-        private CHaDataExchange aqy => this;
         private Feature pFeature, pMapFeature; private RowCursor pFeatureCursor, pMapFeatureCursor; private FeatureClass pMapFeatureClass; private Geometry pGeometry;
         private XDBTable oGeoTable, oInfoTable, oHydTable, oVertexTable, oDMTable, oActTable, oSSTable; private HnRecord oGeoRec, oInfoRec, oHydRec, oVertexRec, oSSRec;
         private HnStrList oMapList, oGISList; private CHaWinAPI oAPI; private string sElmID, sLogfile; private int nGISFld, nCount, nDataType;
@@ -44,7 +43,7 @@ namespace ZentaRio.HaMapSrv
                 // sIDInDB keeps the raw field value so the lists report IDs as stored in the
                 // database, while sElmID holds the processed form used for seeks. An empty
                 // processed ID fails the element.
-                sElmID = aqy.ProcessElmID(sElmID, bFormatGUID, bUpdateLog, sLogfile, oAPI, nCount);
+                sElmID = ProcessElmID(sElmID, bFormatGUID, bUpdateLog, sLogfile, oAPI, nCount);
                 bOk = (sElmID.Length > 0);
                 // With domain filtering on, an element is kept only if its processed ID is found
                 // in the domain table. Found IDs are recorded in their raw form.
@@ -75,7 +74,7 @@ namespace ZentaRio.HaMapSrv
                     // nothing is updated or matched for this element.
                     if (oGeoTable.SeekRecord(sElmID, oGeoRec) && oInfoTable.SeekRecord(sElmID, oInfoRec) && oHydTable.SeekRecord(sElmID, oHydRec))
                     {
-                        aqy.UpdateGIS2DB(ref sElmID, (nDataType != 5), false, bUpdateGeo, false,
+                        UpdateGIS2DB(ref sElmID, (nDataType != 5), false, bUpdateGeo, false,
                             pFeature, oMapList, oGISList, ref oGeoTable, ref oInfoTable, ref oHydTable, ref oVertexTable,
                             ref oGeoRec, ref oInfoRec, ref oHydRec, ref oVertexRec, out bUpdated);
 
