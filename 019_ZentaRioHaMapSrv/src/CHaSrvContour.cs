@@ -939,10 +939,10 @@ namespace ZentaRio.HaMapSrv
 							{
                                 pColor = Obvebex.Common.Core.CHaRenderer.GetCIMColor(oRecSetLevel.Item(i).Item(4).ToInt32);
 								//  swap red(index 0) and blue (index 2)
-								double oldBlue = 0;
-								oldBlue = pColor.Values[0];
+								double oldRed = 0;
+								oldRed = pColor.Values[0];
 								pColor.Values[0] = pColor.Values[2];
-								pColor.Values[2] = oldBlue;
+								pColor.Values[2] = oldRed;
 								colorListStore.Add(pColor);
 							}
 							pFixedColorRamp.Colors = colorListStore.ToArray();
