@@ -232,26 +232,26 @@ namespace ZentaRio.HaMapSrv
             pWAPI.WriteIniString(sIniFile, SECTION_NAME, "Symbole Size", sTemp);
 
             // Save Map Display Tab option result
-            CHaRenderSetting bHensionRenderSetting;
+            CHaRenderSetting oRenderSetting;
             CHaDataBag pDataBag;
             // Six render-setting slots are saved, one per element type from 0 to 5. Null slots are
             // skipped, so their "Map Display n" key keeps whatever value the file already had.
             for (i = 0; i <= 5; i++)
             {
-                bHensionRenderSetting = m_RenderSetting[i];
-                if (bHensionRenderSetting != null)
+                oRenderSetting = m_RenderSetting[i];
+                if (oRenderSetting != null)
                 {
-                    sTemp = bHensionRenderSetting.m_nElmType.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nSrcType.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nRendererMethod.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nFromColor.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nToColor.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_sField + "|";
-                    sTemp += bHensionRenderSetting.m_bShowLabel.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nLinePlaceOption.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nPointPlaceOption.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nYOffSet.ToString() + "|";
-                    sTemp += bHensionRenderSetting.m_nClass.ToString();
+                    sTemp = oRenderSetting.m_nElmType.ToString() + "|";
+                    sTemp += oRenderSetting.m_nSrcType.ToString() + "|";
+                    sTemp += oRenderSetting.m_nRendererMethod.ToString() + "|";
+                    sTemp += oRenderSetting.m_nFromColor.ToString() + "|";
+                    sTemp += oRenderSetting.m_nToColor.ToString() + "|";
+                    sTemp += oRenderSetting.m_sField + "|";
+                    sTemp += oRenderSetting.m_bShowLabel.ToString() + "|";
+                    sTemp += oRenderSetting.m_nLinePlaceOption.ToString() + "|";
+                    sTemp += oRenderSetting.m_nPointPlaceOption.ToString() + "|";
+                    sTemp += oRenderSetting.m_nYOffSet.ToString() + "|";
+                    sTemp += oRenderSetting.m_nClass.ToString();
                     pWAPI.WriteIniString(sIniFile, SECTION_NAME, "Map Display " + i.ToString(), sTemp);
                 }
 
@@ -432,43 +432,43 @@ namespace ZentaRio.HaMapSrv
             }
 
             // Load Map Display Tab option result
-            CHaRenderSetting bHensionRenderSetting;
+            CHaRenderSetting oRenderSetting;
             CHaDataBag pDataBag;
             int i;
             for (i = 0; i <= 5; i++)
             {
-                bHensionRenderSetting = m_RenderSetting[i];
+                oRenderSetting = m_RenderSetting[i];
                 sTemp = pWAPI.GetIniStr(sIniFile, SECTION_NAME, "Map Display " + i.ToString(), 1024, "");
                 if (!string.IsNullOrEmpty(sTemp))
                 {
                     // A new setting object replaces the slot only when its key is present. Slots
                     // with no key keep their current object, which may be null.
-                    bHensionRenderSetting = new CHaRenderSetting();
-                    m_RenderSetting[i] = bHensionRenderSetting;
+                    oRenderSetting = new CHaRenderSetting();
+                    m_RenderSetting[i] = oRenderSetting;
 
                     // Missing tokens in a per-layer line take the matching value from the main Map
                     // Display settings loaded above, not the setting's own default.
-                    bHensionRenderSetting.m_nElmType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
+                    oRenderSetting.m_nElmType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nElmType);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nSrcType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
+                    oRenderSetting.m_nSrcType = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nSrcType);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nRendererMethod = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
+                    oRenderSetting.m_nRendererMethod = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nRendererMethod);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nFromColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
+                    oRenderSetting.m_nFromColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nFromColor);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nToColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
+                    oRenderSetting.m_nToColor = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nToColor);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_sField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sField);
+                    oRenderSetting.m_sField = pStrH.GetString(pStrH.GetFirstToken(sTemp, "|"), m_sField);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_bShowLabel = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bShowLabel);
+                    oRenderSetting.m_bShowLabel = pStrH.GetBoolean(pStrH.GetFirstToken(sTemp, "|"), m_bShowLabel);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nLinePlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
+                    oRenderSetting.m_nLinePlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nLinePlaceOption);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nPointPlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
+                    oRenderSetting.m_nPointPlaceOption = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nPointPlaceOption);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nYOffSet = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_nYOffSet);
+                    oRenderSetting.m_nYOffSet = pStrH.GetDouble(pStrH.GetFirstToken(sTemp, "|"), m_nYOffSet);
                     sTemp = pStrH.AfterFirstToken(sTemp, "|");
-                    bHensionRenderSetting.m_nClass = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
+                    oRenderSetting.m_nClass = pStrH.GetLong(pStrH.GetFirstToken(sTemp, "|"), m_nClass);
                 }
 
                 pDataBag = CHaXDBSrv.Instance.DataBag(i);
