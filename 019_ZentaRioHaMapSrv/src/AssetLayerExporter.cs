@@ -113,7 +113,7 @@ namespace ZentaRio.HaMapSrv
                     bOK = true;
 
                     string sReprojectFilePath;
-                    using (var velletiaWriter = new StreamWriter(sExportFile))
+                    using (var csvWriter = new StreamWriter(sExportFile))
                     {
                         // 1. 输出表头
                         switch (nShapeType)
@@ -122,12 +122,12 @@ namespace ZentaRio.HaMapSrv
                             case esriGeometryType.esriGeometryPolygon:
                                 // Points and polygons share the id,x,y,z layout because polygons
                                 // are written as their centroid.
-                                velletiaWriter.WriteLine(sOutIDField + ",x,y,z");
+                                csvWriter.WriteLine(sOutIDField + ",x,y,z");
                                 break;
                             case esriGeometryType.esriGeometryPolyline:
                                 // Polylines get one quoted column holding all vertices. Other
                                 // geometry types get no header line.
-                                velletiaWriter.WriteLine(sOutIDField + ",bends");
+                                csvWriter.WriteLine(sOutIDField + ",bends");
                                 break;
                         }
 
@@ -153,7 +153,7 @@ namespace ZentaRio.HaMapSrv
                                 Feature pFeat = pCursor.Current as Feature;
                                 // The id is wrapped in quotes and embedded quotes are doubled,
                                 // so an id that contains a quote keeps the CSV row intact.
-                                velletiaWriter.Write("\"" + Convert.ToString(pFeat[sIDField]).Replace("\"", "\"\"") + "\"");
+                                csvWriter.Write("\"" + Convert.ToString(pFeat[sIDField]).Replace("\"", "\"\"") + "\"");
 
                                 // 注意，输出csv，这里输出的兼容性问题比较大，需要严格遵循csv的语法和规范要求
                                 // 读取对应的shape信息
@@ -168,7 +168,7 @@ namespace ZentaRio.HaMapSrv
                                         // ToString uses the invariant culture, so a dot is always
                                         // the decimal separator and the numbers do not split into
                                         // extra columns.
-                                        velletiaWriter.Write("," + pPoint.X.ToString(CultureInfo.InvariantCulture) + "," + pPoint.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                                        csvWriter.Write("," + pPoint.X.ToString(CultureInfo.InvariantCulture) + "," + pPoint.Y.ToString(CultureInfo.InvariantCulture) + "," +
                                             (double.IsNaN(pPoint.Z) ? 0.0 : pPoint.Z).ToString(CultureInfo.InvariantCulture));
                                         break;
                                     case esriGeometryType.esriGeometryPolyline:
@@ -189,7 +189,7 @@ namespace ZentaRio.HaMapSrv
                                             pBuilder.Remove(pBuilder.Length - 1, 1);
                                         }
                                         pBuilder.Append("}\"");
-                                        velletiaWriter.Write("," + pBuilder.ToString());
+                                        csvWriter.Write("," + pBuilder.ToString());
                                         break;
                                     case esriGeometryType.esriGeometryPolygon:
                                         // mapinfo中，会通过csv导出数据，并且会用到bounds属性，然后会对此属性产生严格要求，当前，目前就会提供比较特殊的导出需求
@@ -199,16 +199,16 @@ namespace ZentaRio.HaMapSrv
                                         // used because the consumer only needs one point per
                                         // feature.
                                         var pCenterPt = GeometryEngine.Instance.Centroid(pPoly);
-                                        velletiaWriter.Write("," + pCenterPt.X.ToString(CultureInfo.InvariantCulture) + "," + pCenterPt.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                                        csvWriter.Write("," + pCenterPt.X.ToString(CultureInfo.InvariantCulture) + "," + pCenterPt.Y.ToString(CultureInfo.InvariantCulture) + "," +
                                             (double.IsNaN(pCenterPt.Z) ? 0.0 : pCenterPt.Z).ToString(CultureInfo.InvariantCulture));
                                         break;
                                 }
 
-                                velletiaWriter.WriteLine();
+                                csvWriter.WriteLine();
                             }
                         }
 
-                        velletiaWriter.Flush();
+                        csvWriter.Flush();
                         if (pCursor != null)
                         {
                             pCursor.Dispose();

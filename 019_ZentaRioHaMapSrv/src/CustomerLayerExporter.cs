@@ -75,10 +75,10 @@ namespace ZentaRio.HaMapSrv
                     if (bOK)
                     {
                         using (pReprojectedFeatureClass)
-                        using (var velletiaWriter = new StreamWriter(sExportFile))
+                        using (var csvWriter = new StreamWriter(sExportFile))
                         {
                             // 1. 输出表头内容
-                            velletiaWriter.WriteLine(sOutIDField + ",x,y,z,elevation,parent_asset_id");
+                            csvWriter.WriteLine(sOutIDField + ",x,y,z,elevation,parent_asset_id");
 
                             // 2. 输出内容
                             // 2.1 判断能否输出（检查必须的字段在表中是否已经定义）
@@ -140,11 +140,11 @@ namespace ZentaRio.HaMapSrv
                                     #endregion
 
                                     // 写入文件
-                                    velletiaWriter.Write(aoBuilder.ToString());
-                                    velletiaWriter.WriteLine();
+                                    csvWriter.Write(aoBuilder.ToString());
+                                    csvWriter.WriteLine();
                                 }
                             }
-                            velletiaWriter.Flush();
+                            csvWriter.Flush();
                             if (pCursor != null)
                             {
                                 pCursor.Dispose();

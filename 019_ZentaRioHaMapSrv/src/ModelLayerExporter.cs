@@ -122,10 +122,10 @@ namespace ZentaRio.HaMapSrv
 
                     string sReprojectFilePath;
                     using (pReprojectedFeatureClass)
-                    using (var velletiaWriter = new StreamWriter(sExportFile))
+                    using (var csvWriter = new StreamWriter(sExportFile))
                     {
                         // 1. 输出表头内容，固定的内容，都是id和坐标，如特殊情况，由子类进行重载
-                        velletiaWriter.WriteLine("asset_id,x,y,z");
+                        csvWriter.WriteLine("asset_id,x,y,z");
 
 
                         // 2. 输出内容
@@ -169,8 +169,8 @@ namespace ZentaRio.HaMapSrv
                                     aoBuilder.Append(CHaStrHandle.StrTrim(Convert.ToString(hnRecord.Item(nIndex).Value, CultureInfo.InvariantCulture)));
                                 }
 
-                                velletiaWriter.Write(aoBuilder.ToString());
-                                velletiaWriter.WriteLine();
+                                csvWriter.Write(aoBuilder.ToString());
+                                csvWriter.WriteLine();
                             }
                         }
                         
