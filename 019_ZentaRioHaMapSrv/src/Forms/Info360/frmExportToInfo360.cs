@@ -575,7 +575,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                             }
 
                             ModelLayerExporter exporter = null;
-                            string asdSetting = string.Empty;
+                            string sAdditionalInfo = string.Empty;
                             if (csvType == 5)
                             {
                                 exporter = new PipeLayerExporter();
@@ -585,7 +585,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                                 exporter = new ControlValveLayerExporter();
                                 // Control valves carry their Advanced setting ("StateField x")
                                 // into the export.
-                                asdSetting = layerInfo.AdditionalInformation;
+                                sAdditionalInfo = layerInfo.AdditionalInformation;
                             }
                             else
                             {
@@ -599,7 +599,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                             }
                             // Spaces are stripped from the export name, so "pump station" would be
                             // written as "pumpstation.csv".
-                            await exporter.ExportToCSV(txtCSVOutputPath.Text + "\\" + layerInfo.ExportFile.Replace(" ","") + ".csv", csvType, asdSetting);
+                            await exporter.ExportToCSV(txtCSVOutputPath.Text + "\\" + layerInfo.ExportFile.Replace(" ","") + ".csv", csvType, sAdditionalInfo);
                         }
                         else if (layerInfo.Type == UploadLayerType.Asset)
                         {
