@@ -403,13 +403,13 @@ namespace Obvebex.DataAccess
             int OpenDBF = default;
             OpenDBF = 0;
             Data4 tmpData4 = default;
-            bool bInvalidDuoli = default;
+            bool bInvalidSetting = default;
             short oldAccesMode = default;
             short oldAutoOpen = default;
             try
             {
                 OpenDBF = 0;
-                bInvalidDuoli = false;
+                bInvalidSetting = false;
                 // Only arguments that differ from the XDBDef defaults override the shared Code4
                 // settings. Each override is put back after the open, so other tables keep the
                 // settings made in InitCodeBase.
@@ -421,7 +421,7 @@ namespace Obvebex.DataAccess
                     // open, and tmpData4 stays null.
                     if (m_Code4.autoOpen == -5)
                     {
-                        bInvalidDuoli = true;
+                        bInvalidSetting = true;
                     }
                 }
                 if (nAccessMode != (int)XDBDefArg.XDBDefAccessMode)
@@ -430,10 +430,10 @@ namespace Obvebex.DataAccess
                     m_Code4.accessMode = (short)nAccessMode;
                     if (m_Code4.accessMode == -5)
                     {
-                        bInvalidDuoli = true;
+                        bInvalidSetting = true;
                     }
                 }
-                if (!bInvalidDuoli)
+                if (!bInvalidSetting)
                 {
                     tmpData4 = new Data4();
                     OpenDBF = tmpData4.open(ref m_Code4, fileName);
