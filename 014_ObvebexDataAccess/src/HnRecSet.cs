@@ -120,11 +120,11 @@ namespace Obvebex.DataAccess
 			int j;
 			int nItemIdx;
 			
-			object vDbldbl;
-			object vCurldbl;
+			object vRecKey;
+			object vListKey;
 			
 			Collection Col = new Collection();
-			Collection Kol = new Collection();
+			Collection SortedRecs = new Collection();
 			int NoColItems = 0;
 			bool InsertItem = false;
 
@@ -145,7 +145,7 @@ namespace Obvebex.DataAccess
 				if (nItemIdx < 1)
 					return bOk;
 				
-				Kol.Add(Rec);
+				SortedRecs.Add(Rec);
 				Col.Add(Rec.Item(nItemIdx).Value);
 				NoColItems = 1;
 
@@ -154,20 +154,20 @@ namespace Obvebex.DataAccess
 				{
                     Rec = Item(i);
 
-                    vDbldbl = Rec.Item(nItemIdx).Value;
+                    vRecKey = Rec.Item(nItemIdx).Value;
 					
 					InsertItem = false;
 					j = 1;
 
 					while (j <= NoColItems) 
 					{
-						vCurldbl = Col[j];
+						vListKey = Col[j];
 						// A strict "less than" places equal keys after existing ones, which keeps
 						// their original order.
-						if (Convert.ToDouble(vDbldbl) < Convert.ToDouble(vCurldbl)) {
+						if (Convert.ToDouble(vRecKey) < Convert.ToDouble(vListKey)) {
 
-							Kol.Add(Rec,null,j);
-							Col.Add(vDbldbl,null,j);
+							SortedRecs.Add(Rec,null,j);
+							Col.Add(vRecKey,null,j);
                             InsertItem = true;
                             break;
 						}
@@ -179,8 +179,8 @@ namespace Obvebex.DataAccess
 					
 					if (!InsertItem)
 					{
-						Kol.Add(Rec);
-						Col.Add(vDbldbl);
+						SortedRecs.Add(Rec);
+						Col.Add(vRecKey);
 					}
                     NoColItems++;
                     i++;
@@ -190,7 +190,7 @@ namespace Obvebex.DataAccess
 				mCol = null;
 				// The sorted list replaces the old one only after every record is placed; on an
 				// exception the old order stays.
-				mCol = Kol;
+				mCol = SortedRecs;
 
 				bOk = true;
 				
@@ -201,7 +201,7 @@ namespace Obvebex.DataAccess
                 System.Diagnostics.Trace.WriteLine(e.ToString());
 
 				Col = null;
-				Kol = null;
+				SortedRecs = null;
 				
 				bOk = false;
 			}
