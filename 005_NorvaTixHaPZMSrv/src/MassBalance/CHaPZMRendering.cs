@@ -341,7 +341,7 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                         // the ",". That comma marks an element that continues the previous
                         // element's shape.
                         System.Text.StringBuilder symbolName = new System.Text.StringBuilder();
-                        double offefSymbol = 0;
+                        double symbolOffset = 0;
                         if (bShowSymbol)
                         {
                             // Only the first element in a run of the same type, level and
@@ -350,12 +350,12 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
-                                offefSymbol = m_symbolWidth;
+                                symbolOffset = m_symbolWidth;
                             }
                             else
                             {
                                 symbolName.Insert(0, ",");
-                                offefSymbol = m_textPadding;
+                                symbolOffset = m_textPadding;
                             }
                             // In is shown in green. Out and any other value are shown in red.
                             SolidBrush T1 = new SolidBrush(Color.FromArgb(0, 128, 0));
@@ -368,19 +368,19 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
                             if (element.InOut == PZMInOut.In)
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             else if (element.InOut == PZMInOut.Out)
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             else
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             // preX moves right by the width of the symbol and the label, so the
                             // next label in the group follows on the same line.
-                            preX = preX + offefSymbol + ElabelSize.Width + symbolSize.Width + m_textPadding;
+                            preX = preX + symbolOffset + ElabelSize.Width + symbolSize.Width + m_textPadding;
                         }
                         else
                         {
@@ -394,9 +394,9 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             // Without symbols, the labels of a group stack downward one text row
                             // per element, starting at the group's line height.
                             double symbolY = lastOrder * (symbolSize.Height + m_textPadding) + elementHeight;
-                            offefSymbol = R + firstLabelX;
+                            symbolOffset = R + firstLabelX;
                             //根据名称长度得到显示位置
-                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(offefSymbol + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
+                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(symbolOffset + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
                             preX = preX + m_textPadding + symbolSize.Width;
                         }
                         //绘出元素的标高标签
@@ -454,25 +454,25 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             g.DrawLine(pl, System.Convert.ToSingle(endY), System.Convert.ToSingle(elementHeight), System.Convert.ToSingle(L - m_textPadding), System.Convert.ToSingle(elementHeight));
                         }
                         System.Text.StringBuilder symbolName = new System.Text.StringBuilder();
-                        double offefSymbol = 0;
+                        double symbolOffset = 0;
                         if (bShowSymbol)
                         {
                             SizeF labelSize = g.MeasureString(element.ID, m_boundTextFont2);
                             if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
                             {
                                 DrawElementShape(g, System.Convert.ToSingle(endY - m_symbolWidth), System.Convert.ToSingle(elementHeight), element);
-                                offefSymbol = endY - labelSize.Width - m_symbolWidth - m_textPadding;
+                                symbolOffset = endY - labelSize.Width - m_symbolWidth - m_textPadding;
                             }
                             else
                             {
                                 symbolName.Insert(0, ",");
-                                offefSymbol = endY - labelSize.Width - m_textPadding;
+                                symbolOffset = endY - labelSize.Width - m_textPadding;
                             }
                             // Labels are clamped so they never start left of the page margin, even
                             // when they overlap the arrow.
-                            if (offefSymbol < m_textPadding)
+                            if (symbolOffset < m_textPadding)
                             {
-                                offefSymbol = m_textPadding;
+                                symbolOffset = m_textPadding;
                             }
                             SolidBrush T1 = new SolidBrush(Color.FromArgb(0, 128, 0));
                             SolidBrush T2 = new SolidBrush(Color.FromArgb(0, 128, 0));
@@ -482,17 +482,17 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             sfa.LineAlignment = StringAlignment.Center;
                             if (element.InOut == PZMInOut.In)
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T1, System.Convert.ToSingle(offefSymbol), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T1, System.Convert.ToSingle(symbolOffset), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
                             else if (element.InOut == PZMInOut.Out)
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(offefSymbol), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(symbolOffset), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
                             else
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(offefSymbol), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(symbolOffset), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
-                            preX = L - offefSymbol;
+                            preX = L - symbolOffset;
                         }
                         else
                         {
@@ -502,14 +502,14 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             }
                             symbolName.Append(element.Label + " " + m_flowUnit);
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
-                            offefSymbol = endY - symbolSize.Width - m_textPadding;
+                            symbolOffset = endY - symbolSize.Width - m_textPadding;
                             double symbolY = lastOrder * symbolSize.Height + elementHeight;
-                            if (offefSymbol < m_textPadding)
+                            if (symbolOffset < m_textPadding)
                             {
-                                offefSymbol = m_textPadding;
+                                symbolOffset = m_textPadding;
                             }
-                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(offefSymbol), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
-                            preX = L - offefSymbol;
+                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(symbolOffset), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
+                            preX = L - symbolOffset;
                         }
                         // Elevations equal to the zone bounds are already printed by DrawBox, so
                         // only elevations strictly between the bounds get a label inside the box.
@@ -588,20 +588,20 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             }
                         }
                         System.Text.StringBuilder symbolName = new System.Text.StringBuilder();
-                        double offefSymbol = 0;
+                        double symbolOffset = 0;
                         if (bShowSymbol)
                         {
                             if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation || lastinout != ((Int32)element.InOut))
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
-                                offefSymbol = m_symbolWidth;
+                                symbolOffset = m_symbolWidth;
                             }
                             else
                             {
                                 symbolName.Insert(0, ",");
                                 // A continued element advances a fixed 100 px here, where the top
                                 // and right sides use the text padding.
-                                offefSymbol = 100;
+                                symbolOffset = 100;
                             }
                             SolidBrush T1 = new SolidBrush(Color.FromArgb(0, 128, 0));
                             SolidBrush T2 = new SolidBrush(Color.FromArgb(0, 128, 0));
@@ -611,19 +611,19 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             sfa.LineAlignment = StringAlignment.Center;
                             if (element.InOut == PZMInOut.In)
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             else if (element.InOut == PZMInOut.Out)
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             else
                             {
-                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
+                                g.DrawString(element.ID + symbolName.ToString(), m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding * 2), System.Convert.ToSingle(elementHeight + m_textPadding), sfa);
                             }
                             SizeF ElabelSize = g.MeasureString(element.ID, m_boundTextFont2);
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
-                            preX = preX + offefSymbol + ElabelSize.Width + symbolSize.Width + m_textPadding;
+                            preX = preX + symbolOffset + ElabelSize.Width + symbolSize.Width + m_textPadding;
                         }
                         else
                         {
@@ -635,9 +635,9 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
 
                             double symbolY = lastOrder * (symbolSize.Height + m_textPadding) + elementHeight;
-                            offefSymbol = R + firstLabelX;
+                            symbolOffset = R + firstLabelX;
                             //根据名称长度得到显示位置
-                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(offefSymbol + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
+                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(symbolOffset + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
                             preX = preX + m_textPadding + symbolSize.Width;
                         }
                         // The label uses LineAlignment.Far at B + padding, so it sits just inside
@@ -697,18 +697,18 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             g.DrawLine(pl, System.Convert.ToSingle(R + 3), System.Convert.ToSingle(elementHeight), System.Convert.ToSingle(R + firstLabelX), System.Convert.ToSingle(elementHeight));
                         }
                         System.Text.StringBuilder symbolName = new System.Text.StringBuilder();
-                        double offefSymbol = 0;
+                        double symbolOffset = 0;
                         if (bShowSymbol)
                         {
                             if (lastType != (int)element.Type || (Int32)lastEle != (Int32)element.Elevation)
                             {
                                 DrawElementShape(g, R + preX + m_textPadding, elementHeight, element);
-                                offefSymbol = m_symbolWidth;
+                                symbolOffset = m_symbolWidth;
                             }
                             else
                             {
                                 symbolName.Insert(0, ",");
-                                offefSymbol = m_textPadding;
+                                symbolOffset = m_textPadding;
                             }
                             SolidBrush T1 = new SolidBrush(Color.FromArgb(0, 128, 0));
                             SolidBrush T2 = new SolidBrush(Color.FromArgb(0, 128, 0));
@@ -718,21 +718,21 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             sfa.LineAlignment = StringAlignment.Center;
                             if (element.InOut == PZMInOut.In)
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T1, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
                             else if (element.InOut == PZMInOut.Out)
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
                             else
                             {
-                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + offefSymbol + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
+                                g.DrawString(symbolName.ToString() + "  " + element.ID, m_boundTextFont2, T3, System.Convert.ToSingle(R + preX + symbolOffset + m_textPadding), System.Convert.ToSingle(elementHeight - m_textPadding), sfa);
                             }
                             SizeF ElabelSize = g.MeasureString(element.ID, m_boundTextFont2);
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
                             // Unlike the top and bottom sides, the right side does not add the
                             // comma width or extra padding when it advances the cursor.
-                            preX = preX + offefSymbol + ElabelSize.Width;
+                            preX = preX + symbolOffset + ElabelSize.Width;
                         }
                         else
                         {
@@ -744,9 +744,9 @@ namespace NorvaTix.HaPZMSrv.MassBalance
                             SizeF symbolSize = g.MeasureString(symbolName.ToString(), m_boundTextFont2);
 
                             double symbolY = lastOrder * symbolSize.Height + elementHeight;
-                            offefSymbol = R + firstLabelX;
+                            symbolOffset = R + firstLabelX;
                             //根据名称长度得到显示位置
-                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(offefSymbol + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
+                            g.DrawString(symbolName.ToString(), m_boundTextFont2, m_textBrush, System.Convert.ToSingle(symbolOffset + m_textPadding), System.Convert.ToSingle(symbolY - symbolSize.Height / 2));
                             preX = preX + m_textPadding + symbolSize.Width;
                         }
                         if (element.Elevation > minElevation && element.Elevation < zone.MaxElevation)
