@@ -338,16 +338,16 @@ namespace NorvaTix.HaGUI
         {
             return await QueuedTask.Run(() =>
             {
-                var stroke_White = SymbolFactory.Instance.ConstructStroke(ColorFactory.Instance.CreateRGBColor(0, 255, 255, 100), 1.5);
-                CIMMarker WhiteMshh = SymbolFactory.Instance.ConstructMarker(ColorFactory.Instance.WhiteRGB, 8.0, SimpleMarkerStyle.Square);
+                var stroke_Cyan = SymbolFactory.Instance.ConstructStroke(ColorFactory.Instance.CreateRGBColor(0, 255, 255, 100), 1.5);
+                CIMMarker WhiteMarker = SymbolFactory.Instance.ConstructMarker(ColorFactory.Instance.WhiteRGB, 8.0, SimpleMarkerStyle.Square);
                 // Markers sit on interior vertices only, so the control line shows the bend points
                 // that can be edited and not the junction ends.
-                WhiteMshh.MarkerPlacement = new CIMMarkerPlacementOnVertices() { AngleToLine = false, PlaceOnEndPoints = false, Offset = 0 };
+                WhiteMarker.MarkerPlacement = new CIMMarkerPlacementOnVertices() { AngleToLine = false, PlaceOnEndPoints = false, Offset = 0 };
                 var templine = new CIMLineSymbol()
                 {
                     SymbolLayers = new CIMSymbolLayer[] {
-                        WhiteMshh,
-                        stroke_White
+                        WhiteMarker,
+                        stroke_Cyan
                     } 
                 };
                   return templine;
