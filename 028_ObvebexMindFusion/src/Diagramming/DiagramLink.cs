@@ -4130,8 +4130,8 @@ namespace Obvebex.MindFusion.Diagramming
 
                     // top left corner of ntext[i] in link[i] coord system
                     PointF s1 = pani, e1 = pp2;
-                    PointF reug = PointF.Empty;     // rectangle location
-                    PointF aidaw = PointF.Empty;    // move to this to apply changes to pani
+                    PointF rectLocation = PointF.Empty;     // rectangle location
+                    PointF nextStart = PointF.Empty;    // move to this to apply changes to pani
                     float distAt = 0;               // width available for current string
 
                     // At a gentle bend the next piece starts at the bend. At a sharp bend the
@@ -4140,8 +4140,8 @@ namespace Obvebex.MindFusion.Diagramming
                     if (angle < 180)
                     {
                         // obtuse angle - make AT only segment offset
-                        Convert.PolarToCartesian(s1, angleAi1 - 90, ntHeight, ref reug);
-                        Convert.PolarToCartesian(e1, angleAi1 - 90, ntHeight, ref aidaw);
+                        Convert.PolarToCartesian(s1, angleAi1 - 90, ntHeight, ref rectLocation);
+                        Convert.PolarToCartesian(e1, angleAi1 - 90, ntHeight, ref nextStart);
                         distAt = distAni;
                         pani = pp2;
                     }
@@ -4149,7 +4149,7 @@ namespace Obvebex.MindFusion.Diagramming
                     {
                         // acute angle - link crosses 2 segs, 
                         // find angle and dist to AT and make AT so.
-                        Convert.PolarToCartesian(s1, angleAi1 - 90, ntHeight, ref reug);
+                        Convert.PolarToCartesian(s1, angleAi1 - 90, ntHeight, ref rectLocation);
                         float angleAtAi2 = (360 - angle) / 2;
                         // The corner offset is h / sin(half the outer angle). The horizontal part
                         // is sqrt(d^2 - h^2), capped at the segment length. For example, h = 4 at
@@ -4164,7 +4164,7 @@ namespace Obvebex.MindFusion.Diagramming
                         }
 
                         Convert.PolarToCartesian(e1, angleAi1 - angleAtAi2, distAtAi2, 
-                            ref aidaw); // assign as starting point for next seg
+                            ref nextStart); // assign as starting point for next seg
                         // find string offset pani
                         Convert.PolarToCartesian(e1, angleAi1, offset, ref e1);
                         distAt = distAni - offset;
@@ -4173,7 +4173,7 @@ namespace Obvebex.MindFusion.Diagramming
                         Convert.PolarToCartesian(pp2, angleAi2, offset, ref pani);
                     }
                     
-                    textLayout.Rectangles.Add(new RectangleF(reug.X, reug.Y, distAt, ntHeight));
+                    textLayout.Rectangles.Add(new RectangleF(rectLocation.X, rectLocation.Y, distAt, ntHeight));
                     textLayout.Angles.Add(180 - angleAi1);
                 }
 
