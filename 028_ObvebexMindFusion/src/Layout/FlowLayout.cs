@@ -1266,9 +1266,9 @@ namespace Obvebex.MindFusion.Layout
                                 ArrayList segNds = (ArrayList)grpFr.Nodes.Clone();
                                 if (grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] != null)
                                 {
-                                    Lane lave = grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] as Lane;
+                                    Lane lane = grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] as Lane;
                                     foreach (INode n in grpFr.Nodes)
-                                        if (n.Traits[FlowLayoutTraits.Lane] != null && lave != (Lane)n.Traits[FlowLayoutTraits.Lane])
+                                        if (n.Traits[FlowLayoutTraits.Lane] != null && lane != (Lane)n.Traits[FlowLayoutTraits.Lane])
                                             segNds.Remove(n);
                                 }
                                 foreach (INode n in grpFr.EndGroupNodes)
@@ -3535,9 +3535,9 @@ namespace Obvebex.MindFusion.Layout
                             ArrayList segNds = (ArrayList)grpFr.Nodes.Clone();
                             if (grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] != null)
                             {
-                                Lane lave = grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] as Lane;
+                                Lane lane = grpFr.StartGroupNode.Traits[FlowLayoutTraits.Lane] as Lane;
                                 foreach (INode n in grpFr.Nodes)
-                                    if (n.Traits[FlowLayoutTraits.Lane] != null && lave != (Lane)n.Traits[FlowLayoutTraits.Lane])
+                                    if (n.Traits[FlowLayoutTraits.Lane] != null && lane != (Lane)n.Traits[FlowLayoutTraits.Lane])
                                         segNds.Remove(n);
                             }
                             foreach (INode n in grpFr.EndGroupNodes)
@@ -3689,7 +3689,7 @@ namespace Obvebex.MindFusion.Layout
             }
         }
         #endregion
-        #region eno iso gorunesa pipnm
+        #region Control flow order
         /// <summary>
         /// Follows the main-connector chain from the start node. The start node is always first in
         /// the result, even when the chain is empty.
