@@ -3779,7 +3779,7 @@ namespace Obvebex.MindFusion.Svg
 
 		#endregion
 
-		#region Internal subsonal magic
+		#region Internal helpers
 
 		/// <summary>
 		///  Hyperlinks support

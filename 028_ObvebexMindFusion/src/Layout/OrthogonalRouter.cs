@@ -274,7 +274,7 @@ namespace Obvebex.MindFusion.Layout
                     ResizeBorderEmptySpaces(newRect, _addProp.CurrentArea);
 
 
-            #region tipa Refine
+            #region Refine
 
             // Cleared so the first fill reflects the points as routed above.
             linksContainer = new Hashtable();

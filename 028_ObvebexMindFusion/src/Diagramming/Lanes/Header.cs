@@ -238,7 +238,7 @@ namespace Obvebex.MindFusion.Diagramming.Lanes
 		}
 		#endregion
 
-		#region Niod impl
+		#region Internal implementation
 		/// <summary>
 		/// Returns true when the given header is any ancestor. A header with no parent also returns
 		/// true for a null argument, since null equals its parent.
