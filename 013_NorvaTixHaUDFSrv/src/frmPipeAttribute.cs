@@ -192,14 +192,14 @@ namespace NorvaTix.HaUDFSrv
             XDBTable oTableUDFISP = null;
 
             oTableUDF = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
-            if ((object)oTableUDF is not null)
+            if (oTableUDF is not null)
             {
                 // The fetch loop below is a do/while, so it reads the current record before the
                 // first skip. The cursor must be at the top first.
                 oTableUDF.RecTop();
 
                 oTableUDFISP = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoISPPipe);
-                if ((object)oTableUDFISP is not null)
+                if (oTableUDFISP is not null)
                 {
 
                     oTableUDFISP.RecTop();
@@ -280,13 +280,13 @@ namespace NorvaTix.HaUDFSrv
                 }
             }
             // Both tables are reset on every path, including when only the first one opened.
-            if ((object)oTableUDF is not null)
+            if (oTableUDF is not null)
             {
                 oTableUDF.Reset();
             }
             oTableUDF = null;
 
-            if ((object)oTableUDFISP is not null)
+            if (oTableUDFISP is not null)
             {
                 oTableUDFISP.Reset();
             }
@@ -473,12 +473,12 @@ namespace NorvaTix.HaUDFSrv
             }
             finally
             {
-                if ((object)oTableUDF is not null)
+                if (oTableUDF is not null)
                 {
                     oTableUDF.Reset();
                 }
 
-                if ((object)oTableUDFISP is not null)
+                if (oTableUDFISP is not null)
                 {
                     oTableUDFISP.Reset();
                 }
@@ -672,14 +672,14 @@ namespace NorvaTix.HaUDFSrv
                     oTable.BlankRecord(oRec);
                     oTableISP.BlankRecord(oRecISP);
                     bool bOk = false;
-                    if ((object)oTInfoMain is not null)
+                    if (oTInfoMain is not null)
                     {
                         // Default values are filled once and reused for every appended record.
                         // Only the ID field changes per pipe.
                         oTInfoMain.FillDefaultValues(oRec);
                     }
 
-                    if ((object)oTInfoISP is not null)
+                    if (oTInfoISP is not null)
                     {
                         oTInfoISP.FillDefaultValues(oRecISP);
                     }

@@ -150,7 +150,7 @@ namespace NorvaTix.HaUDFSrv
 					{
 						if (!IsLinkDuplicated(list[num]))
 						{
-							lstPipe.Items.Add((object)list[num]);
+							lstPipe.Items.Add(list[num]);
 						}
 					}
 				}

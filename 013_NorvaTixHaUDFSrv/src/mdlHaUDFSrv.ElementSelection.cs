@@ -119,7 +119,7 @@ namespace NorvaTix.HaUDFSrv
                     // to the hydrant layer.
                     if (pInfo.m_nValveOption == 1 && pInfo.m_bJunctionHydrant)
                     {
-                        if (mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim((object)oSelectedFeature[2]), pInfo.m_sJunctionValveSelSet, false))
+                        if (mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(oSelectedFeature[2]), pInfo.m_sJunctionValveSelSet, false))
                         {
                             pElmFea = oSelectedFeature;
                             nReturnElmType = mdlHaUDFSrv.UDFElmType.UDFTypeValve;
@@ -250,7 +250,7 @@ namespace NorvaTix.HaUDFSrv
                         // the pick is ignored without a message.
                         return result;
                     }
-                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim((object)pElmFea[2]), pInfo.m_sHydrantSelSetID, true))
+                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(pElmFea[2]), pInfo.m_sHydrantSelSetID, true))
                     {
                         return result;
                     }
@@ -265,7 +265,7 @@ namespace NorvaTix.HaUDFSrv
                         CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
                         return result;
                     }
-                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim((object)pElmFea[2]), pInfo.m_sJunctionValveSelSet, true))
+                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(pElmFea[2]), pInfo.m_sJunctionValveSelSet, true))
                     {
                         return result;
                     }
@@ -277,7 +277,7 @@ namespace NorvaTix.HaUDFSrv
                         CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
                         return result;
                     }
-                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim((object)pElmFea[2]), pInfo.m_sControlValveSelSet, true))
+                    if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(pElmFea[2]), pInfo.m_sControlValveSelSet, true))
                     {
                         return result;
                     }
@@ -328,7 +328,7 @@ namespace NorvaTix.HaUDFSrv
                 return result;
 
             }
-            sID = CHaStrHandle.StrTrim((object)pElmFea[nIndex]);
+            sID = CHaStrHandle.StrTrim(pElmFea[nIndex]);
             // The panel is a WinForms control and must be touched on its own UI thread. Pending
             // edits are pushed to the form and saved before the new element is read, so switching
             // elements does not discard unsaved input.

@@ -47,14 +47,14 @@ namespace NorvaTix.HaUDFSrv
             // Both DBF tables are reloaded into a fresh in-memory DuckDB database on every call,
             // so each call reads the current files on disk.
             sql.Append("CREATE OR REPLACE TABLE SEQVALVE AS ");
-            command.Parameters.Add((object) new DuckDBParameter("table", (object) Path.ChangeExtension(mdlHaUDFSrv.GetUDFDBPath() + "\\SEQVALVE", ".DBF")));
+            command.Parameters.Add(new DuckDBParameter("table", Path.ChangeExtension(mdlHaUDFSrv.GetUDFDBPath() + "\\SEQVALVE", ".DBF")));
             sql.Append("SELECT * FROM ST_Read($table); ");
             command.CommandText = sql.ToString();
             command.ExecuteNonQuery();
             command.Parameters.Clear();
             sql.Clear();
             sql.Append("CREATE OR REPLACE TABLE UDFSEQ AS ");
-            command.Parameters.Add((object) new DuckDBParameter("table", (object) Path.ChangeExtension(mdlHaUDFSrv.GetUDFDBPath() + "\\UDFSEQ", ".DBF")));
+            command.Parameters.Add(new DuckDBParameter("table", Path.ChangeExtension(mdlHaUDFSrv.GetUDFDBPath() + "\\UDFSEQ", ".DBF")));
             sql.Append("SELECT * FROM ST_Read($table); ");
             command.CommandText = sql.ToString();
             command.ExecuteNonQuery();
@@ -62,7 +62,7 @@ namespace NorvaTix.HaUDFSrv
             sql.Clear();
             // IDs are stored as "<zone>_<suffix>". For example, zone "Z1" becomes the prefix
             // "Z1_", matched literally, so "Z1_3" and also "Z1_10" match.
-            command.Parameters.Add((object) new DuckDBParameter("zone", (object) (sZone + "_")));
+            command.Parameters.Add(new DuckDBParameter("zone", sZone + "_"));
             command.CommandText = $"SELECT SHOW_PREV FROM UDFSEQ WHERE starts_with(ID, $zone) AND SEQ = {nSeq}";
             object scalar = command.ExecuteScalar();
             // A missing or null SHOW_PREV counts as 0, so only this step's own valve rows are
@@ -145,12 +145,12 @@ namespace NorvaTix.HaUDFSrv
         string dest1 = "";
         int hnFieldIx = fetchedRec.FindField("PIPES", 1);
         if (hnFieldIx > 0)
-          dest1 = CHaStrHandle.StrTrim((object) fetchedRec.Item(hnFieldIx).Value);
+          dest1 = CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
         hnFieldIx = fetchedRec.FindField("PIPES2", 1);
         // PIPES2 is appended directly to PIPES with no separator added, so a comma-separated list
         // split across the two fields must already carry its own boundary comma.
         if (hnFieldIx > 0)
-          dest1 += CHaStrHandle.StrTrim((object) fetchedRec.Item(hnFieldIx).Value);
+          dest1 += CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
         string sID = "";
         string defFilter = "";
         string str;
