@@ -67,31 +67,31 @@ namespace NorvaTix.HaUDFSrv
             object scalar = command.ExecuteScalar();
             // A missing or null SHOW_PREV counts as 0, so only this step's own valve rows are
             // read.
-            int num = scalar == null || scalar == DBNull.Value ? 0 : Convert.ToInt32(scalar);
+            int nShowPrev = scalar == null || scalar == DBNull.Value ? 0 : Convert.ToInt32(scalar);
             // When SHOW_PREV is set, valve rows from all earlier steps and this step are replayed
             // in ascending ORDER, so this step's own rows come last.
-            command.CommandText = num == 0 ? $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" = {nSeq}" : $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" <= {nSeq} ORDER BY \"ORDER\"";
+            command.CommandText = nShowPrev == 0 ? $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" = {nSeq}" : $"SELECT VALVE_ID, STATUS, \"ORDER\" FROM SEQVALVE WHERE starts_with(ID, $zone) AND \"ORDER\" <= {nSeq} ORDER BY \"ORDER\"";
             using (DbDataReader reader = await command.ExecuteReaderAsync())
             {
               while (reader.Read())
               {
-                string str = reader.GetString(0);
-                int int32_1 = reader.GetInt32(1);
-                int int32_2 = reader.GetInt32(2);
-                if (!string.IsNullOrEmpty(str))
+                string sValveID = reader.GetString(0);
+                int nStatus = reader.GetInt32(1);
+                int nOrder = reader.GetInt32(2);
+                if (!string.IsNullOrEmpty(sValveID))
                 {
                   // Status 0 drops a valve that an earlier step added. Status 1 adds it. Other
                   // status values are ignored. Because rows are replayed in order, the last
                   // earlier step wins for each valve.
-                  if (int32_1 == 0)
+                  if (nStatus == 0)
                   {
-                    if (int32_2 != nSeq)
-                      valveSet.Remove(str);
+                    if (nOrder != nSeq)
+                      valveSet.Remove(sValveID);
                     else
-                      valveSet.Add(str);
+                      valveSet.Add(sValveID);
                   }
-                  else if (int32_1 == 1)
-                    valveSet.Add(str);
+                  else if (nStatus == 1)
+                    valveSet.Add(sValveID);
                 }
               }
             }
@@ -99,8 +99,8 @@ namespace NorvaTix.HaUDFSrv
             string aoWhereString = "";
             // Single quotes are doubled so that an ID such as O'Neil becomes 'O''Neil' inside the
             // IN list.
-            foreach (string str in valveSet)
-              stringBuilder.Append($"'{str.Replace("'", "''")}', ");
+            foreach (string sValveID in valveSet)
+              stringBuilder.Append($"'{sValveID.Replace("'", "''")}', ");
             // ToString(0, Length - 2) trims the trailing ", ". For example, two valves give "F IN
             // ('A', 'B')".
             if (stringBuilder.Length > 0)
@@ -142,22 +142,22 @@ namespace NorvaTix.HaUDFSrv
         // exact.
         if (!xdbTable.SeekRecord(sZone + "_" + nSeq.ToString(), fetchedRec, DBConst.XDBRecAccept.XRecExact, true))
           return targetPipeIdFilter;
-        string dest1 = "";
+        string sPipes = "";
         int hnFieldIx = fetchedRec.FindField("PIPES", 1);
         if (hnFieldIx > 0)
-          dest1 = CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
+          sPipes = CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
         hnFieldIx = fetchedRec.FindField("PIPES2", 1);
         // PIPES2 is appended directly to PIPES with no separator added, so a comma-separated list
         // split across the two fields must already carry its own boundary comma.
         if (hnFieldIx > 0)
-          dest1 += CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
+          sPipes += CHaStrHandle.StrTrim(fetchedRec.Item(hnFieldIx).Value);
         string sID = "";
         string defFilter = "";
-        string str;
+        string sRest;
         // Empty tokens, for example from ",,", are skipped.
-        for (str = dest1; str.Length > 0; str = chaStrHandle.AfterFirstToken(str, ","))
+        for (sRest = sPipes; sRest.Length > 0; sRest = chaStrHandle.AfterFirstToken(sRest, ","))
         {
-          sID = chaStrHandle.GetFirstToken(str, ",");
+          sID = chaStrHandle.GetFirstToken(sRest, ",");
           if (sID.Length > 0)
           {
             if (defFilter.Length < 1)
@@ -266,25 +266,25 @@ namespace NorvaTix.HaUDFSrv
       string sMsg,
       bool bIncludeDescript)
     {
-      string str1 = "";
-      string dest = "";
+      string returnValue = "";
+      string sValveID = "";
       switch (oUDFInfo.m_nValveOption)
       {
         case 0:
-          dest = await mdlHaUDFSrv.SelectUDFElement(hWnd, oUDFInfo.m_sValveLayer, oUDFInfo.m_sValveIDFld, CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, sMsg, bIncludeDescript);
+          sValveID = await mdlHaUDFSrv.SelectUDFElement(hWnd, oUDFInfo.m_sValveLayer, oUDFInfo.m_sValveIDFld, CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, sMsg, bIncludeDescript);
           break;
         case 1:
           if (oUDFInfo.m_sJunctionValveSelSet.Length < 1)
           {
             CMsgSrv.SysMsg(Resources.STR_COULD_NOT_SELECT_VALVE_PLEASE_SPECIFY, CHaMsgInfo.MsgType.MsgStop, CHaMsgInfo.MsgPlace.Border, MsgBoxStyle.ApplicationModal, false, true, "");
-            return str1;
+            return returnValue;
           }
           // The first argument chooses the element type, 1 here and 16 for control valves. A node
           // outside the set is rejected with a message and yields "".
-          dest = CHaMapSelection.GetHotSelectID(1, hWnd, true);
-          if (!mdlHaUDFSrv.IsUDFNode(dest, oUDFInfo.m_sJunctionValveSelSet, true))
+          sValveID = CHaMapSelection.GetHotSelectID(1, hWnd, true);
+          if (!mdlHaUDFSrv.IsUDFNode(sValveID, oUDFInfo.m_sJunctionValveSelSet, true))
           {
-            dest = "";
+            sValveID = "";
             break;
           }
           break;
@@ -292,18 +292,18 @@ namespace NorvaTix.HaUDFSrv
           if (oUDFInfo.m_sControlValveSelSet.Length < 1)
           {
             CMsgSrv.SysMsg(Resources.STR_COULD_NOT_SELECT_VALVE_PLEASE_SPECIFY, CHaMsgInfo.MsgType.MsgStop, CHaMsgInfo.MsgPlace.Border, MsgBoxStyle.ApplicationModal, false, true, "");
-            return str1;
+            return returnValue;
           }
-          dest = CHaMapSelection.GetHotSelectID(16, hWnd, true);
-          if (!mdlHaUDFSrv.IsUDFNode(dest, oUDFInfo.m_sControlValveSelSet, true))
+          sValveID = CHaMapSelection.GetHotSelectID(16, hWnd, true);
+          if (!mdlHaUDFSrv.IsUDFNode(sValveID, oUDFInfo.m_sControlValveSelSet, true))
           {
-            dest = "";
+            sValveID = "";
             break;
           }
           break;
       }
-      str1 = dest;
-      return str1;
+      returnValue = sValveID;
+      return returnValue;
     }
   }
 }
