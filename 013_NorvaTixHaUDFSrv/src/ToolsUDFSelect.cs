@@ -171,17 +171,17 @@ namespace NorvaTix.HaUDFSrv
 				return null;
 			}
 			IHaApplication aoApp = CHaMapSrv.Instance.AoApp;
-			int num = 10;
+			int nTolerancePixels = 10;
 			if (aoApp != null)
 			{
-				num = aoApp.SearchTolerancePixels;
+				nTolerancePixels = aoApp.SearchTolerancePixels;
 			}
-			System.Windows.Point point = new System.Windows.Point(num, 0.0);
+			System.Windows.Point point = new System.Windows.Point(nTolerancePixels, 0.0);
 			System.Windows.Point point2 = new System.Windows.Point(0.0, 0.0);
 			MapPoint mapPoint = MapView.Active.ClientToMap(point);
 			MapPoint mapPoint2 = MapView.Active.ClientToMap(point2);
-			double num2 = Math.Abs(mapPoint.X - mapPoint2.X);
-			return GeometryEngine.Instance.Buffer(clickPoint, num2);
+			double rTolerance = Math.Abs(mapPoint.X - mapPoint2.X);
+			return GeometryEngine.Instance.Buffer(clickPoint, rTolerance);
 		}
 	}
 }

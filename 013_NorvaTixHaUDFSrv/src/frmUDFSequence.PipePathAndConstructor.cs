@@ -146,11 +146,11 @@ namespace NorvaTix.HaUDFSrv
 				{
 					// Path order is kept, and pipes already in the list are skipped, so selecting
 					// the same path twice adds nothing.
-					for (int num = 0; num < list.Count; num++)
+					for (int i = 0; i < list.Count; i++)
 					{
-						if (!IsLinkDuplicated(list[num]))
+						if (!IsLinkDuplicated(list[i]))
 						{
-							lstPipe.Items.Add(list[num]);
+							lstPipe.Items.Add(list[i]);
 						}
 					}
 				}
@@ -192,9 +192,9 @@ namespace NorvaTix.HaUDFSrv
 			{
 				return false;
 			}
-			for (int num = 0; num < lstPipe.Items.Count; num++)
+			for (int i = 0; i < lstPipe.Items.Count; i++)
 			{
-				if (sID == (string)lstPipe.Items[num])
+				if (sID == (string)lstPipe.Items[i])
 				{
 					return true;
 				}
