@@ -43,11 +43,11 @@ namespace NorvaTix.HaUDFSrv
             indexEx = await CHaLayerSrv.GetLayerPathMapIndexEx(activeSelectedMap1, sLayer, 1);
             if (indexEx < 0)
             {
-                CMsgSrv.SysMsg(sLayer + NorvaTix.HaUDFSrv.Properties.Resources.STR_DOES_NOT_EXISTS_OR_UDF_LAYER_IS_NOT_SET, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
+                CMsgSrv.SysMsg(sLayer + NorvaTix.HaUDFSrv.Properties.Resources.STR_DOES_NOT_EXISTS_OR_UDF_LAYER_IS_NOT_SET, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
                 selectUDFElement = "";
                 return selectUDFElement;
             }
-            CMsgSrv.SysMsg(sMsg, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
+            CMsgSrv.SysMsg(sMsg, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
             string ElmID = "";
             if (!CHaMapSrv.Instance.SelectUDFFeatures(nHwnd, indexEx, (GlobalEnum.HotSelMode)17, true, sIDField))
             {
@@ -245,7 +245,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     if (pInfo.m_sHydrantSelSetID.Length < 1)
                     {
-                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_HYDRANT_SELECTION_SET_WAS_NOT, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
+                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_HYDRANT_SELECTION_SET_WAS_NOT, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
                         // A junction that is not in the hydrant selection set is not a hydrant, so
                         // the pick is ignored without a message.
                         return result;
@@ -262,7 +262,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     if (pInfo.m_sJunctionValveSelSet.Length < 1)
                     {
-                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
+                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
                         return result;
                     }
                     if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(pElmFea[2]), pInfo.m_sJunctionValveSelSet, true))
@@ -274,7 +274,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     if (pInfo.m_sControlValveSelSet.Length < 1)
                     {
-                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2);
+                        CMsgSrv.SysMsg(NorvaTix.HaUDFSrv.Properties.Resources.STR_VALVE_SELECTION_SET_WAS_NOT_SPECIFIED, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
                         return result;
                     }
                     if (!mdlHaUDFSrv.IsUDFNode(CHaStrHandle.StrTrim(pElmFea[2]), pInfo.m_sControlValveSelSet, true))

@@ -131,7 +131,7 @@ namespace NorvaTix.HaAllocSrv
 
                         if (pThnFeatureClass is null)
                         {
-                            CMsgSrv.SysMsg(Properties.Resources.STR_COULD_NOT_CREATE_SHAPEFILE, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                            CMsgSrv.SysMsg(Properties.Resources.STR_COULD_NOT_CREATE_SHAPEFILE, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                                 MsgBoxStyle.ApplicationModal, false, true);
                             return;
                         }
@@ -175,7 +175,7 @@ namespace NorvaTix.HaAllocSrv
                     // any file is touched.
                     if (oBoundry is null)
                     {
-                        CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SPECIFY_POLYGON, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                        CMsgSrv.SysMsg(Properties.Resources.STR_PLEASE_SPECIFY_POLYGON, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                             MsgBoxStyle.ApplicationModal, false, true);
                         return;
                     }
@@ -192,7 +192,7 @@ namespace NorvaTix.HaAllocSrv
 
                     if (pThnFeatureClass is null)
                     {
-                        CMsgSrv.SysMsg(Properties.Resources.STR_COULD_NOT_CREATE_SHAPEFILE, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                        CMsgSrv.SysMsg(Properties.Resources.STR_COULD_NOT_CREATE_SHAPEFILE, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                             MsgBoxStyle.ApplicationModal, false, true);
                         return;
                     }
@@ -235,12 +235,12 @@ namespace NorvaTix.HaAllocSrv
                 pBoundryFeatureCursor?.Dispose();
                 frm.m_pFeatureCursor?.Dispose();
 
-                CMsgSrv.SysMsg("Create Thiessen Polygon finished. Result saved to " + sShapeFile + ".shp", (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                CMsgSrv.SysMsg("Create Thiessen Polygon finished. Result saved to " + sShapeFile + ".shp", (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                     MsgBoxStyle.ApplicationModal, false, true);
             }
             catch (Exception ex)
             {
-                CMsgSrv.SysMsg("Create Thiessen: " + ex.Message, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                CMsgSrv.SysMsg("Create Thiessen: " + ex.Message, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                     MsgBoxStyle.ApplicationModal, false, true);
             }
 
@@ -249,7 +249,7 @@ namespace NorvaTix.HaAllocSrv
             // when it reports a nonzero error number.
             if (Information.Err().Number != 0)
             {
-                CMsgSrv.SysMsg("Create Thiessen: " + Information.Err().Description, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                CMsgSrv.SysMsg("Create Thiessen: " + Information.Err().Description, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                     MsgBoxStyle.ApplicationModal, false, true);
             }
         }
@@ -275,7 +275,7 @@ namespace NorvaTix.HaAllocSrv
                 if (pFeatureCursor is null) return returnValue;
                 if (nJntTotal < 1)
                 {
-                    CMsgSrv.SysMsg(Properties.Resources.STR_AT_LEAST_JUNCTION_SHOULD_HAVE_BEEN, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                    CMsgSrv.SysMsg(Properties.Resources.STR_AT_LEAST_JUNCTION_SHOULD_HAVE_BEEN, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                         MsgBoxStyle.ApplicationModal, false, true);
                     return returnValue;
                 }
@@ -583,7 +583,7 @@ namespace NorvaTix.HaAllocSrv
             }
             catch (Exception ex)
             {
-                CMsgSrv.SysMsg("Calculate Thiessen Vertices: " + ex.ToString(), (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2, MsgBoxStyle.ApplicationModal,
+                CMsgSrv.SysMsg("Calculate Thiessen Vertices: " + ex.ToString(), (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both, MsgBoxStyle.ApplicationModal,
                     false, true);
             }
             finally
@@ -664,7 +664,7 @@ namespace NorvaTix.HaAllocSrv
             }
             catch (Exception ex)
             {
-                CMsgSrv.SysMsg("Calculate Thiessen Polygon: " + ex.ToString(), (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2,
+                CMsgSrv.SysMsg("Calculate Thiessen Polygon: " + ex.ToString(), (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both,
                     MsgBoxStyle.ApplicationModal, false, true);
             }
         }
