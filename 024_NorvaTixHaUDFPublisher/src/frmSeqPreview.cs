@@ -383,14 +383,13 @@ namespace NorvaTix.HaUDFPublisher
             catch (Exception ex)
             {
                 this.Enabled = true;
-                // After a failure, margins fall back to 40 (0.4 inch), the same value as
-                // _defaultMargin.
+                // After a failure, margins fall back to _defaultMargin (0.4 inch).
                 if (CurPaperInfo != null)
                 {
-                    CurPaperInfo.MarginLeft = 40;
-                    CurPaperInfo.MarginRight = 40;
-                    CurPaperInfo.MarginTop = 40;
-                    CurPaperInfo.MarginBottom = 40;
+                    CurPaperInfo.MarginLeft = _defaultMargin;
+                    CurPaperInfo.MarginRight = _defaultMargin;
+                    CurPaperInfo.MarginTop = _defaultMargin;
+                    CurPaperInfo.MarginBottom = _defaultMargin;
                 }
                 CMsgSrv.SysMsg("Generate Sequence Map Error: " + ex.ToString(), CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.MsgBar, MsgBoxStyle.Information, false, true, "");
             }
