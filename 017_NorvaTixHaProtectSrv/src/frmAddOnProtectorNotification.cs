@@ -246,7 +246,7 @@ internal class frmAddOnProtectorNotification : Form
 		// field, sending proceeds without asking.
 		if (xDBTable.RecBottom(1) && statusField > 0 && xDBTable.FetchField(statusField, hnField, false))
 		{
-			string status = ((object)hnField).ToString().ToUpper();
+			string status = hnField.ToString().ToUpper();
 			// A previous message whose stored status contains none of COMPLETE, ERROR or IN
 			// PROGRESS counts as unsent, and the operator must confirm before another request is
 			// sent; answering No aborts without touching the recipient file.
