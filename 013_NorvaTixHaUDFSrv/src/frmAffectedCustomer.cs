@@ -234,7 +234,7 @@ namespace NorvaTix.HaUDFSrv
 			spdWrap.Text = "Distance";
 			spdWrap.Row = -1;
 			spdWrap.CellType = FpSpreadWrap.CellTypeFloat;
-			spdWrap.TypeFloatDecimalPlaces = Convert.ToInt16(ZentaRio.Common.HxDll.Hx_GetSysLong(6002));
+			spdWrap.TypeFloatDecimalPlaces = Convert.ToInt16(ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace));
 			spdWrap.Lock = true;
 			// The distance column only shows when a reference geometry is given. Init always
 			// passes null, so it stays hidden there.

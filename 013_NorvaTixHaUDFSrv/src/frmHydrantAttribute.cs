@@ -83,7 +83,7 @@ namespace NorvaTix.HaUDFSrv
         double nWidth = 0;
         int nDigits = 0;
 
-        nDigits = HxDll.Hx_GetSysLong(6002);
+        nDigits = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace);
 
         pTableInfo = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr);
         if (pTableInfo == null)

@@ -64,7 +64,7 @@ namespace NorvaTix.HaUDFSrv
                 double dWidth = 0;
                 int nDecP = 0;
 
-                nDecP = HxDll.Hx_GetSysLong(6002);
+                nDecP = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace);
                 oTblInfoMain = mdlHaUDFSrv.GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe);
                 if (oTblInfoMain == null)
                     return functionReturnValue;

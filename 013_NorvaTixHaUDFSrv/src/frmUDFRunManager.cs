@@ -608,11 +608,11 @@ namespace NorvaTix.HaUDFSrv
 
                 if (oTable.RecTop(1))
                 {
-                    // Without a forced pack, packing follows system setting 5013 read through
-                    // HxDll.
+                    // Without a forced pack, packing follows the auto-pack system setting read
+                    // through HxDll.
                     if (!bAutoPack)
                     {
-                        bAutoPack = HxDll.Hx_GetSysBool(5013);
+                        bAutoPack = HxDll.Hx_GetSysBool((int)GlobalEnum.EMSystemVarType.SYSVAR_AUTO_PACK);
                     }
                     HnField oField = new HnField();
                     do
@@ -663,7 +663,7 @@ namespace NorvaTix.HaUDFSrv
                 {
                     if (!bAutoPack)
                     {
-                        bAutoPack = HxDll.Hx_GetSysBool(5013);
+                        bAutoPack = HxDll.Hx_GetSysBool((int)GlobalEnum.EMSystemVarType.SYSVAR_AUTO_PACK);
                     }
                     HnField oField = new HnField();
                     int i = 0;

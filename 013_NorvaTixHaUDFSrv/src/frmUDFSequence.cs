@@ -326,7 +326,7 @@ namespace NorvaTix.HaUDFSrv
             double Width = 0.0;
             // One decimal-place setting is applied to every numeric column on every tab, including
             // pressure and velocity columns, not only flow.
-            DecPlaces = System.Convert.ToInt16(ZentaRio.Common.HxDll.Hx_GetSysLong(6002 /*GEN_FLOW_DECIMALS*/));
+            DecPlaces = System.Convert.ToInt16(ZentaRio.Common.HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace));
 
             // Sequence Tab
             lstView.Columns.Clear();

@@ -102,7 +102,7 @@ namespace NorvaTix.HaUDFSrv
                 double nWidth;
                 var nDecPrec = 0;
 
-                nDecPrec = Hx_GetSysLong(6002);
+                nDecPrec = Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace);
 
                 var pTblDef = GetUDFTableInfo(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve);
                 if (pTblDef == null)

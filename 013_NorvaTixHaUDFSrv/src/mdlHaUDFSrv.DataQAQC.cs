@@ -549,11 +549,11 @@ namespace NorvaTix.HaUDFSrv
                 // This rewinds because the hydrant pass above moved the table's position.
                 if (pHydrantTable.RecTop(1)==true)
                 {
-                    // The threshold is read from system setting 7010, and a stored value of
+                    // The threshold is the minimum search distance setting, and a stored value of
                     // exactly 0 is replaced by 1. Any hydrant whose HX_DIST2ND is below this
                     // threshold is reported. For example, with a setting of 0, a hydrant with
                     // HX_DIST2ND of 0.4 is listed and one with 1.0 is not.
-                    double hx_hydMax=ZentaRio.Common.HxDll.Hx_GetSysDouble(7010) == 0 ?1:ZentaRio.Common.HxDll.Hx_GetSysDouble(7010);
+                    double hx_hydMax=ZentaRio.Common.HxDll.Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist) == 0 ?1:ZentaRio.Common.HxDll.Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist);
                     int nFoundPo = 0;
                     System.Collections.Generic.IList<string> aFoundPo = new System.Collections.Generic.List<string>();
                     HnRecord pRcd1 = new HnRecord();

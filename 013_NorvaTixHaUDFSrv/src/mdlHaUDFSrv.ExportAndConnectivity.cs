@@ -542,7 +542,7 @@ namespace NorvaTix.HaUDFSrv
                     return returnValue;
 
                 // deal node
-                double rMinConnDist = HxDll.Hx_GetSysDouble(7010) == 0 ? 1.0 : HxDll.Hx_GetSysDouble(7010);
+                double rMinConnDist = HxDll.Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist) == 0 ? 1.0 : HxDll.Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist);
                 if (rMinConnDist > rMaxDist)
                 {
                     rMinConnDist = rMaxDist;

@@ -731,7 +731,7 @@ namespace NorvaTix.HaUDFSrv
                     pSpatialRef = await ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetActiveMapSpatialReference(pMap);
                 }
 
-                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(3014) + "\\UDFLINK.shp";
+                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + "\\UDFLINK.shp";
 
                 return await CHaProGeoDBSrv.CreateFeatureClass(sShapeFilePath, sShapeFileName, sGeoType, sxmlFile, pSpatialRef);
             }
@@ -760,7 +760,7 @@ namespace NorvaTix.HaUDFSrv
                     pSpatialRef = await ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetActiveMapSpatialReference(pMap);
                 }
 
-                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(3014) + "\\UDFNODE.shp";
+                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + "\\UDFNODE.shp";
                 return await CHaProGeoDBSrv.CreateFeatureClass(sShapeFilePath, sShapeFileName, sGeoType, sxmlFile, pSpatialRef);
             }
             catch
@@ -789,7 +789,7 @@ namespace NorvaTix.HaUDFSrv
                     pSpatialRef = await ZentaRio.HaMapSrv.CHaMapSrv.Instance.GetActiveMapSpatialReference(pMap);
                 }
 
-                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(3014) + "\\LATERAL.shp";
+                string sxmlFile = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + "\\LATERAL.shp";
                 return await CHaProGeoDBSrv.CreateFeatureClass(sShapeFilePath, sShapeFileName, sGeoType, sxmlFile, pSpatialRef);
             }
             catch

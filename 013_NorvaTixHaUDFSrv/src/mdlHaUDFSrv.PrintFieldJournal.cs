@@ -106,7 +106,7 @@ namespace NorvaTix.HaUDFSrv
                 string sLenUnit = "";
 
                 int nDecimal = 0;
-                nDecimal = HxDll.Hx_GetSysLong(6002);
+                nDecimal = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.DefaultNumberDecimalPlace);
 
                 GetOutputUnit(ref nFlowUnit, ref nPressureUnit);
 

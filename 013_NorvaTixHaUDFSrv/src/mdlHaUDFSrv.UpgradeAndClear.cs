@@ -170,7 +170,7 @@ namespace NorvaTix.HaUDFSrv
             // that the table upgrades below have files to open.
             if (!pWinApi.FileExists((pPrjPath != null ? pPrjPath.ToString() : null) + @"\UDF"))
             {
-                sPath = HxDll.GetSysStr(3014) + @"\UDF";
+                sPath = HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + @"\UDF";
                 if (!pWinApi.FileExists(sPath))
                 {
                     CMsgSrv.SysMsg(Resources.STR_COULD_NOT_FIND_UDF_TEMPLATE, CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.PersonalGeoDB, 0x0, false, true);

@@ -61,7 +61,7 @@ public class CHaProtectSrv : CHaSrv, CHaAddOnSrv
 					m_oProtectInfo.ReadIniFile();
                     // The help path is set again on every project load, after the settings have
                     // been read.
-                    m_oProtectInfo.m_sHelpFile = HxDll.GetSysStr(3005) + @"\Help\Protector.chm";
+                    m_oProtectInfo.m_sHelpFile = HxDll.GetSysStr((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppHomeDir) + @"\Help\Protector.chm";
 				}
 				result = true;
 				break;

@@ -216,7 +216,7 @@ namespace NorvaTix.HaProtectSrv
 
 				if(bRet == true)
 				{
-					sWatFormatVal = Maths.ToDecimal(dWaterVal, ZentaRio.Common.HxDll.Hx_GetSysLong(6002));
+					sWatFormatVal = Maths.ToDecimal(dWaterVal, ZentaRio.Common.HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace));
 
 					CMsgSrv.SysMsg(Properties.Resources.STR_TOTAL_OF + sWatFormatVal + (nFlowUnit <= 4 ? Properties.Resources.STR_GALLONS : Properties.Resources.STR_CUBIC_METERS) + Properties.Resources.STR_IS_NEEDED_TO_PURGE_THE_AFFECTED_AREA, Obvebex.Common.CHaMsgInfo.MsgType.Tip, Obvebex.Common.CHaMsgInfo.MsgPlace.Panel_Notification, Constants.vbApplicationModal, false, true, Properties.Resources.STR_PURGE_VOLUME);
                 }

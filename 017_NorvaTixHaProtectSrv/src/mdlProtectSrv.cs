@@ -247,7 +247,7 @@ namespace NorvaTix.HaProtectSrv
                 fpSpd.HorizontalScrollBarPolicy = ScrollBarPolicy.AsNeeded;
 
                 var oNumCell = new NumberCellType();
-                oNumCell.DecimalPlaces = (short)HxDll.Hx_GetSysLong(6002);
+                oNumCell.DecimalPlaces = (short)HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 oNumCell.MinimumValue = -9.999999999E+09;
                 oNumCell.MaximumValue = 9.999999999E+09;
                 fpSpd.ResumeLayout();

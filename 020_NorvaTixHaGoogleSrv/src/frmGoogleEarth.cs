@@ -180,7 +180,7 @@ namespace NorvaTix.HaGoogleSrv
                     sDiameterUnit = "mm";
                 }
 
-                string strAniPath = HxDll.GetSysStr(3005) + @"\bin\NetViewAnimate.avi";
+                string strAniPath = HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppHomeDir) + @"\bin\NetViewAnimate.avi";
                 // When the animation file is present, the static picture is hidden. DoEvents lets
                 // the form repaint before the long export starts.
                 if (oTool.FileExists(strAniPath))

@@ -58,7 +58,7 @@ namespace NorvaTix.HaAllocSrv
                             m_oAllocInfo.ReadIniFile();
                             // The help path is built from a system directory string with
                             // \Help\DemandAllocator.chm appended.
-                            m_oAllocInfo.m_sHelpFile = ZentaRio.Common.HxDll.GetSysStr(3005) + @"\Help\DemandAllocator.chm";
+                            m_oAllocInfo.m_sHelpFile = ZentaRio.Common.HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppHomeDir) + @"\Help\DemandAllocator.chm";
                         }
 
                         await frmControls.Default.Init(m_oAllocInfo);

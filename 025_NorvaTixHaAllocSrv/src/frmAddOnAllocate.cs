@@ -105,7 +105,7 @@ public partial class frmAddOnAllocate
                 FarPoint.Win.Spread.CellType.CheckBoxCellType oCheckType = new FarPoint.Win.Spread.CellType.CheckBoxCellType();
 
                 FarPoint.Win.Spread.CellType.NumberCellType oNumberType = new FarPoint.Win.Spread.CellType.NumberCellType();
-                oNumberType.DecimalPlaces = (short)ZentaRio.Common.HxDll.Hx_GetSysLong(6002);
+                oNumberType.DecimalPlaces = (short)ZentaRio.Common.HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 oNumberType.MinimumValue = -9.999999999e+9;
                 oNumberType.MaximumValue = 9.999999999e+9;
 

@@ -141,7 +141,7 @@ namespace NorvaTix.HaAllocSrv
                 oTextCellType.Static = false;
                 var oCheckBoxCellType = new FarPoint.Win.Spread.CellType.CheckBoxCellType();
                 oNumberCellType = new FarPoint.Win.Spread.CellType.NumberCellType();
-                oNumberCellType.DecimalPlaces = (short)ZentaRio.Common.HxDll.Hx_GetSysLong(6002);
+                oNumberCellType.DecimalPlaces = (short)ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                 oNumberCellType.MinimumValue = (double)0m;
                 oNumberCellType.MaximumValue = (double)9999999999.0m;
                 var oDecimalCellType = new FarPoint.Win.Spread.CellType.NumberCellType();
@@ -303,7 +303,7 @@ namespace NorvaTix.HaAllocSrv
 
                 var clsMath = new CHaMaths();
                 txtScalingFactor.Text = this.m_oAllocInfo.m_rScaleFactor.ToString();
-                txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong(6002));
+                txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace));
                 functionReturnValue = true;
             }
             catch
@@ -446,7 +446,7 @@ namespace NorvaTix.HaAllocSrv
                 rTotal += clsStr.Str2Dbl(spd.ActiveSheet.Cells[i, 4].Text);
             }
 
-            txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong(6002));
+            txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace));
         }
         public void txtScalingFactor_TextChanged(System.Object eventSender, System.EventArgs eventArgs)
         {
@@ -485,7 +485,7 @@ namespace NorvaTix.HaAllocSrv
             }
 
             var clsMath = new CHaMaths();
-            txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong(6002));
+            txtTotal.Text = clsMath.ToDecimal(rTotal, ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace));
         }
 
         public void frmAddOnAllocateReport_KeyUp(System.Object eventSender, System.Windows.Forms.KeyEventArgs eventArgs)

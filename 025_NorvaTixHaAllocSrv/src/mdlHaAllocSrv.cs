@@ -659,7 +659,7 @@ namespace NorvaTix.HaAllocSrv
 			SpatialReference pSpRef = await CHaMapSrv.Instance.GetActiveMapSpatialReference(pMap);
 			// The new polygon feature class copies its schema from the Thiessen template and uses
 			// the active map's spatial reference. sJntFldID and sUsageFld are not used here.
-			string sMaster = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(3014) + "\\Thiessen.shp";
+			string sMaster = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + "\\Thiessen.shp";
 			return await Obvebex.Common.Core.CHaProGeoDBSrv.CreateFeatureClass(ps, sShapeFileName, sShapeType, sMaster, pSpRef);
 		}
 
