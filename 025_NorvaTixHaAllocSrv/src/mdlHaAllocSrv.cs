@@ -667,15 +667,15 @@ namespace NorvaTix.HaAllocSrv
 		{
             XDBTable oTable = null;
             HnRecord oRec = new HnRecord();
-            int num = 0;
+            int nDone = 0;
             try
             {
                 if (bConfirm)
                 {
-                    string text = Marshal.PtrToStringAnsi(HxDll.Hx_ScnGetActiveDataSet(0));
+                    string sActiveSet = Marshal.PtrToStringAnsi(HxDll.Hx_ScnGetActiveDataSet(0));
                     // A purge of the active demand set gets a distinct warning naming the set.
                     // Cancel in either prompt aborts before the table is opened.
-                    if (sDemandSet.ToUpper() == text.ToUpper())
+                    if (sDemandSet.ToUpper() == sActiveSet.ToUpper())
                     {
                         if (CMsgSrv.SysMsg(Resources.STR_DEMAND_SET + sDemandSet + Resources.STR_IS_CURRENTLY_ACTIVE_CONTINUE, MsgType.eQuestion, MsgPlace.eLogList | MsgPlace.eMessageBox, MsgBoxStyle.OkCancel) == MsgBoxResult.Cancel)
                         {
@@ -703,8 +703,8 @@ namespace NorvaTix.HaAllocSrv
                                 BlankDemand(oRec);
                                 oTable.UpdateRecord(oRec);
                             }
-                            num++;
-                            CHaProgressBarSrv.Instance.StepProBar(num);
+                            nDone++;
+                            CHaProgressBarSrv.Instance.StepProBar(nDone);
                         }
                         while (oTable.RecSkip());
                     }
