@@ -275,15 +275,15 @@ namespace NorvaTix.HaUDFSrv
 			{
 				return;
 			}
-			string text = "";
-			text = CHaStrHandle.StrTrim(spdWrapHighPressJunct.fpspd.ActiveSheet.Cells[e.Row, e.Column].Text);
-			if (text.Length < 1)
+			string sJunctionID = "";
+			sJunctionID = CHaStrHandle.StrTrim(spdWrapHighPressJunct.fpspd.ActiveSheet.Cells[e.Row, e.Column].Text);
+			if (sJunctionID.Length < 1)
 			{
 				return;
 			}
 			// Element type 1 is used for this junction grid; the pipe grid below uses 32 in the
 			// same call.
-			Feature feature = await CHaMapSelection.GetFeatureByID(1, text);
+			Feature feature = await CHaMapSelection.GetFeatureByID(1, sJunctionID);
 			if (feature == null)
 			{
 				return;
@@ -297,13 +297,13 @@ namespace NorvaTix.HaUDFSrv
 			{
 				return;
 			}
-			string text = "";
-			text = CHaStrHandle.StrTrim(spdWrapHighVelocityPipe.fpspd.ActiveSheet.Cells[e.Row, e.Column].Text);
-			if (text.Length < 1)
+			string sPipeID = "";
+			sPipeID = CHaStrHandle.StrTrim(spdWrapHighVelocityPipe.fpspd.ActiveSheet.Cells[e.Row, e.Column].Text);
+			if (sPipeID.Length < 1)
 			{
 				return;
 			}
-			Feature feature = await CHaMapSelection.GetFeatureByID(32, text);
+			Feature feature = await CHaMapSelection.GetFeatureByID(32, sPipeID);
 			if (feature == null)
 			{
 				return;
