@@ -29,7 +29,7 @@ namespace NorvaTix.HaUDFSrv
 			Obvebex.HaTools.CHaStrHandle oCStr = new Obvebex.HaTools.CHaStrHandle();
 
 			int iField, m;
-			string strPipe2, strPipe1, str2 = "", s;
+			string strPipes, strPipe1, strPipes2 = "", s;
 			bool bFlushByTime;
 			bool bZoom;
 
@@ -190,7 +190,7 @@ namespace NorvaTix.HaUDFSrv
 			}
 			//update PIPE SECTION*******************;
 			strPipe1 = "";
-			strPipe2 = "";
+			strPipes = "";
 			string strAppend="";
 			// With no pipes listed, both PIPES and PIPES2 get an empty string.
 			if (lstPipe.Items.Count > 0)
@@ -209,25 +209,25 @@ namespace NorvaTix.HaUDFSrv
 					}
 				}
 
-				strPipe2 = strPipe1;
+				strPipes = strPipe1;
 				// A field holds at most 254 characters, so a longer list is split. For a
 				// 300-character list, PIPES gets characters 0 to 253 and PIPES2 the remaining 46.
 				// A list of 254 characters or fewer leaves PIPES2 empty.
 				if (strPipe1.Length > 254)
 				{
-					strPipe2 = strPipe1.Substring(0, Math.Min(254, strPipe1.Length));
-					str2 = strPipe1.Substring(254, Math.Min(strPipe1.Length - 254, strPipe1.Length));
+					strPipes = strPipe1.Substring(0, Math.Min(254, strPipe1.Length));
+					strPipes2 = strPipe1.Substring(254, Math.Min(strPipe1.Length - 254, strPipe1.Length));
 				}
 			}
 			iField= oRec.FindField("PIPES", 1);
 			if (iField > 0)
 			{
-				oRec.Item(iField).Value = strPipe2;
+				oRec.Item(iField).Value = strPipes;
 			}
 			iField= oRec.FindField("PIPES2", 1);
 			if (iField > 0)
 			{
-				oRec.Item(iField).Value = str2;
+				oRec.Item(iField).Value = strPipes2;
 			}
 
 
