@@ -572,8 +572,8 @@ namespace NorvaTix.HaUDFSrv
             }
 
             ListViewItem curItem = lstView.SelectedItems[0];
-            string str1;
-            string str2;
+            string sWork;
+            string sWork2;
 
             if (lstView.Items.Count < 2)
             {
@@ -589,20 +589,20 @@ namespace NorvaTix.HaUDFSrv
 
             lstView.Focus();
 
-            str1 = curItem.Text;
-            str2 = curItem.SubItems[1].Text;
+            sWork = curItem.Text;
+            sWork2 = curItem.SubItems[1].Text;
             lstView.Items.RemoveAt(itemIndex);
 
             // ListView has no move operation, so the item is removed and then inserted one place
             // lower. Only the text and the first subitem survive the move.
-            curItem = lstView.Items.Insert(itemIndex + 1, str1);
+            curItem = lstView.Items.Insert(itemIndex + 1, sWork);
             if (curItem.SubItems.Count > 1)
             {
-                curItem.SubItems[1].Text = str2;
+                curItem.SubItems[1].Text = sWork2;
             }
             else
             {
-                curItem.SubItems.Insert(1, new ListViewItem.ListViewSubItem((ListViewItem)null, str2));
+                curItem.SubItems.Insert(1, new ListViewItem.ListViewSubItem((ListViewItem)null, sWork2));
             }
 
             curItem.Selected = true;
