@@ -136,8 +136,7 @@ namespace NorvaTix.HaProtectSrv
                     geo = PolygonBuilderEx.CreatePolygon(mapPointList);
                     // Buffer distance is a percentage of the mean of extent width and height, e.g.
                     // 10 % with width 400 and height 200 gives 10 * 600 / 200 = 30.
-                    var geo4 = await CHaCommonMapUtl.GetBuffer(geo, rBufferPercentage * (geo.Extent.Width + geo.Extent.Height) / 200);
-                    geo = geo4 as ArcGIS.Core.Geometry.Polygon;
+                    geo = await CHaCommonMapUtl.GetBuffer(geo, rBufferPercentage * (geo.Extent.Width + geo.Extent.Height) / 200) as ArcGIS.Core.Geometry.Polygon;
                 });
 
                 geometry = geo;
