@@ -248,8 +248,7 @@ namespace NorvaTix.HaUDFSrv
 
         public static bool GetUDFClosedValves(string sZone, int nStep, string sForceClosedValves = "")
         {
-            bool returnValue = GetUDFClosedValvesEx(sZone, nStep, sForceClosedValves, null);
-            return returnValue;
+            return GetUDFClosedValvesEx(sZone, nStep, sForceClosedValves, null);
         }
 
         public static bool GetUDFClosedValvesEx(string sZone, int nStep, string sForceClosedValves, HnStrList oOpenValveList)

@@ -141,8 +141,7 @@ namespace NorvaTix.HaAllocSrv
         }
         bool InitAllocatorSrv()
         {
-            bool retainAllocatorHero = true;
-            return retainAllocatorHero;
+            return true;
         }
         public CHaAllocInfo GetAllocInfo()
         {

@@ -579,8 +579,7 @@ namespace NorvaTix.HaAllocSrv
 
 		private bool IsInputValid()
 		{
-			bool returnValue = true;
-			return returnValue;
+			return true;
 		}
 
         public async void cmbPolyLayer_SelectedIndexChanged(System.Object eventSender, System.EventArgs eventArgs)

@@ -1052,8 +1052,7 @@ namespace NorvaTix.HaAllocSrv
 
 		public static bool AddNewFieldEx(FeatureClass pFeatrueClass, ArcGIS.Core.Data.Field pField)
 		{
-			bool returnValue = false;
-			return returnValue;
+			return false;
 		}
 
 		public static Task<bool> IsStringFld(FeatureClass pFeatureClass, string sFldName)
