@@ -53,8 +53,8 @@ namespace NorvaTix.HaDMASrv
 
         private bool InitData()
         {
-            m_oTable[0] = CHaXDBSrv.Instance.OpenTableEx(44, -999, -999);
-            m_oTable[1] = CHaXDBSrv.Instance.OpenTableEx(122, -999, -999);
+            m_oTable[0] = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLUCoeff, -999, -999);
+            m_oTable[1] = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLUCoeff2, -999, -999);
             // Initialisation succeeds if at least one of the two tables opens, so either entry may
             // still be null later.
             return m_oTable[0] != null || m_oTable[1] != null;

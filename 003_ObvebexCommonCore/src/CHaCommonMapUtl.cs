@@ -612,7 +612,7 @@ namespace Obvebex.Common.Core
                 // Set to true before the lookup, so a missing record or an exception still reports
                 // US units.
                 rRetVal = true;
-                sCtbl = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(89);
+                sCtbl = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt);
                 var sFlowUnits = SysCallSrv.GetSysStr(8012);
                 var tmpRecord = new Obvebex.DataAccess.HnRecord();
                 if (sCtbl.SeekRecord(sFlowUnits,

@@ -66,13 +66,13 @@ namespace Obvebex.Common.Core
         // Length recalculation applies only to pipes, whatever the system setting says.
         if (bIsPipe == false)
           bCal = false;
-        pTable = CHaXDBSrv.Instance.OpenTableEx(109, -999, -999);
+        pTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoVertex, -999, -999);
         bErr = pTable != null;
         // Table 66 is needed both for lengths and for the record count that sizes the progress
         // bar.
         if ((bErr) && (bCal || bShowStatusBar))
         {
-          pTable2 = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+          pTable2 = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
           bErr = pTable2 != null;
         }
         if (bErr)
@@ -280,7 +280,7 @@ namespace Obvebex.Common.Core
           return nRC;
         }
         HnRecSet pRecSet = new HnRecSet();
-        pTable1 = CHaXDBSrv.Instance.OpenTableEx(33, -999, -999);
+        pTable1 = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISFdata, -999, -999);
         if (pTable1 != null)
         {
           // Rows for this ID are read ordered by SEQ, so list position i in both lists refers to

@@ -270,9 +270,9 @@ namespace Obvebex.Common.Core
         {
             // Both copies must succeed before the display is reset; the node copy runs first, and
             // the link copy is skipped if it fails.
-            bool bOk = CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(51), CHaXDBSrv.Instance.GetTablePath(6), true, false, 0);
+            bool bOk = CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoNode), CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoANode), true, false, 0);
             if (bOk)
-                bOk = CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(40), CHaXDBSrv.Instance.GetTablePath(3), true, false, 0);
+                bOk = CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoLink), CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoALink), true, false, 0);
             if (!bOk)
                 return;
 
@@ -307,8 +307,8 @@ namespace Obvebex.Common.Core
 
             // Domain node and link ids are copied into the facility tables, making exactly the
             // domain active; the results of the copies are not checked.
-            CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(19), CHaXDBSrv.Instance.GetTablePath(6), true, false, 0);
-            CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(18), CHaXDBSrv.Instance.GetTablePath(3), true, false, 0);
+            CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMNode), CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoANode), true, false, 0);
+            CHaXDBSrv.Instance.CopyTableIDs(CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMLink), CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoALink), true, false, 0);
             CHaBase.SysCallSrv.Hx_SetSysVar(GlobalEnum.EMSystemVarType.kSVFullNetwork, "", 0, 0d, false);
             // The refresh is started and not awaited, so this method returns before the map is
             // redrawn.
@@ -459,10 +459,10 @@ namespace Obvebex.Common.Core
                     // they are opened only when bDomain is false.
                     if (!bDomain)
                     {
-                        oCBNodeTable = CHaXDBSrv.Instance.OpenTableEx(8, -999, -999);
+                        oCBNodeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCBNode, -999, -999);
                         if (oCBNodeTable == null)
                             return false;
-                        oCBLinkTable = CHaXDBSrv.Instance.OpenTableEx(7, -999, -999);
+                        oCBLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCBLink, -999, -999);
                         if (oCBLinkTable == null)
                             return false;
                     }

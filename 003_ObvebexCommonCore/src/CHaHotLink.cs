@@ -23,11 +23,11 @@ namespace Obvebex.Common.Core
                 // Element type 5 uses table 39. Every other type uses table 50.
                 if (nElmType == 5)
                 {
-                    pTable = CHaXDBSrv.Instance.OpenTableEx(39);
+                    pTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLkHLinks);
                 }
                 else
                 {
-                    pTable = CHaXDBSrv.Instance.OpenTableEx(50);
+                    pTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNdHLinks);
                 }
                 if (pTable != null)
                 {

@@ -66,7 +66,7 @@ namespace Obvebex.Common.Core
             try
             {
                 bRet = false;
-                if (!bAssign) oTabVertex = CHaXDBSrv.Instance.OpenTableEx(109, -999, -999);
+                if (!bAssign) oTabVertex = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoVertex, -999, -999);
                 bool bOk = oTabVertex != null;
                 if (bOk) bOk = oTabVertex.BlankRecord(oRec);
                 if (bOk)
@@ -170,7 +170,7 @@ namespace Obvebex.Common.Core
             bRet = false;
             try
             {
-                oTable = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
                 bOk = oTable != null;
                 if (bOk) bOk = oTable.BlankRecord(oRec);
                 if (bOk)
@@ -227,7 +227,7 @@ namespace Obvebex.Common.Core
             int nFldSeq = -1;
             int nFldX = -1;
             int nFldY = -1;
-            oTab = CHaXDBSrv.Instance.OpenTableEx(175, -999, -999);
+            oTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPolygon, -999, -999);
             bool bRet = oTab != null;
             if (bRet) bRet = oTab.BlankRecord(oRec);
             if (bRet)
@@ -257,7 +257,7 @@ namespace Obvebex.Common.Core
             HnRecord oRec = new HnRecord();
             int nFldX = -1;
             int nFldY = -1;
-            oTable = CHaXDBSrv.Instance.OpenTableEx(145, -999, -999);
+            oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRaingage, -999, -999);
             bRet = oTable != null;
             if (bRet) bRet = oTable.SeekRecord(sID, oRec) || oTable.BlankRecord(oRec);
             if (bRet)
@@ -551,11 +551,11 @@ namespace Obvebex.Common.Core
             double rLen2 = 0;
             string sJunctionID1;
             string sJunctionID2;
-            oJunctionTable = CHaXDBSrv.Instance.OpenTableEx(35, -999, -999);
+            oJunctionTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction, -999, -999);
             if (oJunctionTable == null) return false;
             nEleFld = oJunctionTable.FindField("ELEVATION");
             if (nEleFld < 1) return false;
-            oLinkTable = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+            oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
             // The trailing space inside each quoted literal is part of the match value as written.
             sWhere = "FROM= '" + sID + " ' .or. TO= '" + sID + " '";
             nRec = oLinkTable.Query(sWhere, "ID", oRecSet, 1, true);
@@ -642,7 +642,7 @@ namespace Obvebex.Common.Core
             if (await CHaMapSelection.PopulateSelectedCBTables() == false) return;
             try
             {
-                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 bOk = oLinkTable != null;
                 if (bOk)
                 {
@@ -652,12 +652,12 @@ namespace Obvebex.Common.Core
                 }
                 if (bOk)
                 {
-                    oNodeTable = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+                    oNodeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
                     bOk = oNodeTable != null;
                 }
                 if (bOk)
                 {
-                    oCBLinkTable = CHaXDBSrv.Instance.OpenTableEx(7, -999, -999);
+                    oCBLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoCBLink, -999, -999);
                     bOk = oCBLinkTable != null;
 
                 }
@@ -826,7 +826,7 @@ namespace Obvebex.Common.Core
             try
             {
                 bRet = false;
-                oLinkTableM = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oLinkTableM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 bOk = oLinkTableM != null;
                 if (bOk) bOk = oLinkTableM.SeekRecord(sID, oRecLink);
                 if (bOk)
@@ -947,7 +947,7 @@ namespace Obvebex.Common.Core
                 CHaBase.MapSrv.AoApp.SetMouseCursor(2); // set busy mouse!!
                 Map pMap = CHaBase.MapSrv.GetAoFocusMap();
                 if (pMap == null) return ;
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 if (oTableLink == null) return;
                 // The aux table lists, for every node, each link and the node at its far end, so
                 // direct neighbours can be found by node ID.
@@ -1271,7 +1271,7 @@ namespace Obvebex.Common.Core
                 pPipeFeatureCursor = await CHaLayerSrv.TableSearch(pLinkFeatureClass);
                 pFeature = (Feature)(await CHaLayerSrv.GetFirstRow(pPipeFeatureCursor));
                 if (pFeature == null) return false;
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 if (oTableLink == null) return false;
 
                 sAuxLinkTable = CreateAuxLinkTable(oTableLink);
@@ -1281,24 +1281,24 @@ namespace Obvebex.Common.Core
                 // is the same for both.
                 if (CHaBase.AppType == GlobalEnum.ApplicationType.GarsaLor)
                 {
-                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(125, -999, -999);
+                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoConduit, -999, -999);
                     if (oTablePipe == null) return false;
-                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(126, -999, -999);
+                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoConHyd, -999, -999);
                     if (oTablePipeHyd == null) return false;
                 }
                 else
                 {
-                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(63, -999, -999);
+                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipe, -999, -999);
                     if (oTablePipe == null) return false;
-                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
                     if (oTablePipeHyd == null) return false;
                 }
 
-                oTableDMNode = CHaXDBSrv.Instance.OpenTableEx(19, -999, -999);
+                oTableDMNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMNode, -999, -999);
                 if (oTableDMNode == null) return false;
-                oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+                oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
                 if (oTableDMLink == null) return false;
-                oTableALink = CHaXDBSrv.Instance.OpenTableEx(3, -999, -999);
+                oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink, -999, -999);
                 if (oTableALink == null) return false;
                 oRecDMNode = new HnRecord();
                 oRecDMLink = new HnRecord();
@@ -1792,7 +1792,7 @@ namespace Obvebex.Common.Core
 					pFeature = (Feature)pFeatureCursor.Current;
 				});
 				oRecDMLink = new HnRecord();
-				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
 				if (oTableDMLink == null) return;
 				if (oTableDMLink.BlankRecord(oRecDMLink) == false) return;
 
@@ -2012,22 +2012,22 @@ namespace Obvebex.Common.Core
             oSplitPipe = new SplittedLink();
             if (nTotal < 1) return;
             bFullNetwork = CHaFacilityDomainSrv.Instance.IsFullNetwork();
-            oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+            oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
             bOk = (oTableNode != null);
             if (bOk)
             {
-                oTableJunction = CHaXDBSrv.Instance.OpenTableEx(35, -999, -999);
+                oTableJunction = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction, -999, -999);
                 bOk = (oTableJunction != null);
             }
             if (bOk)
             {
                 if (CHaBase.AppType == GlobalEnum.ApplicationType.GarsaLor)
                 {
-                    oTableDemand = CHaXDBSrv.Instance.OpenTableEx(136, -999, -999);
+                    oTableDemand = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJctHyd, -999, -999);
                 }
                 else
                 {
-                    oTableDemand = CHaXDBSrv.Instance.OpenTableEx(16, -999, -999);
+                    oTableDemand = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDemand, -999, -999);
                 }
                bOk = (oTableDemand != null);
 
@@ -2035,24 +2035,24 @@ namespace Obvebex.Common.Core
             // Active-element tables exist only when the domain is not the full network.
             if (bOk && !bFullNetwork)
             {
-                oTableANode = CHaXDBSrv.Instance.OpenTableEx(6, -999, -999);
+                oTableANode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode, -999, -999);
                 bOk = oTableANode != null;
             }
             if (bOk)
             {
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 bOk = (oTableLink != null);
             }
             if (CHaBase.AppType == GlobalEnum.ApplicationType.GarsaLor)
             {
                 if (bOk)
                 {
-                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(125, -999, -999);
+                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoConduit, -999, -999);
                     bOk = oTablePipe != null;
                 }
                 if (bOk)
                 {
-                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(126, -999, -999);
+                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoConHyd, -999, -999);
                     bOk = oTablePipeHyd != null;
                 }
             }
@@ -2060,24 +2060,24 @@ namespace Obvebex.Common.Core
             {
                 if (bOk)
                 {
-                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(63, -999, -999);
+                    oTablePipe = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipe, -999, -999);
                     bOk = oTablePipe != null;
                 }
                 if (bOk)
                 {
-                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+                    oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
                     bOk = oTablePipeHyd != null;
                 }
 
             }
             if (bOk && !bFullNetwork)
             {
-                oTableALink = CHaXDBSrv.Instance.OpenTableEx(3, -999, -999);
+                oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink, -999, -999);
                 bOk = oTableALink != null;
             }
             if (bOk)
             {
-                oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+                oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
                 bOk = oTableDMLink != null;
             }
             if (bOk)
@@ -2094,7 +2094,7 @@ namespace Obvebex.Common.Core
                     bOk = oTableJunction.BlankRecord(oRecJunction);
                     if (bOk)
                     {
-                        HnTableInfo oTI = CHaXDBSrv.Instance.TableInfo(35);
+                        HnTableInfo oTI = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoJunction);
                         // New junction and demand rows start from the table's default values, not
                         // from blank fields.
                         bOk = oTI.FillDefaultValues(oRecJunction);
@@ -2109,11 +2109,11 @@ namespace Obvebex.Common.Core
                         HnTableInfo oTI;
                         if (CHaBase.AppType == GlobalEnum.ApplicationType.GarsaLor)
                         {
-                            oTI = CHaXDBSrv.Instance.TableInfo(136);
+                            oTI = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoJctHyd);
                         }
                         else
                         {
-                            oTI = CHaXDBSrv.Instance.TableInfo(16);
+                            oTI = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoDemand);
                         }
                         bOk = oTI.FillDefaultValues(oRecDemand);
                     }
@@ -2343,7 +2343,7 @@ namespace Obvebex.Common.Core
             
             try
             {
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 if (oTableLink == null) return;
                 HnRecSet oRcs = new HnRecSet();
                 string sWhere = "FROM= '" + sNodeID + " ' .or. TO= '" + sNodeID + " '";

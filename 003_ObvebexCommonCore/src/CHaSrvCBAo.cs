@@ -925,13 +925,13 @@ namespace Obvebex.Common.Core
 
                     if (bCheckActive)
                     {
-                        oActNodeTable = CHaXDBSrv.Instance.OpenTableEx(6);
+                        oActNodeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode);
                         if (oActNodeTable is null)
                         {
                             return;
                         }
 
-                        oActLinkTable = CHaXDBSrv.Instance.OpenTableEx(3);
+                        oActLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink);
                         if (oActLinkTable is null)
                         {
                             return;

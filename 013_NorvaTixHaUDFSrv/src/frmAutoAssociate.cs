@@ -462,7 +462,7 @@ namespace NorvaTix.HaUDFSrv
                 return;
             }
             XDBTable oTable = null;
-            oTable = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+            oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
 
             var sPipeID = "";
             while (pFeature != null)

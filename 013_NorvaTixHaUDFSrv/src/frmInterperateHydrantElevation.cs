@@ -234,10 +234,10 @@ namespace NorvaTix.HaUDFSrv
 
 					if (bElvFldFound)
 					{
-						oLinkTable = CHaXDBSrv.Instance.OpenTableEx(40);
+						oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
 						if (oLinkTable != null)
 						{
-							oJunctionTable = CHaXDBSrv.Instance.OpenTableEx(35);
+							oJunctionTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction);
 							if (oJunctionTable != null)
 							{
 

@@ -1612,7 +1612,7 @@ namespace NorvaTix.HaUDFSrv
                     nSeqFld = oUDFRunTable.FindField("ZONE_SEQ");
 
                     //Open Selection.DBF
-                    oSelTable = CHaXDBSrv.Instance.OpenTableEx(98, -999, -999); //Open Selection.dbf
+                    oSelTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoSelSet, -999, -999); //Open Selection.dbf
                     if (oSelTable is null)
                     {
                         return;

@@ -111,7 +111,7 @@ namespace NorvaTix.HaUDFSrv
                         return;
                 }
 
-                pPipeTable = CHaXDBSrv.Instance.OpenTableEx(40);
+                pPipeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                 if (pPipeTable == null)
                     return;
                 pValveTable = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve);

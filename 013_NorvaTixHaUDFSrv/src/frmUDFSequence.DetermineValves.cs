@@ -118,7 +118,7 @@ namespace NorvaTix.HaUDFSrv
             return;
           }
         }
-        pPipeTable = CHaXDBSrv.Instance.OpenTableEx(40);
+        pPipeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
         if (pPipeTable == null)
         {
           return;

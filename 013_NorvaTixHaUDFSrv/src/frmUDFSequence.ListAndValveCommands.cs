@@ -555,7 +555,7 @@ namespace NorvaTix.HaUDFSrv
 
                 // Table 40 is read by pipe ID, with field 2 as the first node and field 3 as the
                 // second node.
-                oXDBTable = CHaXDBSrv.Instance.OpenTableEx(40);
+                oXDBTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
 
                 if (oXDBTable == null)
                 {

@@ -122,12 +122,12 @@ namespace NorvaTix.HaUDFSrv
 				oState.sID = (string)oState.pFeature[2];
 				// Both tables must open before the network is loaded, since LoadNetwork reads FROM
 				// and TO from one and LENGTH from the other.
-				oState.oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+				oState.oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
 				if (oState.oTableLink == null)
 				{
 					return false;
 				}
-				oState.oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+				oState.oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
 				if (oState.oTablePipeHyd == null)
 				{
 					return false;

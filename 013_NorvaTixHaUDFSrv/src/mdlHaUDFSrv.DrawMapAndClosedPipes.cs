@@ -445,7 +445,7 @@ namespace NorvaTix.HaUDFSrv
                 // Only check active status if it is not full network file
                 if (!bIsFullNetwork)
                 {
-                    oTableALink = CHaXDBSrv.Instance.OpenTableEx(3);
+                    oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink);
                     if (oTableALink == null)
                         return returnValue;
                 }
@@ -614,7 +614,7 @@ namespace NorvaTix.HaUDFSrv
             XDBTable oTableALink = null;
             if (!bIsFullNetwork)
             {
-                oTableALink = CHaXDBSrv.Instance.OpenTableEx(3);
+                oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink);
                 if (oTableALink == null)
                     return returnValue;
             }
@@ -697,7 +697,7 @@ namespace NorvaTix.HaUDFSrv
                     return returnValue;
                 }
 
-                oTablePI = CHaXDBSrv.Instance.OpenTableEx(40);
+                oTablePI = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                 if (oTablePI == null)
                     return false;
 
@@ -717,7 +717,7 @@ namespace NorvaTix.HaUDFSrv
                 // Only check active status if it is not full network file
                 if (!bIsFullNetwork)
                 {
-                    oTableALink = CHaXDBSrv.Instance.OpenTableEx(3);
+                    oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink);
                     if (oTableALink == null)
                         return returnValue;
                 }

@@ -640,7 +640,7 @@ namespace NorvaTix.HaUDFSrv
                     });
 
                 // node link table
-                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 if (oLinkTable == null)
                     return returnValue;
 

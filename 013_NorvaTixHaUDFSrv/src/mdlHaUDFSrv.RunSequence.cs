@@ -173,15 +173,15 @@ public partial class mdlHaUDFSrv
             if (oTableUDFHydr is null)
                 return false;
 
-            oTableLink = CHaXDBSrv.Instance.OpenTableEx(40);
+            oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
             if (oTableLink is null)
                 return false;
 
-            oTableJunction = CHaXDBSrv.Instance.OpenTableEx(35);
+            oTableJunction = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction);
             if (oTableJunction is null)
                 return false;
 
-            oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(66);
+            oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd);
             if (oTablePipeHyd is null)
                 return false;
 

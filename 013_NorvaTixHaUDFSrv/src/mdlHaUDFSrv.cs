@@ -415,7 +415,7 @@ namespace NorvaTix.HaUDFSrv
 
             XDBTable? pPipeTable = null;
 
-            pPipeTable = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+            pPipeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
             string sPipeID = "";
             while (pFeature != null)
             {

@@ -49,7 +49,7 @@ namespace NorvaTix.HaProtectSrv
             {
                 // The table is opened before the server settings are checked. Because of that,
                 // every early return below must Reset the table so it isn't left open.
-                oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(119, -999, -999);
+                oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoProtectorMsg, -999, -999);
                 if (oTable is null)
                 {
                     Obvebex.Common.Core.CMsgSrv.SysMsg(NorvaTix.HaProtectSrv.Properties.Resources.STR_FAILED_TO_CHECK_PREVIOUS_SENT, Obvebex.Common.CHaMsgInfo.MsgType.mExclaim, Obvebex.Common.CHaMsgInfo.MsgPlace.mTrace, Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal);

@@ -140,7 +140,7 @@ namespace NorvaTix.HaProtectSrv
 
 				if(bRet == true)
 				{
-					bRet = pConAffectDBRel.AddFile(Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(66), -999, -999, -999);
+					bRet = pConAffectDBRel.AddFile(Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoPipeHyd), -999, -999, -999);
 				}
 
 				if(bRet == true)
@@ -162,7 +162,7 @@ namespace NorvaTix.HaProtectSrv
 
 				if(bRet == true)
 				{
-					pFlowTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(89);
+					pFlowTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt);
 					bRet = (pFlowTable != null);
 				}
 
@@ -268,7 +268,7 @@ namespace NorvaTix.HaProtectSrv
             int nIlter = 0;
             bool blRet = false;
 
-            pNotificationTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(119);
+            pNotificationTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoProtectorMsg);
             if (pNotificationTable == null)
             {
                 return;
@@ -525,7 +525,7 @@ namespace NorvaTix.HaProtectSrv
 
 			if(oHaWinAPI.FileExists(sResTable + ".DBF")==false)
 			{
-				if(Obvebex.Common.Core.CHaXDBSrv.Instance.CreateDBFTable(Obvebex.Common.Core.CHaXDBSrv.Instance.TableInfo(8), m_sModuleDBPath, m_sSelTableName + ssTab.SelectedIndex.ToString()) == false)
+				if(Obvebex.Common.Core.CHaXDBSrv.Instance.CreateDBFTable(Obvebex.Common.Core.CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoCBNode), m_sModuleDBPath, m_sSelTableName + ssTab.SelectedIndex.ToString()) == false)
 				{
 					return;
 				}
@@ -608,7 +608,7 @@ namespace NorvaTix.HaProtectSrv
 			CMsgSrv.SysMsg(Properties.Resources.STR_CHECKING_PREVIOUS_SENT_MESSAGE, Obvebex.Common.CHaMsgInfo.MsgType.Error, Obvebex.Common.CHaMsgInfo.MsgPlace.Panel_MsgBox, Constants.vbApplicationModal, false);
 			UpdateMessageStatus();
 
-			pNotificationTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(119);
+			pNotificationTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoProtectorMsg);
 			if(pNotificationTable == null)
 			{
 				CMsgSrv.SysMsg(Properties.Resources.STR_FAILED_TO_CHECK_PREVIOUS_MESSAGE, Obvebex.Common.CHaMsgInfo.MsgType.Error, Obvebex.Common.CHaMsgInfo.MsgPlace.Panel_Notification, Constants.vbApplicationModal, false);
@@ -780,7 +780,7 @@ namespace NorvaTix.HaProtectSrv
 				// tab's selection table is used, or an empty name when it has no file.
 				if (optIsoClosablePipes0.Checked == true)
 				{
-					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(18); //'PIPE'
+					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMLink); //'PIPE'
 				}
 				else if (WinAPI.FileExists(sFacilityTable + ".dbf") == false)
 				{
@@ -794,7 +794,7 @@ namespace NorvaTix.HaProtectSrv
 				sClosedSS = m_oProtectInfo.m_sBreakClosedSS;
 				if (optBreakClosablePipes0.Checked == true)
 				{
-					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(18); //'PIPE'
+					sFacilityTable = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMLink); //'PIPE'
 					if (WinAPI.FileExists(sFacilityTable + ".dbf") == false)
 					{
 						sFacilityTable = "";

@@ -234,7 +234,7 @@ internal class frmAddOnProtectorNotification : Form
 			return;
 		}
 		// Table 119 is the notification log read here and appended to in DispatchMessage.
-		XDBTable xDBTable = CHaXDBSrv.Instance.OpenTableEx(119, -999, -999);
+		XDBTable xDBTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoProtectorMsg, -999, -999);
 		if (xDBTable == null)
 		{
 			CMsgSrv.SysMsg(Properties.Resources.STR_FAILED_TO_CHECK_PREVIOUS_MESSAGE, CHaMsgInfo.MsgType.GetInputFromOperator, CHaMsgInfo.MsgPlace.ScreenAndLogFile, MsgBoxStyle.ApplicationModal, false, true, "");
@@ -540,7 +540,7 @@ internal class frmAddOnProtectorNotification : Form
 				hnWinSock = null;
 				// The log is opened only after the connection is closed, so a log failure is
 				// reported while the message has already been sent.
-				xDBTable = CHaXDBSrv.Instance.OpenTableEx(119, -999, -999);
+				xDBTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoProtectorMsg, -999, -999);
 				if (xDBTable == null)
 				{
 					CMsgSrv.SysMsg(Properties.Resources.STR_MESSAGE_DISPATCHED_SUCCESSFULLY1, CHaMsgInfo.MsgType.GetInputFromOperator, CHaMsgInfo.MsgPlace.ScreenAndLogFile, MsgBoxStyle.ApplicationModal, false, true, "");

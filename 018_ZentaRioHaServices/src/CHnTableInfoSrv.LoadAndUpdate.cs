@@ -39,75 +39,75 @@ namespace ZentaRio.HaServices
             CHaWinAPI winApi = new CHaWinAPI();
 
             //Junction Table
-            string sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(35).m_sName, 1024, "");
+            string sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoJunction).m_sName, 1024, "");
             // A missing or empty key leaves that table's current defaults untouched. Values are
             // read with a 1024 length limit.
             if (sData.Length > 0 )
             {
-                TableInfo(35).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoJunction).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //Demand Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(16).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoDemand).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(16).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoDemand).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //Tank Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(101).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoTank).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(101).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoTank).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //TankHyd Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(102).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoTankHyd).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(102).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoTankHyd).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //Pipe Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(63).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPipe).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(63).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoPipe).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //PipeHyd Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(66).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPipeHyd).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(66).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoPipeHyd).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //Pump Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(74).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPump).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(74).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoPump).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //PumpHyd Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(75).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPumpHyd).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(75).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoPumpHyd).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //Valve Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(106).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoValve).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(106).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoValve).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             //ValveHyd Table
-            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(107).m_sName, 1024, "");
+            sData = winApi.GetIniStr(sIniFile, m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoValveHyd).m_sName, 1024, "");
             if (sData.Length > 0)
             {
-                TableInfo(107).m_DefaultRecSet.Item(1).RestoreValues(sData);
+                TableInfo(GlobalEnum.TableInfo.TableInfoValveHyd).m_DefaultRecSet.Item(1).RestoreValues(sData);
             }
 
             return true;
@@ -125,28 +125,28 @@ namespace ZentaRio.HaServices
             string sData;
             
             // DumpString output is the text RestoreValues later parses back into record 1.
-            sData = TableInfo(35).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(35).m_sName, sData, sFile);
-            sData = TableInfo(16).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(16).m_sName, sData, sFile);
-            sData = TableInfo(101).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(101).m_sName, sData, sFile);
-            sData = TableInfo(102).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(102).m_sName, sData, sFile);
-            sData = TableInfo(63).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(63).m_sName, sData, sFile);
-            sData = TableInfo(66).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(66).m_sName, sData, sFile);
-            sData = TableInfo(74).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(74).m_sName, sData, sFile);
-            sData = TableInfo(75).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(75).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoJunction).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoJunction).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoDemand).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoDemand).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoTank).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoTank).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoTankHyd).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoTankHyd).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoPipe).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPipe).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoPipeHyd).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPipeHyd).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoPump).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPump).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoPumpHyd).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoPumpHyd).m_sName, sData, sFile);
 
-            sData = TableInfo(106).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(106).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoValve).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoValve).m_sName, sData, sFile);
 
-            sData = TableInfo(107).m_DefaultRecSet.Item(1).DumpString();
-            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(107).m_sName, sData, sFile);
+            sData = TableInfo(GlobalEnum.TableInfo.TableInfoValveHyd).m_DefaultRecSet.Item(1).DumpString();
+            CHaWinAPI.WritePrivateProfileString(m_strServerIni, TableInfo(GlobalEnum.TableInfo.TableInfoValveHyd).m_sName, sData, sFile);
 
 
             return true;

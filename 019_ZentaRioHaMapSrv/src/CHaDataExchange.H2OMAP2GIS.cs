@@ -171,7 +171,7 @@ namespace ZentaRio.HaMapSrv
 				// same way as the other tables, even though the table is not read afterwards.
 				if (bOk && nDataType == 5)
 				{
-					oVertexTable = CHaXDBSrv.Instance.OpenTableEx(109);
+					oVertexTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoVertex);
 					bOk = oVertexTable != null;
 				}
 				if (bOk)

@@ -240,7 +240,7 @@ namespace ZentaRio.HaMapSrv
 			try
 			{
 				bRedrawSingleNodeFromDB = false;
-				oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+				oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 				bool flag = oTableNode != null;
 				if (flag)
 				{
@@ -274,16 +274,16 @@ namespace ZentaRio.HaMapSrv
 			try
 			{
 				bRedrawSingleLinkFromDB = false;
-				oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+				oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
 				bool flag = oTableLink != null;
 				if (flag)
 				{
-					oTableVertex = CHaXDBSrv.Instance.OpenTableEx(109, -999, -999);
+					oTableVertex = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoVertex, -999, -999);
 					flag = (oTableVertex != null);
 				}
 				if (flag)
 				{
-					oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+					oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 					flag = (oTableNode != null);
 				}
 				if (flag)
@@ -614,7 +614,7 @@ namespace ZentaRio.HaMapSrv
 				{
 					return false;
 				}
-				oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+				oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 				if (oTableNode != null)
 				{
 					nRecPos = oTableNode.FindField("X");
@@ -748,7 +748,7 @@ namespace ZentaRio.HaMapSrv
 			XDBTable oTable = null;
 			try
 			{
-				oTable = CHaXDBSrv.Instance.OpenTableEx(32, -999, -999);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate, -999, -999);
 				if (oTable == null)
 				{
 					return;

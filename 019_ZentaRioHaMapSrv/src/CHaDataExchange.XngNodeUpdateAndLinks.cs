@@ -319,12 +319,12 @@ namespace ZentaRio.HaMapSrv
 
                 // The link, vertex and node tables are opened in a chain. A table is opened only
                 // if the one before it opened. Any table that failed to open is passed on as null.
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
                 if (oTableLink != null)
-                    oTableVertex = CHaXDBSrv.Instance.OpenTableEx(109, -999, -999);
+                    oTableVertex = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoVertex, -999, -999);
 
                 if (oTableVertex != null)
-                    oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+                    oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 
                 CHaProgressBarSrv.Instance.SetProBarMsg(Properties.Resources.STR_UPDATING_LINKS);
                 // On open, pipes are added first and then updated. Add records and update, delete

@@ -447,33 +447,33 @@ namespace ZentaRio.HaMapSrv
             try
             {
                 returnValue = false;
-                oTableNode = CHaXDBSrv.Instance.OpenTableEx(51);
+                oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode);
                 // Each table opens only if all earlier ones opened; the first failure skips all
                 // work but still reaches the reset below.
                 bool flag = oTableNode != null;
                 if (flag)
                 {
-                    oTableJunction = CHaXDBSrv.Instance.OpenTableEx(35);
+                    oTableJunction = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction);
                     flag = oTableJunction != null;
                 }
                 if (flag)
                 {
-                    oTableTank = CHaXDBSrv.Instance.OpenTableEx(101);
+                    oTableTank = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoTank);
                     flag = oTableTank != null;
                 }
                 if (flag)
                 {
-                    oTableRes = CHaXDBSrv.Instance.OpenTableEx(85);
+                    oTableRes = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRes);
                     flag = oTableRes != null;
                 }
                 if (flag)
                 {
-                    oTablePump = CHaXDBSrv.Instance.OpenTableEx(74);
+                    oTablePump = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPump);
                     flag = oTablePump != null;
                 }
                 if (flag)
                 {
-                    oTableValve = CHaXDBSrv.Instance.OpenTableEx(106);
+                    oTableValve = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoValve);
                     flag = oTableValve != null;
                 }
                 if (flag)

@@ -103,7 +103,7 @@ namespace ZentaRio.HaMapSrv
             var projectFolder = CHaPrjSrv.GetPrjDBPath();
 
 
-            XDBTable oTable = CHaXDBSrv.Instance.OpenTableEx(98, -999, -999);
+            XDBTable oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoSelSet, -999, -999);
 
             if (oTable is null) { return false; }
 

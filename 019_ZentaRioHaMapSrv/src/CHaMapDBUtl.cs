@@ -112,7 +112,7 @@ namespace ZentaRio.HaMapSrv
             try
             {
                 bOK = false;
-                tbModel = CHaXDBSrv.Instance.OpenTableEx(89, -999, -999);
+                tbModel = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt, -999, -999);
                 if (tbModel == null)
                 {
                     return false;

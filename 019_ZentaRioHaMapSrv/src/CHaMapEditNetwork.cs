@@ -241,7 +241,7 @@ namespace ZentaRio.HaMapSrv
                 }
                 if (bOk && !CHaFacilityDomainSrv.Instance.IsFullNetwork())
                 {
-                    oTabANode = CHaXDBSrv.Instance.OpenTableEx(6);
+                    oTabANode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode);
                     bOk = oTabANode != null;
                 }
                 // blank records...
@@ -405,7 +405,7 @@ namespace ZentaRio.HaMapSrv
                 if (bOk) { oTabHyd = CHaXDBSrv.Instance.OpenTableEx(nTabHyd); bOk = oTabHyd != null; }
                 if (bOk && !CHaFacilityDomainSrv.Instance.IsFullNetwork())
                 {
-                    oTabALink = CHaXDBSrv.Instance.OpenTableEx(3);
+                    oTabALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink);
                     bOk = oTabALink != null;
                 }
                 // blank records...
@@ -563,13 +563,13 @@ namespace ZentaRio.HaMapSrv
                 returnValue = false;
                 if (pNewPoint == null) return returnValue;
                 if (pMap == null) return returnValue;
-                oTableLink = CHaXDBSrv.Instance.OpenTableEx(40);
+                oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                 if (oTableLink == null) return returnValue;
                 oRecSetLink = new HnRecSet();
                 sIDList = "";
                 oRecHyd = new HnRecord();
                 bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool((Obvebex.Common.GlobalEnum.EMSystemVarType)5011); // autoLen...
-                if (bAutoLen) oTableHyd = CHaXDBSrv.Instance.OpenTableEx(66);
+                if (bAutoLen) oTableHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd);
 
                 // The space before each closing quote is part of the query literal. The Query
                 // calls in MergeNodeEx use the same form.
@@ -970,7 +970,7 @@ namespace ZentaRio.HaMapSrv
                 }
                 if (bOk)
                 {
-                    oTableLink = CHaXDBSrv.Instance.OpenTableEx(40);
+                    oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                     bOk = oTableLink != null;
                 }
                 if (bOk)
@@ -1334,11 +1334,11 @@ namespace ZentaRio.HaMapSrv
                     int pipeType = CHaModelSrv.MOPIPE_ELM_TYPE;
                     pLinkFeatCls = null;
                     pLinkFeatCls = await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelSrv.Instance.GetLayerByElmType(pMap, pipeType, ""));
-                    oTableLink = CHaXDBSrv.Instance.OpenTableEx(40);
+                    oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                     bOk = oTableLink != null;
                     if (bOk)
                     {
-                        oTableDemand = CHaXDBSrv.Instance.OpenTableEx(16);
+                        oTableDemand = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDemand);
                         bOk = oTableDemand != null;
                     }
                     if (bOk)
@@ -1549,11 +1549,11 @@ namespace ZentaRio.HaMapSrv
             try
             {
                 // Open pipe and junction table.
-                oPipesTable = CHaXDBSrv.Instance.OpenTableEx(40);
+                oPipesTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
                 if (oPipesTable == null)
                     return result;
 
-                oJunctionTables = CHaXDBSrv.Instance.OpenTableEx(51);
+                oJunctionTables = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode);
                 if (oJunctionTables == null)
                     return result;
 
@@ -1709,19 +1709,19 @@ namespace ZentaRio.HaMapSrv
                 switch (nElmType)
                 {
                     case CHaModelSrv.MOJUNCTION_ELM_TYPE:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(35);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction);
                         break;
                     case 3:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(74);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPump);
                         break;
                     case 4:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(106);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoValve);
                         break;
                     case 1:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(101);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoTank);
                         break;
                     case 2:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(85);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRes);
                         break;
                 }
                 HnRecord oRecord = new HnRecord();
@@ -1758,16 +1758,16 @@ namespace ZentaRio.HaMapSrv
                 switch (nElmType)
                 {
                     case CHaModelSrv.MOJUNCTION_ELM_TYPE:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(35);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction);
                         break;
                     case 3:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(75);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPumpHyd);
                         break;
                     case 4:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(107);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoValveHyd);
                         break;
                     case 1:
-                        eltable = CHaXDBSrv.Instance.OpenTableEx(102);
+                        eltable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoTankHyd);
                         break;
                     case 2:
                         {

@@ -116,7 +116,7 @@ namespace ZentaRio.HaMapSrv
                     cmbScenario.TreeDropDown.Nodes.Clear();
                     cmbScenario.TreeDropDown.ShowRootLines = false;
                 }
-                xTable = CHaXDBSrv.Instance.OpenTableEx(91, -999, -999);
+                xTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoScenario, -999, -999);
                 bRet = (xTable != null);
 
                 if (bRet)

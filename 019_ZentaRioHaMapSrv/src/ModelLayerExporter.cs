@@ -58,7 +58,7 @@ namespace ZentaRio.HaMapSrv
         /// 将对应层数据导出到指定的csv文件中
         /// 如有一对对应关系需要额外的信息，可以在AdditionalInfo中进行定义，参见AssetLayerExporter中详细解释
         /// 如果输出与图层相关的额外的附属信息，如i3中的高程，i4中的服务编号，那么只能通过数据表进行检索这个图层的数据，所以对应的数据表就变得很重要，为此，CHaXDBSrv创建了好几个可以定制表ID的方法接口，其中，
-        /// CHaXDBSrv.Instance.OpenTableEx(100, -999, -999);中，第一个参数就是table的ID号，第二个和第三个是不使用的索引键值和索引键类型的
+        /// CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoStatus, -999, -999);中，第一个参数就是table的ID号，第二个和第三个是不使用的索引键值和索引键类型的
         /// </summary>
         /// <param name="sExportFile">导出的csv文件的全路径</param>
         /// <param name="nElmType">要素类型</param>
@@ -86,16 +86,16 @@ namespace ZentaRio.HaMapSrv
                 switch (nElmType)
                 {
                     case 1:
-                        pTable = CHaXDBSrv.Instance.OpenTableEx(102, -999, -999);
+                        pTable = CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoTankHyd, -999, -999);
                         break;
                     case 4:
-                        pTable = CHaXDBSrv.Instance.OpenTableEx(107, -999, -999);
+                        pTable = CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoValveHyd, -999, -999);
                         break;
                     case 2:
-                        pTable = CHaXDBSrv.Instance.OpenTableEx(86, -999, -999);
+                        pTable = CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoResHyd, -999, -999);
                         break;
                     case 3:
-                        pTable = CHaXDBSrv.Instance.OpenTableEx(75, -999, -999);
+                        pTable = CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoPumpHyd, -999, -999);
                         break;
                 }
 

@@ -51,7 +51,7 @@ namespace ZentaRio.HaMapSrv
                     Directory.CreateDirectory(Path.GetDirectoryName(exportFile));
                 }
 
-                string pipeInfoTable = CHaXDBSrv.Instance.GetTablePath(63) + ".DBF";
+                string pipeInfoTable = CHaXDBSrv.Instance.GetTablePath(Obvebex.Common.GlobalEnum.TableInfo.TableInfoPipe) + ".DBF";
 
                 // Backslashes are doubled so Windows paths stay valid JSON strings; assetIDField
                 // is inserted unescaped, so a quote or backslash in it breaks the message.

@@ -164,8 +164,8 @@ namespace ZentaRio.HaMapSrv
             StringBuilder sBuf = new StringBuilder(1000);
             // The leading tab gives each pattern/curve combo an empty first item, so index 0 is a
             // blank entry.
-            pList = pList + "\t" + CHaEditingSrv.GetTableComboStr(61, 9, false);
-            cList = cList + "\t" + CHaEditingSrv.GetTableComboStr(14, 9, false);
+            pList = pList + "\t" + CHaEditingSrv.GetTableComboStr(GlobalEnum.TableInfo.TableInfoPattern, 9, false);
+            cList = cList + "\t" + CHaEditingSrv.GetTableComboStr(GlobalEnum.TableInfo.TableInfoCurve, 9, false);
 
             for (r = 0; r <= 5; r++)
             {

@@ -649,7 +649,7 @@ namespace ZentaRio.HaMapSrv
                         var _with3 = CHaXDBSrv.Instance;
                         // 216 is the table-info number used for map-display IDs; the same number
                         // is passed to InsertDefault.
-                        _with3.TableInfo(216);
+                        _with3.TableInfo(GlobalEnum.TableInfo.TableInfoMapDisplay);
                         // The ID is marked as used only if the record insert succeeds; other
                         // controls are notified either way.
                         if (_with3.InsertDefault(this.m_sID, 216, sDescript, "", "") == true)

@@ -363,7 +363,7 @@ namespace ZentaRio.HaMapSrv;
 			try
 			{
 				b = false;
-				oRuleTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(120, -999, -999); //XDB_NETWORK_FORMAT
+				oRuleTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoMRRule, -999, -999); //XDB_NETWORK_FORMAT
 				if (oRuleTable == null)
 					return b;
 				if (!oRuleTable.RecTop(1)) // 1st+ rule record
@@ -460,7 +460,7 @@ namespace ZentaRio.HaMapSrv;
 
 			// store user setting
 			Obvebex.DataAccess.XDBTable oRuleTable = null;
-			oRuleTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(120, -999, -999); // XDB_NETWORK_FORMAT
+			oRuleTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoMRRule, -999, -999); // XDB_NETWORK_FORMAT
 			if (oRuleTable == null)
 				return b;
 

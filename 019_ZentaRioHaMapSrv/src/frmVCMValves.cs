@@ -791,7 +791,7 @@ namespace ZentaRio.HaMapSrv
 					if (!bIsFullNetwork)
 					{
 						// open auxlink table
-						oTableALink = CHaXDBSrv.Instance.OpenTableEx(3, -999, -999);
+						oTableALink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoALink, -999, -999);
 						if (oTableALink == null)
 						{
 							return bResult;
@@ -799,49 +799,49 @@ namespace ZentaRio.HaMapSrv
 					}
 
 					// open link table
-					oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+					oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
 					if (oTableLink == null)
 					{
 						return bResult;
 					}
 
 					// open node table
-					oTableNode = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+					oTableNode = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 					if (oTableNode == null)
 					{
 						return bResult;
 					}
 
 					// open pipe hyd
-					oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+					oTablePipeHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
 					if (oTablePipeHyd == null)
 					{
 						return bResult;
 					}
 
 					// open junction table
-					oTableJunction = CHaXDBSrv.Instance.OpenTableEx(35, -999, -999);
+					oTableJunction = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction, -999, -999);
 					if (oTableJunction == null)
 					{
 						return bResult;
 					}
 
 					// open tank table
-					oTableTank = CHaXDBSrv.Instance.OpenTableEx(102, -999, -999);
+					oTableTank = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoTankHyd, -999, -999);
 					if (oTableTank == null)
 					{
 						return bResult;
 					}
 
 					// open valve table
-					oTableValve = CHaXDBSrv.Instance.OpenTableEx(107, -999, -999);
+					oTableValve = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoValveHyd, -999, -999);
 					if (oTableValve == null)
 					{
 						return bResult;
 					}
 
 					// open pump table
-					oTablePump = CHaXDBSrv.Instance.OpenTableEx(75, -999, -999);
+					oTablePump = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPumpHyd, -999, -999);
 					if (oTablePump == null)
 					{
 						return bResult;

@@ -338,7 +338,7 @@ namespace ZentaRio.HaMapSrv
 				// Open the domain link table
 				if (bDomain)
 				{
-					oTableDM = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+					oTableDM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
 					if (oTableDM == null)
 					{
 						return;
@@ -427,7 +427,7 @@ namespace ZentaRio.HaMapSrv
 				// Open the domain link table
 				if (bDomain)
 				{
-					oTableDM = CHaXDBSrv.Instance.OpenTableEx(19, -999, -999);
+					oTableDM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMNode, -999, -999);
 					if (oTableDM == null)
 					{
 						return;
@@ -521,7 +521,7 @@ namespace ZentaRio.HaMapSrv
 				// open the domain link table
 				if (bDomain)
 				{
-					oTableDM = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+					oTableDM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
 					if (oTableDM == null)
 					{
 						return;
@@ -609,7 +609,7 @@ namespace ZentaRio.HaMapSrv
 				if (bDomain)
 				{
 						//Open the domain link table
-					oTableDM = CHaXDBSrv.Instance.OpenTableEx(19, -999, -999);
+					oTableDM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMNode, -999, -999);
 					if (oTableDM == null)
 					{
 						return;
@@ -624,7 +624,7 @@ namespace ZentaRio.HaMapSrv
 				int nToFld = 0;
 				string sFromID = "";
 				string sToID = "";
-				oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+				oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
 				nFromFld = oTableLink.FindField("FROM");
 				nToFld = oTableLink.FindField("TO");
 				// FindField results below 1 are treated as not found, so field positions here
@@ -737,7 +737,7 @@ namespace ZentaRio.HaMapSrv
 				// Open the domain link table
 				if (bDomain)
 				{
-					oTableDM = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+					oTableDM = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
 					if (oTableDM == null)
 					{
 						return;
@@ -748,20 +748,20 @@ namespace ZentaRio.HaMapSrv
 					}
 				}
 
-				oTableLink = CHaXDBSrv.Instance.OpenTableEx(40, -999, -999);
+				oTableLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
 				if (oTableLink != null)
 				{
 					int nFirNodeFld = oTableLink.FindField("FROM");
 					int nSecNodeFld = oTableLink.FindField("TO");
 					if ((nFirNodeFld >= 1) && (nSecNodeFld >= 1))
 					{
-						oTableLen = CHaXDBSrv.Instance.OpenTableEx(66, -999, -999);
+						oTableLen = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd, -999, -999);
 						if (oTableLen != null)
 						{
 							int nLenFld = oTableLen.FindField("LENGTH");
 							if (nLenFld >= 1)
 							{
-								oTableNodes = CHaXDBSrv.Instance.OpenTableEx(51, -999, -999);
+								oTableNodes = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode, -999, -999);
 								if (oTableNodes != null)
 								{
 									int nNodeXFld = oTableNodes.FindField("X");
@@ -908,7 +908,7 @@ namespace ZentaRio.HaMapSrv
 			XDBTable oTable = null;
 			try
 			{
-				oTable = CHaXDBSrv.Instance.OpenTableEx(121, -999, -999);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoMRWarn, -999, -999);
 				if (oTable == null)
 				{
 					return;
@@ -957,7 +957,7 @@ namespace ZentaRio.HaMapSrv
 					return;
 				}
 					
-				oTable = CHaXDBSrv.Instance.OpenTableEx(121, -999, -999);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoMRWarn, -999, -999);
 				if (oTable == null)
 				{
 					return;

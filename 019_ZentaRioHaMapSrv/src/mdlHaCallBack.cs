@@ -695,13 +695,13 @@ namespace ZentaRio.HaMapSrv
 							// index 8) and link table (path index 7) respectively; this case
 							// always returns false.
 							await CHaMapSelection.CBTable2Selection(true,
-								CHaXDBSrv.Instance.GetTablePath(8),false);
+								CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoCBNode),false);
 						}
 
 						if (nCmdData2 == 1)
 						{
 							await CHaMapSelection.CBTable2Selection(false,
-								CHaXDBSrv.Instance.GetTablePath(7),false);
+								CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoCBLink),false);
 						}
 						break;
 					}

@@ -24,8 +24,8 @@ public partial class frmAddOnAllocate
 {
     private bool InitData()
     {
-        m_oTable[0] = CHaXDBSrv.Instance.OpenTableEx(44);
-        m_oTable[1] = CHaXDBSrv.Instance.OpenTableEx(122);
+        m_oTable[0] = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLUCoeff);
+        m_oTable[1] = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLUCoeff2);
         // Init fails only when both tables are missing. SaveData writes rows only when both are
         // open.
         if (m_oTable[0] == null && m_oTable[1] == null)
@@ -156,7 +156,7 @@ public partial class frmAddOnAllocate
                     // A leading empty entry makes index 0 mean no pattern. ReadUsageData and
                     // EditPatternCurve rely on that slot.
                     sItem = sItem + "\t" +
-                            CHaEditingSrv.GetTableComboStr(61);
+                            CHaEditingSrv.GetTableComboStr(GlobalEnum.TableInfo.TableInfoPattern);
                     FarPoint.Win.Spread.CellType.ComboBoxCellType oComboType2 = new FarPoint.Win.Spread.CellType.ComboBoxCellType();
                     oComboType2.Items = sItem.Split('\t');
                     oComboType2.EditorValue = FarPoint.Win.Spread.CellType.EditorValue.String;
@@ -388,7 +388,7 @@ public partial class frmAddOnAllocate
 
         try
         {
-            rTable = CHaXDBSrv.Instance.OpenTableEx(71);
+            rTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPolyReg);
             bool bTemp = (rTable is not null);
             if (bTemp)
             {
@@ -1763,7 +1763,7 @@ partial class frmAddOnAllocate
 
         // The pattern list is rebuilt after the dialog, whatever its result, since patterns may
         // have been added or renamed. The leading empty entry keeps index 0 as no pattern.
-        string types = "\t" + CHaEditingSrv.GetTableComboStr(61);
+        string types = "\t" + CHaEditingSrv.GetTableComboStr(GlobalEnum.TableInfo.TableInfoPattern);
         FarPoint.Win.Spread.FpSpread oSpread0 = this.spd[1];
         FarPoint.Win.Spread.CellType.ComboBoxCellType oComboType =
             new FarPoint.Win.Spread.CellType.ComboBoxCellType();

@@ -21,7 +21,7 @@ namespace NorvaTix.HaAllocSrv
 		{
 			// Init fails and the dialog is not used when the table cannot be opened; every later
 			// step assumes m_oTable is set.
-			m_oTable = CHaXDBSrv.Instance.OpenTableEx(71, -999, -999);
+			m_oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPolyReg, -999, -999);
 			return m_oTable is not null;
 		}
 

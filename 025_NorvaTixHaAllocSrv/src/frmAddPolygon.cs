@@ -75,7 +75,7 @@ namespace NorvaTix.HaAllocSrv
 			try
 			{
 				cmbUsage.Items.Clear();
-				oTable = CHaXDBSrv.Instance.OpenTableEx(44, -999, -999);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLUCoeff, -999, -999);
 				if (oTable is not null && oTable.RecTop())
 				{
 					do

@@ -68,7 +68,7 @@ namespace NorvaTix.HaAllocSrv
             try
             {
                 cmbActivePolyLyr.Items.Clear();
-                oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(71, -999, -999);
+                oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoPolyReg, -999, -999);
                 if (oTable is not null && oTable.RecTop())
                 {
                     do

@@ -91,8 +91,8 @@ namespace NorvaTix.HaAllocSrv
 		public static bool UpgradeDB()
 		{
 			CHaWinAPI oApi = new CHaWinAPI();
-			HnTableInfo oTableInfo = CHaXDBSrv.Instance.TableInfo(71);
-			HnTableInfo oTableInfo2 = CHaXDBSrv.Instance.TableInfo(44);
+			HnTableInfo oTableInfo = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoPolyReg);
+			HnTableInfo oTableInfo2 = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoLUCoeff);
 			string sFolder = CHaPrjSrv.GetPrjDBPath();
 			// Each table is created only when its .dbf file is missing. The result is true only
 			// when both files exist after the creation attempts.
@@ -345,7 +345,7 @@ namespace NorvaTix.HaAllocSrv
 						// Junction IDs from the polygon field are copied with duplicates removed
 						// and zero values kept. The domain is refreshed only when the copy
 						// succeeds.
-						if (await Obvebex.Common.Core.CHaMapSelection.FCursor2CBTable(pFeatCur, CHaXDBSrv.Instance.GetTablePath(19), bResetFile: false, bFillType: true, 1, nListFldIndex))
+						if (await Obvebex.Common.Core.CHaMapSelection.FCursor2CBTable(pFeatCur, CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDMNode), bResetFile: false, bFillType: true, 1, nListFldIndex))
 						{
 							await Obvebex.Common.Core.CHaFacilityDomainSrv.Instance.RefreshDomain(bRefreshMap: true);
 						}
@@ -730,7 +730,7 @@ namespace NorvaTix.HaAllocSrv
 			// active set falls to the folder path, for example <project DB>\Demand\Base\DEMAND.
 			if (sDemandSet == "*Active Demand Set*" || sDemandSet == "" || sDemandSet == sCurrDS.ToUpper())
 			{
-				tablePath = CHaXDBSrv.Instance.GetTablePath(16);
+				tablePath = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoDemand);
 			}
 			else
 			{
@@ -846,7 +846,7 @@ namespace NorvaTix.HaAllocSrv
 			HnRecord oRec = new HnRecord();
 			try
 			{
-				oTable = CHaXDBSrv.Instance.OpenTableEx(71);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPolyReg);
 				if (oTable != null && FindRegPolyLyrEx(oTable, sPolyFile) && oTable.FetchRecord(oRec))
 				{
 					// Column 3 of the registration record holds the junction field name and column
@@ -869,7 +869,7 @@ namespace NorvaTix.HaAllocSrv
 			HnRecord oRec = new HnRecord();
 			try
 			{
-				oTable = CHaXDBSrv.Instance.OpenTableEx(71);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPolyReg);
 				if (oTable != null && FindRegPolyLyrEx(oTable, sPolyFile) && oTable.FetchRecord(oRec))
 				{
 					m_sField = CHaStrHandle.StrTrim(oRec.Item(4).Value);

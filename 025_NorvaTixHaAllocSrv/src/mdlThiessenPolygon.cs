@@ -390,7 +390,7 @@ namespace NorvaTix.HaAllocSrv
             {
                 if (bDomain)
                 {
-                    oDMNodeTable = CHaXDBSrv.Instance.OpenTableEx(19);
+                    oDMNodeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMNode);
                     if (oDMNodeTable is null)
                     {
                         return false;
@@ -401,7 +401,7 @@ namespace NorvaTix.HaAllocSrv
                 // it stays null, every junction passes the network check.
                 if (!CHaFacilityDomainSrv.Instance.IsFullNetwork())
                 {
-                    oANodeTable = CHaXDBSrv.Instance.OpenTableEx(6);
+                    oANodeTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode);
                     if (oANodeTable is null)
                     {
                         return false;

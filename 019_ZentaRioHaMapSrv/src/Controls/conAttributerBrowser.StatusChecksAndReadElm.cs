@@ -75,11 +75,11 @@ namespace ZentaRio.HaMapSrv.Controls
                 global::Obvebex.DataAccess.XDBTable oTable = null;
                 if (nType == 5) /* Pipe */
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(118, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoLkStatus, -999, -999);
                 }
                 else
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(117, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoNdStatus, -999, -999);
                 }
                 if (oTable.RecSeek(sID, 1))
                 {
@@ -114,11 +114,11 @@ namespace ZentaRio.HaMapSrv.Controls
                 global::Obvebex.DataAccess.XDBTable oTable = null;
                 if (nType == 5) /* Pipe */
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(118, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoLkStatus, -999, -999);
                 }
                 else
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(117, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoNdStatus, -999, -999);
                 }
 
                 if (oTable.RecSeek(sID, 1))
@@ -169,11 +169,11 @@ namespace ZentaRio.HaMapSrv.Controls
                 global::Obvebex.DataAccess.XDBTable oTable = null;
                 if (nType == 5)
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(115, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoLkCtrl, -999, -999);
                 }
                 else
                 {
-                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(116, -999, -999);
+                    oTable = global::Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoNdCtrl, -999, -999);
                 }
 
                 if (oTable.RecSeek(sID, 1))

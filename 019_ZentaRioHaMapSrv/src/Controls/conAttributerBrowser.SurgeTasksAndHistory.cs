@@ -370,33 +370,33 @@ namespace ZentaRio.HaMapSrv.Controls
 				{
 					if (flag)
 					{
-						rsIn_Jc = CHaXDBSrv.Instance.OpenTableEx(35, -999, -999);
+						rsIn_Jc = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoJunction, -999, -999);
 						flag = rsIn_Jc != null;
 					}
 					if (flag)
 					{
-						rsIn_Tk = CHaXDBSrv.Instance.OpenTableEx(101, -999, -999);
+						rsIn_Tk = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoTank, -999, -999);
 						flag = rsIn_Tk != null;
 					}
 					if (flag)
 					{
-						rsIn_Rs = CHaXDBSrv.Instance.OpenTableEx(85, -999, -999);
+						rsIn_Rs = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRes, -999, -999);
 						flag = rsIn_Rs != null;
 					}
 					if (flag)
 					{
-						rsIn_Pp = CHaXDBSrv.Instance.OpenTableEx(74, -999, -999);
+						rsIn_Pp = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPump, -999, -999);
 						flag = rsIn_Pp != null;
 					}
 					if (flag)
 					{
-						rsIn_Vl = CHaXDBSrv.Instance.OpenTableEx(106, -999, -999);
+						rsIn_Vl = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoValve, -999, -999);
 						flag = rsIn_Vl != null;
 					}
 				}
 				else if (flag)
 				{
-					rsIn_Pi = CHaXDBSrv.Instance.OpenTableEx(63, -999, -999);
+					rsIn_Pi = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipe, -999, -999);
 					flag = rsIn_Pi != null;
 				}
 				string sID = "";

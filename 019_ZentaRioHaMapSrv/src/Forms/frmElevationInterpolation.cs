@@ -421,7 +421,7 @@ namespace ZentaRio.HaMapSrv.Forms
 
                 if (bDomain)
                 {
-                    pDomainTable = CHaXDBSrv.Instance.OpenTableEx(19, -999, -999);
+                    pDomainTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMNode, -999, -999);
                     if (pDomainTable is null)
                     {
                         return false;
@@ -559,7 +559,7 @@ namespace ZentaRio.HaMapSrv.Forms
 
                 if (bDomain)
                 {
-                    pDomainTable = CHaXDBSrv.Instance.OpenTableEx(18, -999, -999);
+                    pDomainTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink, -999, -999);
                     if (pDomainTable is null)
                     {
                         return false;

@@ -149,7 +149,7 @@ namespace ZentaRio.HaMapSrv.Forms
 			try
 			{
 				lstCluster.Items.Clear();
-				xDBTable = CHaXDBSrv.Instance.OpenTableEx(32, -999, -999);
+				xDBTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate, -999, -999);
 				if (xDBTable == null)
 				{
 					return false;
@@ -321,7 +321,7 @@ namespace ZentaRio.HaMapSrv.Forms
 			{
 				HnRecord oRec = new HnRecord();
 				CHaStrHandle oStr = new CHaStrHandle();
-				oTable = CHaXDBSrv.Instance.OpenTableEx(32, -999, -999);
+				oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate, -999, -999);
 				// Only the first record actually exchanged is passed true, and every later one
 				// gets false.
 				bool boClearFirst = true;

@@ -208,7 +208,7 @@ public class frmGISGateDifference : Form
 		}
 		Obvebex.DataAccess.HnRecord oRec = new Obvebex.DataAccess.HnRecord();
 		Obvebex.HaTools.CHaStrHandle oStr = new Obvebex.HaTools.CHaStrHandle();
-		Obvebex.DataAccess.XDBTable oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(32, -999, -999);
+		Obvebex.DataAccess.XDBTable oTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoGISGate, -999, -999);
 		for (int i = 0; i < ssTab.TabCount; i++)
 		{
 			ssTab.TabPages[i].Tag = false;

@@ -500,7 +500,7 @@ namespace ZentaRio.HaMapSrv.Forms
 				// Getting link field map table
 				//-----------------------------------------------
 				Obvebex.DataAccess.HnRecSet oRecSet = new Obvebex.DataAccess.HnRecSet();
-				m_pTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(33, -999, -999);
+				m_pTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoGISFdata, -999, -999);
 				if(m_pTable == null)
                 {
 					return false;
@@ -733,7 +733,7 @@ namespace ZentaRio.HaMapSrv.Forms
 				// Getting garsalor mapping data command table
 				//-----------------------------------------------
 				Obvebex.DataAccess.HnRecSet oRecSet = new Obvebex.DataAccess.HnRecSet();
-				m_pTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(33, -999, -999);
+				m_pTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoGISFdata, -999, -999);
 				if(m_pTable == null)
                 {
 					return false;

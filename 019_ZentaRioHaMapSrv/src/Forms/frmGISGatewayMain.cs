@@ -306,7 +306,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 functionReturnValue = false;
                 this.lstView.Items.Clear();
                 Obvebex.DataAccess.HnRecSet oRset = new Obvebex.DataAccess.HnRecSet();
-                oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                 if (oTable == null)
                     return functionReturnValue;
                 // The record set is 1-based, so the loop runs from 1 to the count. Rows whose
@@ -368,7 +368,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 Obvebex.DataAccess.HnField oField = new Obvebex.DataAccess.HnField();
                 if (oRecordCount > 0)
                 {
-                    oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                    oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                     if (oTable == null)
                         return functionReturnValue;
                     for (int oCounter = 0; oCounter <= oRecordCount - 1; oCounter++)
@@ -424,10 +424,10 @@ namespace ZentaRio.HaMapSrv.Forms
                 // Defaults are filled first, then ID, description and sequence overwrite them. The
                 // sequence is one past the current item count, and SaveData renumbers it later.
                 HnRecord oRec = new HnRecord();
-                oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                 if (oTable != null && oTable.BlankRecord(oRec))
                 {
-                    HnTableInfo tableInfo = CHaXDBSrv.Instance.TableInfo(32);
+                    HnTableInfo tableInfo = CHaXDBSrv.Instance.TableInfo(GlobalEnum.TableInfo.TableInfoGISGate);
                     if (tableInfo != null)
                         tableInfo.FillDefaultValues(oRec);
                     oRec.Item(1).Value = sID;
@@ -641,7 +641,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     return;
                 Obvebex.DataAccess.HnRecord oRec = new Obvebex.DataAccess.HnRecord();
                 m_bBeingEdit = true;
-                oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                 if (oTable != null && oTable.SeekRecord(sID, oRec))
                 {
                     frmGISGatewayAddFile frm = new frmGISGatewayAddFile();
@@ -783,7 +783,7 @@ namespace ZentaRio.HaMapSrv.Forms
                 else
                     return;
                 Obvebex.DataAccess.HnRecord oRec = new Obvebex.DataAccess.HnRecord();
-                oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                 if (oTable != null && oTable.SeekRecord(sID, oRec))
                 {
                     oRec.Item(1).Value = sNID;
@@ -852,7 +852,7 @@ namespace ZentaRio.HaMapSrv.Forms
                     return;
                 Obvebex.DataAccess.HnRecord oRec = new Obvebex.DataAccess.HnRecord();
                 string sDetail = "";
-                oTable = CHaXDBSrv.Instance.OpenTableEx(32);
+                oTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoGISGate);
                 if (oTable != null && oTable.SeekRecord(sID, oRec))
                 {
                     sDetail = "Data Source: " + CHaStrHandle.StrTrim(oRec.Item(4).Value);

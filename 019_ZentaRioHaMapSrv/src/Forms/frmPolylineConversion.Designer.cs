@@ -162,7 +162,7 @@ public class frmPolylineConversion : Form
 				}
 				nHydTableInfo = cHaElmProperty.HydTableInfo;
 				nInfoTableInfo = cHaElmProperty.InfoTableInfo;
-				oNodeGeoTab = CHaXDBSrv.Instance.OpenTableEx(51);
+				oNodeGeoTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode);
 				bOk = oNodeGeoTab != null;
 				if (bOk)
 				{
@@ -204,7 +204,7 @@ public class frmPolylineConversion : Form
 				}
 				if (bOk)
 				{
-					oNodeActTab = CHaXDBSrv.Instance.OpenTableEx(6);
+					oNodeActTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode);
 					bOk = oNodeActTab != null;
 					if (bOk)
 					{
@@ -220,7 +220,7 @@ public class frmPolylineConversion : Form
 			}
 			if (bOk)
 			{
-				oLinkGeoTab = CHaXDBSrv.Instance.OpenTableEx(40);
+				oLinkGeoTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
 				bOk = oLinkGeoTab != null;
 			}
 			if (bOk)
@@ -236,7 +236,7 @@ public class frmPolylineConversion : Form
 			bool bDomain = chkApplyDomain.CheckState == CheckState.Checked && chkApplyDomain.Enabled;
 			if (bDomain)
 			{
-				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(18);
+				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink);
 				if (oTableDMLink == null)
 				{
 					return;
@@ -626,7 +626,7 @@ public class frmPolylineConversion : Form
 				int nType = cmbNode.SelectedIndex;
 				nInfoTableInfo = CHaXDBSrv.Instance.GetJoinTableInfo(0, nType);
 				nHydTableInfo = CHaXDBSrv.Instance.GetJoinTableInfo(1, nType);
-				oNodeGeoTab = CHaXDBSrv.Instance.OpenTableEx(51);
+				oNodeGeoTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoNode);
 				bOk = oNodeGeoTab != null;
 				if (bOk)
 				{
@@ -668,7 +668,7 @@ public class frmPolylineConversion : Form
 				}
 				if (bOk)
 				{
-					oNodeActTab = CHaXDBSrv.Instance.OpenTableEx(6);
+					oNodeActTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoANode);
 					bOk = oNodeActTab != null;
 					if (bOk)
 					{
@@ -684,7 +684,7 @@ public class frmPolylineConversion : Form
 			}
 			if (bOk)
 			{
-				oLinkGeoTab = CHaXDBSrv.Instance.OpenTableEx(40);
+				oLinkGeoTab = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink);
 				bOk = oLinkGeoTab != null;
 			}
 			if (bOk)
@@ -700,7 +700,7 @@ public class frmPolylineConversion : Form
 			bDomain = chkApplyDomain.CheckState == CheckState.Checked && chkApplyDomain.Enabled;
 			if (bDomain)
 			{
-				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(18);
+				oTableDMLink = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoDMLink);
 				if (oTableDMLink == null)
 				{
 					return;

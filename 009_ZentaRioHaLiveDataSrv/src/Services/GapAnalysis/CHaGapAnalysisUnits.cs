@@ -255,7 +255,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.GapAnalysis
             {
                 bRet = false;
 
-                hXDBTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(89, -999, -999);
+                hXDBTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt, -999, -999);
                 string fullName = "";
                 fullName = Common.HxDll.GetSysStr(8012);
                 Obvebex.DataAccess.HnRecord rec = new Obvebex.DataAccess.HnRecord();

@@ -420,7 +420,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
         private async Task InitializePipeCriticalityLookupItems()
         {
             IList<ArcGIS.Core.Data.FieldType> supportFieldTypeList = new List<ArcGIS.Core.Data.FieldType> { ArcGIS.Core.Data.FieldType.String };
-            string sFile = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(63) + ".DBF";
+            string sFile = Obvebex.Common.Core.CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoPipe) + ".DBF";
             IList<IDField> tableFieldNames = await GetTableFields(sFile, supportFieldTypeList, true);
             var idField = tableFieldNames.FirstOrDefault(f => f.Name.ToUpper().Equals("ID".ToUpper()));
             if (idField != null)

@@ -165,7 +165,7 @@ namespace ZentaRio.HaMapSrv.Forms.Info360
                 {
                     // Control valves read their state field from a separate dBASE table, not from
                     // the asset layer.
-                    var clVlvTableFile = CHaXDBSrv.Instance.GetTablePath(106) + ".DBF";
+                    var clVlvTableFile = CHaXDBSrv.Instance.GetTablePath(GlobalEnum.TableInfo.TableInfoValve) + ".DBF";
 
                     cbxStateField.DataSource = await GetTableFields(clVlvTableFile, stringTypes1, true);
                 }
