@@ -245,11 +245,11 @@ namespace Obvebex.Common.Core
                         // Get Project's Database path
                         if (CHaBase.AppType == ApplicationType.InfoSewer) // QGIS
                         {
-                            vTmp = CHaBase.SysCallSrv.GetSysStr(2110);
+                            vTmp = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarTypeInfoSewer.kSVProjectDBFolder);
                         }
                         else // non-QGIS
                         {
-                            vTmp = CHaBase.SysCallSrv.GetSysStr(8005);
+                            vTmp = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVProjectDBFolder);
                         }
 
                         // The system string may come back as null or with padding.
@@ -263,11 +263,11 @@ namespace Obvebex.Common.Core
                         //VC Update the project's ID
                         if (CHaBase.AppType == ApplicationType.InfoSewer) // QGIS
                         {
-                            m_nID = CHaBase.SysCallSrv.Hx_GetSysLong(2105);
+                            m_nID = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarTypeInfoSewer.kSVProjectID);
                         }
                         else // non-QGIS
                         {
-                            m_nID = CHaBase.SysCallSrv.Hx_GetSysLong(8000);
+                            m_nID = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVProjectID);
                         }
 
                     }
@@ -299,11 +299,11 @@ namespace Obvebex.Common.Core
                     // Get Project's Database path
                     if (CHaBase.AppType == ApplicationType.InfoSewer) // QGIS
                     {
-                        vTmp = CHaBase.SysCallSrv.GetSysStr(2110);
+                        vTmp = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarTypeInfoSewer.kSVProjectDBFolder);
                     }
                     else // non-QGIS
                     {
-                        vTmp = CHaBase.SysCallSrv.GetSysStr(8005);
+                        vTmp = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVProjectDBFolder);
                     }
 
                     m_sDBPath = CHaStrHandle.StrTrim(Convert.ToString(vTmp));
@@ -314,11 +314,11 @@ namespace Obvebex.Common.Core
                     // Update the project's ID
                     if (CHaBase.AppType == ApplicationType.InfoSewer) // QGIS
                     {
-                        m_nID = CHaBase.SysCallSrv.Hx_GetSysLong(2105);
+                        m_nID = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarTypeInfoSewer.kSVProjectID);
                     }
                     else // non-QGIS
                     {
-                        m_nID = CHaBase.SysCallSrv.Hx_GetSysLong(8000);
+                        m_nID = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVProjectID);
                     }
 
                 }

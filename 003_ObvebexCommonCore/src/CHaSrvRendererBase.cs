@@ -1361,7 +1361,7 @@ namespace Obvebex.Common.Core
                     }
 
                     // Number of decimal places passed to FormatNumber in the label expression.
-                    int nFloat = SysCallSrv.Hx_GetSysLong(6002); //Number of floating point digits
+                    int nFloat = SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace); //Number of floating point digits
                     string strSurfix = "";
                     string strPrefix = "";
                     StringBuilder sbSurfixPrefix = new StringBuilder(1000);
