@@ -85,7 +85,7 @@ namespace ZentaRio.HaMapSrv
             int val_Next = 0;
 
             // System flag 5004 holds whether ID suggestion is switched on.
-            bValue = HxDll.Hx_GetSysBool(5004);
+            bValue = HxDll.Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVSuggestID);
             chkIdSuggestion.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
 
             // Enter and Tab move down a row and Shift+Tab moves up, so data entry runs down a

@@ -34,35 +34,35 @@ namespace ZentaRio.HaMapSrv
             bool bAutoLength = chkAutoLength.CheckState == System.Windows.Forms.CheckState.Checked;
             // Each check box is written to its own Hx system variable on every save. A changed
             // check box raises no redraw flag.
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5011, "", 0, 0.0, bAutoLength));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength, "", 0, 0.0, bAutoLength));
             bool bAutoSave = chkAutoSaving.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5012, "", 0, 0.0, bAutoSave));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoRecSave, "", 0, 0.0, bAutoSave));
             bool bAutoPack = chkAutoPack.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5013, "", 0, 0.0, bAutoPack));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoPack, "", 0, 0.0, bAutoPack));
             bool bCfmDel = chkDeleteConfirm.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5006, "", 0, 0.0, bCfmDel));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVConfirmDelete, "", 0, 0.0, bCfmDel));
             bool bAutoSet = chkAutoDemandSet.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5009, "", 0, 0.0, bAutoSet));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoDemandReset, "", 0, 0.0, bAutoSet));
             bool bAutoInc = chkAutoLinkNodeInclude.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5010, "", 0, 0.0, bAutoInc));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkNodeInclude, "", 0, 0.0, bAutoInc));
             bool bAutoUpdate = chkAutoRelateUpdate.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5014, "", 0, 0.0, bAutoUpdate));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoRelateUpdate, "", 0, 0.0, bAutoUpdate));
             bool bAutoOpen = chkAutoOuputOpen.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5015, "", 0, 0.0, bAutoOpen));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoOutputOpen, "", 0, 0.0, bAutoOpen));
             bool bAutoRecall = chkAutoOutputRemenber.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5016, "", 0, 0.0, bAutoRecall));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoOutputRemember, "", 0, 0.0, bAutoRecall));
             bool bSaveAs = chkSaveAsOutput.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5007, "", 0, 0.0, bSaveAs));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVSaveAsOutput, "", 0, 0.0, bSaveAs));
             bool bAutoLinkDel = chkAutoLinkDelete.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5017, "", 0, 0.0, bAutoLinkDel));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkDeletion, "", 0, 0.0, bAutoLinkDel));
             bool bVirtualDB = chkVirtualDB.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5001, "", 0, 0.0, bVirtualDB));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVUseVirtualDB, "", 0, 0.0, bVirtualDB));
             bool bNoOverWrite = chkSingleOutput.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5008, "", 0, 0.0, bNoOverWrite));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVOpenSingleReport, "", 0, 0.0, bNoOverWrite));
             bool bExportSimulationSummary = chkExportSimulation.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5020, "", 0, 0.0, bExportSimulationSummary));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVExportRunResults, "", 0, 0.0, bExportSimulationSummary));
             bool bOptimizeSpeed = chkOptimizeSpeed.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5021, "", 0, 0.0, bOptimizeSpeed));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVOptimizeRun, "", 0, 0.0, bOptimizeSpeed));
 
 
             // Inverted on purpose: the stored "No Duplicate Output Report" is true when the
@@ -90,8 +90,8 @@ namespace ZentaRio.HaMapSrv
             ZentaRio.Common.HxDll.Hx_DataBagSaveLong(0, "General", "Display Description", nDisplayDescription);
             // The text boxes are parsed with Str2Dbl/Str2Lng. Only decimal places and select
             // tolerance are checked by InputValified.
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(7006, "", 0, pStrHand.Str2Dbl(txtLengthScale.Text), true));
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(3006, txtTextEditor.Text, 0, 0.0, true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVLengthScale, "", 0, pStrHand.Str2Dbl(txtLengthScale.Text), true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppTextEditor, txtTextEditor.Text, 0, 0.0, true));
             // Set unconditionally here, so every save takes the ResetDisplay path in cmdOK_Click.
             // The later conditional sets of this flag do not change that outcome.
             m_bResetDisplay = true;
@@ -101,12 +101,12 @@ namespace ZentaRio.HaMapSrv
             nSurgeDisplay = chkDispSurgeScen.Checked ? nSurgeDisplay | 64 : nSurgeDisplay & ~64;
             ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(6004, "", nSurgeDisplay, 0.0, true));
 
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(7007, "", 0, pStrHand.Str2Dbl(txtNodeZoomFactor.Text), true));
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(7008, "", 0, pStrHand.Str2Dbl(txtLinkZoomFactor.Text), true));
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(6002, "", pStrHand.Str2Lng(txtDecimalPlace.Text), 0.0, true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVNodeZoomInScale, "", 0, pStrHand.Str2Dbl(txtNodeZoomFactor.Text), true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVLinkZoomInScale, "", 0, pStrHand.Str2Dbl(txtLinkZoomFactor.Text), true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace, "", pStrHand.Str2Lng(txtDecimalPlace.Text), 0.0, true));
 
 
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(7010, "", 0, pStrHand.Str2Dbl(txtMinSearchDist.Text), true));
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVMinSearchDist, "", 0, pStrHand.Str2Dbl(txtMinSearchDist.Text), true));
             // Colours are compared as OLE colour values. The flag is raised only when the value
             // actually differs.
             if (m_oRenderer.m_nDomainColor != ColorTranslator.ToOle(picDomainColor.BackColor))
@@ -256,7 +256,7 @@ namespace ZentaRio.HaMapSrv
             ZentaRio.Common.HxDll.Hx_DataBagSaveString(1, "Network Trace", "Visited Facility SS", pStrHand.GetFirstToken(cboTraceVisited.Text, ","));
 
             bool bIdSuggestion = chkIdSuggestion.CheckState == System.Windows.Forms.CheckState.Checked;
-            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar(5004,
+            ZentaRio.Common.HxDll.IsHxfBool(ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVSuggestID,
                 "", 0, 0.0, bIdSuggestion));
 
 

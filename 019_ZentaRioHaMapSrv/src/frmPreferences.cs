@@ -350,35 +350,35 @@ namespace ZentaRio.HaMapSrv
 			chkBatchImport.CheckState = oWinIni.GetIniBoolean(IniFilePath, "Setting", "Batch Import", 25, false) ? CheckState.Checked : CheckState.Unchecked;
 			chkBatchExport.CheckState = oWinIni.GetIniBoolean(IniFilePath, "Setting", "Batch Export", 25, false) ? CheckState.Checked : CheckState.Unchecked;
 
-			bValue = Hx_GetSysBool(5011);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength);
 			chkAutoLength.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5012);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoRecSave);
 			chkAutoSaving.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5013);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoPack);
 			chkAutoPack.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5006);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVConfirmDelete);
 			chkDeleteConfirm.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5009);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoDemandReset);
 			chkAutoDemandSet.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5010);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkNodeInclude);
 			chkAutoLinkNodeInclude.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5014);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoRelateUpdate);
 			chkAutoRelateUpdate.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5015);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoOutputOpen);
 			chkAutoOuputOpen.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5016);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoOutputRemember);
 			chkAutoOutputRemenber.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5007);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVSaveAsOutput);
 			chkSaveAsOutput.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5017);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkDeletion);
 			chkAutoLinkDelete.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5001);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVUseVirtualDB);
 			chkVirtualDB.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5008);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVOpenSingleReport);
 			chkSingleOutput.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5020);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVExportRunResults);
 			chkExportSimulation.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
-			bValue = Hx_GetSysBool(5021);
+			bValue = Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVOptimizeRun);
 			chkOptimizeSpeed.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
 
 			// The check is inverted. The stored key is "No Duplicate Output Report", so a stored
@@ -395,20 +395,20 @@ namespace ZentaRio.HaMapSrv
 			chkDisplayDescription.CheckState = Hx_DataBagGetLong(0, "General", "Display Description", 0) == 1 ? CheckState.Checked : CheckState.Unchecked;
 
 
-			txtLengthScale.Text = Hx_GetSysDouble(7006).ToString();
-			txtTextEditor.Text = GetSysStr(3006);
+			txtLengthScale.Text = Hx_GetSysDouble((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVLengthScale).ToString();
+			txtTextEditor.Text = GetSysStr((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppTextEditor);
 
 			int nStatus = Hx_GetSysLong(6004);
 			// Only bit 0x40 of the status word drives this box. For example, 0x41 gives checked
 			// and 0x01 gives unchecked; all other bits are ignored here.
 			chkDispSurgeScen.CheckState = ((0x40 & nStatus) != 0) ? CheckState.Checked : CheckState.Unchecked;
 
-			txtNodeZoomFactor.Text = Hx_GetSysDouble(7007).ToString();
-			txtLinkZoomFactor.Text = Hx_GetSysDouble(7008).ToString();
+			txtNodeZoomFactor.Text = Hx_GetSysDouble((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVNodeZoomInScale).ToString();
+			txtLinkZoomFactor.Text = Hx_GetSysDouble((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVLinkZoomInScale).ToString();
 			txtDecimalPlace.Text = Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVDecimalPlace).ToString();
 			// A stored search distance of zero is shown as "1" rather than "0". Any other value is
 			// shown as read.
-			txtMinSearchDist.Text = Hx_GetSysDouble(7010) == 0 ? "1" : Hx_GetSysDouble(7010).ToString();
+			txtMinSearchDist.Text = Hx_GetSysDouble((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVMinSearchDist) == 0 ? "1" : Hx_GetSysDouble((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVMinSearchDist).ToString();
 			// The renderer stores colours as OLE colour integers, and these are converted for the
 			// picture boxes' BackColor.
 			picDomainColor.BackColor = ColorTranslator.FromOle(m_oRenderer.m_nDomainColor);
