@@ -81,10 +81,10 @@ namespace ZentaRio.HaMapSrv
                 return m_initialized;
             }
 
-            int iPRDMajor = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(1005);
-            int iPRDMinor = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(1002);
-            int iPRDMinor2 = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(1003);
-            int iPRDMinor3 = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong(1004);
+            int iPRDMajor = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVAppProductYear);
+            int iPRDMinor = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVAppVersionMinor);
+            int iPRDMinor2 = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVAppVersionPatch);
+            int iPRDMinor3 = Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVAppVersionBuild);
 
             Product prod = new Product();
             prod.ProductLineName = "INFWP";

@@ -204,7 +204,7 @@ namespace ZentaRio.HaMapSrv
                 await CHaMapBaseSrv.Instance.ExecuteAddFileGDB(sMapFolderPath, sMapGDB);
 
                 //create feature classes
-                string sDataPath = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr(3014) + @"\Map.gdb\Junction";
+                string sDataPath = Obvebex.HaSrvReg.CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + @"\Map.gdb\Junction";
                 int i;
                 // Element types 0 to 5 each get a feature class; types 0 to 4 are points and type
                 // 5 is a polyline, all using the Junction class as a template and the map's

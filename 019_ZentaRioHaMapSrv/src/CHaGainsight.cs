@@ -96,10 +96,10 @@ namespace ZentaRio.HaMapSrv
             }
             Marshal.FreeHGlobal(ptr);
 
-            int restype = CHaBase.SysCallSrv.Hx_GetSysLong(1001);
-            int minor = CHaBase.SysCallSrv.Hx_GetSysLong(1002);
-            int revision = CHaBase.SysCallSrv.Hx_GetSysLong(1003);
-            int VersionMainBuild = CHaBase.SysCallSrv.Hx_GetSysLong(1005);
+            int restype = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMajor);
+            int minor = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMinor);
+            int revision = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionPatch);
+            int VersionMainBuild = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppProductYear);
             // The application version puts the main build first and the release version puts
             // restype first; both share minor and revision, so 7, 2 and 15 with main build 2024
             // give "2024.2.15" and "7.2.15".

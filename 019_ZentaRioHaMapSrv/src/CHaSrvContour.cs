@@ -901,7 +901,7 @@ namespace ZentaRio.HaMapSrv
 
                 // The new feature class takes its field layout from the CONTOUR template in the
                 // system folder and its spatial reference from the active map.
-                string sSchemaIni = CHaBase.SysCallSrv.GetSysStr(3014) + "\\CONTOUR.shp";
+                string sSchemaIni = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir) + "\\CONTOUR.shp";
                 return await CHaProGeoDBSrv.CreateFeatureClass(sShapeFilePath, sShapeFileName, sGeoType, sSchemaIni, pGeoRef);
 			}
 			catch (Exception)

@@ -952,7 +952,7 @@ namespace ZentaRio.HaMapSrv
 					int nCurrentPipeCount = 0;
 					int nTotalPipeCount = (int)pPipeFeatureClass.GetCount();
 
-					double minSearchDist = HxDll.Hx_GetSysDouble(7010);
+					double minSearchDist = HxDll.Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist);
 
 					// A system value of zero falls back to 1 map unit, so the near-node test still
 					// applies.
@@ -1975,7 +1975,7 @@ namespace ZentaRio.HaMapSrv
 				Map pMap = MapView.Active.Map;
 				SpatialReference pSP = await CHaMapSrv.Instance.GetActiveMapSpatialReference(pMap);
 
-				string sTempFiles = CHaBase.SysCallSrv.GetSysStr(3014)
+				string sTempFiles = CHaBase.SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVAppTemplateHomeDir)
 									+ @"\VCMPIPE.shp";
 				return await CHaProGeoDBSrv.CreateFeatureClass(sShapeFilePath, sShapeFileName, sGeoType, sTempFiles, pSP);
 			}

@@ -877,7 +877,7 @@ namespace ZentaRio.HaMapSrv
 			var pPipeFeatCls = await CHaLayerSrv.GetFeatureClass((FeatureLayer)CHaModelBaseSrv.Instance.GetLayerByElmType(pMap, (int)HnLinkType.HnLTPipe, ""));
 
 			/* Define parameters */
-			double minSearchDist = Hx_GetSysDouble(7010) == 0 ? 1 : Hx_GetSysDouble(7010);
+			double minSearchDist = Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist) == 0 ? 1 : Hx_GetSysDouble((int)GlobalEnum.EMSystemVarType.kSVMinSearchDist);
 			double maxSearchDist = oVCMInfo.m_rVCMSearchDist; // maximum search distance (meter)
 			var sIDField = oVCMInfo.m_sVCMValveIDField;
 			// The steps run in order and each runs only when all earlier ones succeeded: the old

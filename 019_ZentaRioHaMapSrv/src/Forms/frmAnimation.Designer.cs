@@ -490,9 +490,9 @@ namespace ZentaRio.HaMapSrv.Forms {
                 }
                 if ((bOk 
                             && (bSaveToFile && this.radioButton1.Checked))) {
-                    string sProgram = ZentaRio.Common.HxDll.GetSysStr(3000);
+                    string sProgram = ZentaRio.Common.HxDll.GetSysStr((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppName);
                     oApi.WriteIniString(sIniFile, sSection, "Program", sProgram);
-                    int nVal = ZentaRio.Common.HxDll.Hx_GetSysLong(1001);
+                    int nVal = ZentaRio.Common.HxDll.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMajor);
                     sProgram = nVal.ToString();
                     oApi.WriteIniString(sIniFile, sSection, "Version", sProgram);
                 }
