@@ -613,9 +613,9 @@ namespace Obvebex.Common.Core
                 // US units.
                 rRetVal = true;
                 sCtbl = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt);
-                var sFlowUnits = SysCallSrv.GetSysStr(8012);
+                var sRunOptionSet = SysCallSrv.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
                 var tmpRecord = new Obvebex.DataAccess.HnRecord();
-                if (sCtbl.SeekRecord(sFlowUnits,
+                if (sCtbl.SeekRecord(sRunOptionSet,
                     tmpRecord, Obvebex.DataAccess.DBConst.XDBRecAccept.XDBRecAcceptNormal, true))
                 {
                     var lOpt = 0;

@@ -351,7 +351,7 @@ public partial class mdlHaUDFSrv {
             ret = false;
             oTb = CHaXDBSrv.Instance.OpenTableEx((int)DBConst.XDBTableAccept.XDBTable_Ini);
             string? sRecID = null;
-            sRecID = HxDll.GetSysStr(8012);
+            sRecID = HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
             var oRec = new HnRecord();
             if (!oTb.SeekRecord(sRecID, oRec))
                 return ret;
@@ -469,7 +469,7 @@ public partial class mdlHaUDFSrv {
             ret = false;
             oTb = CHaXDBSrv.Instance.OpenTableEx((int)DBConst.XDBTableAccept.XDBTable_Ini);
             string? sRecID = null;
-            sRecID = HxDll.GetSysStr(8012);
+            sRecID = HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
             var oRec = new HnRecord();
             if (!oTb.SeekRecord(sRecID, oRec))
                 return ret;

@@ -109,7 +109,7 @@ namespace NorvaTix.HaProtectSrv
 			var DiameterField = new DBField();
 			int nFlowUnitFId = 0;
 			var pFlowUnitRec = new DBRecord();
-			string sFlowUnit = "";
+			string sRunOptionSet = "";
 			int nFlowUnit = 0;
 			CHaWinAPI WinAPI = new CHaWinAPI();
 			CHaMaths Maths = new CHaMaths();
@@ -168,8 +168,8 @@ namespace NorvaTix.HaProtectSrv
 
 				if(bRet == true)
 				{
-					sFlowUnit = ZentaRio.Common.HxDll.GetSysStr(8012);
-					bRet = pFlowTable.SeekRecord(sFlowUnit, pFlowUnitRec, Obvebex.DataAccess.DBConst.XDBRecAccept.XDB_REC_ACCEPT_ENTIRE);
+					sRunOptionSet = ZentaRio.Common.HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
+					bRet = pFlowTable.SeekRecord(sRunOptionSet, pFlowUnitRec, Obvebex.DataAccess.DBConst.XDBRecAccept.XDB_REC_ACCEPT_ENTIRE);
 				}
 
 				if(bRet == true)

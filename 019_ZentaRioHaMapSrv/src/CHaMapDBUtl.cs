@@ -119,8 +119,8 @@ namespace ZentaRio.HaMapSrv
                 }
 
                 string sCond = ""; // Default Model OUT.
-                // The seek condition comes from system string 8012 and replaces the empty default.
-                sCond = HxDll.GetSysStr(8012);
+                // The seek condition is the run option set system string and replaces the empty default.
+                sCond = HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
                 HnRecord rcd = new();
                 if (tbModel.SeekRecord(sCond, rcd, DBConst.XDBRecAccept.XCP_EQUAL, true))
                 {

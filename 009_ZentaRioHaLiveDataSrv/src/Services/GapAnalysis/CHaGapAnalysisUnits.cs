@@ -257,7 +257,7 @@ namespace ZentaRio.HaLiveDataSrv.Services.GapAnalysis
 
                 hXDBTable = Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoRunOpt, -999, -999);
                 string fullName = "";
-                fullName = Common.HxDll.GetSysStr(8012);
+                fullName = Common.HxDll.GetSysStr((int)GlobalEnum.EMSystemVarType.kSVRunOptionSet);
                 Obvebex.DataAccess.HnRecord rec = new Obvebex.DataAccess.HnRecord();
 
                 if (hXDBTable.SeekRecord(fullName, rec, Obvebex.DataAccess.DBConst.XDBRecAccept.XREC_SHOW_DEFAULT, true))
