@@ -96,15 +96,15 @@ namespace ZentaRio.HaMapSrv
             }
             Marshal.FreeHGlobal(ptr);
 
-            int restype = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMajor);
+            int major = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMajor);
             int minor = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionMinor);
             int revision = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppVersionPatch);
             int VersionMainBuild = CHaBase.SysCallSrv.Hx_GetSysLong((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAppProductYear);
             // The application version puts the main build first and the release version puts
-            // restype first; both share minor and revision, so 7, 2 and 15 with main build 2024
+            // major first; both share minor and revision, so 7, 2 and 15 with main build 2024
             // give "2024.2.15" and "7.2.15".
             string applicationVersion = $"{VersionMainBuild}.{minor}." + $"{revision}";
-            string releaseVersion = $"{restype}.{minor}." + $"{revision}";
+            string releaseVersion = $"{major}.{minor}." + $"{revision}";
 
             var parameters = new Dictionary<string, object>
             {
