@@ -31,7 +31,7 @@ namespace NorvaTix.HaPZMSrv.Schematic
         private const int TablePipes = 40;
         private const int TableJunctions = 51;
         private const int TableNil = -999;
-        private const DBConst.XDBRecAccept SeekAccept = (DBConst.XDBRecAccept)1;
+        private const DBConst.XDBRecAccept SeekAccept = DBConst.XDBRecAccept.RECCONST_EQUAL;
 
         /// <summary>
         /// Settable through CellCount; no method in this class reads it.
