@@ -49,7 +49,7 @@ namespace NorvaTix.HaUDFSrv
             }
             CMsgSrv.SysMsg(sMsg, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both);
             string ElmID = "";
-            if (!CHaMapSrv.Instance.SelectUDFFeatures(nHwnd, indexEx, (GlobalEnum.HotSelMode)17, true, sIDField))
+            if (!CHaMapSrv.Instance.SelectUDFFeatures(nHwnd, indexEx, GlobalEnum.HotSelMode.HotSelModeUDFSingle, true, sIDField))
             {
                 selectUDFElement = "";
             }
