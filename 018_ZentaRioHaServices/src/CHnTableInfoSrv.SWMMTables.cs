@@ -114,9 +114,9 @@ namespace ZentaRio.HaServices
             // The lookup flag is cast from a bare number rather than taken from a named member.
             // Each distinct number (13 here, 14 for shape curve) is kept as given, because this
             // file does not say what it resolves to.
-            xCondH.Add3("TRANSECT", "Transect", DBConst.XDBFieldType.type_string, 32, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)13, "");
+            xCondH.Add3("TRANSECT", "Transect", DBConst.XDBFieldType.type_string, 32, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagTransect, "");
             xCondH.Add3("MAX_FLOW", "Max. Flow", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 0);
-            xCondH.Add3("SHP_CURVE", "Shape Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)14, "");
+            xCondH.Add3("SHP_CURVE", "Shape Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagShape, "");
             xCondH.Add3("FORCE_MAIN", "Forcemain", DBConst.XDBFieldType.type_bool, 1, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xCondH.Add3("ROUGHNESS", "Roughness", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             // These trailing fields use the short Add3 form, so every argument after the default
@@ -149,7 +149,7 @@ namespace ZentaRio.HaServices
             xDiv.Add3("CUTOFF_FLW", "Cutoff Flow", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 0);
             // FLOW_CURVE is a string column whose values are picked through lookup flag 6, so it
             // stores a curve name rather than numbers.
-            xDiv.Add3("FLOW_CURVE", "Curve Name", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)6, "");
+            xDiv.Add3("FLOW_CURVE", "Curve Name", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookupFlagDivisionCurve, "");
             xDiv.Add3("MIN_FLOW", "Min. Flow", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 0);
             xDiv.Add3("MAX_HEAD", "Weir Max. Depth", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 2);
             xDiv.Add3("CD", "Coefficient", DBConst.XDBFieldType.type_double, 20, 9, "");
@@ -225,12 +225,12 @@ namespace ZentaRio.HaServices
             xHyAll.Add3("TYPE", "Type", DBConst.XDBFieldType.type_int, 4, 0, "0", -1, true, oDataType.GetOutfallTypeTag(), -1, DBConst.DBFieldLookUpFlag.cfg_rtInList);
             xHyAll.Add3("INV_ELEV", "Invert El.", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 6);
             xHyAll.Add3("FIXEDSTAGE", "Fixed Stage", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 2);
-            xHyAll.Add3("TIDALCURVE", "Tidal Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)7, "");
-            xHyAll.Add3("STAGESERIE", "Time Series", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)10, "");
+            xHyAll.Add3("TIDALCURVE", "Tidal Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookupFlagTidalCurve, "");
+            xHyAll.Add3("STAGESERIE", "Time Series", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagTimeSeries, "");
             // The boolean default is given as the text "FALSE". The other boolean columns here
             // pass an empty default.
             xHyAll.Add3("FLAG_GATE", "Tide Gate", DBConst.XDBFieldType.type_bool, 1, 0, "FALSE");
-            xHyAll.Add3("STAGECURVE", "Stage Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)8, "");
+            xHyAll.Add3("STAGECURVE", "Stage Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookupFlagRatingCurve, "");
 
             m_oTableInfo[(int)HaConst.HaTableID.OletType].m_sName = "OLETHYD";
 
@@ -336,7 +336,7 @@ namespace ZentaRio.HaServices
             xRGage.Add3("STATION", "Station No.", DBConst.XDBFieldType.type_string, 32, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "Station ID");
             xRGage.Add3("UNIT", "Rain Units", DBConst.XDBFieldType.type_int, 4, 0, "0", -1, true, oDataType.GetRainUnit(), -1, DBConst.DBFieldLookUpFlag.cfg_rtInList, "Units of rainfall data");
             // TIMESERIES uses lookup flag 10, the same flag as the outfall STAGESERIE column.
-            xRGage.Add3("TIMESERIES", "Time Series", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)10, "ID of rainfall time series");
+            xRGage.Add3("TIMESERIES", "Time Series", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagTimeSeries, "ID of rainfall time series");
 
             m_oTableInfo[(int)HaConst.HaTableID.Rdii].m_sName = "RDII";
 
@@ -376,7 +376,7 @@ namespace ZentaRio.HaServices
             // The shape type code is picked from the GetStorageShapeCurveTag list. CURVE, on the
             // next line, holds a curve name through lookup flag 5.
             xStoryH.Add3("SHAPE_TYPE", "Shape Curve", DBConst.XDBFieldType.type_int, 4, 0, "0", -1, true, oDataType.GetStorageShapeCurveTag(), -1, DBConst.DBFieldLookUpFlag.cfg_rtInList, "");
-            xStoryH.Add3("CURVE", "Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)5, "");
+            xStoryH.Add3("CURVE", "Curve", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookupFlagStorageCurve, "");
             xStoryH.Add3("COEFF", "Coefficient", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xStoryH.Add3("EXPONENT", "Exponent", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xStoryH.Add3("CONSTANT", "Constant", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
@@ -400,14 +400,14 @@ namespace ZentaRio.HaServices
             xSubcH.Add3("ID", "ID", DBConst.XDBFieldType.type_string, 20, 0, "");
             // RAINGAGE picks a gauge name through lookup flag 11. OUTLET, on the next line, is
             // free text with no lookup.
-            xSubcH.Add3("RAINGAGE", "Raingage", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)11, "");
+            xSubcH.Add3("RAINGAGE", "Raingage", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagRaingage, "");
             xSubcH.Add3("OUTLET", "Outlet", DBConst.XDBFieldType.type_string, 20, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xSubcH.Add3("AREA", "Area", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 15);
             xSubcH.Add3("IMPERV", "% Imperv", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xSubcH.Add3("WIDTH", "Width", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 25);
             xSubcH.Add3("SLOPE", "% Slope", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xSubcH.Add3("CURB_LEN", "Curb Length ", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
-            xSubcH.Add3("SNOWPACK", "Snow Pack", DBConst.XDBFieldType.type_string, 32, 0, "", -1, false, "", -1, (DBConst.DBFieldLookUpFlag)12, "");
+            xSubcH.Add3("SNOWPACK", "Snow Pack", DBConst.XDBFieldType.type_string, 32, 0, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.DBFieldLookUpFlagSnowPack, "");
             xSubcH.Add3("IMPERV_N", "N-Imperv", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xSubcH.Add3("PERV_N", "N_Perv", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "");
             xSubcH.Add3("IMPERV_S", "Dstore-Imperv", DBConst.XDBFieldType.type_double, 20, 9, "", -1, false, "", -1, DBConst.DBFieldLookUpFlag.cfg_rtNone, "", 18);
