@@ -626,7 +626,7 @@ namespace ZentaRio.HaMapSrv
             }
             catch (Exception Ex)
             {
-                CMsgSrv.SysMsg(("ActiveOutputChanged: " + Ex.ToString()), (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2, MsgBoxStyle.Information, false, true, "");
+                CMsgSrv.SysMsg(("ActiveOutputChanged: " + Ex.ToString()), (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both, MsgBoxStyle.Information, false, true, "");
             }
         }
 
@@ -724,7 +724,7 @@ namespace ZentaRio.HaMapSrv
                 // turn off enhanced notification on this function
                 if (!Obvebex.HaSrvReg.CHaBase.SysCallSrv.Hx_ScnSwitchScn(sTempName, true, true, (nRet == 0)))
                 {
-                    CMsgSrv.SysMsg(Properties.Resources.STR_UNABLE_TO_SWITCH_SCENARIO, (CHaMsgInfo.MsgType)4, (CHaMsgInfo.MsgPlace)3, MsgBoxStyle.ApplicationModal, false, true, "");
+                    CMsgSrv.SysMsg(Properties.Resources.STR_UNABLE_TO_SWITCH_SCENARIO, CHaMsgInfo.MsgType.Warning, (CHaMsgInfo.MsgPlace)3, MsgBoxStyle.ApplicationModal, false, true, "");
                     CHaWinAPI.SetForegroundWindow(pHwnd);
                 }
                 else
@@ -875,7 +875,7 @@ namespace ZentaRio.HaMapSrv
                     ZentaRio.HaMapSrv.Controls.conDocWin.Default.EnableControls(false);
                     await ResetOutputData();
                 } catch (Exception Ex) {
-                    CMsgSrv.SysMsg("Error when refreshing map theme: " + Ex.ToString(), (CHaMsgInfo.MsgType)5, (CHaMsgInfo.MsgPlace)2, MsgBoxStyle.Information, false, true, "");
+                    CMsgSrv.SysMsg("Error when refreshing map theme: " + Ex.ToString(), CHaMsgInfo.MsgType.Error, CHaMsgInfo.MsgPlace.Both, MsgBoxStyle.Information, false, true, "");
                 } finally {
                     ZentaRio.HaMapSrv.Controls.conDocWin.Default.EnableControls(true);
                 }
@@ -978,10 +978,10 @@ namespace ZentaRio.HaMapSrv
                     }
 
                     if (bRefresh) {
-                        CMsgSrv.SysMsg(Properties.Resources.STR_UPDATING_OUTPUT_DATA, (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2, MsgBoxStyle.Information, false, true, "");
+                        CMsgSrv.SysMsg(Properties.Resources.STR_UPDATING_OUTPUT_DATA, (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both, MsgBoxStyle.Information, false, true, "");
                         try {
                             await ForceRefreshMapDisplay(bResetTableJoin);
-                            CMsgSrv.SysMsg(" Done.", (CHaMsgInfo.MsgType)8, (CHaMsgInfo.MsgPlace)2, MsgBoxStyle.Information, false, false, "");
+                            CMsgSrv.SysMsg(" Done.", (CHaMsgInfo.MsgType)8, CHaMsgInfo.MsgPlace.Both, MsgBoxStyle.Information, false, false, "");
                             // The saved keys change only after a refresh that did not throw, so a
                             // failed refresh is tried again next time.
                             m_oSrvOutput.m_nSaveOutputIndex = nOutIndex;

@@ -376,7 +376,7 @@ namespace ZentaRio.HaMapSrv
                 {
                     // Errors are reported through the message service and swallowed, so the form
                     // still opens with that preview left empty.
-                    CMsgSrv.SysMsg(ex.ToString(), (Obvebex.Common.CHaMsgInfo.MsgType)4, (Obvebex.Common.CHaMsgInfo.MsgPlace)3, MsgBoxStyle.ApplicationModal, false, true, "");
+                    CMsgSrv.SysMsg(ex.ToString(), Obvebex.Common.CHaMsgInfo.MsgType.Warning, (Obvebex.Common.CHaMsgInfo.MsgPlace)3, MsgBoxStyle.ApplicationModal, false, true, "");
                 }
             }
 
