@@ -455,7 +455,7 @@ namespace ZentaRio.HaMapSrv
                     {
                         // System flag 5011 switches auto-length on, which sets the pipe LENGTH
                         // from its geometry. UpdateDragNode reads the same flag.
-                        var elemType = (Obvebex.Common.GlobalEnum.EMSystemVarType)5011;
+                        var elemType = Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength;
                         bool bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool(elemType);
                         if (bAutoLen)
                         {
@@ -568,7 +568,7 @@ namespace ZentaRio.HaMapSrv
                 oRecSetLink = new HnRecSet();
                 sIDList = "";
                 oRecHyd = new HnRecord();
-                bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool((Obvebex.Common.GlobalEnum.EMSystemVarType)5011); // autoLen...
+                bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool(Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength); // autoLen...
                 if (bAutoLen) oTableHyd = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoPipeHyd);
 
                 // The space before each closing quote is part of the query literal. The Query
@@ -824,7 +824,7 @@ namespace ZentaRio.HaMapSrv
 
             string sMessage;
 
-            bool bMultiple = CHaBase.SysCallSrv.Hx_GetSysBool((Obvebex.Common.GlobalEnum.EMSystemVarType)5017); // Delete multiple object together with all connected links
+            bool bMultiple = CHaBase.SysCallSrv.Hx_GetSysBool(Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkDeletion); // Delete multiple object together with all connected links
 
             string sType;
             if (CHaBase.ModelSrv.IsNodeElm(nElmType))
@@ -844,7 +844,7 @@ namespace ZentaRio.HaMapSrv
             bool returnValue = CHaEditingSrv.GetComfirmed(sMessage);
             if (!returnValue) return;
 
-            HxDll.Hx_DeleteElm(CHaBase.ModelSrv.IsNodeElm(nElmType), sID, CHaBase.SysCallSrv.Hx_GetSysBool((Obvebex.Common.GlobalEnum.EMSystemVarType)5017));
+            HxDll.Hx_DeleteElm(CHaBase.ModelSrv.IsNodeElm(nElmType), sID, CHaBase.SysCallSrv.Hx_GetSysBool(Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLinkDeletion));
         }
 
         /// <summary>
