@@ -413,7 +413,7 @@ namespace ZentaRio.HaMapSrv
       {
          bool bValueChanged = false;
          vaOldValue = null;
-         valueType = (XDBFieldType)(-1);
+         valueType = XDBFieldType.XDBFieldTypNone;
          if (oRec == null)
          {
             return bValueChanged;

@@ -145,7 +145,7 @@ namespace ZentaRio.HaMapSrv
                                 HnRecord hnRecord = new HnRecord();
                                 // Features whose MOID has no record in the table are skipped
                                 // entirely.
-                                if (pTable.SeekRecord(sID, hnRecord, (DBConst.XDBRecAccept)1, true) == false)
+                                if (pTable.SeekRecord(sID, hnRecord, DBConst.XDBRecAccept.XDBRecAcceptNormal, true) == false)
                                 {
                                     // 看看目的地是否在数据表中存在
                                     continue;
