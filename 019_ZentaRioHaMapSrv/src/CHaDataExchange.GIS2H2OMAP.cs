@@ -474,7 +474,7 @@ namespace ZentaRio.HaMapSrv
 
                     // sets the MOTYPE
                     string sSQLScript = string.Format ($"UPDATE {pMapFeatureClass.GetName ()} SET MOTYPE = " +
-											$"{GlobalConst.TYPE_ACTIVE ((GlobalEnum.ApplicationType) 1)} WHERE " +
+											$"{GlobalConst.TYPE_ACTIVE (GlobalEnum.ApplicationType.GarsaLor)} WHERE " +
 											$"MOTYPE IS NULL");
                     CHaGeoDBSyncBaseSrv.Instance.ExecuteStatement (pMapFeatureClass, sSQLScript);
 
@@ -1034,7 +1034,7 @@ namespace ZentaRio.HaMapSrv
                                     }
 
                                     string sSQLScript = string.Format ($"UPDATE {pMapFeatureClass.GetName ()} SET MOTYPE = " +
-											$"{GlobalConst.TYPE_ACTIVE ((GlobalEnum.ApplicationType) 1)} WHERE " +
+											$"{GlobalConst.TYPE_ACTIVE (GlobalEnum.ApplicationType.GarsaLor)} WHERE " +
 											$"MOTYPE IS NULL");
                                     CHaGeoDBSyncBaseSrv.Instance.ExecuteStatement (pMapFeatureClass, sSQLScript);
 
