@@ -52,7 +52,7 @@ namespace ZentaRio.HaMapSrv.CriticalityAnalysis.ViewModels
         /// treated as someone else's run when the button text is chosen and when results are
         /// loaded.
         /// </summary>
-        private const Hx_EMOutputType CriticalityOutputType = (Hx_EMOutputType)1000;
+        private const Hx_EMOutputType CriticalityOutputType = Hx_EMOutputType.kRunExtCriticality;
         private const int UnitDecimalsSysLongId = 6002;
 
         /// <summary>
