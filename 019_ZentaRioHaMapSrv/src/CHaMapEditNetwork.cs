@@ -453,10 +453,9 @@ namespace ZentaRio.HaMapSrv
                     // autoLen...
                     if (nIDType == CHaModelSrv.MOPIPE_ELM_TYPE)
                     {
-                        // System flag 5011 switches auto-length on, which sets the pipe LENGTH
+                        // With the auto-length system flag on, the pipe LENGTH is set
                         // from its geometry. UpdateDragNode reads the same flag.
-                        var elemType = Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength;
-                        bool bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool(elemType);
+                        bool bAutoLen = CHaBase.SysCallSrv.Hx_GetSysBool(Obvebex.Common.GlobalEnum.EMSystemVarType.kSVAutoLength);
                         if (bAutoLen)
                         {
                             int nF = oRecHyd.FindField("LENGTH");
