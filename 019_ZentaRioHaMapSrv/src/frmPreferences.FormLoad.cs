@@ -84,7 +84,7 @@ namespace ZentaRio.HaMapSrv
             int val_Increment = 0;
             int val_Next = 0;
 
-            // System flag 5004 holds whether ID suggestion is switched on.
+            // The ID suggestion system flag holds whether ID suggestion is switched on.
             bValue = HxDll.Hx_GetSysBool((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVSuggestID);
             chkIdSuggestion.CheckState = bValue ? CheckState.Checked : CheckState.Unchecked;
 

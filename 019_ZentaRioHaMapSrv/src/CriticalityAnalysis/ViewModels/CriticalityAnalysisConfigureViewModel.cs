@@ -512,7 +512,7 @@ public class CriticalityAnalysisConfigureViewModel : ViewModelBase
                 }).ToArray();
 
                 string[] labels = new string[breakValues.Length];
-                // System setting 6002 is passed to ComputeBreakLabels for doubles, and the same
+                // The decimal place system setting is passed to ComputeBreakLabels for doubles, and the same
                 // value is used in SetBreaks. Integer breaks pass 0 instead.
                 int length = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
 

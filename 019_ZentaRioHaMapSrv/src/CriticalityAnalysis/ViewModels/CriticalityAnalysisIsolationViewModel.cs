@@ -53,7 +53,7 @@ namespace ZentaRio.HaMapSrv.CriticalityAnalysis.ViewModels
         /// loaded.
         /// </summary>
         private const Hx_EMOutputType CriticalityOutputType = Hx_EMOutputType.kRunExtCriticality;
-        private const int UnitDecimalsSysLongId = 6002;
+        private const int UnitDecimalsSysLongId = (int)EMSystemVarType.kSVDecimalPlace;
 
         /// <summary>
         /// The delegate is kept in a field so UnloadedControl can unsubscribe the same instance it

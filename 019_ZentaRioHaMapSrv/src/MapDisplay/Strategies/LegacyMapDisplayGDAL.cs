@@ -497,7 +497,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                     if (pTxtSym != null)
                         lc.TextSymbol = pTxtSym.MakeSymbolReference();
 
-                    // System setting 6002 supplies the number of decimals shown in float labels.
+                    // The decimal place system setting supplies the number of decimals shown in float labels.
                     var dataPrecision = CHaBase.SysCallSrv.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace);
                     string surfix = oDataBreaker.Surfix;
                     string prefix2 = oDataBreaker.Prefix;

@@ -516,7 +516,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.Strategies
                     // Each break is the upper bound of one equal-width class, so the minimum
                     // itself is never a break and the last break equals the maximum. For example,
                     // min 10, max 50 and 4 breaks give a step of 10 and breaks 20, 30, 40, 50. The
-                    // rounding digits come from system setting 6002. Math.Round throws for a digit
+                    // rounding digits come from the decimal place system setting. Math.Round throws for a digit
                     // count outside 0 to 15, and the catch below then returns the array as filled
                     // so far.
                     breakArr[i] = Math.Round(dataMin + (i + 1) * (dataMax - dataMin) / breakCount, baseline);

@@ -789,7 +789,7 @@ namespace ZentaRio.HaMapSrv.MapDisplay.UI.ViewModels
                     int dp = HxDll.Hx_GetSysLong((int)GlobalEnum.EMSystemVarType.kSVDecimalPlace); // decimal placement number
 
                     // Labels are computed for the whole breaks array so each label can use its
-                    // neighbouring break. The decimal places come from system setting 6002.
+                    // neighbouring break. The decimal places come from their system setting.
                     MapDisplayUtil.ComputeBreakLabels(ref sArr, resultArr.Cast<object>().ToArray(), ((MapDisplay_StandardSubTheme)ActiveSubThemeUI.SubTheme).DataFormat, dp, ((MapDisplay_StandardSubTheme)ActiveSubThemeUI.SubTheme).Surfix);
                     for (int n = 0; n < ((MapDisplay_StandardSubTheme)(ActiveSubThemeUI.SubTheme)).Breakers.Count; n++)
                     {
