@@ -367,12 +367,16 @@ namespace Obvebex.MindFusion.Svg
 
 		public virtual SvgElement Clone(Hashtable attributes)
 		{
-			return Clone(attributes);
+			SvgElement element = Copy();
+			element.CloneAttributes = attributes;
+			return element;
 		}
 
 		public virtual SvgElement Copy()
 		{
-			return Copy();
+			SvgElement element = (SvgElement)MemberwiseClone();
+			if (Path != null) element.Path = (GraphicsPath)Path.Clone();
+			return element;
 		}
 
 		private Pen GetPen()

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Drawing;
 using System.Xml;
 using Obvebex.MindFusion.Drawing;
@@ -105,6 +106,14 @@ namespace Obvebex.MindFusion.Svg.Tests
                 Assert.Equal("50", node.GetAttribute("y"));
                 Assert.Equal("40", node.GetAttribute("width"));
             }
+        }
+
+        [Fact]
+        public void ElementWithoutItsOwnCopyOrCloneIsCopied()
+        {
+            var marker = new SvgMarker();
+            Assert.IsType<SvgMarker>(marker.Copy());
+            Assert.IsType<SvgMarker>(marker.Clone(new Hashtable()));
         }
 
         private static Bitmap Render(string body)
