@@ -1349,7 +1349,7 @@ namespace Obvebex.MindFusion.Svg
         }
 
         /// <summary>
-        /// Renders a HatchBrush fill into a bitmap with black pixels made transparent; any other
+        /// Renders a HatchBrush fill into a bitmap, transparent outside the path; any other
         /// brush returns null. With PatternDim 0 the bitmap matches the scaled bounds of p.
         /// Otherwise p is replaced by a square of PatternDim/scale, which comes out PatternDim
         /// pixels wide after scaling. For example, PatternDim 8 with scale 2 gives a 4x4 path and
@@ -1407,8 +1407,6 @@ namespace Obvebex.MindFusion.Svg
                 }
             }
 
-           (image as Bitmap).MakeTransparent(Color.Black);
-            
             return image;
         }
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Xml;
 using Obvebex.MindFusion.Drawing;
 using Obvebex.MindFusion.Svg;
@@ -114,6 +115,22 @@ namespace Obvebex.MindFusion.Svg.Tests
             var marker = new SvgMarker();
             Assert.IsType<SvgMarker>(marker.Copy());
             Assert.IsType<SvgMarker>(marker.Clone(new Hashtable()));
+        }
+
+        [Fact]
+        public void BlackHatchLinesStayInTheHatchImage()
+        {
+            var path = new GraphicsPath();
+            path.AddRectangle(new RectangleF(0, 0, 16, 16));
+            using (var brush = new System.Drawing.Drawing2D.HatchBrush(HatchStyle.Cross, Color.Black, Color.White))
+            using (var image = (Bitmap)SvgHelper.ImageFromHatch(brush, path, 1))
+            {
+                bool black = false;
+                for (int x = 0; x < image.Width; x++)
+                    for (int y = 0; y < image.Height; y++)
+                        black |= image.GetPixel(x, y).ToArgb() == Color.Black.ToArgb();
+                Assert.True(black);
+            }
         }
 
         private static Bitmap Render(string body)
