@@ -56,13 +56,9 @@ namespace Obvebex.MindFusion.Svg
          rx = (float)Rx;
          ry = (float)Ry;
 
-         // A zero on either axis turns off rounding on both axes. Each radius is capped at half
-         // the side, so rx=30 on width 40 becomes 20.
+         // A zero on either axis turns off rounding on both axes.
          if (rx == 0) ry = 0;
          if (ry == 0) rx = 0;
-         // The cap uses Width and Height before any percentage scaling below.
-         if (rx > Width / 2) rx = Width / 2;
-         if (ry > Height / 2) ry = Height / 2;
 
          // Percentage sizes are treated as fractions of the parent's size. This applies only
          // outside a container and when the parent size is above 1.
@@ -77,6 +73,10 @@ namespace Obvebex.MindFusion.Svg
 			 if (Container == null && Parent.Height > 1)
                this.Height = Parent.Height * this.Height;
          }
+
+         // Each radius is capped at half the side as scaled above, so rx=30 on width 40 becomes 20.
+         if (rx > Width / 2) rx = Width / 2;
+         if (ry > Height / 2) ry = Height / 2;
 
          // Built after the scaling, so the outline uses the final size.
          Path = ParsePathData();

@@ -133,6 +133,16 @@ namespace Obvebex.MindFusion.Svg.Tests
             }
         }
 
+        [Fact]
+        public void CornerRadiusOfAPercentageSizedRectIsKept()
+        {
+            using (var bitmap = Render("<rect x=\"0\" y=\"0\" width=\"100%\" height=\"100%\" rx=\"20\" fill=\"#000000\"/>"))
+            {
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+            }
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
