@@ -257,6 +257,35 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             AssertSameAsSample(loaded);
         }
 
+        [Serializable]
+        public class Note { public string Text; }
+
+        static Diagram Tagged(object tag)
+        {
+            var diagram = new Diagram();
+            var node = diagram.Factory.CreateShapeNode(10, 10, 40, 30);
+            node.Tag = tag;
+            node.LayoutTraits[Obvebex.MindFusion.Layout.SpringLayoutTraits.Frozen] = true;
+            return diagram;
+        }
+
+        [Fact]
+        public void BinaryFileRefusesATagOfAForeignTypeAndLoadsAPlainTag()
+        {
+            var stream = new MemoryStream();
+            Tagged("Pump").SaveToStream(stream);
+            stream.Position = 0;
+            var loaded = new Diagram();
+            loaded.LoadFromStream(stream);
+            Assert.Equal("Pump", loaded.Nodes[0].Tag);
+            Assert.Equal(true, loaded.Nodes[0].LayoutTraits[Obvebex.MindFusion.Layout.SpringLayoutTraits.Frozen]);
+
+            stream = new MemoryStream();
+            Tagged(new Note { Text = "Pump" }).SaveToStream(stream);
+            stream.Position = 0;
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new Diagram().LoadFromStream(stream));
+        }
+
         static float PaddingAround(ComponentBase component, string text)
         {
             if (component is TextComponent && ((TextComponent)component).Text == text)

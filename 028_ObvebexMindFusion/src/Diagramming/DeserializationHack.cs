@@ -29,7 +29,7 @@ namespace Obvebex.MindFusion.Diagramming
 				if (invokedType != null && !invokedType.IsSerializable)
 					return typeof(object);
 				else if (invokedType != null)
-					return invokedType;
+					return Admit(invokedType);
 			}
 
 			try
@@ -41,7 +41,7 @@ namespace Obvebex.MindFusion.Diagramming
 					if (!invokedType.IsSerializable)
 						return typeof(object);
 					else
-						return invokedType;
+						return Admit(invokedType);
 				}
 			}
 			catch (Exception)
@@ -61,7 +61,17 @@ namespace Obvebex.MindFusion.Diagramming
 
 			// resolve assembly by type only, requires name of Assembly=MindFusion.Diagramming
 			// due to inconsistency between assembly and namespace names in the 2D and 3D dlls
-			return InternalUtils.GetLoadedType(typeName, assembly);
+			return Admit(InternalUtils.GetLoadedType(typeName, assembly));
+		}
+
+		// A file may carry only primitive values, strings, enums and this library's own types;
+		// any other type is refused unless the application's binder resolves it.
+		private static Type Admit(Type type)
+		{
+			if (type == null || !(type.IsPrimitive || type.IsEnum || type == typeof(string) ||
+				type == typeof(decimal) || type.Assembly == typeof(DeserializationHack).Assembly))
+				throw new SerializationException("The file holds a value of a type that is not allowed.");
+			return type;
 		}
 	}
 }
