@@ -286,6 +286,26 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new Diagram().LoadFromStream(stream));
         }
 
+        [Fact]
+        public void XmlFileAndThemeRefuseAValueOfAForeignType()
+        {
+            var document = new XmlDocument();
+            Tagged(Obvebex.MindFusion.Layout.SpringLayoutTraits.Frozen).SaveToXml(document);
+            var loaded = new Diagram();
+            loaded.LoadFromXml(document);
+            Assert.Equal(Obvebex.MindFusion.Layout.SpringLayoutTraits.Frozen, loaded.Nodes[0].Tag);
+
+            document = new XmlDocument();
+            Tagged(new Note { Text = "Pump" }).SaveToXml(document);
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new Diagram().LoadFromXml(document));
+
+            var style = new ShapeNodeStyle();
+            style.GetProperty("FontFamily").SetValue(new Note { Text = "Arial" });
+            var theme = new Theme();
+            theme.RegisterStyle(typeof(ShapeNode), style);
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new Theme().LoadFromString(theme.SaveToString()));
+        }
+
         static float PaddingAround(ComponentBase component, string text)
         {
             if (component is TextComponent && ((TextComponent)component).Text == text)

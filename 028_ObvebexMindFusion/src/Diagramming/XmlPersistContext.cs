@@ -74,8 +74,7 @@ namespace Obvebex.MindFusion.Diagramming
 			inplaceResources = false;
 
 			formatter = new BinaryFormatter();
-			if (diagram != null)
-				formatter.Binder = new DeserializationHack(diagram.SerializationBinder);
+			formatter.Binder = new DeserializationHack(diagram != null ? diagram.SerializationBinder : null);
 		}
 
 		#region Serialization
