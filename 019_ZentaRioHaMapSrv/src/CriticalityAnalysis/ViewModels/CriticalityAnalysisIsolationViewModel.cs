@@ -833,7 +833,7 @@ namespace ZentaRio.HaMapSrv.CriticalityAnalysis.ViewModels
                     ContractResolver = new CamelCasePropertyNamesContractResolver(),
                     Formatting = Formatting.Indented
                 };
-                var jsonContent = JsonConvert.SerializeObject(CriticalityAnalysisConsts.IsolationAreaSchema, settings);
+                var jsonContent = JsonConvert.SerializeObject(CriticalityAnalysisConsts.CustomerPointSchema, settings);
                 File.WriteAllText(schemaPath, jsonContent);
             }
 
