@@ -424,8 +424,8 @@ namespace NorvaTix.HaProtectSrv
 			}
 			else
 			{
-				sSavedPath = sPath + "\\SavedFacility\\";
 				sPath = Obvebex.Common.Core.CHaPrjSrv.GetPrjDBPath();
+				sSavedPath = sPath + "\\SavedFacility\\";
 				bRet = CopyFile(sSavedPath + "ANODE.DBF", sPath + "\\ANODE.DBF", 0) > 0;
 				if(bRet)
 				{

@@ -75,6 +75,27 @@ public class ProtectorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task ResetFacilityPutsBackTheNodeTableSavedWhenTheDialogOpened()
+    {
+        await MakeProject();
+        Mgr.RemoveSrv(Mgr.GetSrv("Protector Service"));
+        var srv = new CHaProtectSrv();
+        Assert.True(srv.Init(Mgr));
+        // Opening the dialog on a partial network keeps a copy of the facility tables; a node added later goes when the user resets.
+        int n = 0; string sData = ""; double r = 0; object va = null;
+        byte[] saved = null, reset = null;
+        Dialog<frmAddOnProtector>(() => Assert.True(srv.AddOnCmd(1, ref n, ref sData, ref r, ref va)), frm =>
+        {
+            saved = File.ReadAllBytes(Path.Combine(Dir, "SavedFacility", "ANODE.DBF"));
+            AddRecord(Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTableEx(6), "ID", "J9");
+            frm.cmdResetFacility_Click(frm.cmdResetFacility, EventArgs.Empty);
+            reset = File.ReadAllBytes(Path.Combine(Dir, "ANODE.DBF"));
+        });
+        Mgr.RemoveSrv(srv);
+        Assert.Equal(saved, reset);
+    }
+
+    [Fact]
     public void TheNotificationServersReplyComesBackWhileItKeepsTheConnectionOpen()
     {
         // A notification server that answers the request and keeps the connection open, as a persistent socket does.
