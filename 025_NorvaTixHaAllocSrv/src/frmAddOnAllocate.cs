@@ -560,9 +560,8 @@ public partial class frmAddOnAllocate
                     {
                         for (short r = 0; r < spd[t].ActiveSheet.RowCount; r++)
                         {
-                            // Rows whose usage type is blank after trimming leave the record's
-                            // fields as they were, but AppendRecord below still runs for every
-                            // grid row.
+                            // Rows whose usage type is blank after trimming are skipped, so only
+                            // rows with a usage type are appended.
                             string sType = CHaStrHandle.StrTrim(spd[t].ActiveSheet.Cells[r, 0].Text);
                             if (sType.Length > 0)
                             {
@@ -575,16 +574,16 @@ public partial class frmAddOnAllocate
                                 // 5. ReadUsageData reads them back with the same mapping.
                                 rTableRec.Item(2).Value = spd[t].ActiveSheet.Cells[r, 3].Text;
                                 rTableRec.Item(5).Value = spd[t].ActiveSheet.Cells[r, 4].Text;
-                            }
 
-                            blank = this.m_oTable[t].AppendRecord(rTableRec, true, true);
+                                blank = this.m_oTable[t].AppendRecord(rTableRec, true, true);
+                            }
                         }
                     }
                 }
             }
 
-            // The result is the outcome of the last append, or of BlankRecord when there were no
-            // rows. It is false if either table is missing.
+            // The result is the outcome of the last append, or of BlankRecord when no row had a
+            // usage type. It is false if either table is missing.
             returnValue = blank;
         }
         catch

@@ -253,4 +253,31 @@ public class AllocatorTests : AddInTestHost
         var usage = Record(44, "IND");
         Assert.Equal((0.5, "Industrial", "Demand2"), (usage.Item(3).ToDouble, Convert.ToString(usage.Item(2).Value).Trim(), Convert.ToString(usage.Item(4).Value).Trim()));
     }
+
+    [Fact]
+    public async Task AnEmptyGridRowSavesNoUsage()
+    {
+        await MakeProject();
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user adds an empty row after RES and COM, then a filled one, and closes the manager.
+        Answer = f =>
+        {
+            if (!(f is frmAddOnAllocate d)) return false;
+            var sheet = d.spd[0].ActiveSheet;
+            sheet.RowCount += 2;
+            sheet.Cells[sheet.RowCount - 1, 0].Text = "IND";
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        var ids = new List<string>();
+        var t = CHaXDBSrv.Instance.OpenTableEx(44);
+        var rec = new Obvebex.DataAccess.HnRecord();
+        if (t.RecTop(1)) do { if (t.FetchRecord(rec)) ids.Add(Convert.ToString(rec.Item(1).Value).Trim()); } while (t.RecSkip(1));
+        t.Reset();
+        Assert.Equal(new[] { "RES", "COM", "IND" }, ids);
+    }
 }
