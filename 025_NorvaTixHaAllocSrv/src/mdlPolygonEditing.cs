@@ -202,13 +202,14 @@ namespace NorvaTix.HaAllocSrv
 
             Polygon? pPoly = pComputedShape as Polygon;
 
-            // Results that change nothing are refused. A difference with the same area as feature
-            // two means the two did not overlap. An intersection with zero area means they only
+            // Results that change nothing or leave nothing are refused. A difference with the same
+            // area as feature two means the two did not overlap, and one with zero area means
+            // feature one covers feature two. An intersection with zero area means they only
             // touch or are apart.
             switch (nOption)
             {
                 case 2:     // Difference
-                    if ((pFeat2.GetShape() as Polygon).Area == pPoly.Area)
+                    if ((pFeat2.GetShape() as Polygon).Area == pPoly.Area || pPoly.Area == 0)
                         return bReturnValue;
                     break;
                 case 3:     // Intersection

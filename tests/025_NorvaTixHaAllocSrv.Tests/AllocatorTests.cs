@@ -170,6 +170,26 @@ public class AllocatorTests : AddInTestHost
         }
     }
 
+    [Fact]
+    public async Task SubtractingAPolygonFromOneWhollyInsideItLeavesBoth()
+    {
+        await MakeProject();
+        var polys = await Layer("Polys", GeometryType.Polygon, new[] { "JNT", "USAGE" }, new object[] { Box(40, 40, 60, 60), "J1", "RES" }, new object[] { Box(0, 0, 100, 100), "J2", "COM" });
+        await Layer("Meters", GeometryType.Point, new[] { "DMD:double" });
+        Table(71, new object[] { "FILE", Gdb + "\\Polys", "TYPE", 0, "JNTIDFLD", "JNT", "USAGEFLD", "USAGE" });
+        File.WriteAllText(Path.Combine(Dir, "NetworkBuilder.ini"), "");
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The large polygon is picked to cut with, then the small one inside it to subtract from: nothing of it would be left.
+        await FrameworkApplication.SetCurrentToolAsync("ToolsAllocSubtract");
+        await Sketch(Box(10, 10, 20, 20));
+        await Sketch(Box(45, 45, 55, 55));
+        var areas = new List<double>();
+        using (var c = polys.Search(null, false)) while (c.MoveNext()) areas.Add(GeometryEngine.Instance.Area(((Feature)c.Current).GetShape()));
+        Assert.Equal(new[] { 400.0, 10000.0 }, areas);
+    }
+
     /// <summary>A project with the polygon layer Polys on the map, registered with the given type, and the allocator started on it.</summary>
     static async Task RegisteredPolys(int type)
     {
