@@ -207,7 +207,7 @@ namespace Obvebex.Common.Core
 			this.cmdCancel.Cursor = System.Windows.Forms.Cursors.Default;
 			this.cmdCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cmdCancel.ForeColor = System.Drawing.SystemColors.ControlText;
-			this.cmdCancel.Location = new System.Drawing.Point(128, 285);
+			this.cmdCancel.Location = new System.Drawing.Point(128, 390);
 			this.cmdCancel.Name = "cmdCancel";
 			this.cmdCancel.RightToLeft = System.Windows.Forms.RightToLeft.No;
 			this.cmdCancel.Size = new System.Drawing.Size(73, 25);
@@ -218,7 +218,7 @@ namespace Obvebex.Common.Core
 			this.cmdOK.BackColor = System.Drawing.SystemColors.Control;
 			this.cmdOK.Cursor = System.Windows.Forms.Cursors.Default;
 			this.cmdOK.ForeColor = System.Drawing.SystemColors.ControlText;
-			this.cmdOK.Location = new System.Drawing.Point(36, 285);
+			this.cmdOK.Location = new System.Drawing.Point(36, 390);
 			this.cmdOK.Name = "cmdOK";
 			this.cmdOK.RightToLeft = System.Windows.Forms.RightToLeft.No;
 			this.cmdOK.Size = new System.Drawing.Size(73, 25);

@@ -89,6 +89,9 @@ public class FormTests : IDisposable
         Shown(create);
         Assert.Equal("Create New GarsaLor Project", create.Text);
         Assert.True(create.optSameAsActive.Enabled);
+        // OK and Cancel take the clicks at their centres, not the group box above them.
+        foreach (var button in new[] { create.cmdOK, create.cmdCancel })
+            Assert.Same(button, create.GetChildAtPoint(new System.Drawing.Point(button.Left + button.Width / 2, button.Top + button.Height / 2)));
 
         using var change = new frmChangeSpatialRef();
         Assert.True(change.Init(sr));
