@@ -105,13 +105,13 @@ namespace NorvaTix.HaGUI
             string sDocFile = "";
             CHaStrHandle oStr = new CHaStrHandle();
 
+            // A click that comes while an earlier one is still running returns before the try,
+            // so the finally below clears only the flag that its own click set.
+            if (m_bProcessing)
+                return;
+
             try
             {
-                // The flag is set inside try so the finally always clears it, even on an early
-                // return.
-                if (m_bProcessing)
-                    return;
-
                 m_bProcessing = true;
 
                 sDocFile = ArcGIS.Desktop.Core.Project.Current.URI;

@@ -62,6 +62,32 @@ public class ModuleTests
     }
 
     [Fact]
+    public void InitializeClickedTwiceWhileTheFirstClickRunsStaysBusy()
+    {
+        var wrapper = FrameworkApplication.GetPlugInWrapper("NorvaTix_HaGUI_ButtonInitialize", true);
+        var button = wrapper.GetType().GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(wrapper);
+        var processing = button.GetType().GetField("m_bProcessing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        // With a shared folder set, the first click waits on the pull; the second comes meanwhile and is turned away.
+        var ini = Path.Combine(Host.Dir, "project.ini");
+        File.WriteAllText(ini, "[General]\r\nSyncing={\"path\":\"" + Path.Combine(Host.Root, "shared") + "\",\"option\":1}\r\n");
+        var busy = new List<bool>();
+        try
+        {
+            Host.Run(() =>
+            {
+                ((System.Windows.Input.ICommand)wrapper).Execute(null);
+                busy.Add((bool)processing.GetValue(button));
+                ((System.Windows.Input.ICommand)wrapper).Execute(null);
+                busy.Add((bool)processing.GetValue(button));
+                return Task.CompletedTask;
+            });
+        }
+        finally { File.Delete(ini); }
+        Assert.Equal(new[] { true, true }, busy);
+        Assert.False((bool)processing.GetValue(button));
+    }
+
+    [Fact]
     public void TheToolsDigitizeAJunctionAndAPipeBetweenTwoJunctions()
     {
         var from = AddJunction(0, 0);
