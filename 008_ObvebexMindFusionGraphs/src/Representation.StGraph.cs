@@ -144,10 +144,10 @@ namespace Obvebex.MindFusion.Graphs
 
 		internal Face Left(Vertex v)
 		{
-			// Both ends border the two external faces; the returned side is deliberately the
-			// opposite one.
+			// Both ends border the two external faces; the left one is the face left of the
+			// source's leftmost out-edge (see LeftMostOutgoing).
 			if (v == this.s || v == this.t)
-				return this.d.rightExFace; // lEx can be incorrect
+				return this.d.leftExFace;
 			// iterate around vertex
 			List<Edge> embedding = this.d.Embedding[v];
 			for (int i = 0; i < embedding.Count; i++)
@@ -166,7 +166,7 @@ namespace Obvebex.MindFusion.Graphs
 		internal Face Right(Vertex v)
 		{
 			if (v == this.s || v == this.t)
-				return this.d.leftExFace; // lEx can be incorrect
+				return this.d.rightExFace;
 			// iterate around vertex
 			List<Edge> embedding = this.d.Embedding[v];
 			for (int i = 0; i < embedding.Count; i++)

@@ -53,6 +53,20 @@ public class GraphsTests
     }
 
     [Fact]
+    public void TessellationSpansSourceAndSinkFromTheLeftToTheRightExternalFace()
+    {
+        var graph = new Graph();
+        var v = Enumerable.Range(0, 4).Select(_ => graph.AddVertex()).ToList();
+        foreach (var (a, b) in new[] { (0, 1), (0, 2), (1, 2), (1, 3), (2, 3) })
+            graph.AddEdge(v[a], v[b]);
+        var tessellation = new Tessellation(graph, true);
+        var tiles = (Dictionary<object, Tile>)typeof(Tessellation).GetField("tiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tessellation);
+        // The dual's faces run from x 0 (left of the edge 0-1) to x 3; source 0 and sink 3 border both.
+        Assert.Equal((0f, 3f), (tiles[v[0]].left, tiles[v[0]].right));
+        Assert.Equal((0f, 3f), (tiles[v[3]].left, tiles[v[3]].right));
+    }
+
+    [Fact]
     public void EdgeConnectedComponentsKeepSeparatePartsApart()
     {
         var graph = new Graph();
