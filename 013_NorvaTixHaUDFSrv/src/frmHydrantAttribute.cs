@@ -146,10 +146,9 @@ namespace NorvaTix.HaUDFSrv
 
             HnField pField = pTableInfoInUse.field(iFld);
 
-            // Only sheet 0's table fills this map, and ReadData places the values of both tables
-            // through it. A field of the second table is loaded only when its name also occurs in
-            // the first, and it goes to the first table's column. A name already in the map keeps
-            // its first column.
+            // Only sheet 0's table fills this map, and ReadData places sheet 0's values through
+            // it; sheet 1 places field n in column n + 1. A name already in the map keeps its
+            // first column.
             if (iSheet == 0 && !m_fieldMapping.ContainsKey(pField.m_strName))
             {
               m_fieldMapping[pField.m_strName] = 1 + iFld;
@@ -318,9 +317,9 @@ namespace NorvaTix.HaUDFSrv
 
                   for (short iFld = 2; iFld <= pRec.Count; iFld++)
                   {
-                    if (m_fieldMapping.ContainsKey(pRec.Item(iFld).m_strName))
+                    if (iSheet == 1 || m_fieldMapping.ContainsKey(pRec.Item(iFld).m_strName))
                     {
-                      pFp.Col = m_fieldMapping[pRec.Item(iFld).m_strName];
+                      pFp.Col = iSheet == 1 ? 1 + iFld : m_fieldMapping[pRec.Item(iFld).m_strName];
                       DBConst.XDBFieldType nType = pRec.Item(iFld).m_nType;
 
                       // set value to a column of a sheet
@@ -511,7 +510,7 @@ namespace NorvaTix.HaUDFSrv
                 // Columns map to fields by position here: wrapper column j goes to record field j
                 // - 1, so column 2 (Hydrant ID) is field 1 and column 3 is field 2. Column order
                 // must therefore match the table's field order, unlike ReadData, which goes
-                // through m_fieldMapping.
+                // through m_fieldMapping on sheet 0.
                 pRec.Item(j - 1).Value = pp.Value;
               }
             }

@@ -271,6 +271,30 @@ public class UDFTests
     }
 
     [Fact]
+    public void J6a_TheHydrantEditorKeepsTheInspectionRecords()
+    {
+        // The inspection record that the hydrant import made for H1 is filled in.
+        var isp = mdlHaUDFSrv.OpenUDFTable(CHaUDFDBSrv.UDFTableInfo.TableInfoISPHydr);
+        var rec = new HnRecord();
+        Assert.True(isp.SeekRecord("H1", rec));
+        rec.Item(rec.FindField("INPCT_DATE")).Value = "2024-05-01";
+        rec.Item(rec.FindField("OBSERV")).Value = "Cap missing";
+        isp.UpdateRecord(rec, true);
+        isp.Reset();
+        Host.Answer = f =>
+        {
+            if (!(f is frmHydrantAttribute d)) return false;
+            d.tBar_ButtonClick(d._tBar_Button1, EventArgs.Empty);
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsUDFEditHydrantAttribute"); }
+        finally { Host.Answer = f => false; }
+        rec = Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoISPHydr, "H1");
+        Assert.Equal(("2024-05-01", "Cap missing"), (Convert.ToString(Field(rec, "INPCT_DATE")).Trim(), Convert.ToString(Field(rec, "OBSERV")).Trim()));
+    }
+
+    [Fact]
     public void J6b_ThePipeEditorSavesTheMaterialTypedIn()
     {
         // The user inserts the pipes' default records, then types a material.
