@@ -558,7 +558,7 @@ namespace NorvaTix.HaUDFSrv
       bool Cancel = eventArgs.Cancel;
       CloseReason UnloadMode = eventArgs.CloseReason;
 
-      // Cancel keeps the form open; No closes without saving.
+      // Cancel, or a failed save after Yes, keeps the form open; No closes without saving.
       if (m_bDirty)
       {
         switch (Microsoft.VisualBasic.Interaction.MsgBox(Properties.Resources.STR_HYDRANT_DATA_HAS_BEEN_CHANGED_DO_YOU, Microsoft.VisualBasic.MsgBoxStyle.YesNoCancel, Properties.Resources.STR_CONFIRMATION))
@@ -566,7 +566,7 @@ namespace NorvaTix.HaUDFSrv
           case Microsoft.VisualBasic.MsgBoxResult.No:
             break;
           case Microsoft.VisualBasic.MsgBoxResult.Yes:
-            SaveData();
+            Cancel = !SaveData();
             break;
           case Microsoft.VisualBasic.MsgBoxResult.Cancel:
             Cancel = true;

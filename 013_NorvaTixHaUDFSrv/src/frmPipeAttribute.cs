@@ -496,8 +496,8 @@ namespace NorvaTix.HaUDFSrv
         {
             bool bCancel = eventArgs.Cancel;
             CloseReason nCloseReason = eventArgs.CloseReason;
-            // With unsaved edits, Yes saves and then closes, No closes and discards the edits, and
-            // Cancel keeps the form open.
+            // With unsaved edits, Yes saves and then closes (a failed save keeps the form open), No
+            // closes and discards the edits, and Cancel keeps the form open.
             if (m_bDirty)
             {
                 switch (Interaction.MsgBox(Properties.Resources.STR_PIPE_DATA_HAS_BEEN_CHANGED_DO_YOU_WANT, MsgBoxStyle.YesNoCancel, Properties.Resources.STR_CONFIRMATION))
@@ -509,7 +509,7 @@ namespace NorvaTix.HaUDFSrv
 
                     case MsgBoxResult.Yes:
                         {
-                            SaveData();
+                            bCancel = !SaveData();
                             break;
                         }
 

@@ -248,10 +248,15 @@ public class UDFTests
     /// <summary>In an attribute editor's first sheet the user types the text into the element's cell under the column so titled.</summary>
     static void Type(System.Windows.Forms.Form editor, string id, string title, string text)
     {
-        var sheet = ((FarPoint.Win.Spread.FpSpread)editor.GetType().GetField("fpSpread1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)).ActiveSheet;
+        var spread = (FarPoint.Win.Spread.FpSpread)editor.GetType().GetField("fpSpread1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
+        var sheet = spread.ActiveSheet;
         int row = Enumerable.Range(0, sheet.RowCount).Single(r => sheet.Cells[r, 1].Text == id);
         int col = Enumerable.Range(0, sheet.ColumnCount).Single(c => sheet.Columns[c].Label == title);
-        sheet.Cells[row, col].Text = text;
+        var grid = spread.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+        grid.CurrentCell = grid[col, row];
+        grid.BeginEdit(true);
+        grid.EditingControl.Text = text;
+        grid.EndEdit();
     }
 
     [Fact]
@@ -310,6 +315,35 @@ public class UDFTests
         try { Host.Click("ButtonsUDFEditPipeAttribute"); }
         finally { Host.Answer = f => false; }
         Assert.Equal("CI", Convert.ToString(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe, "P2"), "MATERIAL")).Trim());
+    }
+
+    [Fact]
+    public void J6c_ThePipeEditorStaysOpenWhenSavingOnCloseFails()
+    {
+        // The user types a material and closes, answering Yes to saving while the inspection table cannot be opened.
+        string isp = Path.Combine(Host.Dir, "UDF", "ISPPIPE.dbf");
+        bool started = false, open = false;
+        Host.Answer = f =>
+        {
+            if (f.GetType().Name == "MessageBoxForm") { f.DialogResult = System.Windows.Forms.DialogResult.Yes; return true; }
+            if (!(f is frmPipeAttribute d)) return false;
+            // The clicks go through the form's own queue, so that the question they raise is answered in turn.
+            if (!started) d.BeginInvoke(new Action(() =>
+            {
+                Type(d, "P3", NorvaTix.HaUDFSrv.Properties.Resources.STR_MATERIAL, "DI");
+                File.Move(isp, isp + ".off");
+                try { d.cmdClose.PerformClick(); }
+                finally { File.Move(isp + ".off", isp); }
+                open = d.Visible;
+                d.cmdClose.PerformClick();
+            }));
+            started = true;
+            return true;
+        };
+        try { Host.Click("ButtonsUDFEditPipeAttribute"); }
+        finally { Host.Answer = f => false; }
+        Assert.True(open);
+        Assert.Equal("DI", Convert.ToString(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFPipe, "P3"), "MATERIAL")).Trim());
     }
 
     [Fact]
