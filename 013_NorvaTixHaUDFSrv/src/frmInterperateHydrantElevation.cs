@@ -403,6 +403,8 @@ namespace NorvaTix.HaUDFSrv
 
 											if (bOk)
 											{
+												sFromID = "";
+												sToID = "";
 												if (oLinkTable.FetchField(nFromIndex, oFld))
 												{
 													sFromID = Obvebex.HaTools.CHaStrHandle.StrTrim(oFld.Value);
@@ -413,25 +415,19 @@ namespace NorvaTix.HaUDFSrv
 													sToID = Obvebex.HaTools.CHaStrHandle.StrTrim(oFld.Value);
 												}
 
-												// If a junction is not found, rElv1 or rElv2 keeps
-												// the value from the previous hydrant, or 0 for the
-												// first one, and that value is used in the
-												// interpolation.
-												if (oJunctionTable.RecSeek(sFromID))
+												// Both end junctions must be found, or the hydrant
+												// is left unchanged like any other failed step.
+												bOk = oJunctionTable.RecSeek(sFromID) && oJunctionTable.FetchField(nElvIndex, oFld);
+												if (bOk)
 												{
-													if (oJunctionTable.FetchField(nElvIndex, oFld))
-													{
-														rElv1 = oFld.ToDouble;
-													}
+													rElv1 = oFld.ToDouble;
+													bOk = oJunctionTable.RecSeek(sToID) && oJunctionTable.FetchField(nElvIndex, oFld);
 												}
+											}
 
-												if (oJunctionTable.RecSeek(sToID))
-												{
-													if (oJunctionTable.FetchField(nElvIndex, oFld))
-													{
-														rElv2 = oFld.ToDouble;
-													}
-												}
+											if (bOk)
+											{
+												rElv2 = oFld.ToDouble;
 
 												rLen = CHaGeometry.GetLineLen((Polyline)pPipeLine);
 												if (rLen != 0)

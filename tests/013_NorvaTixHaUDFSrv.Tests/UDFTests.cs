@@ -362,6 +362,31 @@ public class UDFTests
     }
 
     [Fact]
+    public void J9_InterpolationLeavesAHydrantWhosePipeEndsAtNoJunction()
+    {
+        // P3, H2's pipe, is made to end at a tank: its TO node is no junction.
+        var link = CHaXDBSrv.Instance.OpenTableEx(Obvebex.Common.GlobalEnum.TableInfo.TableInfoLink);
+        var rec = new HnRecord();
+        Assert.True(link.SeekRecord("P3", rec));
+        rec.Item(rec.FindField("TO")).Value = "T1";
+        link.UpdateRecord(rec, true);
+        link.Reset();
+        Host.Answer = f =>
+        {
+            if (!(f is frmInterperateHydrantElevation d)) return false;
+            d.chkUpdateHydrantLayer.CheckState = System.Windows.Forms.CheckState.Unchecked;
+            d.chkUpdateUDFDB.CheckState = System.Windows.Forms.CheckState.Checked;
+            d.cmdInterpolate.PerformClick();
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsUDFInterpolateHydrantElevation"); }
+        finally { Host.Answer = f => false; }
+        double Elevation(string id) => Convert.ToDouble(Field(Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFHydr, id), "ELEVATION"));
+        Assert.Equal((10.0, 0.0), (Elevation("H1"), Elevation("H2")));
+    }
+
+    [Fact]
     public void J1b_ReimportingAHydrantIdAddsNoSecondHydrant()
     {
         Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", Path.Combine(Host.Root, "Source.gdb", "Hydrants"));
