@@ -326,7 +326,7 @@ namespace NorvaTix.HaUDFSrv
                     return returnValue;
 
                 //Calculate Nearest Connected node distance
-                returnValue = await CalculateConnectedNodeDistance(pUDFPntFeatCls, sUDFPntIDField, poTable, rMaxDist);
+                returnValue = await CalculateConnectedNodeDistance(pUDFPntFeatCls, pPipeFeatCls, sUDFPntIDField, poTable, rMaxDist);
 
                 return returnValue;
             }
@@ -522,7 +522,7 @@ namespace NorvaTix.HaUDFSrv
             }
         }
 
-        private static async Task<bool> CalculateConnectedNodeDistance(ArcGIS.Core.Data.FeatureClass pPntFeatCls, string sIDField, XDBTable oTable, double rMaxDist)
+        private static async Task<bool> CalculateConnectedNodeDistance(ArcGIS.Core.Data.FeatureClass pPntFeatCls, ArcGIS.Core.Data.FeatureClass pPipeFeatCls, string sIDField, XDBTable oTable, double rMaxDist)
         {
             bool returnValue = false;
             XDBTable oLinkTable = null;
@@ -560,40 +560,19 @@ namespace NorvaTix.HaUDFSrv
                 // point.
                 pQryFilter.WhereClause = "NEAR_FID <> -1 AND NEAR_DIST < " + rMinConnDist.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 IList<NearElemMapping> nearMappings = new List<NearElemMapping>();
+
+                // node link table
+                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
+                if (oLinkTable == null)
+                    return returnValue;
+
                 returnValue = await QueuedTask.Run<bool>(
                     async () => 
                     {                        
-                        FeatureClassDefinition featDef = null;
-
                         RowCursor pFeatureCursor = pPntFeatCls.Search(pQryFilter, false);
                         while (pFeatureCursor.MoveNext())
                         {
                             ArcGIS.Core.Data.Feature pFeature = pFeatureCursor.Current as ArcGIS.Core.Data.Feature;
-
-                            // find fields in udf table                            
-                            if (featDef == null)
-                                featDef = pPntFeatCls.GetDefinition();
-
-                            // find field names
-                            string opNumFldName = UDFFldName.HX_NUM;
-                            if (featDef != null)
-                            {
-                                IReadOnlyList<ArcGIS.Core.Data.Field> fields = featDef.GetFields();
-                                // The operation-number field is matched by substring, so the first
-                                // field whose name contains HX_NUM wins. LABEL_OPNUM is tried
-                                // next, then the literal OPERATION_NO.
-                                var opNumFld = fields.Where(field => field.Name.Contains(UDFFldName.HX_NUM)).Select(field => field.Name);
-                                if (opNumFld != null && opNumFld.Count() > 0)
-                                    opNumFldName = opNumFld.FirstOrDefault();
-                                else
-                                {
-                                    var opLabelOpNumFld = fields.Where(field => field.Name.Contains(UDFFldName.LABEL_OPNUM)).Select(field => field.Name);
-                                    if (opLabelOpNumFld != null && opLabelOpNumFld.Count() > 0)
-                                        opNumFldName = opLabelOpNumFld.FirstOrDefault();
-                                    else
-                                        opNumFldName = "OPERATION_NO";
-                                }
-                            }
 
                             var udfElemID = pFeature[sIDField];
 
@@ -605,24 +584,25 @@ namespace NorvaTix.HaUDFSrv
                             //So, Use query filter for loading exact pipe object.
                             QueryFilter pQryFilter = new QueryFilter();
                             pQryFilter.ObjectIDs = new List<long>() { objID };
-                            // This search runs against the point class itself, so objID, a pipe
-                            // object id from NEAR_FID, picks the point with that object id, not a
-                            // pipe. The node id and pipe count stored below come from that point's
-                            // feature.
-                            RowCursor pendRowCursor = pPntFeatCls.Search(pQryFilter, false);
-                            if (pendRowCursor.MoveNext())
+                            // The pipe's end nearer to the point is its connected node, named by
+                            // the pipe's FROM or TO in the link table.
+                            RowCursor pendRowCursor = pPipeFeatCls.Search(pQryFilter, false);
+                            if (pendRowCursor.MoveNext() && oLinkTable.RecSeek(pendRowCursor.Current["MOID"].ToString()))
                             {
-                                ArcGIS.Core.Data.Feature pTargetPntFeature = pendRowCursor.Current as ArcGIS.Core.Data.Feature;
-                                MapPoint inPoint = pFeature.GetShape() as MapPoint;                                
-                                MapPoint outPoint = pTargetPntFeature.GetShape() as MapPoint;
+                                Polyline pPipeLine = (pendRowCursor.Current as ArcGIS.Core.Data.Feature).GetShape() as Polyline;
+                                MapPoint inPoint = pFeature.GetShape() as MapPoint;
+                                bool bFrom = GetLength(inPoint, pPipeLine.Points[0], pSP) <= GetLength(inPoint, pPipeLine.Points[pPipeLine.PointCount - 1], pSP);
+                                MapPoint outPoint = pPipeLine.Points[bFrom ? 0 : pPipeLine.PointCount - 1];
                                 Geometry outGeometry = await GeometryEngine.Instance.ProjectAsync(outPoint, pSP);
 
                                 // distance
                                 double rDistance = GetLength(inPoint, outGeometry as MapPoint, pSP);
-                                // The lower bound of 0.0001 drops a match that lies on the input
-                                // point itself, such as the point matching its own object id.
+                                // The lower bound of 0.0001 drops a node that lies on the input
+                                // point itself.
                                 if (rDistance < rMinConnDist && rDistance > 0.0001)
                                 {
+                                    HnField oNodeFld = new HnField();
+                                    oLinkTable.FetchField(oLinkTable.FindField(bFrom ? "FROM" : "TO"), oNodeFld);
                                     nearMappings.Add(new NearElemMapping()
                                     {
                                         UDFElemID = udfElemID.ToString(),
@@ -630,7 +610,7 @@ namespace NorvaTix.HaUDFSrv
                                         ModelElemInfo = new ModelElementInfo
                                         {
                                             ObjectID = objID,
-                                            MOID = pTargetPntFeature[opNumFldName].ToString()
+                                            MOID = CHaStrHandle.StrTrim(oNodeFld.Value)
                                         }
                                     });
                                 }
@@ -638,11 +618,6 @@ namespace NorvaTix.HaUDFSrv
                         }
                         return true;
                     });
-
-                // node link table
-                oLinkTable = CHaXDBSrv.Instance.OpenTableEx(GlobalEnum.TableInfo.TableInfoLink, -999, -999);
-                if (oLinkTable == null)
-                    return returnValue;
 
                 // update or append records
                 foreach (NearElemMapping map in nearMappings)

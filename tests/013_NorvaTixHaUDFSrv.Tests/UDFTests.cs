@@ -362,6 +362,32 @@ public class UDFTests
     }
 
     [Fact]
+    public void J8_TheConnectivityReviewKeepsTheNodeNearAValve()
+    {
+        // Valve V2 lies 3 ft off junction J2, where pipes P1 and P2 meet, within the connectivity distance of 10 ft.
+        ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVMinSearchDist, "", 0, 10, false);
+        Host.Run(() => Host.Features(Host.Gdb, "Valves", new object[] { Host.Pt(101, 3), "V2", "" }));
+        Host.Answer = f =>
+        {
+            if (!(f is frmAutoAssociate d)) return false;
+            d.txtDistance.Text = "20";
+            d.cmdAutoAssociate.PerformClick();
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Host.Click("ButtonsUDFAutoAssociateValve"); }
+        finally
+        {
+            Host.Answer = f => false;
+            ZentaRio.Common.HxDll.Hx_SetSysVar((int)Obvebex.Common.GlobalEnum.EMSystemVarType.kSVMinSearchDist, "", 0, 0, false);
+        }
+        var rec = Udf(CHaUDFDBSrv.UDFTableInfo.TableInfoUDFValve, "V2");
+        Assert.Equal("J2", Convert.ToString(Field(rec, "HX_NEARND")).Trim());
+        Assert.Equal(Math.Sqrt(10), Convert.ToDouble(Field(rec, "HX_DIST2ND")), 6);
+        Assert.Equal(2, Convert.ToInt32(Field(rec, "HX_PIPECNT")));
+    }
+
+    [Fact]
     public void J9_InterpolationLeavesAHydrantWhosePipeEndsAtNoJunction()
     {
         // P3, H2's pipe, is made to end at a tank: its TO node is no junction.
