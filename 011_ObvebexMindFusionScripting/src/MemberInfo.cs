@@ -92,6 +92,14 @@ namespace Obvebex.MindFusion.Scripting
 			{
 				// retrieve target
 				object target = GetTarget();
+				// A member read only through the evaluation context has no property to write, so
+				// the assignment fails as any other unassignable target does.
+				if (property == null)
+				{
+					if (context.RaiseExceptions)
+						throw new System.Exception("Unable to assign member or variable.");
+					return;
+				}
 				// try to set the value using reflection
 				try
 				{

@@ -43,6 +43,15 @@ public class ScriptingTests
     }
 
     [Fact]
+    public void AssigningAMemberWithoutAPropertyFailsAsAnAssignment()
+    {
+        var failure = Assert.ThrowsAny<Exception>(() => Eval("[Next.Missing = 5]"));
+        Assert.Contains("Unable to assign", failure.Message);
+        var quiet = new EvaluationContext(new Pipe()) { RaiseExceptions = false };
+        Assert.Equal(5.0, Compiler.Compile("[Next.Missing = 5]").Evaluate(quiet));
+    }
+
+    [Fact]
     public void TakesTheTextTrueAsATrueCondition()
     {
         Assert.Equal(1.0, Eval("[IIf(\"true\", 1, 2)]"));
