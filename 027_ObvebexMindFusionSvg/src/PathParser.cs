@@ -398,9 +398,11 @@ namespace Obvebex.MindFusion.Svg
             string x1 = data[2];
             string y1 = data[3];
             // The relative end point is added to the current point. The quadratic curve is drawn
-            // as a cubic with both control points equal.
+            // as the same cubic, whose control points lie two thirds of the way from each end to
+            // the quadratic control point.
             PointF nextPoint = abs ? NRoundPoint(x1, y1) : GetAbsPoint(NRoundPoint(x1, y1), LastPoint);
-            Path.AddBezier(LastPoint, ControlPoint, ControlPoint, nextPoint);
+            Path.AddBezier(LastPoint, new PointF((LastPoint.X + 2f * ControlPoint.X) / 3f, (LastPoint.Y + 2f * ControlPoint.Y) / 3f),
+                new PointF((nextPoint.X + 2f * ControlPoint.X) / 3f, (nextPoint.Y + 2f * ControlPoint.Y) / 3f), nextPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 
@@ -426,8 +428,10 @@ namespace Obvebex.MindFusion.Svg
                 controlPoint = endPoint;
             else
                 controlPoint = GetReflectedPoint();
-            // The curve ends at endPoint, and LastPoint moves there.
-            Path.AddBezier(LastPoint, controlPoint, controlPoint, endPoint);
+            // The curve ends at endPoint, and LastPoint moves there. It is drawn as the same cubic,
+            // as for Q.
+            Path.AddBezier(LastPoint, new PointF((LastPoint.X + 2f * controlPoint.X) / 3f, (LastPoint.Y + 2f * controlPoint.Y) / 3f),
+                new PointF((endPoint.X + 2f * controlPoint.X) / 3f, (endPoint.Y + 2f * controlPoint.Y) / 3f), endPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 

@@ -96,6 +96,21 @@ namespace Obvebex.MindFusion.Svg.Tests
         }
 
         [Fact]
+        public void QuadraticCurvesPassHalfwayToTheirControlPoints()
+        {
+            // Q peaks at y 30 (control y 10), T dips to y 70 (reflected control y 90). The white
+            // rect keeps the drawing at its own scale.
+            using (var bitmap = Render("<rect x=\"0\" y=\"0\" width=\"100\" height=\"100\" fill=\"#ffffff\"/>" +
+                "<path d=\"M10,50 Q30,10 50,50 T90,50\" fill=\"#000000\"/>"))
+            {
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 25).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(30, 35).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(70, 75).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 65).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ImageDrawnFromASourceRectangleIsWrittenAtItsDestination()
         {
             using (var svg = new SvgGraphics(new SizeF(200, 100), GraphicsUnit.Pixel, 1))
