@@ -78,7 +78,7 @@ namespace Obvebex.MindFusion.Svg
         /// <summary>
         /// Estimates per-character spacing by measuring 50 and 100 copies of "x" and dividing the
         /// difference by 49. Fixed padding that MeasureString adds to each call cancels in
-        /// width(100) minus 2 times width(50). Any measuring failure yields 0.
+        /// width(100) minus width(50). Any measuring failure yields 0.
         /// </summary>
         public static float GetLetterSpacing(GdiGraphics g, Font font) {
             var x100 = "";
@@ -93,9 +93,9 @@ namespace Obvebex.MindFusion.Svg
                 
                 var size2_50x = g.MeasureString(x50, font);
                 var size2_100x = g.MeasureString(x100, font);
-                // Example: widths 410 and 200 give |410 - 400| / 49, about 0.204. Abs keeps the
-                // result non-negative whichever string carries more padding.
-                ret = Math.Abs(size2_100x.Width - (size2_50x.Width*2f)) / (x50.Length-1);
+                // Example: widths 410 and 210 give |410 - 210| / 49, about 4.08. Abs keeps the
+                // result non-negative whichever string measures longer.
+                ret = Math.Abs(size2_100x.Width - size2_50x.Width) / (x50.Length-1);
             } catch (System.Exception) {
                 ret = 0;
             }

@@ -158,6 +158,18 @@ namespace Obvebex.MindFusion.Svg.Tests
             }
         }
 
+        [Fact]
+        public void LetterSpacingIsTheWidthEachLetterAdds()
+        {
+            using (var bitmap = new Bitmap(10, 10))
+            using (var g = Graphics.FromImage(bitmap))
+            using (var font = new Font(FontFamily.GenericSansSerif, 10))
+            {
+                float letter = g.MeasureString("xxxxxxxxxx", font).Width - g.MeasureString("xxxxxxxxx", font).Width;
+                Assert.InRange(UnitFormatter.GetLetterSpacing(new GdiGraphics(g), font), letter * 0.9f, letter * 1.1f);
+            }
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
