@@ -334,6 +334,17 @@ namespace Obvebex.MindFusion.Diagramming.Tests
         }
 
         [Fact]
+        public void DocToComponentGivesThePointInTheComponentsOwnUnits()
+        {
+            var diagram = new Diagram();
+            var node = new CompositeNode(diagram) { Bounds = new RectangleF(10, 20, 60, 20) };
+            var text = new TextComponent { Text = "P1" };
+            node.Components.Add(text);
+            diagram.Nodes.Add(node);
+            Assert.Equal(new PointF(5, 5), node.DocToComponent(new PointF(15, 25), text));
+        }
+
+        [Fact]
         public void CurrentInAQueryKeepsEveryItemOfTheStepBefore()
         {
             Tree(out ShapeNode root, out ShapeNode[] children);

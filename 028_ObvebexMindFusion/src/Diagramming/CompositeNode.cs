@@ -624,9 +624,7 @@ namespace Obvebex.MindFusion.Diagramming
 		{
 			docPoint = RemoveRotation(docPoint);
 			PointF local = component.ToLocal(docPoint);
-			// Needs a parent diagram; the measuring graphics is disposed after the conversion.
-			using (IGraphics g = Parent.CreateMeasureGraphics())
-				return Utilities.DocToDeviceF(g, local);
+			return local;
 		}
 
 
