@@ -150,6 +150,20 @@ namespace Obvebex.MindFusion.Diagramming.Tests
         }
 
         [Fact]
+        public void FlowchartLayoutLeavesAPolylineLinkAPolyline()
+        {
+            var diagram = new Diagram();
+            var decision = diagram.Factory.CreateShapeNode(0, 0, 30, 20, Shape.FromId("Decision"));
+            diagram.Factory.CreateDiagramLink(decision, diagram.Factory.CreateShapeNode(0, 0, 30, 20));
+            diagram.Factory.CreateDiagramLink(decision, diagram.Factory.CreateShapeNode(0, 0, 30, 20));
+
+            new FlowchartLayout().Arrange(diagram);
+
+            Assert.Contains(diagram.Links, l => l.SegmentCount > 1);
+            Assert.All(diagram.Links, l => Assert.Equal(LinkShape.Polyline, l.Shape));
+        }
+
+        [Fact]
         public void RoutedLinkGoesAroundANodeInItsWay()
         {
             var diagram = new Diagram();

@@ -88,7 +88,7 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                         continue;
 
                     // Every non-reflexive link gets a key here, including false ones. The later
-                    // restore step only checks ContainsKey, so the stored value is never read.
+                    // restore step turns back only the links stored as true.
                     wasCascading[l] = l.Shape == LinkShape.Cascading;
                     l.AutoRoute = false;
                     l.Shape = LinkShape.Polyline;
@@ -134,9 +134,9 @@ namespace Obvebex.MindFusion.Diagramming.Layout
                     UpdateLinkAnchoring(l, true, xEqual);
                     CascadingLinkShape.UpdateRelatedToEndPoints(l, yEqual);
 
-                    // Cascading is restored only when the synced route has more than one segment.
-                    // A straight single-segment route stays a polyline.
-                    if (wasCascading.ContainsKey(l) && l.SegmentCount > 1)
+                    // Cascading is restored only for a link that was cascading and whose synced
+                    // route has more than one segment. A straight single-segment route stays a polyline.
+                    if (wasCascading.ContainsKey(l) && wasCascading[l] && l.SegmentCount > 1)
                     {
                         // Clones the points before changing Shape, because assigning Shape may
                         // recompute the control points. The route computed by the layout is then
