@@ -271,6 +271,20 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             AssertSameAsSample(loaded);
         }
 
+        [Fact]
+        public void RoundRectangleOfACustomShapeKeepsItsRadiusInABinaryFile()
+        {
+            var diagram = new Diagram();
+            diagram.Factory.CreateShapeNode(10, 10, 40, 30).Shape =
+                new Shape(new ElementTemplate[] { new RoundRectangleTemplate(0, 0, 100, 100, 7) }, System.Drawing.Drawing2D.FillMode.Winding);
+            var stream = new MemoryStream();
+            diagram.SaveToStream(stream);
+            stream.Position = 0;
+            var loaded = new Diagram();
+            loaded.LoadFromStream(stream);
+            Assert.Equal(7, ((RoundRectangleTemplate)((ShapeNode)loaded.Nodes[0]).Shape.Outline[0]).Radius);
+        }
+
         [Serializable]
         public class Note { public string Text; }
 

@@ -133,6 +133,7 @@ namespace Obvebex.MindFusion.Diagramming
 				case 31: return new GfxSerializer(null);
 				case 42: return new DummyConnectionPoint(null, false, PointF.Empty);
 				case 52: return new ConnectionPoint();
+				case 53: return new RoundRectangleTemplate();
 				default: return null;
 			}
 		}

@@ -87,6 +87,7 @@ namespace Obvebex.MindFusion.Diagramming
             writer.Write((double)y);
             writer.Write((double)w);
             writer.Write((double)h);
+            writer.Write((double)r);
         }
 
         internal override void LoadFrom(BinaryReader reader, PersistContext ctx)
@@ -98,6 +99,7 @@ namespace Obvebex.MindFusion.Diagramming
             y = (float)reader.ReadDouble();
             w = (float)reader.ReadDouble();
             h = (float)reader.ReadDouble();
+            r = (float)reader.ReadDouble();
         }
 
         internal override void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
