@@ -373,6 +373,15 @@ namespace Obvebex.MindFusion.Diagramming.Tests
         }
 
         [Fact]
+        public void CopiedTreeViewItemIsTheParentOfItsCopiedChildren()
+        {
+            var item = new TreeViewItem("Pumps");
+            item.Children.Add(new TreeViewItem("P1"));
+            var copy = new TreeViewItem(item);
+            Assert.Same(copy, copy.Children[0].Parent);
+        }
+
+        [Fact]
         public void CurrentInAQueryKeepsEveryItemOfTheStepBefore()
         {
             Tree(out ShapeNode root, out ShapeNode[] children);

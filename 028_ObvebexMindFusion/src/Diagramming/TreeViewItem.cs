@@ -67,13 +67,13 @@ namespace Obvebex.MindFusion.Diagramming
             label = prototype.label;
             expanded = prototype.expanded;
 
-            // The handler is attached only after the clones are added, so these clones get no
-            // parent from this constructor.
+            // The handler is attached before the clones are added, so each clone gets this item
+            // as its parent.
             children = new BindingList<TreeViewItem>();
+            children.ListChanged += new ListChangedEventHandler(children_ListChanged);
             foreach (TreeViewItem child in prototype.children)
                 children.Add(new TreeViewItem(child));
 
-            children.ListChanged += new ListChangedEventHandler(children_ListChanged);
             incomingLinks = new DiagramLinkCollection();
             outgoingLinks = new DiagramLinkCollection();
 
