@@ -382,6 +382,14 @@ namespace Obvebex.MindFusion.Diagramming.Tests
         }
 
         [Fact]
+        public void PairsOfTheSameObjectsCompareAsEqual()
+        {
+            object a = "P1", b = "P2";
+            Assert.Equal(0, new Obvebex.MindFusion.Layout.Pair(a, b).CompareTo(new Obvebex.MindFusion.Layout.Pair(a, b)));
+            Assert.NotEqual(0, new Obvebex.MindFusion.Layout.Pair(a, b).CompareTo(new Obvebex.MindFusion.Layout.Pair(b, a)));
+        }
+
+        [Fact]
         public void CurrentInAQueryKeepsEveryItemOfTheStepBefore()
         {
             Tree(out ShapeNode root, out ShapeNode[] children);

@@ -40,12 +40,12 @@ namespace Obvebex.MindFusion.Layout
                 Pair p = (Pair)obj;
                 if (_firstObject == p._firstObject &&
                     _secondObject == p._secondObject)
-                    return 1;
-                else
                     return 0;
+                else
+                    return 1;
             }
             else
-                return 0;
+                return 1;
         }
 
         #endregion
