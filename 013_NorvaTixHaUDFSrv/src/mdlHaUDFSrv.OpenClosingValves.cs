@@ -251,6 +251,7 @@ namespace NorvaTix.HaUDFSrv
             }
             catch
             {
+                return returnValue;
             }
             finally
             {
@@ -259,8 +260,7 @@ namespace NorvaTix.HaUDFSrv
                     oCloseVlvTable.Reset();
                 oCloseVlvTable = null;
             }
-            // True is returned once the UDF info and the valve field name exist, even if the
-            // drawing itself failed.
+            // True is returned once the valves are drawn; an error while drawing returns false.
             returnValue = true;
             return returnValue;
         }

@@ -228,6 +228,18 @@ public class UDFTests
     }
 
     [Fact]
+    public void J3c_PreviouslyClosedValvesAreNotReportedDrawnWhenTheSequenceValveTableCannotBeRead()
+    {
+        // The sequence valve table cannot be read while the zone's previously closed valves are drawn.
+        string seq = Path.Combine(Host.Dir, "UDF", "SEQVALVE.dbf");
+        bool drawn = true;
+        File.Move(seq, seq + ".off");
+        try { Host.Run(async () => drawn = await mdlHaUDFSrv.DrawClosingValves(MapView.Active.Map, NorvaTix.HaUDFSrv.Controls.conDocWin.Default.GetActiveFlush(), 1)); }
+        finally { File.Move(seq + ".off", seq); }
+        Assert.False(drawn);
+    }
+
+    [Fact]
     public void J4_ZoneStatisticsReportThatTheZoneHasNoFlushingOutput()
     {
         // The zone's flushing output is cleared: the result layers of its run are deleted.
