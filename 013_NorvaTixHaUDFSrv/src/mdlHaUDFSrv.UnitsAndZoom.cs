@@ -448,7 +448,7 @@ public partial class mdlHaUDFSrv {
                     dConvertFactor = 2.0;
                     break;
                 case GlobalEnum.FlowUnitType.CMD:
-                    dConvertFactor = 0.0;
+                    dConvertFactor = 0.01157;
                     break;
             }
         }

@@ -461,5 +461,12 @@ public class UDFTests
         Assert.Equal("refused", Run("", "2"));
     }
 
+    [Fact]
+    public void AFixedFlowUnitTakesCubicMetresPerDayAsAThousandthOfMegalitresPerDay()
+    {
+        double Factor(Obvebex.Common.GlobalEnum.FlowUnitType unit) => mdlHaUDFSrv.GetFlowUnitConvertFactor((int)unit, true);
+        Assert.Equal(Factor(Obvebex.Common.GlobalEnum.FlowUnitType.MLD) / 1000, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.CMD), 6);
+    }
+
     static bool Click(System.Windows.Forms.Button b) { b.PerformClick(); return true; }
 }
