@@ -464,8 +464,9 @@ namespace Obvebex.Common.Core
         }
 
         /// <summary>
-        /// Save runs only if every pre-save handler agrees. The post-save message is still sent,
-        /// and its result alone is returned, so a failed Save can still report success.
+        /// Save runs only if every pre-save handler agrees, and only a Save that succeeds clears
+        /// the dirty flag. The post-save message is still sent, and its result alone is returned,
+        /// so a failed Save can still report success.
         /// </summary>
         public async Task<bool> SavePrj(string sFileName)
         {
@@ -486,17 +487,19 @@ namespace Obvebex.Common.Core
                     bResult = Save(sFileName);
                 }
 
-                
+                // Only a save that was made clears the dirty flag; a refused or failed save, or
+                // an exception, keeps it.
+                if (bResult == true)
+                {
+                    IsDirty = false;
+                }
+
                 bResult = await m_oSrvMgr.SendCmdMsg(
                     Convert.ToInt32(CmdMsg.CmdMsgOnAfterSave),
                     "DB Service",
                     this, 0);
 
                 bReturn = bResult;
-
-                // The dirty flag is cleared whatever the save result, but it is skipped if an
-                // exception is thrown.
-                IsDirty = false;
 
             }
             catch (Exception e)

@@ -103,4 +103,33 @@ public class NetworkEditTests
         Assert.True(CHaGeometry.SplitLineWithPoint(p1, at, ref a, ref b));
         Assert.Equal(a.Length, b.Length, 6);
     }
+
+    sealed class RefusingSrv : CHaSrv
+    {
+        public override string SrvName => "Refusing Service";
+        public override Task<bool> OnCmdMsg(CmdMsg nCmdMsg, string sTargetService, object vaData1 = null, int nData2 = 0, Refer<object> vaOut = null)
+            => Task.FromResult(nCmdMsg != CmdMsg.CmdMsgOnPrjSave);
+    }
+
+    [Fact]
+    public async Task ASaveThatAServiceRefusesKeepsTheEditsOfferedForSaving()
+    {
+        Net.Services(Path.GetTempPath());
+        var current = CHaPrjSrv.Instance;
+        var prj = new CHaPrjSrv { IsDirty = true };
+        var refusing = new RefusingSrv();
+        prj.Init(CHaSrvMgr.Instance);
+        refusing.Init(CHaSrvMgr.Instance);
+        try
+        {
+            await prj.SavePrj("");
+            Assert.True(prj.IsDirty);
+        }
+        finally
+        {
+            refusing.Reset();
+            prj.Reset();
+            CHaPrjSrv.Instance = current;
+        }
+    }
 }
