@@ -413,18 +413,18 @@ public partial class mdlHaUDFSrv {
 
     /// <summary>
     /// Returns the table factor for the given flow unit only when bFixUnit is set. Otherwise, and
-    /// for any code outside the listed units, it returns 1.0. For example, GPM with bFixUnit gives
-    /// 448.8.
+    /// for any code outside the listed units, it returns 1.0. The factor turns a flow in the given
+    /// unit into gpm (US units) or L/s (SI units); for example, CFS with bFixUnit gives 448.8.
     /// </summary>
     public static double GetFlowUnitConvertFactor(int nFlowUnit, bool bFixUnit) {
         var dConvertFactor = 1.0;
         if (bFixUnit) {
             switch ((GlobalEnum.FlowUnitType)nFlowUnit) {
                 case GlobalEnum.FlowUnitType.GPM:
-                    dConvertFactor = 448.8;
+                    dConvertFactor = 1.0;
                     break;
                 case GlobalEnum.FlowUnitType.CFS:
-                    dConvertFactor = 1.0;
+                    dConvertFactor = 448.8;
                     break;
                 case GlobalEnum.FlowUnitType.MGD:
                     dConvertFactor = 694.4;
@@ -439,13 +439,13 @@ public partial class mdlHaUDFSrv {
                     dConvertFactor = 1.0;
                     break;
                 case GlobalEnum.FlowUnitType.LPM:
-                    dConvertFactor = 60.0;
+                    dConvertFactor = 0.01667;
                     break;
                 case GlobalEnum.FlowUnitType.MLD:
                     dConvertFactor = 11.57;
                     break;
                 case GlobalEnum.FlowUnitType.CMH:
-                    dConvertFactor = 2.0;
+                    dConvertFactor = 0.2778;
                     break;
                 case GlobalEnum.FlowUnitType.CMD:
                     dConvertFactor = 0.01157;

@@ -462,9 +462,13 @@ public class UDFTests
     }
 
     [Fact]
-    public void AFixedFlowUnitTakesCubicMetresPerDayAsAThousandthOfMegalitresPerDay()
+    public void AFixedFlowUnitConvertsEachModelUnitToGpmOrLitresPerSecond()
     {
         double Factor(Obvebex.Common.GlobalEnum.FlowUnitType unit) => mdlHaUDFSrv.GetFlowUnitConvertFactor((int)unit, true);
+        Assert.Equal(1.0, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.GPM));
+        Assert.Equal(448.8, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.CFS));
+        Assert.Equal(1.0 / 60, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.LPM), 4);
+        Assert.Equal(1.0 / 3.6, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.CMH), 4);
         Assert.Equal(Factor(Obvebex.Common.GlobalEnum.FlowUnitType.MLD) / 1000, Factor(Obvebex.Common.GlobalEnum.FlowUnitType.CMD), 6);
     }
 
