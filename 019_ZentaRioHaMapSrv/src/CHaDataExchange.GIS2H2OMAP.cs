@@ -437,7 +437,7 @@ namespace ZentaRio.HaMapSrv
                             inputFeatureClass = tempFeatureClass;
 
                             bResult = await Project.Current.SaveEditsAsync ();
-                            bOk = bResult;
+                            bOk &= bResult;
                         }
 
 
@@ -469,6 +469,9 @@ namespace ZentaRio.HaMapSrv
                                     new List<string> { "MOID" });
                             bOk = bResult;
                         }
+
+                        // A failed export, ID copy, append or dedupe ends the add with false.
+                        if (!bOk) return returnValue;
                     }
 
 

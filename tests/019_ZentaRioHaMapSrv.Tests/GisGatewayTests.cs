@@ -158,6 +158,32 @@ public class GisGatewayTests
         Host.Until(() => Elevations() == (10.5, 20.0, 30.0), "the batch import");
     }
 
+    /// <summary>An add whose copy of the survey cannot take its IDs (a point has none) fails and appends nothing.</summary>
+    [Fact]
+    public async Task AnAddWhoseIDsCannotBeCopiedAppendsNothing()
+    {
+        await MakeProject(batch: true);
+        Host.Update(32, "SURVEY", "TYPE", 0);
+        using (var fs = new FileSystemDatastore(new FileSystemConnectionPath(new Uri(Gis), FileSystemDatastoreType.Shapefile)))
+        using (var fc = fs.OpenDataset<FeatureClass>("Survey"))
+        using (var buf = fc.CreateRowBuffer())
+        {
+            buf["ELEV"] = 5.0; buf["SHAPE"] = Host.Pt(800, 0);
+            fc.CreateRow(buf).Dispose();
+        }
+        using var main = new frmGISGatewayMain();
+        Assert.True(main.Init(CHaMapSrv.Instance.SrvRenderer));
+        main.Show();
+        // The failed ID copy's message box is answered while the exchange runs.
+        var boxes = new List<string>();
+        Host.Dialog<frmGISExchange>(main.cmdLoad.PerformClick, frm => { using (Host.Answering(boxes)) frm.cmdOK.PerformClick(); });
+        Assert.Contains(boxes, b => b.Contains("TypeError"));
+        using var c = (await Obvebex.Common.Core.CHaProGeoDBSrv.GetGeodatabase(Host.Gdb)).OpenDataset<FeatureClass>("Junction").Search();
+        var ids = new List<string>();
+        while (c.MoveNext()) ids.Add((string)c.Current["MOID"]);
+        Assert.Equal(new[] { "J1", "J2", "J3" }, ids);
+    }
+
     /// <summary>An exchange edited in its dialog and confirmed with Enter is saved.</summary>
     [Fact]
     public async Task AnExchangeEditedAndConfirmedWithEnterIsSaved()
