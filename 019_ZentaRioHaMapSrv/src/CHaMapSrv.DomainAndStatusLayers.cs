@@ -384,7 +384,7 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
                     double tol = 10;
                     if (sfRef is not null) tol = sfRef.XYTolerance;
                     var template = new EditTemplateInfo(nColor, "DMNODE", -1, -1);
-                    var searchMode = bIsNode == false
+                    var searchMode = bIsNode
                         ? SearchOption.IntersectNoInteriors
                         : SearchOption.ContainsNoBoundaries;
                     var readTableData = bIsNode ? oTableDMNode : oTableDMLink;

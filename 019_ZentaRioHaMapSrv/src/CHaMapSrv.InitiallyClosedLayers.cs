@@ -30,7 +30,7 @@ public partial class CHaMapSrv : CHaMapBaseSrv, IHaMapSrv
     public enum CB_ChangeEvent { CB_DB_REGISTER = 106, CB_LABEL_CHANGED = 107 }
     public enum MapFeatureType { MFT_NODE = 0, MFT_LINK = 1 }
     public enum emLayerType { EditAttribute = 0 }
-    // how a domain element is matched against the drawing point: links crossing it, or nodes on it
+    // how a domain element is matched against the drawing point: a node where it intersects it, a link by the street that contains it
     public enum SearchOption { IntersectNoInteriors, ContainsNoBoundaries }
 
     /// <summary>

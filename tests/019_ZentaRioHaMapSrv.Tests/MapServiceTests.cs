@@ -43,6 +43,25 @@ public class MapServiceTests
         Assert.Equal((3.0, 5.0), (Host.Value(16, "J2", "DEMAND1"), Host.Value(16, "J2", "DEMAND2")));
     }
 
+    /// <summary>
+    /// A domain link whose from end is the configured point (the project's longitude and latitude, 0 and 0 when unset) is
+    /// drawn on the street that passes there.
+    /// </summary>
+    [Fact]
+    public async Task ADomainLinkAtTheConfiguredPointIsDrawnOnItsStreet()
+    {
+        await Host.Project();
+        await Host.Layer("Street", GeometryType.Polyline, new[] { "NAME" }, new object[] { PolylineBuilderEx.CreatePolyline(new[] { Host.Pt(0, 0), Host.Pt(100, 0) }, Host.Sr), "Main" });
+        Host.Table(19);
+        Host.CreateTable(new HnTableInfo(), Host.Dir, "DMLINK.DBF", "ID:C:20,FROM:N:10:0,FROM_LON:C:20,FROM_LAT:C:20,TO_LON:C:20,TO_LAT:C:20,FROM_ANGLE:N:10:2,TO_ANGLE:N:10:2");
+        Host.AddRecord(Obvebex.Common.Core.CHaXDBSrv.Instance.OpenTable(Path.Combine(Host.Dir, "DMLINK")), "ID", "P1", "FROM", 1,
+            "FROM_LON", "0", "FROM_LAT", "0", "TO_LON", "100", "TO_LAT", "0", "FROM_ANGLE", 0.0, "TO_ANGLE", 0.0);
+        var drawn = (ICollection<IDisposable>)typeof(Obvebex.Common.Core.CHaMapBaseSrv)
+            .GetField("m_lstOverlayObjs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CHaMapSrv.Instance);
+        CHaMapSrv.Instance.DomanDrawDomain(0xFF);
+        Host.Until(() => drawn.Count == 1, "the domain link drawn");
+    }
+
     /// <summary>A request of the assistant panel to the MCP server, as the panel sends it; the server's answer.</summary>
     static JObject Ask(string method, string parameters)
     {
