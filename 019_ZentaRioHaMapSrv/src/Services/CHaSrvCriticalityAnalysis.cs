@@ -1215,7 +1215,8 @@ namespace ZentaRio.HaMapSrv.Services
             sSearchDistance = radiusSystemValveToPipe.ToString("0.000") + " Feet";
             sJoinDistanceField = "Dist_To_Node";
             // The node search also uses the valve-to-pipe radius, not the node radius, so nodes
-            // are found as far out as pipes are.
+            // are found as far out as pipes are. A node beyond the node radius only stops a split
+            // too close to it; otherwise the valve lies on its pipe.
             await CHaProGeoDBSrv.HnSpatialJoin(sInputDataset, sJoinDataset, sOutputDataset, sFieldMapping, sJoinType, sSearchDistance, sJoinDistanceField);
             await CHaProGeoDBSrv.HnDeleteDataset(sInputDataset);
 
@@ -1265,6 +1266,8 @@ namespace ZentaRio.HaMapSrv.Services
             string sSystemValveToNodeDistance = radiusSystemValveToNode.ToString("0.000");
             sCodeBlock =
                 $@"def GetWarning(LinkID, DeviceCount, NodeType, Dist_To_Node, NodeOffset, LinkCount):
+                                          if (NodeType is not None and Dist_To_Node > {sSystemValveToNodeDistance} and NodeOffset >= {sSystemValveToNodeDistance}):
+                                              NodeType = None
                                           if (LinkID is None):
                                               return 'Too far from pipes;'
                                           elif (DeviceCount > 0 and NodeType is None):
@@ -1288,15 +1291,15 @@ namespace ZentaRio.HaMapSrv.Services
             sField = "AssociationType";
             await CHaProGeoDBSrv.HnDropField(sInputTable, sField, "DELETE_FIELDS");
             await CHaProGeoDBSrv.HnAddField(sInputTable, sField, "TEXT", 32);
-            sExpression = $"GetAssociation(!AssociationStatus!, !NodeType!)";
+            sExpression = $"GetAssociation(!AssociationStatus!, !NodeType!, !Dist_To_Node!)";
             sExpressionType = "PYTHON3";
             // Only Active valves get an association; it is Pipe when the valve lies on a pipe away
-            // from nodes, otherwise the type of the node it sits on.
+            // from nodes (none within the node radius), otherwise the type of the node it sits on.
             sCodeBlock =
-                $@"def GetAssociation(AssociationStatus, NodeType):
+                $@"def GetAssociation(AssociationStatus, NodeType, Dist_To_Node):
                                           if (AssociationStatus != 'Active'):
                                               return ''
-                                          elif (NodeType is None): 
+                                          elif (NodeType is None or Dist_To_Node > {sSystemValveToNodeDistance}): 
                                               return 'Pipe'
                                           else:
                                               return NodeType";
