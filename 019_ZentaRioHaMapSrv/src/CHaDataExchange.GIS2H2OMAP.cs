@@ -1043,7 +1043,7 @@ namespace ZentaRio.HaMapSrv
 
                                     // flush writing back to disk
                                     bResult = await Project.Current.SaveEditsAsync ();
-                                    bOk = bResult;
+                                    bOk &= bResult;
                                 }
                             }
                         }
