@@ -401,8 +401,7 @@ namespace Obvebex.MindFusion.Svg
             // as the same cubic, whose control points lie two thirds of the way from each end to
             // the quadratic control point.
             PointF nextPoint = abs ? NRoundPoint(x1, y1) : GetAbsPoint(NRoundPoint(x1, y1), LastPoint);
-            Path.AddBezier(LastPoint, new PointF((LastPoint.X + 2f * ControlPoint.X) / 3f, (LastPoint.Y + 2f * ControlPoint.Y) / 3f),
-                new PointF((nextPoint.X + 2f * ControlPoint.X) / 3f, (nextPoint.Y + 2f * ControlPoint.Y) / 3f), nextPoint);
+            Path.AddBezier(LastPoint, GetCubicHandle(LastPoint, ControlPoint), GetCubicHandle(nextPoint, ControlPoint), nextPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 
@@ -430,8 +429,7 @@ namespace Obvebex.MindFusion.Svg
                 controlPoint = GetReflectedPoint();
             // The curve ends at endPoint, and LastPoint moves there. It is drawn as the same cubic,
             // as for Q.
-            Path.AddBezier(LastPoint, new PointF((LastPoint.X + 2f * controlPoint.X) / 3f, (LastPoint.Y + 2f * controlPoint.Y) / 3f),
-                new PointF((endPoint.X + 2f * controlPoint.X) / 3f, (endPoint.Y + 2f * controlPoint.Y) / 3f), endPoint);
+            Path.AddBezier(LastPoint, GetCubicHandle(LastPoint, controlPoint), GetCubicHandle(endPoint, controlPoint), endPoint);
             if (firstPoint == PointF.Empty)
                 firstPoint = LastPoint;
 
@@ -662,6 +660,12 @@ namespace Obvebex.MindFusion.Svg
                 return end - start;
             else
                 return 6.28318530718 - (start - end);
+        }
+        // The cubic handle at an end of a quadratic curve lies two thirds of the way from that end
+        // to the quadratic control point.
+        private static PointF GetCubicHandle(PointF end, PointF control)
+        {
+            return new PointF((end.X + 2f * control.X) / 3f, (end.Y + 2f * control.Y) / 3f);
         }
         private PointF GetReflectedPoint()
         {
