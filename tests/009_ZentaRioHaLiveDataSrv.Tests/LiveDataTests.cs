@@ -193,6 +193,32 @@ public class LiveDataTests : IDisposable
     }
 
     [Fact]
+    public async Task SCADAEventReadingsAcrossADaylightSavingChangeAreStoredInTheirOwnLocalTime()
+    {
+        using var cloud = new PatternCloud { TimeZone = "America/New_York" };
+        cloud.Readings["i1"] = new[] { (new DateTimeOffset(2024, 3, 9, 12, 0, 0, TimeSpan.Zero), 1.0), (new DateTimeOffset(2024, 3, 10, 12, 0, 0, TimeSpan.Zero), 2.0) };
+        var folder = Path.Combine(CHaPrjSrv.GetPrjKey() + ".OUT", "Info360");
+        Directory.CreateDirectory(folder);
+        CHaCryptographySrv.EncryptStringDataToFile(JsonConvert.SerializeObject(new CHaLiveDataInfo360ConnectionInfo { Stage = "prod", AuthUrl = cloud.Url, HistorianUrl = cloud.Url,
+            HubId = "hub1", AccessToken = PatternCloud.Token, AccessTokenExpirationTime = DateTime.Now.AddHours(1) }), Path.Combine(folder, "info360conn.dat"));
+        Assert.True(srv.UpdateSensorInfo(new CHaLiveDataSensorInfo { Name = "PS1", Type = "Pressure", Connection = "info360com", TagValue = "i1", Factor = 1 }, out string sensorId));
+        var events = new CHaSCADAEventSrv();
+        var item = new CHaSCADAEventItem { Name = "Spring", StartTime = new DateTime(2024, 3, 9), EndTime = new DateTime(2024, 3, 11) };
+        Assert.Equal("Spring", events.CreateSCADAEvent(item));
+        try
+        {
+            Assert.True(await events.PullEventData(item));
+            // 12:00 UTC is 07:00 in New York before the change (UTC-5) and 08:00 after it (UTC-4).
+            Assert.Equal(new[] { new DateTime(2024, 3, 9, 7, 0, 0), new DateTime(2024, 3, 10, 8, 0, 0) },
+                events.LoadEventData(srv.GetSensors(), item).Single().Data.Select(d => d.DateTime));
+        }
+        finally
+        {
+            ZentaRio.HaLiveDataSrv.Services.Login.CHaLoginSrv.Instance.ConnInfo = null;
+        }
+    }
+
+    [Fact]
     public void SCADAEventIsCreatedAndUpdated()
     {
         var events = new CHaSCADAEventSrv();

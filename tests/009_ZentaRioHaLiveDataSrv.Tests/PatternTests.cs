@@ -13,7 +13,7 @@ using ZentaRio.HaLiveDataSrv.Services.SCADAEvent;
 using ZentaRio.HaLiveDataSrv.ViewModels;
 
 /// <summary>
-/// A loopback HTTP server standing for the cloud settings, pattern and sensor-data services: it answers
+/// A loopback HTTP server standing for the cloud settings, pattern, sensor-data and historian services: it answers
 /// with the tenant time zone, patterns and readings the test gives it, and refuses any other token than Token.
 /// </summary>
 sealed class PatternCloud : IDisposable
@@ -65,6 +65,10 @@ sealed class PatternCloud : IDisposable
                     .Where(r => r.ms >= from && r.ms <= to).Select(r => new JArray(r.ms, r.value));
                 reply = new JObject { ["entries"] = new JObject { [source["sensorId"] + "," + source["resolution"]] = new JObject { ["data"] = new JArray(data) } } };
             }
+            else if (path.StartsWith("/v2/sensors/") && path.EndsWith("/aggregates"))
+                // The sensor's readings as averages, all on the first page.
+                reply = new JObject { ["aggregates"] = ctx.Request.QueryString["page"] != "1" ? new JArray() : new JArray(Readings[path.Split('/')[3]].Select(r =>
+                    new JObject { ["timestamp"] = r.at.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ss'Z'"), ["value"] = new JObject { ["average"] = r.value } })) };
             else
                 ctx.Response.StatusCode = 404;
             var bytes = Encoding.UTF8.GetBytes(reply?.ToString() ?? "");

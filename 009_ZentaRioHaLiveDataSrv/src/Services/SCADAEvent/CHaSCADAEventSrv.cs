@@ -263,8 +263,6 @@ namespace ZentaRio.HaLiveDataSrv.Services.SCADAEvent
                 if (tenantInfo.ContainsKey("timezone") && !string.IsNullOrWhiteSpace(tenantInfo["timezone"]))
                 {
                     eventStartTime = srv.ConvertTimeFromIANA(eventStartTime, tenantInfo["timezone"], TimeZoneInfo.Utc, out offset);
-                    // Both calls write the same out offset; the one from the end time is the one
-                    // used when shifting the downloaded timestamps back.
                     eventEndTime = srv.ConvertTimeFromIANA(eventEndTime, tenantInfo["timezone"], TimeZoneInfo.Utc, out offset);
                 }
 
@@ -305,10 +303,13 @@ namespace ZentaRio.HaLiveDataSrv.Services.SCADAEvent
                     foreach (var aggreateToken in aggregates)
                     {
                         var dateTime = Convert.ToDateTime(aggreateToken["timestamp"]);
-                        // Stored times are shifted back by the tenant offset from the last
-                        // conversion, so rows are saved in the tenant's local time rather than
-                        // UTC. Example: an offset of -5 hours adds 5 hours to each timestamp.
-                        dateTime = dateTime.AddHours(offset.TotalHours * -1);
+                        // Stored times are converted to the tenant's local time at each timestamp,
+                        // so rows on either side of a daylight-saving change keep their own offset.
+                        // Example: 12:00 UTC is stored as 07:00 in New York in winter, 08:00 in summer.
+                        if (tenantInfo.ContainsKey("timezone") && !string.IsNullOrWhiteSpace(tenantInfo["timezone"]))
+                        {
+                            dateTime = srv.ConvertTimeToIANATimezone(dateTime, tenantInfo["timezone"], TimeZoneInfo.Utc, out offset);
+                        }
                         var value = CHaStrHandle.Obj2Dbl(aggreateToken["value"]["average"]);
                         // The raw average is scaled linearly per sensor. Example: factor 2 and
                         // offset 1 turn an average of 3.5 into 8.
