@@ -29,8 +29,9 @@ internal class Program
         _ = int.TryParse(args[1], out int datasetId);
         HnEngine hnEngine = (taskJob.RunMode.ToLower().Contains("domain")) ? new DsEngine(args[0], datasetId, taskJob) : new HnEngine(args[0], datasetId, taskJob);
         // The engine task never completes on the UI thread, so the continuation marshals shutdown
-        // through the dispatcher; this ends Run below.
-        Task task = hnEngine.InitInstance(hwnd).ContinueWith(_ => Application.Current.Dispatcher.InvokeShutdown());
+        // through the dispatcher; this ends Run below. It hands back the engine task, so the await
+        // below rethrows an engine failure.
+        Task task = hnEngine.InitInstance(hwnd).ContinueWith(t => { Application.Current.Dispatcher.InvokeShutdown(); return t; }).Unwrap();
 
         try { Application.Current.Run(); await task; } finally { task?.Dispose(); }
     }
