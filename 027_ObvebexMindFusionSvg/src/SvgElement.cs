@@ -391,17 +391,17 @@ namespace Obvebex.MindFusion.Svg
 				pen.LineJoin = LineJoin.Round;
 			if (thisElement.StrokeLineJoin == "bevel")
 				pen.LineJoin = LineJoin.Bevel;
-			if (thisElement.StrokeLineJoin == "butt")
+			if (thisElement.StrokeLineCap == "butt")
 			{
 				pen.StartCap = LineCap.Flat;
 				pen.EndCap = LineCap.Flat;
 			}
-			if (thisElement.StrokeLineJoin == "round")
+			if (thisElement.StrokeLineCap == "round")
 			{
 				pen.StartCap = LineCap.Round;
 				pen.EndCap = LineCap.Round;
 			}
-			if (thisElement.StrokeLineJoin == "square")
+			if (thisElement.StrokeLineCap == "square")
 			{
 				pen.StartCap = LineCap.Square;
 				pen.EndCap = LineCap.Square;

@@ -170,6 +170,20 @@ namespace Obvebex.MindFusion.Svg.Tests
             }
         }
 
+        [Fact]
+        public void LineCapIsTakenFromStrokeLinecapNotFromStrokeLinejoin()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
+            File.WriteAllText(path, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100\" height=\"100\">" +
+                "<line x1=\"30\" y1=\"50\" x2=\"70\" y2=\"50\" stroke=\"#000000\" stroke-width=\"20\" stroke-linecap=\"square\" stroke-linejoin=\"round\"/></svg>");
+            var content = new SvgContent();
+            content.Parse(path);
+            File.Delete(path);
+            var pen = content.SvgList[0].Elements.Last().Pen;
+            Assert.Equal(LineCap.Square, pen.StartCap);
+            Assert.Equal(LineCap.Square, pen.EndCap);
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
