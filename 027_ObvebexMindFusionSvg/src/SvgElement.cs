@@ -1003,7 +1003,7 @@ namespace Obvebex.MindFusion.Svg
 				{
 					if (s.IndexOf(':') < 0)
 						continue;
-					styleValues[s.Split(':')[0]] = s.Split(':')[1];
+					styleValues[s.Split(':')[0].Trim()] = s.Split(':')[1].Trim();
 				}
 
 				foreach (string key in styleValues.Keys)

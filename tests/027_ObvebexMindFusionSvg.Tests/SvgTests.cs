@@ -88,6 +88,15 @@ namespace Obvebex.MindFusion.Svg.Tests
         }
 
         [Fact]
+        public void GradientStopStyleWithSpacesAfterSemicolonsIsRead()
+        {
+            using (var bitmap = Render("<defs><linearGradient id=\"g\">" +
+                "<stop offset=\"0\" style=\"stop-opacity:1; stop-color:#0000ff\"/><stop offset=\"1\" style=\"stop-opacity:1; stop-color:#0000ff\"/></linearGradient></defs>" +
+                "<rect fill=\"url(#g)\" x=\"0\" y=\"0\" width=\"100\" height=\"100\"/>"))
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        [Fact]
         public void SubpathAfterCloseStartsFromTheClosedSubpathsStart()
         {
             // After z the current point is back at 10,10, so m0,50 starts the second triangle at 10,60.
