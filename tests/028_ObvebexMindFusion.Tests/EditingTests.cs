@@ -71,5 +71,13 @@ namespace Obvebex.MindFusion.Diagramming.Tests
             Assert.Equal(80, plan.Width + build.Width, 3);
             Assert.Equal(50, plan.Width, 3);
         }
+
+        [Fact]
+        public void RangeSliderTakesTheSlidersMaximum()
+        {
+            var slider = new SliderComponent { Type = SliderType.Range, Maximum = 1000 };
+            slider.EndValue = 500;
+            Assert.Equal(500, slider.EndValue);
+        }
     }
 }

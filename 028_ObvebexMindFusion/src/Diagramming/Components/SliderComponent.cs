@@ -570,9 +570,9 @@ namespace Obvebex.MindFusion.Diagramming.Components
 		/// </summary>
 		public float Minimum
 		{
-			// Minimum and Maximum read and write only the single-value rail.
+			// Minimum and Maximum read the single-value rail and write both rails.
 			get { return rail.Minimum; }
-			set { rail.Minimum = value; }
+			set { rail.Minimum = value; rangeRail.Minimum = value; }
 		}
 
 		/// <summary>
@@ -581,7 +581,7 @@ namespace Obvebex.MindFusion.Diagramming.Components
 		public float Maximum
 		{
 			get { return rail.Maximum; }
-			set { rail.Maximum = value; }
+			set { rail.Maximum = value; rangeRail.Maximum = value; }
 		}
 
 		/// <summary>
