@@ -932,7 +932,7 @@ namespace Obvebex.MindFusion.Layout
             PointF Pt2 = new PointF(origin.Bounds.Right + Bend2, origin.Center.Y);
             PointF Pt3 = new PointF(origin.Bounds.Right + Bend2, origin.Bounds.Top + Bend1);
             PointF Pt4 = new PointF(origin.Bounds.Right, origin.Bounds.Top + Bend1);
-            PointF Pt5 = new PointF(origin.Bounds.Right, destination.Bounds.Top);
+            PointF Pt5 = new PointF(origin.Bounds.Right, destination.Bounds.Bottom);
             pts.Add(Pt1);
             pts.Add(Pt2);
             pts.Add(Pt3);
