@@ -119,6 +119,7 @@ namespace Obvebex.DataAccess
         /// </summary>
         public bool CloseFile(int nTableIndex)
         {
+            int i;
             if (m_nTables < 1)
                 return false;
             if (m_nRelation[nTableIndex] == null)
@@ -126,10 +127,16 @@ namespace Obvebex.DataAccess
             if (m_DBF[nTableIndex] != null && m_bClosable[nTableIndex])
             {
                 m_DBSrv.CloseDBF(m_DBF[nTableIndex]);
-                m_nRelation[nTableIndex] = null;
-                m_DBF[nTableIndex] = null;
-                // The count drops while later slots keep their indexes, so removing anything but
-                // the last table leaves a gap below m_nTables.
+                // Later tables move down one slot, so slots 1..m_nTables stay filled and the next
+                // add takes the freed last slot.
+                for (i = nTableIndex; i < m_nTables; i++)
+                {
+                    m_nRelation[i] = m_nRelation[i + 1];
+                    m_DBF[i] = m_DBF[i + 1];
+                    m_bClosable[i] = m_bClosable[i + 1];
+                }
+                m_nRelation[m_nTables] = null;
+                m_DBF[m_nTables] = null;
                 m_nTables--;
             }
             return true;

@@ -127,6 +127,21 @@ public class XdbTableTests : IDisposable
 	}
 
 	[Fact]
+	public void ClosingAMiddleTableOfARelationMovesTheLaterTableDown()
+	{
+		CreatePipeTable().Reset();
+		Assert.True(Srv.CopyTable(Path.Combine(dir, "PIPE"), Path.Combine(dir, "P2"), true));
+		Assert.True(Srv.CopyTable(Path.Combine(dir, "PIPE"), Path.Combine(dir, "P3"), true));
+		var relate = new XDBRelate { CBPointer = Srv };
+		Assert.True(relate.AddFile(Path.Combine(dir, "PIPE")));
+		Assert.True(relate.AddFile(Path.Combine(dir, "P2")));
+		Assert.True(relate.AddFile(Path.Combine(dir, "P3"), NewAlias: "THIRD"));
+		Assert.True(relate.CloseFile(2));
+		Assert.Equal("THIRD", relate.GetDBF(2).alias);
+		relate.Reset();
+	}
+
+	[Fact]
 	public void ATableThatCannotBeOpenedIsNotValid()
 	{
 		Directory.CreateDirectory(dir);
