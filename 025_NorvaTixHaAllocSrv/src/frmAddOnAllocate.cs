@@ -493,7 +493,7 @@ public partial class frmAddOnAllocate
                 m_oAllocInfo.m_sDefaultPtnFld = "";
             }
 
-            this.m_oAllocInfo.m_rScaleFactor = Convert.ToDouble(this.txtScalingFactor.Text);
+            this.m_oAllocInfo.m_rScaleFactor = oStrHandle.Str2Dbl(this.txtScalingFactor.Text);
 
             // If no method button is checked, method 0 is stored.
             this.m_oAllocInfo.m_nAllocateMethod = 0;
@@ -727,8 +727,8 @@ partial class frmAddOnAllocate
 
     public async void cmdAllocateDmd_Click(Object eventSender, EventArgs eventArgs)
     {
-        // Validation runs before SaveData, which matters because SaveData's number conversion can
-        // throw on bad text.
+        // Validation runs before SaveData, which matters because SaveData reads text that is no
+        // number as 0.
         if (!IsInputValid())
         {
             return;

@@ -275,6 +275,29 @@ public class AllocatorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task UsageRowsAreSavedWhenTheManagerClosesWithTheScalingFactorCleared()
+    {
+        await MakeProject();
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user clears the scaling factor, appends a usage to the demand grid and closes the manager.
+        Answer = f =>
+        {
+            if (!(f is frmAddOnAllocate d)) return false;
+            Find<System.Windows.Forms.TextBox>(d, "txtScalingFactor").Text = "";
+            var sheet = d.spd[0].ActiveSheet;
+            int r = sheet.RowCount++;
+            sheet.Cells[r, 0].Text = "IND";
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        Assert.Equal("IND", Convert.ToString(Record(44, "IND").Item(1).Value).Trim());
+    }
+
+    [Fact]
     public async Task AnEmptyGridRowSavesNoUsage()
     {
         await MakeProject();
