@@ -1031,7 +1031,7 @@ partial class frmAddOnAllocate
                     100, null, 1);
                 while (pFeature != null)
                 {
-                    rRetValue = (string)pFeature[nUsageFldIndex];
+                    rRetValue = CHaStrHandle.StrTrim(pFeature[nUsageFldIndex]);
                     if (rRetValue.Length > 0)
                     {
                         if (this.cmbAllocationBasis.SelectedIndex == 0)

@@ -298,6 +298,25 @@ public class AllocatorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task CheckingUsageTypesAddsThoseOfPolygonsAfterOneWithoutAUsage()
+    {
+        await RegisteredPolys(2);
+        await Features(Gdb, "Polys", new object[] { Box(0, 0, 10, 10), "J1", null }, new object[] { Box(10, 0, 20, 10), "J2", "IND" });
+        // The user checks the usage types of the intersected layer and closes the manager.
+        Answer = f =>
+        {
+            if (!(f is frmAddOnAllocate d)) return false;
+            d.optDemandSource[1].Checked = true;
+            d.CheckUT.PerformClick();
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        Assert.Equal("IND", Convert.ToString(Record(44, "IND").Item(1).Value).Trim());
+    }
+
+    [Fact]
     public async Task AnEmptyGridRowSavesNoUsage()
     {
         await MakeProject();
