@@ -301,9 +301,11 @@ namespace NorvaTix.HaUDFSrv
 		}
 		catch (Exception excep)
 		{
-			// Errors are only traced. The dialog still closes afterwards, so records written
-			// before the failure stay written.
+			// The error is shown and the dialog stays open: records written before the failure
+			// stay written, and the user learns that the others are not.
 			Trace.WriteLine(excep.ToString());
+			CMsgSrv.SysMsg(excep.Message, CHaMsgInfo.MsgType.msgErr, CHaMsgInfo.MsgPlace.msgMessageBox, Microsoft.VisualBasic.MsgBoxStyle.ApplicationModal, false, true, "");
+			return;
 		}
 		finally
 		{
