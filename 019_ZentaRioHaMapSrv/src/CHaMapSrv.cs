@@ -209,8 +209,7 @@ namespace ZentaRio.HaMapSrv
                         returnValue = true;
                         break;
                     case CmdMsg.PRJ_SAVE:
-                        await SaveMapPrj();
-                        returnValue = true;
+                        returnValue = await SaveMapPrj();
                         break;
                     case CmdMsg.ACT_ELM_RESET:
                         returnValue = true;
@@ -474,8 +473,9 @@ namespace ZentaRio.HaMapSrv
                     Microsoft.VisualBasic.Information.Err().Clear();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Obvebex.Common.Core.CMsgSrv.SysMsg("Saving map project - " + ex.ToString(), CHaMsgInfo.MsgType.SendOnlyToList, CHaMsgInfo.MsgPlace.MessageListView, Microsoft.VisualBasic.MsgBoxStyle.Information, false, true, "");
             }
 
             return returnValue;
