@@ -176,6 +176,30 @@ public class PanelFormTests
         Assert.Equal((layer, 0), activated);
     }
 
+    /// <summary>The point panel of a selector on a copy of the junction's symbol (its colour and size 4), and its selector.</summary>
+    static async Task<(frmSymbolSelector, frmSymbolPoint)> PointPanel()
+    {
+        await MakeProject();
+        var sel = new frmSymbolSelector(0);
+        Assert.True(await sel.Init(await Obvebex.Common.Core.CHaRenderer.CopySymbol(CHaMapSrv.Instance.SrvRenderer.DefaultSymbol(0))));
+        Host.Show(sel);
+        return (sel, (frmSymbolPoint)Host.Find<TextBox>(sel, "txtPntSize").FindForm());
+    }
+
+    [Fact]
+    public async Task ResetInThePointPanelRestoresTheSymbol()
+    {
+        var (sel, panel) = await PointPanel();
+        using var _ = sel;
+        var original = panel.Symbol.ToJson();
+        panel.picPntColor.BackColor = System.Drawing.Color.FromArgb(10, 20, 30);
+        Host.Find<TextBox>(panel, "txtPntSize").Text = "12";
+        Assert.NotEqual(original, panel.Symbol.ToJson());
+
+        Host.Click(panel.cmdPntReset);
+        Assert.Equal(original, panel.Symbol.ToJson());
+    }
+
     [Fact]
     public async Task NetworkFormsOpenOnTheProject()
     {

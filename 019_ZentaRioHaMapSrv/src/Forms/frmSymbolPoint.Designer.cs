@@ -149,8 +149,10 @@ namespace ZentaRio.HaMapSrv.Forms
         private async void cmdPntReset_Click(object sender, EventArgs e)
         {
             _pSym = await Obvebex.Common.Core.CHaRenderer.CopySymbol(_pOriSym);
+            _symbolSelectForm.Initialized = false;
             await SetControlValues();
             UpdatePreview();
+            _symbolSelectForm.Initialized = true;
         }
         private async void M_SymbolSelectForm_OnChangeSymbol(object sender, ArcGIS.Core.CIM.CIMSymbol pSym)
         {

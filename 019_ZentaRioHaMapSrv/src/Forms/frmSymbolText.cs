@@ -70,7 +70,9 @@ namespace ZentaRio.HaMapSrv.Forms
         private async void cmdTextReset_Click(object sender, EventArgs e)
         {
             m_pSym = await CHaRenderer.CopySymbol(m_pOriSym);
+            m_SymbolSelectForm.Initialized = false;
             SetControlValues();
+            m_SymbolSelectForm.Initialized = true;
             await UpdatePreview();
         }
 
