@@ -201,6 +201,21 @@ public class PanelFormTests
     }
 
     [Fact]
+    public async Task ASymbolAcceptedInTheEditorKeepsItsEdits()
+    {
+        var (sel, panel) = await PointPanel();
+        using var _ = sel;
+        string edited = null;
+        Host.Dialog<frmSymbolEditor>(panel.cmdPntEditSym.PerformClick, editor =>
+        {
+            Host.Find<PictureBox>(editor, "picPntColor").BackColor = System.Drawing.Color.FromArgb(10, 20, 30);
+            Host.Find<TextBox>(editor, "txtPntSize").Text = "9";
+            edited = editor.Symbol.ToJson();
+        }, "cmdOK");
+        Assert.Equal(edited, sel.Symbol.ToJson());
+    }
+
+    [Fact]
     public async Task NetworkFormsOpenOnTheProject()
     {
         await MakeProject();

@@ -299,7 +299,9 @@ namespace ZentaRio.HaMapSrv.Forms
                     });
                     picPntPreview.Image = img;
 
+                    _symbolSelectForm.Initialized = false;
                     await SetControlValues();
+                    _symbolSelectForm.Initialized = true;
                 }
             }
         }
