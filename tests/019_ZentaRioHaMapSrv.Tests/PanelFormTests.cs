@@ -197,7 +197,7 @@ public class PanelFormTests
         Assert.NotEqual(original, panel.Symbol.ToJson());
 
         Host.Click(panel.cmdPntReset);
-        Assert.Equal(original, panel.Symbol.ToJson());
+        Assert.Equal((original, original), (panel.Symbol.ToJson(), sel.Symbol.ToJson()));
     }
 
     [Fact]

@@ -123,6 +123,7 @@ namespace ZentaRio.HaMapSrv.Forms
         {
             // Reset hands out a fresh copy so later edits never alter the saved original.
             this.m_pSym = await CHaRenderer.CopySymbol(this.m_pOriSym);
+            this.m_SymbolSelectForm.Symbol = this.m_pSym;
             this.m_SymbolSelectForm.Initialized = false;
             this.SetControlValues();
             this.m_SymbolSelectForm.Initialized = true;

@@ -149,6 +149,7 @@ namespace ZentaRio.HaMapSrv.Forms
         private async void cmdPntReset_Click(object sender, EventArgs e)
         {
             _pSym = await Obvebex.Common.Core.CHaRenderer.CopySymbol(_pOriSym);
+            _symbolSelectForm.Symbol = _pSym;
             _symbolSelectForm.Initialized = false;
             await SetControlValues();
             UpdatePreview();

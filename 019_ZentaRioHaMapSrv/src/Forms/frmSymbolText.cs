@@ -70,6 +70,7 @@ namespace ZentaRio.HaMapSrv.Forms
         private async void cmdTextReset_Click(object sender, EventArgs e)
         {
             m_pSym = await CHaRenderer.CopySymbol(m_pOriSym);
+            m_SymbolSelectForm.Symbol = m_pSym;
             m_SymbolSelectForm.Initialized = false;
             SetControlValues();
             m_SymbolSelectForm.Initialized = true;
