@@ -761,9 +761,9 @@ namespace ZentaRio.HaMapSrv
                                                 if (bDomain && validID) validID = oDMTable.RecSeek (sElmID);
                                                 if (bActive && validID) validID = oActTable.RecSeek (sElmID);
 
+                                                bUpdated = false;
                                                 if (validID)
                                                 {
-                                                    bUpdated = false;
                                                     validID = oGeoTable.SeekRecord (sElmID, oGeoRec,
                                                         DBConst.XDBRecAccept.DBRecExist_ExitForSuccess, true);
                                                     validID &= oInfoTable.SeekRecord (sElmID, oInfoRec,

@@ -184,6 +184,28 @@ public class GisGatewayTests
         Assert.Equal(new[] { "J1", "J2", "J3" }, ids);
     }
 
+    /// <summary>
+    /// An update with geometry on the domain (J1 and J2): J1, whose elevation is already the survey's, takes its surveyed
+    /// place on the map, although J3, outside the domain, follows the updated J2.
+    /// </summary>
+    [Fact]
+    public async Task AnUpdateWithGeometryMovesTheDomainsUnchangedJunction()
+    {
+        await MakeProject(batch: true);
+        Host.Update(32, "SURVEY", "TYPE", 1, "DOMAIN", true, "GEOMETRY", true);
+        Host.Update(35, "J1", "ELEVATION", 10.5);
+        Host.Table(19, new object[] { "ID", "J1" }, new object[] { "ID", "J2" });
+        using var main = new frmGISGatewayMain();
+        Assert.True(main.Init(CHaMapSrv.Instance.SrvRenderer));
+        main.Show();
+        Host.Dialog<frmGISExchange>(main.cmdLoad.PerformClick, frm => frm.cmdOK.PerformClick());
+        Assert.Equal(20.0, Host.Value(35, "J2", "ELEVATION"));
+        using var c = (await Obvebex.Common.Core.CHaProGeoDBSrv.GetGeodatabase(Host.Gdb)).OpenDataset<FeatureClass>("Junction").Search();
+        var x = new Dictionary<string, double>();
+        while (c.MoveNext()) x[(string)c.Current["MOID"]] = ((MapPoint)((Feature)c.Current).GetShape()).X;
+        Assert.Equal(201.0, x["J1"]);
+    }
+
     /// <summary>An exchange edited in its dialog and confirmed with Enter is saved.</summary>
     [Fact]
     public async Task AnExchangeEditedAndConfirmedWithEnterIsSaved()
