@@ -97,9 +97,9 @@ namespace Obvebex.Common.Core
         //                sLayerName : A keresett fólia név.
         // Leírás       : A fólia alapján megadja a GroupLayer-ben lévő RasterLayer-t  
         //=====================================================================================
-        public FeatureLayer GetRasterLayerFromGroupLayer(Map pMap, CompositeLayer pCompositLayer, string sLayerName)
+        public RasterLayer GetRasterLayerFromGroupLayer(Map pMap, CompositeLayer pCompositLayer, string sLayerName)
         {
-            FeatureLayer pFeatureLayer = null;
+            RasterLayer pRasterLayer = null;
 
             // Depth-first search: the first match in layer order wins, and a match inside a nested
             // group stops the outer loop too.
@@ -113,7 +113,7 @@ namespace Obvebex.Common.Core
                         // Mindkettő CsakNagybetű összehasonlítás
                         if (Strings.UCase(pLayer.Name) == sLayerName.ToUpper())
                         {
-                            pFeatureLayer = (FeatureLayer)pLayer;    // A FeatureLayer -ben térünk vissza
+                            pRasterLayer = (RasterLayer)pLayer;    // A RasterLayer -ben térünk vissza
                             break;
                         }
                     }
@@ -126,13 +126,13 @@ namespace Obvebex.Common.Core
                         var pRetLayer = GetRasterLayerFromGroupLayer(pMap, pNewCompositLayer, sLayerName);
                         if (pRetLayer is object)
                         {
-                            pFeatureLayer = pRetLayer;
+                            pRasterLayer = pRetLayer;
                             break;
                         }
                     }
                 }
             }
-            return pFeatureLayer;
+            return pRasterLayer;
         }
 
         /// <summary>

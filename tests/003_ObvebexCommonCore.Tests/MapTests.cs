@@ -61,6 +61,17 @@ public class MapTests
     }
 
     [Fact]
+    public async Task RasterLayerIsFoundInsideAGroupLayer()
+    {
+        var net = await Net.Create(("P1", 0, 0, 10, 0, 100));
+        var asc = System.IO.Path.Combine(net.Dir, "dem.asc");
+        System.IO.File.WriteAllText(asc, "ncols 1\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 10\n5\n");
+        var group = LayerFactory.Instance.CreateGroupLayer(net.Map, 0, "Surface");
+        var dem = LayerFactory.Instance.CreateLayer(new Uri(asc), group);
+        Assert.Same(dem, new CHaModelBaseSrv().GetRasterLayerFromGroupLayer(net.Map, group, "DEM"));
+    }
+
+    [Fact]
     public async Task ShapefileIsWrittenAndReadBack()
     {
         var net = await Net.Create(("P1", 0, 0, 10, 0, 100));
