@@ -2330,8 +2330,8 @@ namespace Obvebex.Common.Core
 
         /// <summary>
         /// Asks the map service to run an element pick. The message data is "hWnd|" with an empty
-        /// ID, and the result is read from vaData.ToString(). vaData is passed by value, so it only
-        /// carries the text built here.
+        /// ID, and the picked ID is read from the service's reply (vaOut); it is empty when the
+        /// service gives none.
         /// </summary>
         static public async Task<string> SelectElement2(int nNetworkType, int hWnd)
         {
@@ -2340,8 +2340,9 @@ namespace Obvebex.Common.Core
             if (CHaSrvMgr.Instance != null)
             {
                 object vaData = hWnd + "|" + sID;
-                if (await CHaSrvMgr.Instance.SendCmdMsg((int)CmdMsg.CmdMsgOnSelectElement, "Map Service", vaData, nNetworkType))
-                    sID = vaData.ToString();
+                Refer<object> vaOut = new Refer<object>();
+                if (await CHaSrvMgr.Instance.SendCmdMsg((int)CmdMsg.CmdMsgOnSelectElement, "Map Service", vaData, nNetworkType, vaOut))
+                    sID = Convert.ToString(vaOut.Value);
             }
             return sID;
         }

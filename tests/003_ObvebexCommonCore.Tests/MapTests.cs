@@ -6,6 +6,7 @@ using ArcGIS.Desktop.Mapping;
 using Obvebex.Common;
 using Obvebex.Common.Core;
 using Obvebex.Common.Core.Classes;
+using Obvebex.HaSrvReg;
 using static Obvebex.DataAccess.DBConst;
 
 public class MapTests
@@ -69,6 +70,27 @@ public class MapTests
         var group = LayerFactory.Instance.CreateGroupLayer(net.Map, 0, "Surface");
         var dem = LayerFactory.Instance.CreateLayer(new Uri(asc), group);
         Assert.Same(dem, new CHaModelBaseSrv().GetRasterLayerFromGroupLayer(net.Map, group, "DEM"));
+    }
+
+    sealed class PickingSrv : CHaSrv
+    {
+        public override string SrvName => "Map Service";
+        public override Task<bool> OnCmdMsg(CmdMsg nCmdMsg, string sTargetService, object vaData1 = null, int nData2 = 0, Refer<object> vaOut = null)
+        {
+            vaOut.Value = "J7";
+            return Task.FromResult(true);
+        }
+    }
+
+    [Fact]
+    public async Task AnElementPickedByTheMapServiceGivesItsId()
+    {
+        var current = CHaSrvMgr.Instance;
+        var mgr = new CHaSrvMgr();
+        new PickingSrv().Init(mgr);
+        CHaSrvMgr.SwitchContext(mgr);
+        try { Assert.Equal("J7", await CHaMapSelection.SelectElement2(1, 0)); }
+        finally { CHaSrvMgr.SwitchContext(current); }
     }
 
     [Fact]
