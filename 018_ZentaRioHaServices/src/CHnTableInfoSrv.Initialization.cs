@@ -1899,9 +1899,7 @@ namespace ZentaRio.HaServices
                 lbTbl.m_nTotalFields = 2;
                 lbTbl.m_nReservedFields = 2;
                 lbTbl.m_bUniqueID = true;
-                // Slots 110 and 111 both use the physical name XLOAD, so finding a table by name
-                // cannot tell the extra load from the extra load set.
-                lbTbl.m_sName = "XLOAD";
+                lbTbl.m_sName = "XLOADSET";
                 lbTbl.m_sTitle = "Extra Load Set";
                 lbTbl.Add("ID", "ID", XDBFieldType.STRING, 20, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);
                 lbTbl.Add("DESCRIPT", "Description", XDBFieldType.STRING, 60, 0, "", -1, false, "", -1, DBFieldLookUpFlag.NONE);

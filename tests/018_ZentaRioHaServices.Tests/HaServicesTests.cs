@@ -126,6 +126,16 @@ public class HaServicesTests
 	}
 
 	[Fact]
+	public void ExtraLoadSetsAreStoredApartFromTheExtraLoads()
+	{
+		NewManager(GlobalEnum.ApplicationType.GarsaLor);
+		var srv = new CHnTableInfoSrv();
+		srv.Init();
+		srv.PrjDBPath = @"C:\Prj";
+		Assert.NotEqual(srv.GetTablePath(GlobalEnum.TableInfo.TableInfoXLoad), srv.GetTablePath(GlobalEnum.TableInfo.TableInfoXLoadSet));
+	}
+
+	[Fact]
 	public void SystemCallServiceRunsTheEngineSession()
 	{
 		var mgr = NewManager(GlobalEnum.ApplicationType.GarsaLor);
