@@ -36,7 +36,7 @@ namespace Obvebex.Common.Core
         private string m_sReturnID;
         private string m_sSideCmd;
         private int m_nBackLayerIndex;
-        private string m_sBackLayerIDField;
+        private string m_sBackLayerIDField = "";
         public int m_nReturnType;
 
         private void TerminateClass()
@@ -411,6 +411,7 @@ namespace Obvebex.Common.Core
                         if (pFeature != null)
                         {
                             m_bSucceeded = true;
+                            m_oReturnObj = pFeature.GetShape();
                             // Success does not depend on finding the ID. When the field name is
                             // empty or the field is missing, m_sReturnID keeps its previous value.
                             if (m_sBackLayerIDField.Length > 0)

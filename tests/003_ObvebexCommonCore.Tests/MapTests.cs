@@ -94,6 +94,19 @@ public class MapTests
     }
 
     [Fact]
+    public async Task APickOfOneBackLayerFeatureGivesItsShape()
+    {
+        var net = await Net.Create(("P1", 0, 0, 10, 0, 100));
+        var pick = new CHaSrvHotSelect { BackLayerIndex = net.Map.Layers.IndexOf(net.Layer("Pipe")) };
+        // The user's click comes while the pick waits in this mode, as HideAndExcuteAction sets it.
+        void Set(string field, object value) => typeof(CHaSrvHotSelect).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pick, value);
+        Set("m_nSelMode", GlobalEnum.HotSelMode.HotSelModeBackSingle);
+        Set("m_bSelectElement", true);
+        pick.HitTest(Net.Pt(5, 0), 0);
+        Assert.Equal((false, 10.0), (pick.IsActive(), (pick.GetObject() as Polyline)?.Length));
+    }
+
+    [Fact]
     public async Task ShapefileIsWrittenAndReadBack()
     {
         var net = await Net.Create(("P1", 0, 0, 10, 0, 100));
