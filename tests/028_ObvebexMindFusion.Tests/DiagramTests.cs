@@ -420,6 +420,27 @@ namespace Obvebex.MindFusion.Diagramming.Tests
         }
 
         [Fact]
+        public void AHoleCutOutOfAMapPolygonIsCutWhereTheMapIsDrawn()
+        {
+            using (var bitmap = new Bitmap(100, 100))
+            using (var g = Graphics.FromImage(bitmap))
+            using (var graphics = new Obvebex.MindFusion.Drawing.GdiGraphics(g))
+            {
+                // The map canvas draws map coordinates at twice their size.
+                var type = typeof(Diagram).Assembly.GetType("Obvebex.MindFusion.Diagramming.MapCanvas");
+                var canvas = (Mapping.ICanvas)Activator.CreateInstance(type, graphics);
+                type.GetField("Transform").SetValue(canvas, new System.Drawing.Drawing2D.Matrix(2, 0, 0, 2, 0, 0));
+                Func<double, double, double, double, System.Collections.Generic.IList<Mapping.Point>> ring = (x0, y0, x1, y1) =>
+                    new[] { new Mapping.Point(x0, y0), new Mapping.Point(x0, y1), new Mapping.Point(x1, y1), new Mapping.Point(x1, y0) };
+                canvas.ClipExclude(new System.Collections.Generic.List<System.Collections.Generic.IList<Mapping.Point>> { ring(10, 10, 20, 20) });
+                canvas.SetFillColor(0);
+                canvas.FillPolygon(ring(0, 0, 50, 50));
+                Assert.Equal(0, bitmap.GetPixel(30, 30).A);
+                Assert.NotEqual(0, bitmap.GetPixel(15, 15).A);
+            }
+        }
+
+        [Fact]
         public void DiagramViewShowsTheDiagramInAForm()
         {
             var diagram = Sample();

@@ -621,7 +621,9 @@ namespace Obvebex.MindFusion.Diagramming
         public void ClipExclude(IList<Point> points)
         {
             GraphicsPath path = new GraphicsPath();
-            path.AddPolygon(ToPointF(points));
+            PointF[] pointsArray = ToPointF(points);
+            Transform.TransformPoints(pointsArray);
+            path.AddPolygon(pointsArray);
             // Exclude combines with the current clip, so repeated calls keep cutting regions out
             // until ResetClip.
             Graphics.SetClip(path, CombineMode.Exclude);
@@ -637,7 +639,11 @@ namespace Obvebex.MindFusion.Diagramming
 
             GraphicsPath path = new GraphicsPath();
             foreach (IList<Point> polygon in points)
-                path.AddPolygon(ToPointF(polygon));
+            {
+                PointF[] pointsArray = ToPointF(polygon);
+                Transform.TransformPoints(pointsArray);
+                path.AddPolygon(pointsArray);
+            }
             
             Graphics.SetClip(path, CombineMode.Exclude);
         }
