@@ -452,6 +452,7 @@ namespace Obvebex.MindFusion.Svg
                             newMarkerMatrix.Translate(-marker.RefX, -marker.RefY);
 
                             newMarkerPath.Transform(newMarkerMatrix);
+                            newMarkerPath.Transform(TransformParser.GetTransform(element, true, false));
 
                             //Clone pen
                             Pen newPen = (Pen)marker.Pen.Clone();

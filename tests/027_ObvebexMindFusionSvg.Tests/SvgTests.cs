@@ -193,6 +193,18 @@ namespace Obvebex.MindFusion.Svg.Tests
             Assert.Equal(LineCap.Square, pen.EndCap);
         }
 
+        [Fact]
+        public void MidMarkersMoveWithTheirElementsTransform()
+        {
+            using (var bitmap = Render("<defs><marker id=\"m\" markerWidth=\"6\" markerHeight=\"6\" refX=\"3\" refY=\"3\" markerUnits=\"userSpaceOnUse\" fill=\"#ff0000\">" +
+                "<rect width=\"6\" height=\"6\"/></marker></defs><rect width=\"100\" height=\"100\" fill=\"#ffffff\"/>" +
+                "<polyline points=\"10,10 50,10 90,10\" fill=\"none\" stroke=\"#000000\" marker-mid=\"url(#m)\" transform=\"translate(0,50)\"/>"))
+            {
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 60).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 10).ToArgb());
+            }
+        }
+
         private static Bitmap Render(string body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
