@@ -1567,7 +1567,7 @@ partial class frmAddOnAllocate
 
         while (!Microsoft.VisualBasic.FileSystem.EOF(hFile))
         {
-            Microsoft.VisualBasic.FileSystem.Input(hFile, ref sType);
+            sType = Microsoft.VisualBasic.FileSystem.LineInput(hFile);
             // Empty lines are skipped and take no grid row.
             if (sType.Length > 0)
             {

@@ -298,6 +298,34 @@ public class AllocatorTests : AddInTestHost
     }
 
     [Fact]
+    public async Task AUsageFileSavedFromTheManagerLoadsBackWithCommasInItsText()
+    {
+        await MakeProject();
+        var srv = new CHaAllocSrv();
+        Assert.True(srv.Init(Mgr));
+        Assert.True(await Mgr.SendCmdMsg(CmdMsg.CmdMsgOnPrjInit, "Allocator Service", null, 0, new Refer<object>()));
+        // The user describes RES, saves the usages to a file, clears the description and loads the file back.
+        var file = Path.Combine(Root, "Usage.wdf");
+        Environment.SetEnvironmentVariable("HOST_DIALOG_FILES", file + ":" + file);
+        string[] loaded = null;
+        Answer = f =>
+        {
+            if (!(f is frmAddOnAllocate d)) return false;
+            var sheet = d.spd[0].ActiveSheet;
+            sheet.Cells[0, 3].Text = "Houses, flats";
+            d.Save.PerformClick();
+            sheet.Cells[0, 3].Text = "";
+            d.LoadButton.PerformClick();
+            loaded = Enumerable.Range(0, sheet.RowCount).Select(r => sheet.Cells[r, 0].Text + "|" + sheet.Cells[r, 3].Text).ToArray();
+            d.cmdClose.PerformClick();
+            return true;
+        };
+        try { Click("ButtonsAllocManager", "NorvaTix_HaAllocSrv_"); }
+        finally { Answer = f => false; }
+        Assert.Equal(new[] { "RES|Houses, flats", "COM|" }, loaded);
+    }
+
+    [Fact]
     public async Task CheckingUsageTypesAddsThoseOfPolygonsAfterOneWithoutAUsage()
     {
         await RegisteredPolys(2);
