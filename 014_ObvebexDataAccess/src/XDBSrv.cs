@@ -1264,7 +1264,9 @@ namespace Obvebex.DataAccess
             Data4 d4Dest = null;
             MergeTable = false;
             d4Src = this.OpenDBF(srcFile, (int)XDBDefArg.XDBDefAccessMode, (int)XDBDefArg.XDBDefAutoOpen);
-            d4Dest = this.OpenDBF(srcFile, (int)XDBDefArg.XDBDefAccessMode, (int)XDBDefArg.XDBDefAutoOpen);
+            d4Dest = this.OpenDBF(destFile, (int)XDBDefArg.XDBDefAccessMode, (int)XDBDefArg.XDBDefAutoOpen);
+            this.CloseDBF(d4Dest);
+            this.CloseDBF(d4Src);
             return MergeTable;
         }
 
